@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace CinemaDirector {
+    /// <summary>
+    /// Read-only access to the single Transform the track refers to.
+    /// </summary>
+    public interface IActorTrack {
+        Transform Actor { get; }
+    }
+}

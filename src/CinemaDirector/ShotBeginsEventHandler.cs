@@ -1,0 +1,6 @@
+namespace CinemaDirector {
+    /// <summary>
+    /// Uses the same ShotEventArgs as ShotEndsEventHandler.
+    /// </summary>
+    public delegate void ShotBeginsEventHandler(object sender, ShotEventArgs e);
+}

@@ -1,0 +1,6 @@
+namespace Jackpot.Messaging {
+    /// <summary>
+    /// Receives one MessagingError.
+    /// </summary>
+    public delegate void ReceiveServerErrorDelegate(MessagingError error);
+}

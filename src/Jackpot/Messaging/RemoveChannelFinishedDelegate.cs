@@ -1,0 +1,6 @@
+namespace Jackpot.Messaging {
+    /// <summary>
+    /// Receives the single removed channel.
+    /// </summary>
+    public delegate void RemoveChannelFinishedDelegate(Channel channel);
+}

@@ -1,0 +1,6 @@
+namespace Jackpot.Messaging {
+    /// <summary>
+    /// Receives one Talk.
+    /// </summary>
+    public delegate void TalkFinishedDelegate(Talk talk);
+}

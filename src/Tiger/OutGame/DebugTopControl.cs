@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Tiger.OutGame
+{
+    public class DebugTopControl : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Tiger.Common;
+using Caltenex.WebNetwork;
+using Tiger.Message;
+using UniRx;
+using Tiger.DB;
+
+namespace Tiger.OutGame
+{
+	using ItemDB = DBaccessor.DB.ItemCompose;
+
+	public class ItemListTableControl : GenericTableControl<ItemIconControl, Item> {
+
+		public void OnItemType( int itemType ){
+			// The table is rebuilt from the player's items each time, and maxSize follows the
+			// filtered count.
+			dataList = PlayerStatus.current.itemList.FindAll( (a)=>Item.FilterByType(a, itemType) );
+			maxSize = dataList.Count;
+			OnLayout();
+		}
+
+		public void OnLayout(){
+			base.StartCoroutine(SetScroll(1));
+		}
+	}
+}

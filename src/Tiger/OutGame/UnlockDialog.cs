@@ -1,0 +1,12 @@
+using UnityEngine;
+using DBaccessor;
+using DBValue;
+using Message;
+
+namespace Tiger.OutGame {
+	/// <summary>
+	/// Adds nothing to StageSelectDialogBase; all behaviour comes from the base dialog.
+	/// </summary>
+	public class UnlockDialog : StageSelectDialogBase {
+	}
+}

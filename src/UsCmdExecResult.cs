@@ -1,0 +1,9 @@
+/// <summary>
+/// Keeps a handler that failed apart from no handler being registered.
+/// </summary>
+public enum UsCmdExecResult
+{
+    Succ,
+    Failed,
+    HandlerNotFound
+}
