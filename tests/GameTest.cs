@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine is one process-wide state, as Unity's is: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Base of the tests that run game code: a fresh engine, a fresh data folder and the checkout's Assets.
+public abstract class GameTest : IDisposable
+{
+	protected readonly string DataPath;
+	protected readonly string AssetsPath;
+
+	protected GameTest()
+	{
+		DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(DataPath);
+		AssetsPath = FindAssets();
+		EngineLoop.Reset();
+		EngineLoop.Configure(DataPath, AssetsPath);
+	}
+
+	public virtual void Dispose()
+	{
+		EngineLoop.Reset();
+		try { Directory.Delete(DataPath, true); } catch (IOException) { }
+	}
+
+	static string FindAssets()
+	{
+		for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+		{
+			string path = Path.Combine(dir.FullName, "Assets");
+			if (Directory.Exists(path)) return path;
+		}
+		throw new DirectoryNotFoundException("Assets");
+	}
+}
