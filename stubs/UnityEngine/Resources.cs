@@ -1,0 +1,97 @@
+// Stand-in for UnityEngine.Resources and TextAsset: assets read from <assets>/Resources
+// (.prefab files as blank GameObject templates, other files as TextAssets).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+
+		public TextAsset() : this("") { }
+
+		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
+
+		internal TextAsset(byte[] bytes) { data = bytes; }
+
+		public byte[] bytes { get { return data; } }
+
+		public string text { get { return Encoding.UTF8.GetString(data); } }
+
+		public override string ToString() { return text; }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		internal Object loaded;
+
+		public Object asset { get { return loaded; } }
+	}
+
+	public static class Resources
+	{
+		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+		internal static void Reset() { cache.Clear(); }
+
+		static Object Find(string path)
+		{
+			if (cache.TryGetValue(path, out var hit) && hit) return hit;
+			string full = Path.Combine(Application.assetsPath, "Resources", path.Replace('/', Path.DirectorySeparatorChar));
+			string dir = Path.GetDirectoryName(full);
+			if (!Directory.Exists(dir)) return null;
+			string stem = Path.GetFileName(full);
+			Object asset = null;
+			foreach (var file in Directory.GetFiles(dir, stem + ".*"))
+			{
+				string ext = Path.GetExtension(file);
+				if (Path.GetFileNameWithoutExtension(file) != stem || ext == ".meta") continue;
+				if (ext == ".prefab") asset = new GameObject(stem, false);
+				else asset = new TextAsset(File.ReadAllBytes(file));
+				asset.name = stem;
+				break;
+			}
+			if (asset != null) cache[path] = asset;
+			return asset;
+		}
+
+		static Object OfType(Object asset, Type type)
+		{
+			if (asset == null || type.IsInstanceOfType(asset)) return asset;
+			if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			return null;
+		}
+
+		public static Object Load(string path) { return Find(path); }
+
+		public static Object Load(string path, Type systemTypeInstance) { return OfType(Find(path), systemTypeInstance); }
+
+		public static T Load<T>(string path) where T : Object { return (T)OfType(Find(path), typeof(T)); }
+
+		public static ResourceRequest LoadAsync(string path, Type type)
+		{
+			var request = new ResourceRequest();
+			request.loaded = OfType(Find(path), type);
+			request.Finish();
+			return request;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			var op = new AsyncOperation();
+			op.Finish();
+			return op;
+		}
+
+		// Built-in engine assets (fonts) are plain named objects here.
+		public static T GetBuiltinResource<T>(string path) where T : Object
+		{
+			var asset = (T)Activator.CreateInstance(typeof(T), true);
+			asset.name = Path.GetFileNameWithoutExtension(path);
+			return asset;
+		}
+	}
+}
