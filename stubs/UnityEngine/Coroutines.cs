@@ -43,6 +43,8 @@ namespace UnityEngine
 		float progressValue;
 		bool activation = true;
 
+		internal AsyncOperation() { }
+
 		internal void Finish() { done = true; progressValue = 1f; }
 		internal void SetProgress(float value) { progressValue = value; }
 

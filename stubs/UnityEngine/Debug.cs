@@ -36,7 +36,6 @@ namespace UnityEngine
 
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
 		public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Text(message), null); }
-		public static void Assert(bool condition, object message, Object context) { Assert(condition, message); }
 		public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null); }
 		public static void AssertFormat(bool condition, Object context, string format, params object[] args) { AssertFormat(condition, format, args); }
 	}

@@ -56,8 +56,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Scene scene { get { return new Scene(transformRef.root.gameObject.sceneData); } }
-
 		public void SetActive(bool value)
 		{
 			if (active == value) return;
@@ -91,7 +89,7 @@ namespace UnityEngine
 			}
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				foreach (var t in req.types)
 				{
 					if (t != null && GetComponent(t) == null) AddComponent(t);
 				}
@@ -170,8 +168,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{

@@ -6,8 +6,8 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
+		internal const float Deg2Rad = PI / 180f;
+		internal const float Rad2Deg = 180f / PI;
 		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) { return Math.Abs(f); }
@@ -68,7 +68,5 @@ namespace UnityEngine
 		{
 			return min + (float)generator.NextDouble() * (max - min);
 		}
-
-		public static float value { get { return (float)generator.NextDouble(); } }
 	}
 }

@@ -94,11 +94,9 @@ namespace UnityEngine
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
-		public static Object FindObjectOfType(Type type)
+		public static T FindObjectOfType<T>() where T : Object
 		{
-			foreach (var o in EngineLoop.FindObjects(type)) return o;
+			foreach (var o in EngineLoop.FindObjects(typeof(T))) return (T)o;
 			return null;
 		}
 
@@ -107,11 +105,6 @@ namespace UnityEngine
 			var list = new List<T>();
 			foreach (var o in EngineLoop.FindObjects(typeof(T))) list.Add((T)o);
 			return list.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return new List<Object>(EngineLoop.FindObjects(type)).ToArray();
 		}
 
 		// Plain assets (not GameObjects or components) are copied member by member.

@@ -11,22 +11,18 @@ namespace UnityEngine
 	{
 		readonly byte[] data;
 
-		public TextAsset() : this("") { }
-
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
-
 		internal TextAsset(byte[] bytes) { data = bytes; }
 
 		public byte[] bytes { get { return data; } }
 
 		public string text { get { return Encoding.UTF8.GetString(data); } }
-
-		public override string ToString() { return text; }
 	}
 
 	public class ResourceRequest : AsyncOperation
 	{
 		internal Object loaded;
+
+		internal ResourceRequest() { }
 
 		public Object asset { get { return loaded; } }
 	}
@@ -66,10 +62,6 @@ namespace UnityEngine
 		}
 
 		public static Object Load(string path) { return Find(path); }
-
-		public static Object Load(string path, Type systemTypeInstance) { return OfType(Find(path), systemTypeInstance); }
-
-		public static T Load<T>(string path) where T : Object { return (T)OfType(Find(path), typeof(T)); }
 
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{

@@ -23,16 +23,14 @@ namespace UnityEngine.SceneManagement
 		public string name { get { return data?.name; } }
 		public string path { get { return data == null ? "" : "Assets/Scenes/" + data.name + ".unity"; } }
 		public bool isLoaded { get { return data != null && data.loaded; } }
+		public bool isDirty { get { return false; } }
 		public int rootCount { get { return data == null ? 0 : data.roots.Count; } }
 
 		public bool IsValid() { return data != null && data.loaded; }
 
 		public GameObject[] GetRootGameObjects() { return data == null ? new GameObject[0] : data.roots.ToArray(); }
 
-		public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-		public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
-		public override bool Equals(object other) { return other is Scene s && s.data == data; }
-		public override int GetHashCode() { return data == null ? 0 : data.GetHashCode(); }
+		internal SceneData Data { get { return data; } }
 	}
 
 	public static class SceneManager
@@ -86,15 +84,9 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-
-		public static AsyncOperation UnloadSceneAsync(Scene scene)
+		public static AsyncOperation UnloadSceneAsync(string sceneName)
 		{
-			SceneData data = null;
-			foreach (var s in loadedScenes)
-			{
-				if (new Scene(s) == scene) data = s;
-			}
+			SceneData data = GetSceneByName(sceneName).Data;
 			if (data == null || loadedScenes.Count == 1) return null;
 			var op = new AsyncOperation();
 			EngineLoop.QueueSceneOperation(op, () => Unload(data));

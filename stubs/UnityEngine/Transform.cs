@@ -122,13 +122,7 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return localRot.eulerAngles; }
-			set { localRot = Quaternion.Euler(value); }
-		}
-
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get
 			{
@@ -138,15 +132,13 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
-		public Vector3 TransformPoint(Vector3 p)
+		internal Vector3 TransformPoint(Vector3 p)
 		{
 			return position + rotation * Vector3.Scale(lossyScale, p);
 		}
 
-		public Vector3 InverseTransformPoint(Vector3 p)
+		internal Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale;
 			Vector3 v = Quaternion.Inverse(rotation) * (p - position);
@@ -327,11 +319,8 @@ namespace UnityEngine
 		public void SetSizeWithCurrentAnchors(Axis axis, float value)
 		{
 			Rect pr = ParentRect();
-			int i = (int)axis;
-			float parentSize = i == 0 ? pr.width : pr.height;
-			Vector2 s = size;
-			s[i] = value - parentSize * (anchorMaxValue[i] - anchorMinValue[i]);
-			size = s;
+			if (axis == Axis.Horizontal) size.x = value - pr.width * (anchorMaxValue.x - anchorMinValue.x);
+			else size.y = value - pr.height * (anchorMaxValue.y - anchorMinValue.y);
 		}
 	}
 }
