@@ -1,4 +1,3 @@
-using MsgPack.Serialization;
 using System.Collections.Generic;
 
 namespace Caltenex.WebNetwork

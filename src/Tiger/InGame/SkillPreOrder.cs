@@ -1,6 +1,5 @@
 using RestKit;
 using UniRx;
-using Zenject;
 using Tiger.Common;
 using Tiger.InGame.UI;
 using Tiger.InGame.Net.RpcCommand;

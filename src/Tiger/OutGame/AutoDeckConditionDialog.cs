@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 namespace Tiger.OutGame
 {
-	using P31RestKit.Networking;
 
 	/// <summary>
 	/// バトルラインナップシーンの自動編成条件ダイアログ

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace Tiger.OutGame
 {
-	using P31RestKit;
-	using P31RestKit.Networking;
 
 	/// <summary>
 	/// バトルラインナップの自動編成ロジック

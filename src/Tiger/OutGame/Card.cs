@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Caltenex.WebNetwork;
 using DBaccessor;
-using Live.Unit;
 using Message;
 
 namespace Tiger.OutGame

@@ -10,7 +10,6 @@ using Message;
 
 using System.Collections;
 using Tiger.WebNetwork.Net;
-using JSON = LitJson.JsonData;
 
 using WebAPI;
 using Tiger.WebNetwork.Command;

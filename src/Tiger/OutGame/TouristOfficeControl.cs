@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Message;
-using p31.SoundManager;
 using DBaccessor;
 
 namespace Tiger.OutGame

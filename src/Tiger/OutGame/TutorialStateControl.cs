@@ -1,5 +1,4 @@
 using DBaccessor;
-using Live2DModel;
 using Message;
 using System;
 using System.Collections;

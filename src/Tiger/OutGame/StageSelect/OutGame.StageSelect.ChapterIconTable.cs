@@ -10,7 +10,6 @@ using UniRx.Triggers;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 using UnityEngine.Video;
 
 namespace Tiger.OutGame.StageSelect

@@ -5,7 +5,6 @@ using Caltenex.WebNetwork;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Tiger.OutGame.StageSelect
 {

@@ -5,7 +5,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Tiger.OutGame.StageSelect
 {

@@ -7,7 +7,6 @@ using Tiger.Common;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 namespace Tiger.OutGame.StageSelect
 {
