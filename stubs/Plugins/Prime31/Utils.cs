@@ -1,5 +1,7 @@
-// Stand-in for Prime31.Utils: logObject writes an object (or each item of a list) to the log.
+// Stand-in for Prime31.Utils: logObject writes an object's public fields (or each item of a list)
+// to the log.
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 namespace Prime31
@@ -11,14 +13,22 @@ namespace Prime31
 			var list = obj as IList;
 			if (list == null)
 			{
-				Debug.Log(obj == null ? "null" : JsonUtility.ToJson(obj));
+				Debug.Log(Describe(obj));
 				return;
 			}
 			Debug.Log("[" + list.Count + " items]");
 			foreach (var item in list)
 			{
-				Debug.Log(item == null ? "null" : JsonUtility.ToJson(item));
+				Debug.Log(Describe(item));
 			}
+		}
+
+		static string Describe(object obj)
+		{
+			if (obj == null)
+				return "null";
+			var fields = obj.GetType().GetFields().Select(f => f.Name + ": " + f.GetValue(obj));
+			return obj.GetType().Name + " { " + string.Join(", ", fields) + " }";
 		}
 	}
 }
