@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// 配列とリストに対する拡張クラス
+/// </summary>
+public static class ArrayExtentions {
+    public static bool IsNullOrEmpty<T>(this T[] self) {
+        return self == null || self.Length == 0;
+    }
+
+    public static bool IsNullOrEmpty<T>(this List<T> self) {
+        return self == null || self.Count == 0;
+    }
+
+    public static T Find<T>(this T[] self, Predicate<T> match) {
+        return Array.Find(self, match);
+    }
+
+    public static T[] FindAll<T>(this T[] self, Predicate<T> match) {
+        return Array.FindAll(self, match);
+    }
+
+    public static void ForEach<T>(this T[] self, Action<T> action) {
+        Array.ForEach(self, action);
+    }
+}
