@@ -33,10 +33,10 @@ namespace brivovio
                 return min;
 
             // The value lies below this threshold, so the answer is to the left. The next probe
-            // moves down by half the remaining gap, and index becomes the new max because the
-            // answer cannot be above it.
+            // moves down by half the remaining gap, and index - 1 becomes the new max because the
+            // answer is below it.
             if ( threshold[ index ] > value )
-                return getIndex( value, index - 1 - ( (index - min) / 2), min, index );
+                return getIndex( value, index - 1 - ( (index - 1 - min) / 2), min, index - 1 );
 
             // The search is clamped at the top end. It is checked only after the downward case, so
             // a value below threshold[max] still searches to the left.

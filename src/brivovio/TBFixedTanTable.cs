@@ -1,4 +1,3 @@
-using IkiLib;
 using UnityEngine;
 
 namespace brivovio {
