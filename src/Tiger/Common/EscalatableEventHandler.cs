@@ -1,5 +1,4 @@
 using UnityEngine;
-using Tiger.Util;
 namespace Tiger.Common
 {
 	/// <summary>

@@ -5,7 +5,6 @@
 using System;
 using System.Text;
 
-using Tiger.Util;
 namespace Tiger.Common
 {
 	/// <summary>

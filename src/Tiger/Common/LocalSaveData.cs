@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using brivovio;
 using Tiger.OutGame;
-using Tiger.OutGame.ListControl;
+using static Tiger.OutGame.ListControl;
 using UnityEngine;
 
 namespace Tiger.Common
