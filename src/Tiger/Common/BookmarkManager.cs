@@ -1,30 +1,9 @@
 using System.Collections.Generic;
 using Caltenex.WebNetwork;
-using UnityEngine;
+using Tiger.OutGame;
 
 namespace Tiger.Common
 {
-	/// <summary>
-	/// A web page to show or open: its title and URL.
-	/// </summary>
-	public class Bookmark
-	{
-		public string title;
-
-		public string url;
-
-		public Bookmark(string title, string url)
-		{
-			this.title = title;
-			this.url = url;
-		}
-
-		public void OpenURL()
-		{
-			Application.OpenURL(url);
-		}
-	}
-
 	/// <summary>
 	/// Bookmark ids the BOOKMARK table constants leave unnamed.
 	/// </summary>
