@@ -262,7 +262,7 @@ public class RoomCharacterControl : CharacterControl
 		var ab = AssetBundles.AssetBundleManager.LoadAssetAsync(resId, type);
 		if (ab == null)
 		{
-			var fileName = DBaccessor.DB.Instance.ResourceFiles.assetBundleName[resId];
+			var fileName = DBaccessor.DB.Instance.ResourceFiles.get_assetBundleName(resId);
 		}
 
 		return ab;
@@ -270,7 +270,7 @@ public class RoomCharacterControl : CharacterControl
 
 	protected void GetAssetErrorLog(uint resId)
 	{
-		var fileName = DBaccessor.DB.Instance.ResourceFiles.fileName[resId];
+		var fileName = DBaccessor.DB.Instance.ResourceFiles.get_fileName(resId);
 	}
 
 	/// <summary>

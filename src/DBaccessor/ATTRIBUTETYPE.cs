@@ -3,7 +3,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Collections.Generic;
 using UnityEngine;
-using FlatBuffers;
 
 namespace DBaccessor
 {

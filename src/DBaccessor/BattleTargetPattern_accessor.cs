@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using UTYRUtil;
 using System.IO;
 
 using System.Runtime.InteropServices;			// MarshalAs を使うために必要

@@ -1,7 +1,6 @@
 using System;
 
 
-using UTYRUtil;
 using System.IO;
 
 using System.Runtime.InteropServices;			// MarshalAs を使うために必要

@@ -16,7 +16,7 @@ namespace DBaccessor {
 /// <summary>
 /// DB Singleton.
 /// </summary>
-public class DB : MonoBehaviour {
+public partial class DB : MonoBehaviour {
 	
 
 	public delegate int AttacthMethod(byte[] buffer);

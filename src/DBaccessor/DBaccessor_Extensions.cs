@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Tiger.Application;
 using Tiger.InGame;
 
 namespace DBaccessor

@@ -311,7 +311,7 @@ public Tiger.OutGame.Stage GetRandomStage() {
 	int stage = UnityEngine.Random.Range( 0, _table.Count );
 	// The stage is always created with the Field acquisition type regardless of which row is
 	// drawn.
-	return Tiger.OutGame.Stage.Create(_table[ stage ].stage, (uint)Tiger.Definition.TouguAcquisitionStageType.Field );
+	return Tiger.OutGame.Stage.Create(_table[ stage ].stage, (int)Tiger.Definition.TouguAcquisitionStageType.Field );
 }
 	}
 

@@ -64,7 +64,7 @@ namespace Tiger.InGame
 
         public int GetWeight()
         {
-            return DB.Instance.TankInfo.weightType[this.source.tank];
+            return DB.Instance.TankInfo.get_weightType(this.source.tank);
         }
     }
 }

@@ -106,14 +106,14 @@ namespace Tiger.InGame
 
         private uint GetGroupUID(uint actionDefUid)
         {
-            return DB.Instance.BattleActionDef.group[actionDefUid];
+            return DB.Instance.BattleActionDef.get_group(actionDefUid);
         }
 
         private byte GetOverrideType(Actor from, uint actionDefUid)
         {
             // Same team means the ally override column is used. Anything else, including the
             // owner's own team id being compared with itself, goes by team id only.
-            return (this.owner.JoinTeam.teamId == from.JoinTeam.teamId) ? DB.Instance.BattleActionDef.overrideByAlly[actionDefUid] : DB.Instance.BattleActionDef.overrideByRival[actionDefUid];
+            return (this.owner.JoinTeam.teamId == from.JoinTeam.teamId) ? DB.Instance.BattleActionDef.get_overrideByAlly(actionDefUid) : DB.Instance.BattleActionDef.get_overrideByRival(actionDefUid);
         }
 
         private List<BattleParameterEffect> GetTargetEffectList(uint actionDefUid)
@@ -137,7 +137,7 @@ namespace Tiger.InGame
             int num = 0;
             for (int i = 0; i < list.Count; i++)
             {
-                int num1 = DB.Instance.BattleActionDef.priority[list[i]];
+                int num1 = DB.Instance.BattleActionDef.get_priority(list[i]);
                 if (brivovio.TBMath.Abs(num1) > brivovio.TBMath.Abs(num))
                 {
                     num = num1;
@@ -270,7 +270,7 @@ namespace Tiger.InGame
         private bool IsGreaterPriority(uint actionDefUid, bool equalIsTrue = false)
         {
             int currentPriorityInGroup = this.GetCurrentPriorityInGroup(actionDefUid);
-            int num2 = DB.Instance.BattleActionDef.priority[actionDefUid];
+            int num2 = DB.Instance.BattleActionDef.get_priority(actionDefUid);
             if (currentPriorityInGroup == 0)
             {
                 return true;

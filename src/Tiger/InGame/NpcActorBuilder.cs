@@ -27,7 +27,7 @@ namespace Tiger.InGame
         public override Tiger.InGame.Additional.ActionGaugeController CreateExtraController()
         {
             // Every computer fighter shares one common special cooldown, read from key 20019.
-            brivovio.TBFixedDecimal coolTime = new brivovio.TBFixedDecimal(DB.Instance.CommonKeyValue.value_pfx[20019], true);
+            brivovio.TBFixedDecimal coolTime = new brivovio.TBFixedDecimal(DB.Instance.CommonKeyValue.get_value_pfx(20019), true);
             ActionGauge gauge = new ActionGauge();
             gauge.Initialize(coolTime);
             ActionGaugeController controller = new ActionGaugeController(1, gauge);
@@ -55,7 +55,7 @@ namespace Tiger.InGame
         public override Tiger.InGame.Additional.ActiveSkillController CreateSkillController()
         {
             ActionGauge gauge = new ActionGauge();
-            gauge.Initialize(new brivovio.TBFixedDecimal(DB.Instance.BattleRivalParam.spec_coolTime[this.rivalParamUid], true));
+            gauge.Initialize(new brivovio.TBFixedDecimal(DB.Instance.BattleRivalParam.get_spec_coolTime(this.rivalParamUid), true));
             ActionGaugeController controller = new ActionGaugeController(1, gauge);
             // A computer fighter has a single skill gauge, built from the rival table cooldown
             // under id 1.

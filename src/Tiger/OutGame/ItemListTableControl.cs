@@ -7,7 +7,6 @@ using Tiger.DB;
 
 namespace Tiger.OutGame
 {
-	using ItemDB = DBaccessor.DB.ItemCompose;
 
 	public class ItemListTableControl : GenericTableControl<ItemIconControl, Item> {
 

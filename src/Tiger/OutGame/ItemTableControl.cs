@@ -11,7 +11,6 @@ using Tiger.DB;
 
 namespace Tiger.OutGame
 {
-	using ItemDB = DBaccessor.DB.ItemCompose;
 
 	public class ItemTableControl : GenericTableControl<ItemStepControl, Item> {
 

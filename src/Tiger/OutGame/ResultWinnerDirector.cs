@@ -97,7 +97,7 @@ namespace Tiger.OutGame
 			var ab = AssetBundles.AssetBundleManager.LoadAssetAsync(resId, type);
 			if (ab == null)
 			{
-				var fileName = DBaccessor.DB.Instance.ResourceFiles.assetBundleName[resId];
+				var fileName = DBaccessor.DB.Instance.ResourceFiles.get_assetBundleName(resId);
 			}
 
 			return ab;

@@ -1,0 +1,7 @@
+namespace Tiger.Definition
+{
+	public enum TouguAcquisitionStageType
+	{
+		Field,
+	}
+}
