@@ -1,0 +1,118 @@
+// Stand-in for the game's server: plain HTTP on 127.0.0.1 that serves the files of its data
+// folder (the master-data archive, the asset bundles and their index) by GET.
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace GameServer
+{
+	public class Server : IDisposable
+	{
+		readonly HttpListener _listener = new HttpListener();
+		readonly string _dataFolder;
+
+		public int Port { get; }
+
+		public string Url
+		{
+			get { return "http://127.0.0.1:" + Port + "/"; }
+		}
+
+		public Server(int port, string dataFolder)
+		{
+			Port = port;
+			_dataFolder = Path.GetFullPath(dataFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+			_listener.Prefixes.Add(Url);
+		}
+
+		/// <summary>
+		/// A port nothing listens on now.
+		/// </summary>
+		public static int FreePort()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
+
+		public void Start()
+		{
+			_listener.Start();
+			new Thread(Listen) { IsBackground = true }.Start();
+		}
+
+		void Listen()
+		{
+			while (true)
+			{
+				HttpListenerContext context;
+				try
+				{
+					context = _listener.GetContext();
+				}
+				catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
+				{
+					return;
+				}
+				ThreadPool.QueueUserWorkItem(_ => Answer(context));
+			}
+		}
+
+		void Answer(HttpListenerContext context)
+		{
+			using (HttpListenerResponse response = context.Response)
+			{
+				if (context.Request.HttpMethod != "GET")
+				{
+					response.StatusCode = 405;
+					return;
+				}
+				string path = Path.GetFullPath(Path.Combine(_dataFolder, Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'))));
+				if (!path.StartsWith(_dataFolder, StringComparison.Ordinal) || !File.Exists(path))
+				{
+					response.StatusCode = 404;
+					return;
+				}
+				byte[] data = File.ReadAllBytes(path);
+				response.ContentType = "application/octet-stream";
+				response.ContentLength64 = data.Length;
+				response.OutputStream.Write(data, 0, data.Length);
+			}
+		}
+
+		public void Dispose()
+		{
+			_listener.Close();
+		}
+
+		// dotnet run --project stubs/GameServer -- --port N --data DIR  (or GAME_SERVER_PORT, GAME_SERVER_DATA)
+		static int Main(string[] args)
+		{
+			string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8080";
+			string data = Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? "server-data";
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				switch (args[i])
+				{
+					case "--port": port = args[i + 1]; break;
+					case "--data": data = args[i + 1]; break;
+					default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+				}
+			}
+			Directory.CreateDirectory(data);
+			using (var server = new Server(int.Parse(port), data))
+			{
+				server.Start();
+				Console.WriteLine("serving " + Path.GetFullPath(data) + " on " + server.Url);
+				var stop = new ManualResetEventSlim();
+				Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+				stop.Wait();
+			}
+			return 0;
+		}
+	}
+}
