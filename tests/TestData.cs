@@ -35,7 +35,7 @@ public static class TestData
 			return at;
 		};
 		addText(name);
-		addText("test");
+		addText("master");
 		var records = new MemoryStream();
 		foreach (var fill in rows)
 		{
