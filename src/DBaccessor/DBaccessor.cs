@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
-using UnityEngine.Assertions;
 
 namespace DBaccessor
 {
