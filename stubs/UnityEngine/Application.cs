@@ -27,6 +27,8 @@ namespace UnityEngine
 
 		public static string version { get { return "1.0"; } }
 
+		public static string productName { get { return "Game"; } }
+
 		public static int targetFrameRate { get; set; } = -1;
 
 		public static bool isPlaying { get { return true; } }

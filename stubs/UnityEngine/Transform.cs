@@ -297,6 +297,28 @@ namespace UnityEngine
 			}
 		}
 
+		public Vector2 offsetMin
+		{
+			get { return anchoredPosition - Vector2.Scale(size, pivotValue); }
+			set
+			{
+				Vector2 offset = value - offsetMin;
+				size = size - offset;
+				anchoredPosition = anchoredPosition + Vector2.Scale(offset, Vector2.one - pivotValue);
+			}
+		}
+
+		public Vector2 offsetMax
+		{
+			get { return anchoredPosition + Vector2.Scale(size, Vector2.one - pivotValue); }
+			set
+			{
+				Vector2 offset = value - offsetMax;
+				size = size + offset;
+				anchoredPosition = anchoredPosition + Vector2.Scale(offset, pivotValue);
+			}
+		}
+
 		public Rect rect
 		{
 			get
