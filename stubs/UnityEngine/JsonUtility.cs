@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Text.Json.Serialization.Metadata;
@@ -39,6 +40,13 @@ namespace UnityEngine
 		static void UseFields(JsonTypeInfo info)
 		{
 			if (info.Kind != JsonTypeInfoKind.Object) return;
+			Type type = info.Type;
+			if (!type.IsValueType)
+			{
+				// Objects are made without a public constructor too.
+				if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) info.CreateObject = () => Activator.CreateInstance(type, true);
+				else info.CreateObject = () => RuntimeHelpers.GetUninitializedObject(type);
+			}
 			info.Properties.Clear();
 			var fields = new List<FieldInfo>();
 			for (var t = info.Type; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
@@ -69,6 +77,7 @@ namespace UnityEngine
 			if (allowCollection && type.IsArray && type.GetArrayRank() == 1) return Supported(type.GetElementType(), false);
 			if (allowCollection && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Supported(type.GetGenericArguments()[0], false);
 			if (typeof(Object).IsAssignableFrom(type) || type.IsAbstract || type.IsInterface || type.IsGenericType) return false;
+			if (type.Assembly == typeof(object).Assembly) return false;
 			return type.IsDefined(typeof(SerializableAttribute), false);
 		}
 
