@@ -63,6 +63,8 @@ namespace UnityEngine
 
 		public static Object Load(string path) { return Find(path); }
 
+		public static T Load<T>(string path) where T : Object { return (T)OfType(Find(path), typeof(T)); }
+
 		public static ResourceRequest LoadAsync(string path, Type type)
 		{
 			var request = new ResourceRequest();
