@@ -280,7 +280,7 @@ namespace UnityEngine
 				{
 					foreach (var c in g.components) Forget(c);
 					g.destroyed = true;
-					objects.Remove(g);
+					objects.RemoveAll(x => ReferenceEquals(x, g));
 				}
 			}
 			else if (target is Component comp)
@@ -310,7 +310,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				Coroutines.StopAll(mb);
-				behaviours.Remove(mb);
+				behaviours.RemoveAll(x => ReferenceEquals(x, mb));
 			}
 		}
 	}
