@@ -81,6 +81,8 @@ namespace UnityEngine
 			var actions = nextFrame.ToArray();
 			nextFrame.Clear();
 			foreach (var a in actions) a();
+			// What was destroyed between frames is gone before any Start.
+			RunDestroys();
 			StartPending();
 			CallAll("FixedUpdate");
 			CallAll("Update");
