@@ -1,0 +1,36 @@
+// Stand-in for UnityEngine.UI.Graphic and MaskableGraphic: colour, material and raycast target holders.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	[RequireComponent(typeof(RectTransform))]
+	public abstract class Graphic : UIBehaviour
+	{
+		Color m_Color = Color.white;
+
+		public virtual Color color
+		{
+			get { return m_Color; }
+			set { m_Color = value; }
+		}
+
+		public virtual Material material { get; set; }
+
+		public virtual bool raycastTarget { get; set; } = true;
+
+		public RectTransform rectTransform
+		{
+			get { return transform as RectTransform; }
+		}
+
+		public Canvas canvas
+		{
+			get { return GetComponentInParent<Canvas>(); }
+		}
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+		public bool maskable { get; set; } = true;
+	}
+}

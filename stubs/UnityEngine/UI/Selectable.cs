@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.UI.Selectable: the interactable state, honouring the CanvasGroups above it.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable { get; set; } = true;
+
+		public Graphic targetGraphic { get; set; }
+
+		// False when a CanvasGroup above turns interaction off (up to one that ignores its parents).
+		public virtual bool IsInteractable()
+		{
+			if (!interactable)
+				return false;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				CanvasGroup group = t.GetComponent<CanvasGroup>();
+				if (group == null || !group.enabled)
+					continue;
+				if (!group.interactable)
+					return false;
+				if (group.ignoreParentGroups)
+					break;
+			}
+			return true;
+		}
+	}
+}

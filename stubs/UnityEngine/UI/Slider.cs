@@ -1,0 +1,80 @@
+// Stand-in for UnityEngine.UI.Slider and Scrollbar: values kept within their range; onValueChanged
+// fires when the value changes.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+	public class Slider : Selectable
+	{
+		[Serializable]
+		public class SliderEvent : UnityEvent<float> { }
+
+		float m_MinValue;
+		float m_MaxValue = 1f;
+		bool m_WholeNumbers;
+		float m_Value;
+
+		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+		public float minValue
+		{
+			get { return m_MinValue; }
+			set { m_MinValue = value; Set(m_Value); }
+		}
+
+		public float maxValue
+		{
+			get { return m_MaxValue; }
+			set { m_MaxValue = value; Set(m_Value); }
+		}
+
+		public bool wholeNumbers
+		{
+			get { return m_WholeNumbers; }
+			set { m_WholeNumbers = value; Set(m_Value); }
+		}
+
+		public virtual float value
+		{
+			get { return m_Value; }
+			set { Set(value); }
+		}
+
+		void Set(float input)
+		{
+			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+			if (m_WholeNumbers)
+				v = MathF.Round(v);
+			if (m_Value == v)
+				return;
+			m_Value = v;
+			onValueChanged.Invoke(v);
+		}
+	}
+
+	public class Scrollbar : Selectable
+	{
+		[Serializable]
+		public class ScrollEvent : UnityEvent<float> { }
+
+		float m_Value;
+
+		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+
+		public float size { get; set; } = 0.2f;
+
+		public float value
+		{
+			get { return m_Value; }
+			set
+			{
+				float v = Mathf.Clamp01(value);
+				if (m_Value == v)
+					return;
+				m_Value = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+	}
+}
