@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
-	public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
+	public enum AnimatorCullingMode { AlwaysAnimate }
 
 	public class AnimatorControllerParameter
 	{
@@ -32,11 +32,6 @@ namespace UnityEngine
 		public float normalizedTime { get { return time; } }
 		public float length { get { return 1f; } }
 		public bool loop { get { return false; } }
-
-		public bool IsName(string name)
-		{
-			return hash == Animator.StringToHash(name);
-		}
 	}
 
 	public class AnimationClip : Object
@@ -273,32 +268,34 @@ namespace UnityEngine
 		}
 	}
 
-	public struct Keyframe
-	{
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
-		}
-
-		public float time { get; set; }
-		public float value { get; set; }
-		public float inTangent { get; set; }
-		public float outTangent { get; set; }
-	}
-
 	// Cubic Hermite curve through its keys, held at the end values outside them.
 	[Serializable]
 	public class AnimationCurve
 	{
-		public AnimationCurve(params Keyframe[] keys)
+		struct Keyframe
 		{
-			this.keys = keys ?? new Keyframe[0];
+			public float time, value, inTangent, outTangent;
+
+			public Keyframe(float time, float value, float inTangent, float outTangent)
+			{
+				this.time = time;
+				this.value = value;
+				this.inTangent = inTangent;
+				this.outTangent = outTangent;
+			}
 		}
 
-		public Keyframe[] keys { get; set; }
+		readonly Keyframe[] keys;
+
+		public AnimationCurve()
+		{
+			keys = new Keyframe[0];
+		}
+
+		AnimationCurve(params Keyframe[] keys)
+		{
+			this.keys = keys;
+		}
 
 		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
 	public enum DeviceOrientation { Unknown = 0, LandscapeLeft = 3, LandscapeRight = 4 }
 
@@ -45,7 +45,6 @@ namespace UnityEngine
 
 	public struct WebCamDevice
 	{
-		public string name { get; set; }
 		public bool isFrontFacing { get; set; }
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input and its touch, key and gyroscope types: a device with no touches,
-// no keys down and the pointer at the origin.
+// no keys down and no pointer movement.
 namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -34,28 +34,11 @@ namespace UnityEngine
 
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Unknown; } }
 
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 
 		public static bool anyKeyDown { get { return false; } }
 
 		public static bool GetKeyUp(KeyCode key)
-		{
-			return false;
-		}
-
-		public static bool GetMouseButton(int button)
-		{
-			return false;
-		}
-
-		public static bool GetMouseButtonDown(int button)
-		{
-			return false;
-		}
-
-		public static bool GetMouseButtonUp(int button)
 		{
 			return false;
 		}

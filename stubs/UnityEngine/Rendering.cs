@@ -5,30 +5,26 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Rendering
 {
-	public enum TextureDimension { Unknown = -1, None = 0, Tex2D = 2 }
+	public enum TextureDimension { Tex2D = 2 }
 }
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera }
 
-	public enum TransparencySortMode { Default, Perspective, Orthographic }
+	public enum TransparencySortMode { Orthographic = 2 }
 
 	public enum TextureFormat { RGBA32 = 4, RGB24 = 3 }
 
 	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
-	public enum TextureWrapMode { Repeat, Clamp }
+	public enum TextureWrapMode { Clamp = 1 }
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum FilterMode { Bilinear = 1 }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4 }
 
-	public enum HorizontalWrapMode { Wrap, Overflow }
-
-	public enum VerticalWrapMode { Truncate, Overflow }
-
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum VerticalWrapMode { Overflow = 1 }
 
 	public class Camera : Behaviour
 	{
@@ -72,12 +68,12 @@ namespace UnityEngine
 
 		public TransparencySortMode transparencySortMode { get; set; }
 
-		public int pixelWidth
+		int pixelWidth
 		{
 			get { return targetTexture != null ? targetTexture.width : Screen.width; }
 		}
 
-		public int pixelHeight
+		int pixelHeight
 		{
 			get { return targetTexture != null ? targetTexture.height : Screen.height; }
 		}
@@ -148,9 +144,6 @@ namespace UnityEngine
 
 		public bool interactable { get; set; } = true;
 
-		public bool blocksRaycasts { get; set; } = true;
-
-		public bool ignoreParentGroups { get; set; }
 	}
 
 	public class Shader : Object
@@ -218,8 +211,6 @@ namespace UnityEngine
 		public Material material { get; set; }
 
 		public Material[] materials { get; set; } = new Material[0];
-
-		public Material sharedMaterial { get; set; }
 
 		public int sortingOrder { get; set; }
 	}
@@ -297,7 +288,7 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 
-		public bool isPaused { get; private set; }
+		bool isPaused;
 
 		public void Play() { isPlaying = true; isPaused = false; }
 

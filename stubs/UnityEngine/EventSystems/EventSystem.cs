@@ -8,8 +8,6 @@ namespace UnityEngine.EventSystems
 	{
 		static readonly List<EventSystem> systems = new List<EventSystem>();
 
-		GameObject selected;
-
 		public static EventSystem current
 		{
 			get
@@ -19,14 +17,10 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
+		// Selection follows the pointer, and no pointer input reaches the engine.
 		public GameObject currentSelectedGameObject
 		{
-			get { return selected; }
-		}
-
-		public void SetSelectedGameObject(GameObject selected)
-		{
-			this.selected = selected;
+			get { return null; }
 		}
 
 		protected override void OnEnable()

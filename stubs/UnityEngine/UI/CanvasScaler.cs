@@ -6,9 +6,9 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour
 	{
-		public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+		public enum ScaleMode { ScaleWithScreenSize = 1 }
 
-		public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+		public enum ScreenMatchMode { MatchWidthOrHeight }
 
 		public ScaleMode uiScaleMode { get; set; }
 

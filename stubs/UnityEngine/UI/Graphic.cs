@@ -29,8 +29,5 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-		public bool maskable { get; set; } = true;
-	}
+	public abstract class MaskableGraphic : Graphic { }
 }

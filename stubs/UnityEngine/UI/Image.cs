@@ -3,21 +3,9 @@ namespace UnityEngine.UI
 {
 	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
-
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-
 		float m_FillAmount = 1f;
 
 		public Sprite sprite { get; set; }
-
-		public Sprite overrideSprite { get; set; }
-
-		public Type type { get; set; }
-
-		public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-
-		public bool preserveAspect { get; set; }
 
 		public float fillAmount
 		{
@@ -28,10 +16,9 @@ namespace UnityEngine.UI
 		// Sizes the rect to the sprite's pixel size.
 		public void SetNativeSize()
 		{
-			Sprite s = overrideSprite ?? sprite;
-			if (s == null)
+			if (sprite == null)
 				return;
-			rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+			rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
 		}
 	}
 

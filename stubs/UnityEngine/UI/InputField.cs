@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.InputField: text set on it passes through onValidateInput and the
-// character limit; a click focuses it; losing focus ends the edit.
+// character limit; a click focuses it until it is disabled.
 using System;
 using System.Text;
 using UnityEngine.Events;
@@ -12,14 +12,9 @@ namespace UnityEngine.UI
 		public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
 		[Serializable]
-		public class SubmitEvent : UnityEvent<string> { }
-
-		[Serializable]
 		public class OnChangeEvent : UnityEvent<string> { }
 
 		string m_Text = "";
-
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
 		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 
@@ -28,10 +23,6 @@ namespace UnityEngine.UI
 		public int characterLimit { get; set; }
 
 		public bool isFocused { get; private set; }
-
-		public Text textComponent { get; set; }
-
-		public Graphic placeholder { get; set; }
 
 		public string text
 		{
@@ -55,8 +46,6 @@ namespace UnityEngine.UI
 				if (input == m_Text)
 					return;
 				m_Text = input;
-				if (textComponent != null)
-					textComponent.text = m_Text;
 				onValueChanged.Invoke(m_Text);
 			}
 		}
@@ -65,25 +54,12 @@ namespace UnityEngine.UI
 		{
 			if (!IsActive() || !IsInteractable())
 				return;
-			ActivateInputField();
-		}
-
-		public void ActivateInputField()
-		{
 			isFocused = true;
-		}
-
-		public void DeactivateInputField()
-		{
-			if (!isFocused)
-				return;
-			isFocused = false;
-			onEndEdit.Invoke(m_Text);
 		}
 
 		protected override void OnDisable()
 		{
-			DeactivateInputField();
+			isFocused = false;
 		}
 	}
 }

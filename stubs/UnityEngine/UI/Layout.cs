@@ -7,8 +7,6 @@ namespace UnityEngine.UI
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
 
-		public TextAnchor childAlignment { get; set; }
-
 		public virtual void SetLayoutVertical() { }
 	}
 

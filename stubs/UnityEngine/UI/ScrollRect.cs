@@ -23,8 +23,6 @@ namespace UnityEngine.UI
 
 		public bool vertical { get; set; } = true;
 
-		public Vector2 velocity { get; set; }
-
 		public Vector2 normalizedPosition
 		{
 			get { return m_NormalizedPosition; }
@@ -48,11 +46,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_NormalizedPosition.y; }
 			set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
-		}
-
-		public void StopMovement()
-		{
-			velocity = Vector2.zero;
 		}
 	}
 }

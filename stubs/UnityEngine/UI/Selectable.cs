@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 
 		public Graphic targetGraphic { get; set; }
 
-		// False when a CanvasGroup above turns interaction off (up to one that ignores its parents).
+		// False when a CanvasGroup on it or above turns interaction off.
 		public virtual bool IsInteractable()
 		{
 			if (!interactable)
@@ -21,8 +21,6 @@ namespace UnityEngine.UI
 					continue;
 				if (!group.interactable)
 					return false;
-				if (group.ignoreParentGroups)
-					break;
 			}
 			return true;
 		}

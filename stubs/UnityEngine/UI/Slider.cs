@@ -10,29 +10,15 @@ namespace UnityEngine.UI
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> { }
 
-		float m_MinValue;
 		float m_MaxValue = 1f;
-		bool m_WholeNumbers;
 		float m_Value;
 
 		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-
-		public float minValue
-		{
-			get { return m_MinValue; }
-			set { m_MinValue = value; Set(m_Value); }
-		}
 
 		public float maxValue
 		{
 			get { return m_MaxValue; }
 			set { m_MaxValue = value; Set(m_Value); }
-		}
-
-		public bool wholeNumbers
-		{
-			get { return m_WholeNumbers; }
-			set { m_WholeNumbers = value; Set(m_Value); }
 		}
 
 		public virtual float value
@@ -43,9 +29,7 @@ namespace UnityEngine.UI
 
 		void Set(float input)
 		{
-			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			if (m_WholeNumbers)
-				v = MathF.Round(v);
+			float v = Mathf.Clamp(input, 0f, m_MaxValue);
 			if (m_Value == v)
 				return;
 			m_Value = v;

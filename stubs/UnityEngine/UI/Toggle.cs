@@ -111,7 +111,7 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public bool AnyTogglesOn()
+		internal bool AnyTogglesOn()
 		{
 			return m_Toggles.Any(t => t.isOn);
 		}
