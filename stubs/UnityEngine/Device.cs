@@ -1,5 +1,5 @@
 // Stand-in for Unity's device types: Screen, SystemInfo, orientations, sleep timeout, web cameras,
-// Caching and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
+// and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
 using System;
 using System.Runtime.InteropServices;
 
@@ -54,15 +54,6 @@ namespace UnityEngine
 		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
 
 		public int videoRotationAngle { get { return 0; } }
-	}
-
-	// No asset bundle is cached by the engine, so clearing always succeeds.
-	public static class Caching
-	{
-		public static bool ClearCache()
-		{
-			return true;
-		}
 	}
 
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }
