@@ -45,15 +45,22 @@ namespace UnityEngine
 
 	public struct WebCamDevice
 	{
+		public string name { get; set; }
 		public bool isFrontFacing { get; set; }
 	}
 
-	// No camera is attached.
+	// No camera is attached, so no device can be opened and nothing is captured.
 	public class WebCamTexture : Texture
 	{
+		public WebCamTexture(string deviceName) { }
+
 		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
 
 		public int videoRotationAngle { get { return 0; } }
+
+		public void Play() { }
+
+		public void Stop() { }
 	}
 
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }
