@@ -167,11 +167,6 @@ namespace UnityEngine
 	{
 		readonly Dictionary<int, object> properties = new Dictionary<int, object>();
 
-		public Material(Shader shader)
-		{
-			this.shader = shader;
-		}
-
 		public Material(Material source)
 		{
 			shader = source.shader;
@@ -192,7 +187,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { properties[Shader.PropertyToID(name)] = value; }
 		public void SetFloat(int nameID, float value) { properties[nameID] = value; }
 		public void SetColor(string name, Color value) { properties[Shader.PropertyToID(name)] = value; }
-		public void SetColor(int nameID, Color value) { properties[nameID] = value; }
 		public Color GetColor(string name) { return Get<Color>(Shader.PropertyToID(name)); }
 		public void SetTexture(string name, Texture value) { properties[Shader.PropertyToID(name)] = value; }
 		public void SetTextureOffset(string name, Vector2 value) { properties[Shader.PropertyToID(name + "_ST")] = value; }
@@ -280,8 +274,6 @@ namespace UnityEngine
 	}
 
 	public class Font : Object { }
-
-	public class Light : Behaviour { }
 
 	// Particles are not simulated: a system is alive while it plays.
 	public class ParticleSystem : Component
