@@ -240,13 +240,7 @@ namespace UnityEngine
 		{
 			this.width = width;
 			this.height = height;
-			this.depth = depth;
-			this.format = format;
 		}
-
-		public int depth { get; set; }
-
-		public RenderTextureFormat format { get; set; }
 
 		public bool enableRandomWrite { get; set; }
 

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.WWW: reads a file:// or jar:file:// address from disk at once (no network).
+// Stand-in for UnityEngine.WWW: reads a file:// or jar:file:// address from disk at once (no network);
+// a missing file gives no bytes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,19 +12,10 @@ namespace UnityEngine
 		{
 			int scheme = url.IndexOf("file://", StringComparison.Ordinal);
 			string path = scheme >= 0 ? url.Substring(scheme + "file://".Length) : url;
-			try
-			{
-				bytes = File.ReadAllBytes(path);
-			}
-			catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-			{
-				error = e.Message;
-			}
+			bytes = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
 		}
 
 		public byte[] bytes { get; private set; }
-
-		public string error { get; private set; }
 
 		public override bool keepWaiting
 		{

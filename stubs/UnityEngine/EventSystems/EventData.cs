@@ -3,12 +3,7 @@ namespace UnityEngine.EventSystems
 {
 	public class BaseEventData
 	{
-		public BaseEventData(EventSystem eventSystem)
-		{
-			this.eventSystem = eventSystem;
-		}
-
-		public EventSystem eventSystem { get; private set; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	public class PointerEventData : BaseEventData

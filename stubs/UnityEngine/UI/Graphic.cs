@@ -22,11 +22,6 @@ namespace UnityEngine.UI
 		{
 			get { return transform as RectTransform; }
 		}
-
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
-		}
 	}
 
 	public abstract class MaskableGraphic : Graphic { }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI.Toggle and ToggleGroup: isOn fires onValueChanged when it changes; a group
-// keeps one toggle on at a time (none only when allowSwitchOff).
+// keeps one toggle on at a time and never all off.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,8 +50,8 @@ namespace UnityEngine.UI
 			m_IsOn = value;
 			if (m_Group != null && IsActive())
 			{
-				// The last toggle on stays on unless the group allows none.
-				if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+				// The last toggle on stays on.
+				if (m_IsOn || !m_Group.AnyTogglesOn())
 				{
 					m_IsOn = true;
 					m_Group.NotifyToggleOn(this);
@@ -88,8 +88,6 @@ namespace UnityEngine.UI
 	public class ToggleGroup : UIBehaviour
 	{
 		readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-		public bool allowSwitchOff { get; set; }
 
 		internal void RegisterToggle(Toggle toggle)
 		{
