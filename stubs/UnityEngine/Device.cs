@@ -1,5 +1,5 @@
 // Stand-in for Unity's device types: Screen, SystemInfo, orientations, sleep timeout, web cameras,
-// Caching and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
+// and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
 using System;
 using System.Runtime.InteropServices;
 
@@ -45,24 +45,22 @@ namespace UnityEngine
 
 	public struct WebCamDevice
 	{
+		public string name { get; set; }
 		public bool isFrontFacing { get; set; }
 	}
 
-	// No camera is attached.
+	// No camera is attached, so no device can be opened and nothing is captured.
 	public class WebCamTexture : Texture
 	{
+		public WebCamTexture(string deviceName) { }
+
 		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
 
 		public int videoRotationAngle { get { return 0; } }
-	}
 
-	// No asset bundle is cached by the engine, so clearing always succeeds.
-	public static class Caching
-	{
-		public static bool ClearCache()
-		{
-			return true;
-		}
+		public void Play() { }
+
+		public void Stop() { }
 	}
 
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }
