@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace RogoDigital.Lipsync
 {
-	public class LipSyncData : ScriptableObject
+	public class LipSyncData : UnityEngine.Object
 	{
 	}
 
