@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using CinemaDirector;
 using Sound;
+using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
@@ -48,5 +50,84 @@ public class PluginTests : GameTest
 		fader.Play(source, 0.2f, 0f);
 		Assert.Equal(0.2f, source.volume, 3);
 		Assert.False(fader.IsPlaying);
+	}
+
+	// A cutscene control as a scene holds it: the Cutscene is wired before the object wakes.
+	static CutsceneControl NewCutscene(float duration, List<string> events)
+	{
+		var go = new GameObject("cutscene");
+		go.SetActive(false);
+		var cutscene = go.AddComponent<Cutscene>();
+		cutscene.Duration = duration;
+		var control = go.AddComponent<CutsceneControl>();
+		control.cutscene = cutscene;
+		control.onStarted.AddListener(() => events.Add("started"));
+		control.onPaused.AddListener(() => events.Add("paused"));
+		control.onFinished.AddListener(() => events.Add("finished"));
+		go.SetActive(true);
+		return control;
+	}
+
+	[Fact]
+	public void CutsceneRunsToItsFinishedEvent()
+	{
+		var events = new List<string>();
+		var control = NewCutscene(1f, events);
+		control.Play();
+		Assert.Equal(new[] { "started" }, events);
+
+		Assert.True(EngineLoop.RunUntil(() => events.Contains("finished"), 120));
+		Assert.Equal(new[] { "started", "finished" }, events);
+		Assert.Equal(1f, control.cutscene.RunningTime, 3);
+		Assert.InRange(Time.time, 1f, 1.1f);
+	}
+
+	[Fact]
+	public void CutscenePauseTogglesAndSkipFinishesAtOnce()
+	{
+		var events = new List<string>();
+		var control = NewCutscene(10f, events);
+		control.Play();
+		EngineLoop.RunFrames(30);
+
+		control.Pause();
+		Assert.True(control.IsPaused);
+		float at = control.cutscene.RunningTime;
+		EngineLoop.RunFrames(30);
+		Assert.Equal(at, control.cutscene.RunningTime);
+
+		// Pause again resumes without a second start.
+		control.Pause();
+		Assert.False(control.IsPaused);
+		EngineLoop.RunFrames(30);
+		Assert.True(control.cutscene.RunningTime > at);
+
+		control.Skip();
+		Assert.Equal(new[] { "started", "paused", "finished" }, events);
+		Assert.Equal(10f, control.cutscene.RunningTime, 3);
+	}
+
+	[Fact]
+	public void CutsceneWaitForRunningTimeEndsAtThatTime()
+	{
+		var events = new List<string>();
+		var control = NewCutscene(5f, events);
+		var wait = control.WaitForRunningTime(2f);
+		control.Play();
+		control.cutscene.SetRunningTime(1.5f);
+		int frames = 0;
+		while (wait.MoveNext())
+		{
+			EngineLoop.RunFrame();
+			frames++;
+		}
+		Assert.InRange(control.cutscene.RunningTime, 2f, 2.05f);
+		Assert.InRange(frames, 29, 31);
+
+		// Handlers leave with the object's disable: a stop and a replay raise nothing on it.
+		control.gameObject.SetActive(false);
+		control.cutscene.Stop();
+		control.cutscene.Play();
+		Assert.Equal(new[] { "started" }, events);
 	}
 }

@@ -50,6 +50,11 @@ namespace Prime31
 			if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(purchases, skus);
 		}
 
+		internal static void RaiseQueryInventoryFailed(string error)
+		{
+			if (queryInventoryFailedEvent != null) queryInventoryFailedEvent(error);
+		}
+
 		internal static void RaisePurchaseSucceeded(GooglePurchase purchase)
 		{
 			if (purchaseCompleteAwaitingVerificationEvent != null) purchaseCompleteAwaitingVerificationEvent(purchase.originalJson, purchase.signature);
@@ -96,6 +101,11 @@ namespace Prime31
 
 		public static void queryInventory(string[] skus)
 		{
+			if (!initialized)
+			{
+				GoogleIABManager.RaiseQueryInventoryFailed("billing is not set up");
+				return;
+			}
 			// Product details come from the store, which is not here: the list stays empty.
 			var owned = testPurchases.FindAll(p => skus != null && Array.IndexOf(skus, p.productId) >= 0);
 			GoogleIABManager.RaiseQueryInventorySucceeded(owned, new List<GoogleSkuInfo>());
