@@ -1,7 +1,8 @@
 using brivovio;
+using UnityEngine;
 using Xunit;
 
-public class SharedTests
+public class SharedTests : GameTest
 {
 	static TBFixedDecimal Raw(long raw) { return new TBFixedDecimal(raw, true); }
 
@@ -47,5 +48,24 @@ public class SharedTests
 		Assert.True(sawMin);
 		// An empty range gives its lower end.
 		Assert.Equal(5, rand.Range(5, 5));
+	}
+
+	// The global input reader runs every frame; with no finger down it reports nothing.
+	[Fact]
+	public void InputReaderRunsWithNoTouches()
+	{
+		var go = new GameObject("GlobalObject");
+		go.AddComponent<TBinput>();
+		EngineLoop.RunFrames(10);
+
+		Vector2 pos = new Vector2(3f, 4f);
+		Assert.Equal(0, TBinput.GetTouchCount());
+		Assert.False(TBinput.GetTouch(0, ref pos));
+		Assert.False(TBinput.GetTap(0, ref pos));
+		Assert.False(TBinput.GetFlick(1, ref pos));
+		Assert.False(TBinput.GetTouchLong(0, ref pos));
+		Assert.Equal(new Vector2(3f, 4f), pos);
+		Assert.Equal(TBinput.TouchPhase.DoNot, TBinput.GetTouchPhase(0));
+		Assert.Equal(TBinput.Direction.DONOT, TBinput.GetTouchDirection(1));
 	}
 }

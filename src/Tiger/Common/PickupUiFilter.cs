@@ -84,9 +84,8 @@ namespace Tiger.Common
 				Camera cam = (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay) ? null : canvas.worldCamera;
 				var corners = new Vector3[4];
 				target.GetWorldCorners(corners);
-				var size = new Vector2(Screen.width, Screen.height);
-				min = RectTransformUtility.WorldToScreenPoint(cam, corners[0]) / size;
-				max = RectTransformUtility.WorldToScreenPoint(cam, corners[2]) / size;
+				min = ToViewport(RectTransformUtility.WorldToScreenPoint(cam, corners[0]));
+				max = ToViewport(RectTransformUtility.WorldToScreenPoint(cam, corners[2]));
 			}
 			Place(panels[0], new Vector2(0f, max.y), Vector2.one);
 			Place(panels[1], Vector2.zero, new Vector2(1f, min.y));
@@ -94,13 +93,19 @@ namespace Tiger.Common
 			Place(panels[3], new Vector2(max.x, min.y), new Vector2(1f, max.y));
 		}
 
+		static Vector2 ToViewport(Vector2 screen)
+		{
+			return new Vector2(screen.x / Screen.width, screen.y / Screen.height);
+		}
+
+		// The panel fills the anchored area exactly.
 		static void Place(Image panel, Vector2 anchorMin, Vector2 anchorMax)
 		{
 			RectTransform rt = panel.rectTransform;
 			rt.anchorMin = anchorMin;
 			rt.anchorMax = anchorMax;
-			rt.offsetMin = Vector2.zero;
-			rt.offsetMax = Vector2.zero;
+			rt.anchoredPosition = Vector2.zero;
+			rt.sizeDelta = Vector2.zero;
 		}
 
 		public void DeleteFilter()
