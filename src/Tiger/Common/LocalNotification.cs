@@ -36,7 +36,7 @@ namespace Tiger.Common
 			int seconds = (int)(full - Utility.NowServerDateTime()).TotalSeconds;
 			if (seconds > 0)
 			{
-				TBLocalNotification.Send(TBLocalNotification.Type.Stamina, Application.productName, Application.productName, "Stamina is full.", seconds);
+				TBLocalNotification.Send(TBLocalNotification.Type.Stamina, "Stamina", "Stamina", "Stamina is full.", seconds);
 			}
 		}
 	}

@@ -293,6 +293,14 @@ namespace Tiger.Common
 		}
 
 		/// <summary>
+		/// Steps of tutorial_progress: below Gasha the draw section is not finished.
+		/// </summary>
+		public enum TutorialProgress : uint
+		{
+			Gasha = 400,
+		}
+
+		/// <summary>
 		/// Any value below 10000 means the tutorial is still running.
 		/// </summary>
 		public bool IsTutorial()
