@@ -1,11 +1,11 @@
 // Stand-in for Unity's device types: Screen, SystemInfo, orientations, sleep timeout, web cameras,
-// Caching and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
+// and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
 using System;
 using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
+	public enum ScreenOrientation { LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5 }
 
 	public enum DeviceOrientation { Unknown = 0, LandscapeLeft = 3, LandscapeRight = 4 }
 
@@ -49,21 +49,18 @@ namespace UnityEngine
 		public bool isFrontFacing { get; set; }
 	}
 
-	// No camera is attached.
+	// No camera is attached, so no device can be opened and nothing is captured.
 	public class WebCamTexture : Texture
 	{
+		public WebCamTexture(string deviceName) { }
+
 		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
 
 		public int videoRotationAngle { get { return 0; } }
-	}
 
-	// No asset bundle is cached by the engine, so clearing always succeeds.
-	public static class Caching
-	{
-		public static bool ClearCache()
-		{
-			return true;
-		}
+		public void Play() { }
+
+		public void Stop() { }
 	}
 
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }

@@ -22,15 +22,7 @@ namespace UnityEngine.UI
 		{
 			get { return transform as RectTransform; }
 		}
-
-		public Canvas canvas
-		{
-			get { return GetComponentInParent<Canvas>(); }
-		}
 	}
 
-	public abstract class MaskableGraphic : Graphic
-	{
-		public bool maskable { get; set; } = true;
-	}
+	public abstract class MaskableGraphic : Graphic { }
 }
