@@ -1,6 +1,4 @@
 using UnityEngine;
-using Caltenex;
-using Caltenex.push;
 using UnityEngine.Events;
 using System;
 
