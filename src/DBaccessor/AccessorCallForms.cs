@@ -8,7 +8,9 @@ public static class AccessorCallForms {
 	public static uint icon(this AttributeType_accessor a, uint uid) { return a.get_icon(uid); }
 	public static float weaknessAddRate(this AttributeType_accessor a, uint uid, int idx) { return a.get_weaknessAddRate(uid, idx); }
 	public static int arg0(this BattleActionDef_accessor a, uint uid) { return a.get_arg0(uid); }
+	public static sbyte resistBadStatusIndex(this BattleActionDef_accessor a, uint uid) { return a.get_resistBadStatusIndex(uid); }
 	public static uint iconForResult(this BattleDropType_accessor a, uint uid) { return a.get_iconForResult(uid); }
+	public static uint backGround(this BattleWaveParam_accessor a, uint uid) { return a.get_backGround(uid); }
 	public static uint accessoryResource(this BocoAccessory_accessor a, uint uid) { return a.get_accessoryResource(uid); }
 	public static string backPackLocatorName(this BocoInfo_accessor a, uint uid) { return a.get_backPackLocatorName(uid); }
 	public static uint bodyResource(this BocoInfo_accessor a, uint uid) { return a.get_bodyResource(uid); }

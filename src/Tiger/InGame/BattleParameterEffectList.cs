@@ -253,10 +253,10 @@ namespace Tiger.InGame
         private bool HasPostAction(uint actionDefUid, ref PostActionData dstData)
         {
             BattleActionDef_accessor battleActionDef = DB.Instance.BattleActionDef;
-            uint num = battleActionDef.onPostAction[actionDefUid];
+            uint num = battleActionDef.get_onPostAction(actionDefUid);
             if (num != 0)
             {
-                dstData.orderPriority = battleActionDef.postActionOrderPriority[actionDefUid];
+                dstData.orderPriority = battleActionDef.get_postActionOrderPriority(actionDefUid);
                 dstData.postActionUid = num;
                 return true;
             }
@@ -382,7 +382,7 @@ namespace Tiger.InGame
             {
                 uint actionDefUid = list[i];
                 // Here the processor column of the action def serves as the category to match.
-                if (categoryDefOptionUid == battleActionDef.processor[actionDefUid])
+                if (categoryDefOptionUid == battleActionDef.get_processor(actionDefUid))
                 {
                     if (this.Remove(actionDefUid, isClearEffect))
                     {

@@ -25,7 +25,7 @@ namespace Tiger.InGame
             {
                 uint dbUid = data.skillUid[i];
                 gaugeArray[i] = new ActionGauge();
-                gaugeArray[i].Initialize((TBFixedDecimal) battleActionParam.activeCoolTime[dbUid]);
+                gaugeArray[i].Initialize((TBFixedDecimal) battleActionParam.get_activeCoolTime(dbUid));
                 controllerArray[i] = new ActionGaugeController(dbUid, gaugeArray[i]);
             }
             // Unlike the computer builder, the controller is returned without Reset, so the gauges
@@ -43,11 +43,11 @@ namespace Tiger.InGame
                 return null;
             }
             BattleActionParam_accessor battleActionParam = DB.Instance.BattleActionParam;
-            int num2 = battleActionParam.activeCoolTime[dbUid];
+            int num2 = battleActionParam.get_activeCoolTime(dbUid);
             // A cooldown of zero or less falls back to the one stored under row 0.
             if (0 >= num2)
             {
-                int num3 = battleActionParam.activeCoolTime[0];
+                int num3 = battleActionParam.get_activeCoolTime(0);
                 num2 = num3;
             }
             ActionGauge gauge = new ActionGauge();

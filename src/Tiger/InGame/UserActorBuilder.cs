@@ -31,12 +31,12 @@ namespace Tiger.InGame
                 return null;
             }
             BattleActionParam_accessor battleActionParam = DB.Instance.BattleActionParam;
-            int num2 = battleActionParam.activeCoolTime[dbUid];
+            int num2 = battleActionParam.get_activeCoolTime(dbUid);
             // A lethal action with a cooldown of zero or less uses row 0's cooldown, so the gauge
             // is never set up with a zero duration.
             if (0 >= num2)
             {
-                int num3 = battleActionParam.activeCoolTime[0];
+                int num3 = battleActionParam.get_activeCoolTime(0);
                 num2 = num3;
             }
             ActionGauge gauge = new ActionGauge();
@@ -77,7 +77,7 @@ namespace Tiger.InGame
             {
                 uint dbUid = data.skillUid[i];
                 gaugeArray[i] = new ActionGauge();
-                gaugeArray[i].Initialize((TBFixedDecimal) battleActionParam.activeCoolTime[dbUid]);
+                gaugeArray[i].Initialize((TBFixedDecimal) battleActionParam.get_activeCoolTime(dbUid));
                 controllerArray[i] = new ActionGaugeController(dbUid, gaugeArray[i]);
             }
             return new Tiger.InGame.Additional.ActiveSkillController(controllerArray);
