@@ -4,6 +4,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using brivovio;
 
 // Writes master tables, message groups, bundles and the master-data archive in the game's layouts.
 public static class TestData
@@ -115,5 +116,28 @@ public static class TestData
 			}
 		}
 		return ms.ToArray();
+	}
+
+	// Raw deflate, then AES: how downloaded tables and .enc assets are stored.
+	public static byte[] Seal(byte[] plain, TBCryptoAES aes)
+	{
+		var ms = new MemoryStream();
+		using (var d = new DeflateStream(ms, CompressionLevel.Optimal, true)) d.Write(plain, 0, plain.Length);
+		return aes.Transform(ms.ToArray(), TBCryptoAES.Mode.Encrypt);
+	}
+
+	// The master-data archive: N, N sizes, N payloads, N name lengths, N names; each table sealed
+	// under its encrypted name.
+	public static byte[] Archive(TBCryptoAES aes, params (string table, byte[] bytes)[] tables)
+	{
+		var names = tables.Select(t => Encoding.UTF8.GetBytes(aes.Transform(t.table, TBCryptoAES.Mode.Encrypt))).ToArray();
+		var payloads = tables.Select(t => Seal(t.bytes, aes)).ToArray();
+		var w = new BinaryWriter(new MemoryStream());
+		w.Write(tables.Length);
+		foreach (var p in payloads) w.Write(p.Length);
+		foreach (var p in payloads) w.Write(p);
+		foreach (var n in names) w.Write(n.Length);
+		foreach (var n in names) w.Write(n);
+		return ((MemoryStream)w.BaseStream).ToArray();
 	}
 }
