@@ -13,10 +13,10 @@ namespace AssetBundles
 		public AssetBundle m_AssetBundle;
 		public int m_ReferencedCount;
 
-		public LoadedAssetBundle(AssetBundle assetBundle)
+		public LoadedAssetBundle(AssetBundle assetBundle, int referencedCount)
 		{
 			m_AssetBundle = assetBundle;
-			m_ReferencedCount = 1;
+			m_ReferencedCount = referencedCount;
 		}
 	}
 
@@ -80,6 +80,7 @@ namespace AssetBundles
 		static AssetBundleIndex s_Index;
 		static Dictionary<string, LoadedAssetBundle> s_LoadedAssetBundles = new Dictionary<string, LoadedAssetBundle>();
 		static Dictionary<string, DownloadFromUnityWebOperationSave> s_Downloading = new Dictionary<string, DownloadFromUnityWebOperationSave>();
+		static Dictionary<string, int> s_WaitingUsers = new Dictionary<string, int>();
 		static Dictionary<string, int> s_Retries = new Dictionary<string, int>();
 		static Dictionary<string, string> s_Errors = new Dictionary<string, string>();
 
@@ -120,6 +121,7 @@ namespace AssetBundles
 			}
 			UnloadAll();
 			s_Downloading.Clear();
+			s_WaitingUsers.Clear();
 			s_Retries.Clear();
 			s_Errors.Clear();
 			s_Index = null;
@@ -180,20 +182,22 @@ namespace AssetBundles
 				return;
 			}
 			if (s_Downloading.ContainsKey(assetBundleName)) {
+				s_WaitingUsers[assetBundleName]++;
 				return;
 			}
 			s_Errors.Remove(assetBundleName);
 			if (IsDownloadedLatest(assetBundleName)) {
-				AddLoaded(assetBundleName, AssetBundle.LoadFromFile(CachePath(assetBundleName)));
+				AddLoaded(assetBundleName, AssetBundle.LoadFromFile(CachePath(assetBundleName)), 1);
 				return;
 			}
 			if (BaseDownloadingURL != string.Empty) {
 				s_Downloading[assetBundleName] = StartDownload(assetBundleName);
+				s_WaitingUsers[assetBundleName] = 1;
 				return;
 			}
 			string builtIn = Path.Combine(Application.streamingAssetsPath, "AssetBundles", assetBundleName);
 			if (File.Exists(builtIn)) {
-				AddLoaded(assetBundleName, AssetBundle.LoadFromFile(builtIn));
+				AddLoaded(assetBundleName, AssetBundle.LoadFromFile(builtIn), 1);
 				return;
 			}
 			s_Errors[assetBundleName] = "No asset bundle " + assetBundleName;
@@ -204,13 +208,13 @@ namespace AssetBundles
 			return new DownloadFromUnityWebOperationSave(assetBundleName, BaseDownloadingURL + assetBundleName, CachePath(assetBundleName), true);
 		}
 
-		static void AddLoaded(string assetBundleName, AssetBundle bundle)
+		static void AddLoaded(string assetBundleName, AssetBundle bundle, int users)
 		{
 			if (bundle == null) {
 				s_Errors[assetBundleName] = "Not an asset bundle: " + assetBundleName;
 				return;
 			}
-			s_LoadedAssetBundles[assetBundleName] = new LoadedAssetBundle(bundle);
+			s_LoadedAssetBundles[assetBundleName] = new LoadedAssetBundle(bundle, users);
 		}
 
 		static void UpdateDownloads()
@@ -232,8 +236,9 @@ namespace AssetBundles
 				if (op.exception != null) {
 					s_Errors[pair.Key] = op.exception.Message;
 				} else {
-					AddLoaded(pair.Key, op.assetBundle);
+					AddLoaded(pair.Key, op.assetBundle, s_WaitingUsers[pair.Key]);
 				}
+				s_WaitingUsers.Remove(pair.Key);
 			}
 		}
 
