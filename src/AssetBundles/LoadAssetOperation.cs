@@ -13,8 +13,6 @@ namespace AssetBundles
 		UnityEngine.Object _asset;
 		bool _done;
 
-		public string error { get; private set; }
-
 		public LoadAssetOperation(string assetBundleName, string assetName, Type type)
 		{
 			_assetBundleName = assetBundleName;
@@ -33,7 +31,6 @@ namespace AssetBundles
 				_asset = bundle.m_AssetBundle.LoadAsset(_assetName, _type);
 				_done = true;
 			} else if (err != null) {
-				error = err;
 				_done = true;
 			}
 			return !_done;
