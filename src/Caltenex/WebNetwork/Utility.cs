@@ -29,11 +29,13 @@ namespace Caltenex.WebNetwork
 			var strHasheValues = string.Empty;
 
 			//RIPEMD160を生成
-			var ripMD160 = RIPEMD160.Create();
+			var ripMD160 = new Org.BouncyCastle.Crypto.Digests.RipeMD160Digest();
 			//ハッシュ値を計算するバイト列を作成する。
 			var bytesSessionToken = System.Text.Encoding.UTF8.GetBytes(token_key + ":" + session_key);
 			//ハッシュ値を計算する。
-			var hashValue = ripMD160.ComputeHash(bytesSessionToken);
+			var hashValue = new byte[ripMD160.GetDigestSize()];
+			ripMD160.BlockUpdate(bytesSessionToken, 0, bytesSessionToken.Length);
+			ripMD160.DoFinal(hashValue, 0);
 			for (int i = 0; i < hashValue.Length; i++)
 			{
 				//ハッシュ値を16進数に変換 

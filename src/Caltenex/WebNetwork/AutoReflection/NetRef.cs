@@ -202,7 +202,7 @@ namespace Caltenex.WebNetwork.AutoReflection
 	{
 		public static void Update(long time)
 		{
-			Tiger.OutGame.PvPData.EndTime = Caltenex.Utility.FromUnixTime(time);
+			Tiger.OutGame.PvPData.EndTime = Utility.FromUnixTime(time);
 		}
 	}
 
@@ -217,7 +217,7 @@ namespace Caltenex.WebNetwork.AutoReflection
 	{
 		public static void Update(long time)
 		{
-			Tiger.OutGame.PvPData.StartTime = Caltenex.Utility.FromUnixTime(time);
+			Tiger.OutGame.PvPData.StartTime = Utility.FromUnixTime(time);
 		}
 	}
 
@@ -572,7 +572,7 @@ namespace Caltenex.WebNetwork.AutoReflection
 		public static void Replace(int stamina, long last_update_at)
 		{
 			PlayerStatus.current.stamina.lastUpdateValue = stamina;
-			PlayerStatus.current.stamina.lastUpdateTime = Caltenex.Utility.ToLocalTime(last_update_at);
+			PlayerStatus.current.stamina.lastUpdateTime = Utility.ToLocalTime(last_update_at);
 			PlayerStatus.current.stamina.Max = PlayerStatus.current.currentStaminaMax;
 			PlayerStatus.current.stamina.interval = DBaccessor.DB.Instance.CommonKeyValue.IntValue(5000u);
 		}

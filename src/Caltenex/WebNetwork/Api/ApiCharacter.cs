@@ -1,0 +1,59 @@
+using Caltenex.WebNetwork.AutoReflection;
+
+namespace Caltenex.WebNetwork
+{
+	public class ApiCharacterTalk : ApiCore<ApiCharacterTalk.Response>
+	{
+		public class Response
+		{
+			public Update update;
+		}
+
+		public class Update
+		{
+			public NwoTalkinfo talk_info;
+		}
+
+		public ApiCharacterTalk SetRequest(uint talk_id)
+		{
+			Set("talk_id", talk_id);
+			return this;
+		}
+
+		protected override void Apply()
+		{
+			var update = response.update;
+			if (update != null) {
+				Put(update.talk_info, NetRefTalkList.UpdateSingle);
+			}
+		}
+	}
+
+	public class ApiCharacterTouch : ApiCore<ApiCharacterTouch.Response>
+	{
+		public class Response
+		{
+			public Update update;
+		}
+
+		public class Update
+		{
+			public NwoCharacter character;
+		}
+
+		public ApiCharacterTouch SetRequest(uint chara_uid, uint place_id)
+		{
+			Set("chara_uid", chara_uid);
+			Set("place_id", place_id);
+			return this;
+		}
+
+		protected override void Apply()
+		{
+			var update = response.update;
+			if (update != null) {
+				Put(update.character, NetRefCharacterList.UpdateSingle);
+			}
+		}
+	}
+}
