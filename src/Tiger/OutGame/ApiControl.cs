@@ -138,7 +138,7 @@ namespace Tiger.OutGame
 				}, () => {
 					GameControl.GotoScene("Title");
 				}, () => {
-					if (dlg.result == DialogControl.Result.Cancel) {
+					if (dlg.result == DialogControl.DialogResult.Cancel) {
 						GameControl.GotoScene("Title");
 					}
 				});
@@ -889,13 +889,13 @@ namespace Tiger.OutGame
 		/// The caller chooses which result codes count as success. If none are passed, every
 		/// response is treated as an error.
 		/// </summary>
-		public static IEnumerator ClubRegister(string clubName, uint markId, string introduction, uint policyType, uint approvalType, System.Action<ApiClubRegister> onComplete = null, params int[] okCode)
+		public static IEnumerator ClubRegister(string name, uint mark_id, string introduction, uint policy, uint auth, System.Action<ApiClubRegister> resultAction = null, params int[] okCode)
 		{
 			// An empty introduction is replaced with a placeholder text. A null introduction is
 			// passed through as it is.
-			var api = new ApiClubRegister().SetRequest(clubName, markId, introduction == string.Empty ? "（クラブ紹介文）" : introduction, policyType, approvalType);
+			var api = new ApiClubRegister().SetRequest(name, mark_id, introduction == string.Empty ? "（クラブ紹介文）" : introduction, policy, auth);
 			return ApiControl.ApiFilter2(api, (ApiClubRegister res) => {
-				ApiControl.ApiHandle(res, onComplete, okCode);
+				ApiControl.ApiHandle(res, resultAction, okCode);
 			});
 		}
 

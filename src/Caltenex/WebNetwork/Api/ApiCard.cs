@@ -5,9 +5,20 @@ namespace Caltenex.WebNetwork
 {
 	public class ApiCardEnhance : ApiCore<ApiCardEnhance.Response>
 	{
+		public int enhanceResult
+		{
+			get { return response.replace != null ? response.replace.enhance_result : 0; }
+		}
+
 		public class Response
 		{
+			public Replace replace;
 			public Update update;
+		}
+
+		public class Replace
+		{
+			public int enhance_result;
 		}
 
 		public class Update

@@ -5,9 +5,9 @@ namespace Caltenex.WebNetwork
 {
 	public class ApiFriendSearch : ApiCore<ApiFriendSearch.Response>
 	{
-		public NwoFriend friend
+		public Tiger.OutGame.Friend friend
 		{
-			get { return response.replace != null ? response.replace.friend : null; }
+			get { return response.replace != null && response.replace.friend != null ? NetConvert.Convert(response.replace.friend) : null; }
 		}
 
 		public class Response

@@ -51,7 +51,7 @@ namespace Caltenex.WebNetwork
 			public NwoCashpoint cash_point;
 		}
 
-		public ApiGashaPurchase SetRequest(uint button_id)
+		public ApiGashaPurchase SetRequest(int button_id)
 		{
 			Set("button_id", button_id);
 			return this;
