@@ -50,7 +50,7 @@ public class GameControl : MonoBehaviour {
 			_blockObject = value;
 		}
 	}
-	public static void SetBlockObject (GameObject block)
+	public static void SetBlockObject (GameObject block = null)
 	{
 		current.blockObject = block;
 	}
@@ -110,8 +110,22 @@ public class GameControl : MonoBehaviour {
 	}
 	public CompositeAnimatorGroup mainAnimator{get{ return CompositeAnimatorGroup.FindGroup("0", "1"); }}
 
-	public static void GotoScene(string name, bool header = true, bool back = true, bool home = true, HeaderControl.StaminaType stamina = HeaderControl.StaminaType.Stamina, uint bg_id = 1, uint title = 0, bool withAnimation = true, float headerDistance = 15, float bgDistance = 100, System.Action<GameObject[]> callback = null)
+	public static void GotoScene(string name, bool isResume, bool isRestart, bool isPushHome, HeaderControl.StaminaType stamina, uint bg_id, uint title)
 	{
+		GotoScene(name, isResume, isRestart, isPushHome, stamina, bg_id, title, true);
+	}
+
+	// The trailing parameters are the later callers' names: goback/backScene, shut_down/shut_out, animation, bg and stamina_type
+	// stand for back, header/back, withAnimation, bg_id and stamina; useLoading, addHistory and isTutorial have nothing to act on here.
+	public static void GotoScene(string sceneName, bool header = true, bool back = true, bool home = true, HeaderControl.StaminaType stamina = HeaderControl.StaminaType.Stamina, uint bg_id = 1, uint title = 0, bool withAnimation = true, float headerDistance = 15, float bgDistance = 100, System.Action<GameObject[]> callback = null,
+		bool? goback = null, bool? backScene = null, bool? shut_down = null, bool? shut_out = null, bool? animation = null, uint? bg = null, HeaderControl.StaminaType? stamina_type = null, bool useLoading = true, bool addHistory = false, bool isTutorial = false)
+	{
+		string name = sceneName;
+		header = shut_down ?? header;
+		back = goback ?? backScene ?? shut_out ?? back;
+		withAnimation = animation ?? withAnimation;
+		bg_id = bg ?? bg_id;
+		stamina = stamina_type ?? stamina;
 		current.FireOnLeave ();
 		// A vetoed leave drops the whole request, including its callback.
 		if (current.cancelLeave) {

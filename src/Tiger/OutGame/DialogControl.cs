@@ -115,6 +115,12 @@ namespace Tiger.OutGame {
             OverTime,
         }
 
+        // The name later callers use for DialogResult's values.
+        public static class Result
+        {
+            public const DialogResult Cancel = DialogResult.Cancel;
+        }
+
         /// <summary>
         /// ダイアログシーケンス
         /// </summary>
