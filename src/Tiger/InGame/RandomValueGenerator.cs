@@ -1,7 +1,6 @@
 using brivovio;
 using UnityEngine;
 using DBaccessor;
-using OriginalScriptEditor;
 
 namespace Tiger.InGame
 {
