@@ -70,10 +70,10 @@ namespace Tiger.InGame
                 case AdditionalActionGauge.Extra:
                     activeSkillUid = actor.HasExtra ? actor.Extra.ActionUid : 0;
                     break;
-                case AdditionalActionGauge.ActiveSkill_01:
+                case AdditionalActionGauge.ActiveSkill1:
                     activeSkillUid = actor.ActiveSkill.GetActionUid(0);
                     break;
-                case AdditionalActionGauge.ActiveSkill_02:
+                case AdditionalActionGauge.ActiveSkill2:
                     activeSkillUid = actor.ActiveSkill.GetActionUid(1);
                     break;
             }

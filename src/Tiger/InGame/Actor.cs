@@ -808,7 +808,7 @@ namespace Tiger.InGame
         {
             // In multiplayer, player actors show their lobby name. Otherwise the commander name is
             // used, and the fixed fallback is used when there is no commander or no name key.
-            if (Common.GameStatus.IsMulti && TeamID.Player == joinTeam.teamId)
+            if (Common.GameStatus.IsMulti && TeamID.Own == joinTeam.teamId)
             {
                 return Photon.LobbyData.Instance.GetActorName(JoinTeam.teamIndex);
             }

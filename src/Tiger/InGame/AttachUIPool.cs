@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Tiger.InGame.UI;
-using Tiger.PartData;
 
 namespace Tiger.InGame
 {

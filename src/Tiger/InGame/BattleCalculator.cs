@@ -2,7 +2,7 @@ namespace Tiger.InGame
 {
 	using brivovio;
 
-	using static DBaccessor;
+	using DBaccessor;
 
 	/// <summary>
 	/// Stateless battle formulas; tuning constants come from CommonKeyValue by uid, so the results

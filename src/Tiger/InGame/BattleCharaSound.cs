@@ -82,7 +82,7 @@ namespace Tiger.InGame
 			{
 				for (int i = 0; i < groupIdList.Count; ++i)
 				{
-					Tiger.Sound.SoundManager.Unload(groupIdList[i]);
+					Sound.SoundManager.Unload(groupIdList[i]);
 				}
 			}
 			// Clearing the list lets a later SetupGroup load the same groups again.
@@ -106,7 +106,7 @@ namespace Tiger.InGame
 			{
 				return;
 			}
-			Tiger.Sound.SoundManager.PlayVoice(group, cueName);
+			Sound.SoundManager.PlayVoice(group, cueName);
 		}
 
 		/// <summary>
@@ -114,7 +114,7 @@ namespace Tiger.InGame
 		/// </summary>
 		public void StopVoice()
 		{
-			Tiger.Sound.SoundManager.StopVoice();
+			Sound.SoundManager.StopVoice();
 		}
 
 		/// <summary>

@@ -6,7 +6,7 @@ namespace Tiger.InGame
 
 	using UnityEngine;
 
-	using static DBaccessor;
+	using DBaccessor;
 
 	public class BattleCharacter : Tiger.OutGame.CharacterControl
 	{

@@ -12,7 +12,7 @@ using Tiger.InGame.UI;
 using Tiger.OutGame;
 using brivovio;
 using DBaccessor;
-using DBaccessor.MESSAGEGROUP;
+using static DBaccessor.MESSAGEGROUP;
 using Caltenex.WebNetwork;
 using Message;
 using Sound;

@@ -1,6 +1,4 @@
-using caltenex;
 using brivovio;
-using Tiger.InGame.NetLogAction;
 using UnityEngine;
 
 namespace Tiger.InGame

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DBaccessor;
-using OriginalScriptEditor;
 
 namespace Tiger.InGame
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using DBaccessor;
 using Tiger.OutGame;
-using OriginalScriptEditor;
 
 namespace Tiger.InGame
 {

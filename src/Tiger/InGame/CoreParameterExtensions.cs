@@ -4,7 +4,6 @@ namespace Tiger.InGame
     using System;
     using System.Runtime.CompilerServices;
     using brivovio;
-    using brivovio.unity;
     using Tiger.Common;
     using Tiger.OutGame;
 

@@ -5,7 +5,6 @@ using DBaccessor;
 
 using Tiger.InGame.AI.Decision;
 
-using tbx;
 
 namespace Tiger.InGame
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using Tiger.Sound;
+using Sound;
 using UnityEngine;
 
 

@@ -1,5 +1,5 @@
 using brivovio;
-using static DBaccessor;
+using DBaccessor;
 
 namespace Tiger.InGame
 {

@@ -94,7 +94,7 @@ public class FieldBuilder {
         this.skyDomePrefab = skyDomePrefab;
     }
 
-    public void RequestCreate(Tiger.Common.TeamID whose) {
+    public void RequestCreate(TeamID whose) {
         // Only the first request starts creation. Later calls are ignored, even after loading
         // finishes, so one builder builds one field.
         if(status != LoadStatus.Unload) return;

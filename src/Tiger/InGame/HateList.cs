@@ -77,7 +77,7 @@ namespace Tiger.InGame
 				return false;
 			}
 			// Any position other than Front matches back-row actors.
-			return (BattlePosition.Front == _position ? actor.IsFront() : actor.IsBack());
+			return (BattlePosition.Forward == _position ? actor.IsFront() : actor.IsBack());
 		}
 	}
 

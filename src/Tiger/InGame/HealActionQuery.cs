@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DBaccessor;
-using commonDefine;
 using brivovio;
 
 namespace Tiger.InGame{

@@ -1,11 +1,7 @@
-using RestKit;
 using Tiger.Common;
-using Tiger.InGame.MonoBehaviour;
 using Tiger.InGame.Net;
-using Tiger.InGame.Net.RpcCommand;
 using Tiger.InGame.UI;
 using Tiger.Photon;
-using Tiger.Photon.Define;
 
 namespace Tiger.InGame
 {

@@ -27,7 +27,7 @@ namespace Tiger.InGame {
 
         [SerializeField]
         [Tooltip("チームID")]
-        private Common.TeamID teamId = Common.TeamID.Nil;
+        private TeamID teamId = TeamID.Nil;
 
         /// <summary>
         /// Set by each Play and cleared only by Unlock, so one effect plays per unlock. Further
@@ -142,11 +142,11 @@ namespace Tiger.InGame {
         /// <summary>
         /// The team's controller is looked up through BattleManager on every call, not cached.
         /// </summary>
-        public MapEffectControllerHandle(Common.TeamID teamId) {
+        public MapEffectControllerHandle(TeamID teamId) {
             this.id = teamId;
         }
 
-        private Common.TeamID id = Common.TeamID.Nil;
+        private TeamID id = TeamID.Nil;
 
         /// <summary>
         /// 指定した座標にスキルエフェクトが存在したら再生する

@@ -1,8 +1,4 @@
 using DBaccessor;
-using DBaccessor.UserData;
-using DBaccessor.MstData;
-using Photon;
-using Photon.Message;
 using Message;
 using Tiger.Photon;
 using UnityEngine;

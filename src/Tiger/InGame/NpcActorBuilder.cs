@@ -1,7 +1,6 @@
 namespace Tiger.InGame
 {
     using DBaccessor;
-    using brivovio.unity;
     using Tiger.InGame.Additional;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using RestKit;
 using Tiger.InGame;
 
 namespace Tiger.InGame

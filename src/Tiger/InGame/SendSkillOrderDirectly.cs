@@ -1,4 +1,3 @@
-using RestKit;
 
 namespace Tiger.InGame
 {

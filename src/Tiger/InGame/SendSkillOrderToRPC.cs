@@ -1,4 +1,3 @@
-using RestKit;
 using Tiger.InGame.Net;
 using Tiger.Photon;
 

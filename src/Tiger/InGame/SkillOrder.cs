@@ -1,4 +1,3 @@
-using RestKit;
 using Tiger.InGame.UI;
 
 namespace Tiger.InGame 

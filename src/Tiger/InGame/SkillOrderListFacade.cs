@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RestKit;
 
 namespace Tiger.InGame 
 {

@@ -1,5 +1,5 @@
 using Sound;
-using DBaccessor.SOUNDSE;
+using static DBaccessor.SOUNDSE;
 
 namespace Tiger.InGame
 {

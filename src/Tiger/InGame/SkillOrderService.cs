@@ -1,5 +1,4 @@
 using Tiger.InGame.UI;
-using RestKit;
 using System;
 using Tiger.Common;
 

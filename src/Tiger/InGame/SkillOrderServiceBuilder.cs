@@ -1,13 +1,7 @@
-using StellaQL;
-using Tiger.InGame.MonoBehaviour;
 using Tiger.Photon;
-using Tiger.Photon.Network;
 using Tiger.InGame.Net;
-using Tiger.InGame.Definition;
-using Tiger.InGame.Net.RpcCommand;
 using Tiger.InGame.UI;
 using UnityEngine;
-using Tiger.InGame.BodyType;
 
 namespace Tiger.InGame
 {

@@ -1,5 +1,4 @@
 using Tiger.InGame.UI;
-using RestKit;
 using Tiger.Common;
 
 namespace Tiger.InGame

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tiger.InGame.Definition;
 
 namespace Tiger.InGame
 {

@@ -1,8 +1,6 @@
-using RestKit;
 using UniRx;
 using Tiger.Common;
 using Tiger.InGame.UI;
-using Tiger.InGame.Net.RpcCommand;
 
 namespace Tiger.InGame
 {

@@ -1,11 +1,6 @@
-using Photon;
 using Tiger.Common;
 using Tiger.InGame.Net;
-using Tiger.InGame.Net.RpcCommand;
 using Tiger.Photon;
-using Tiger.Photon.Define;
-using Tiger.Rule;
-using UnityEngine.Assertions;
 
 namespace Tiger.InGame
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DBtype;
 using DBaccessor;
 
 namespace Tiger.InGame {

@@ -25,8 +25,8 @@ namespace Tiger.InGame {
 			// アタッチする先.
 			cacheTransform.SetParent(locateTo);
 			cacheTransform.localPosition	= Vector3.zero;
-			// Souei tanks are turned 180 degrees to face the other side.
-			cacheTransform.localRotation	= (id == TeamID.Souei) ? Quaternion.Euler(0f, 180f, 0f) : Quaternion.identity;
+			// Rival tanks are turned 180 degrees to face the other side.
+			cacheTransform.localRotation	= (id == TeamID.Rival) ? Quaternion.Euler(0f, 180f, 0f) : Quaternion.identity;
 
 			// 表示しちゃいましょう（フレームイン演出中は非表示で処理が来てる）
 			self.SetVisible(true);

@@ -2,7 +2,7 @@ using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
 using Tiger.InGame.UI;
-using Tiger.InGame.UI.RaidControl;
+using static Tiger.InGame.UI.RaidControl;
 
 namespace Tiger.InGame
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Tiger.InGame.BodyType;
 
 namespace Tiger.InGame.ActorSelect
 {

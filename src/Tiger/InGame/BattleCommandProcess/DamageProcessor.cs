@@ -62,7 +62,7 @@ namespace Tiger.InGame.BattleCommandProcess
             // set.
             bool IsCanntKillByTutorialOption = (null != tutorial) &&
                 tutorial.IsImmuneOnDyingForOwn &&
-                (TeamId.Ally == command.To.JoinTeam.teamId);
+                (TeamID.Own == command.To.JoinTeam.teamId);
 
             // Knock-out state is captured before damage is applied, so OnDead can tell a fresh
             // kill from a hit on an already downed actor.
@@ -217,12 +217,12 @@ namespace Tiger.InGame.BattleCommandProcess
             // newly knocked out.
             ChallengeCount challenge = BattleManager.Instance.Challange;
 
-            if (TeamId.Ally == unit.RootCommand.RootAction.From.JoinTeam.teamId)
+            if (TeamID.Own == unit.RootCommand.RootAction.From.JoinTeam.teamId)
             {
                 challenge.MightRecordMaxDamage(damage);
             }
 
-            if (TeamId.Ally == unit.To.JoinTeam.teamId)
+            if (TeamID.Own == unit.To.JoinTeam.teamId)
             {
                 challenge.AddDamageTaken(damage);
 

@@ -122,7 +122,7 @@ namespace Tiger.InGame.Directions
             _parentObj = ExtraAttackParent.Instance;
             _parentObj.gameObject.SetActive(true);
 
-            ExtraCutsceneCaptionBundle.Direction direction = attack.JoinTeam.teamId == TeamID.Player ? ExtraCutsceneCaptionBundle.Direction.LEFT : ExtraCutsceneCaptionBundle.Direction.RIGHT;
+            ExtraCutsceneCaptionBundle.Direction direction = attack.JoinTeam.teamId == TeamID.Own ? ExtraCutsceneCaptionBundle.Direction.LEFT : ExtraCutsceneCaptionBundle.Direction.RIGHT;
             _caption = _parentObj.CaptionBundle.GetControl(direction);
             if (_caption != null)
             {
@@ -148,7 +148,7 @@ namespace Tiger.InGame.Directions
             this.InitSkipButton();
 
             // プレイヤー側のみ演出前に超攻撃キャラの会話を実行する処理
-            if (attack.JoinTeam.teamId == TeamID.Player && !isTalkSkip)
+            if (attack.JoinTeam.teamId == TeamID.Own && !isTalkSkip)
             {
                 BattleCharaTalkManager.Instance.RequestCharaTalk((int)BattleCharaTalkConstants.TRIGGERTYPE.BATTLE_CHARA_TALK_152_超攻撃演出開始, attack);
             }
@@ -226,7 +226,7 @@ namespace Tiger.InGame.Directions
 
             // In this class the player side plays from the right and uses the 272000 cut-in
             // prefab; the rival side uses 272001.
-            bool isRight = (_attackActor.JoinTeam.teamId == TeamID.Player);
+            bool isRight = (_attackActor.JoinTeam.teamId == TeamID.Own);
 
             uint charaUid = 0;
             if (isRight)
@@ -520,7 +520,7 @@ namespace Tiger.InGame.Directions
         /// <summary>後処理.</summary>
         protected virtual void OnPostProcess()
         {
-            if (_attackActor.JoinTeam.teamId == TeamID.Player)
+            if (_attackActor.JoinTeam.teamId == TeamID.Own)
             {
                 BattleFixUI battleFixUI = BattleFixUI.Instance;
                 if (null != battleFixUI)
@@ -535,7 +535,7 @@ namespace Tiger.InGame.Directions
             {
                 BattleView views = BattleManager.Instance.Views;
                 TeamID targetTeamId = _targetkActor.JoinTeam.teamId;
-                views.Split.Direction = (targetTeamId == TeamID.Player) ? 1f : -1f;
+                views.Split.Direction = (targetTeamId == TeamID.Own) ? 1f : -1f;
                 CameraController cameraController = views.Cameras[targetTeamId.ToInt()];
                 cameraController.MoveToLocation(_targetkActor.JoinTeam.teamIndex, CameraController.LocationMove.OnPreCrash);
             }
@@ -554,7 +554,7 @@ namespace Tiger.InGame.Directions
             {
                 return;
             }
-            if (_attackActor.JoinTeam.teamId == TeamID.Player)
+            if (_attackActor.JoinTeam.teamId == TeamID.Own)
             {
                 BattleManager.Instance.Challange.CountExtraAttack(_attackActor.JoinTeam.teamIndex);
             }

@@ -100,7 +100,7 @@ namespace Tiger.InGame.Directions
         private void ChallangeCount()
         {
             // Only the player team's skill uses are counted toward challenges.
-            if ((this.actor == null) || (actor.JoinTeam.teamId != TeamID.Player))
+            if ((this.actor == null) || (actor.JoinTeam.teamId != TeamID.Own))
             {
                 return;
             }

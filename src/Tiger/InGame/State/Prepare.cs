@@ -2,9 +2,7 @@ using Tiger.InGame.UI;
 using Tiger.Common;
 using Tiger.OutGame;
 using Tiger.Photon;
-using Tiger.Pilot.UI;
 
-using DashFire;
 
 using brivovio;
 

@@ -33,7 +33,7 @@ namespace Tiger.InGame.Tutorial
 					// Sorts each group's roots by sibling index, highest first, so they are moved
 					// later in that order. The inner loop sorts the same list once per element;
 					// one sort gives the same result.
-					targets[i].activeRoots.Sort (OrderByDescending);
+					System.Array.Sort(targets[i].activeRoots, OrderByDescending);
 				}
 			}
 

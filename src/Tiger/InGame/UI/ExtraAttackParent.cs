@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Tiger.Sound;
+using Sound;
 using Tiger.InGame.UI;
 
 namespace Tiger.InGame.UI

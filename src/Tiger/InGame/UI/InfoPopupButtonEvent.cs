@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Tiger.InGame.Constant;
 using DBC = DBaccessor;
 
 namespace Tiger.InGame.UI

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Tiger.OutGame;
-using Tiger.HttpCommunication;
 
 namespace Tiger.InGame.UI
 {

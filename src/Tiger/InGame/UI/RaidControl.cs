@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using Tiger.HttpCommunication;
 using UniRx;
 
 namespace Tiger.InGame.UI

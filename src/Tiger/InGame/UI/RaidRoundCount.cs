@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Tiger.HttpCommunication;
 
 namespace Tiger.InGame.UI
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Tiger.InGame.Constant;
 using DBC = DBaccessor;
 
 namespace Tiger.InGame.UI

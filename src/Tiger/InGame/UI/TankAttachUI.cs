@@ -6,7 +6,6 @@ using Tiger.OutGame;
 using Tiger.Photon;
 using Tiger.InGame;
 using Tiger.InGame.UI;
-using Tiger.PartData;
 using DBaccessor;
 
 namespace Tiger.InGame.UI
