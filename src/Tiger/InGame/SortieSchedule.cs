@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Tiger.InGame
+{
+	/// <summary>
+	/// Reserve tanks asked to sortie. A request waits until the turn ends; Sortie then puts the
+	/// reserve in the requested slot and brings its tank onto the field.
+	/// </summary>
+	public class SortieSchedule
+	{
+		private struct Request
+		{
+			public TeamID id;
+			public int arriveToTeamIndex;
+		}
+
+		private List<Request> requests;
+
+		public bool HasRequest
+		{
+			get { return null != requests && 0 < requests.Count; }
+		}
+
+		public void Initialize()
+		{
+			requests = new List<Request>();
+		}
+
+		public void Dispose()
+		{
+			requests = null;
+		}
+
+		public void ClearRequest()
+		{
+			requests.Clear();
+		}
+
+		// One request per team; a second one for the same team is refused.
+		public bool Request(TeamID id, int arriveToTeamIndex)
+		{
+			if (requests.Exists(r => r.id == id))
+			{
+				return false;
+			}
+			requests.Add(new Request { id = id, arriveToTeamIndex = arriveToTeamIndex });
+			return true;
+		}
+
+		public void Sortie(List<TankView> dstSortieViews)
+		{
+			BattleManager manager = BattleManager.Instance;
+			TeamInfo team = manager.Info.Team;
+			foreach (Request request in requests)
+			{
+				Actor leaving = team.GetMember(request.id, (uint)request.arriveToTeamIndex);
+				Actor reserve = team.SwapReserve(request.id, (uint)request.arriveToTeamIndex);
+				if (null == reserve)
+				{
+					continue;
+				}
+				reserve.Spawn(false);
+
+				TankView leavingView = null == leaving ? null : manager.Views.GetTankView(leaving);
+				if (null != leavingView)
+				{
+					leavingView.gameObject.transform.SetParent(null);
+					leavingView.SetVisible(false);
+				}
+
+				TankView view = manager.Views.GetTankView(reserve);
+				if (null == view)
+				{
+					continue;
+				}
+				AssignLocator locator = manager.Views.GetTankLocator(request.id);
+				view.gameObject.transform.SetParent(locator.Positions[request.arriveToTeamIndex]);
+				view.gameObject.transform.localPosition = Vector3.zero;
+				view.SetVisible(true);
+				view.ResetGauge();
+				view.PlayAnimation(TankAnimationID.FrameIn, reserve.CommanderRarity);
+				dstSortieViews.Add(view);
+			}
+			requests.Clear();
+		}
+	}
+}
