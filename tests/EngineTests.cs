@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
 using brivovio;
+using Tiger.Common;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The engine's hierarchy, lifecycle and frame loop, through the game's own MonoBehaviour helpers.
@@ -28,5 +31,30 @@ public class EngineTests : GameTest
 		Assert.Null(TBmonoBehaviour.SearchTrnasform(root.transform, "Button"));
 		Assert.True(button == null);
 		Assert.Equal(0, root.transform.childCount);
+	}
+
+	[Fact]
+	public void GlobalCanvasIsMadeOnceAndOutlivesSceneLoads()
+	{
+		string assets = Path.Combine(DataPath, "Assets");
+		Directory.CreateDirectory(Path.Combine(assets, "Resources", "2D"));
+		File.WriteAllText(Path.Combine(assets, "Resources", "2D", "GlobalCanvas.prefab"), "");
+		EngineLoop.Configure(DataPath, assets);
+
+		var first = new GameObject("GlobalObject").AddComponent<GlobalCanvasControl>();
+		var copy = new GameObject("Copy").AddComponent<GlobalCanvasControl>();
+		Assert.Same(first, GlobalCanvasControl.current);
+		EngineLoop.RunFrame();
+
+		Assert.True(copy == null);
+		var canvas = GlobalCanvasControl.GlobalCanvasObject;
+		Assert.Equal("GlobalCanvas", canvas.name);
+		Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name == "GlobalCanvas"));
+
+		var load = SceneManager.LoadSceneAsync("Home");
+		Assert.True(EngineLoop.RunUntil(() => load.isDone, 5));
+		Assert.True(first == null);
+		Assert.False(canvas == null);
+		Assert.True(canvas.activeInHierarchy);
 	}
 }
