@@ -72,11 +72,6 @@ namespace UnityEngine
 			if (routine != null) Coroutines.Stop(this, c => c == routine);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			if (routine != null) Coroutines.Stop(this, c => c.root == routine);
-		}
-
 		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 	}
 }

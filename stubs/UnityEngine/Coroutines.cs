@@ -61,7 +61,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal object waiting;
@@ -71,7 +70,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator root)
 		{
 			this.owner = owner;
-			this.root = root;
 			stack.Push(root);
 		}
 	}
