@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Transform and RectTransform: the hierarchy, local and world placement, UI rectangles.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
