@@ -11,6 +11,7 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
 		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public float clickTime { get; set; }
 		public bool eligibleForClick { get; set; }
