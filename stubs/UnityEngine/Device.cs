@@ -1,5 +1,5 @@
 // Stand-in for Unity's device types: Screen, SystemInfo, orientations, sleep timeout, web cameras,
-// and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
+// the clipboard and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
 using System;
 using System.Runtime.InteropServices;
 
@@ -61,6 +61,12 @@ namespace UnityEngine
 		public void Play() { }
 
 		public void Stop() { }
+	}
+
+	// The clipboard is kept in the process: no system clipboard is reached.
+	public static class GUIUtility
+	{
+		public static string systemCopyBuffer { get; set; } = "";
 	}
 
 	public enum NetworkConnectionError { NoError = 0, ConnectionFailed = 15 }
