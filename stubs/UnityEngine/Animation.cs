@@ -14,7 +14,7 @@ namespace UnityEngine
 
 	public class AnimatorControllerParameter
 	{
-		public string name { get; set; }
+		internal string name;
 		public int nameHash { get { return Animator.StringToHash(name); } }
 		public AnimatorControllerParameterType type { get; set; }
 		public float defaultFloat { get; set; }
@@ -30,7 +30,6 @@ namespace UnityEngine
 		public int shortNameHash { get { return hash; } }
 		public int fullPathHash { get { return hash; } }
 		public float normalizedTime { get { return time; } }
-		public float length { get { return 1f; } }
 		public bool loop { get { return false; } }
 	}
 
@@ -139,8 +138,6 @@ namespace UnityEngine
 
 		public void SetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, true); }
 		public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, true); }
-		public void ResetTrigger(string name) { Set(name, AnimatorControllerParameterType.Trigger, false); }
-		public void ResetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, false); }
 		public void SetBool(string name, bool value) { Set(name, AnimatorControllerParameterType.Bool, value); }
 		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value); }
 		public void SetFloat(string name, float value) { Set(name, AnimatorControllerParameterType.Float, value); }
@@ -182,84 +179,23 @@ namespace UnityEngine
 		public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
 	}
 
-	// A clip's state: its time runs on the engine clock while it plays, up to the clip's length.
 	public class AnimationState
 	{
-		float startClock;
-		bool playing;
+		public string name { get; set; }
 
-		internal AnimationState(AnimationClip clip)
-		{
-			this.clip = clip;
-		}
+		public float time { get; set; }
 
-		public AnimationClip clip { get; private set; }
-
-		public string name { get { return clip.name; } }
-
-		public float length { get { return clip.length; } }
-
-		public float time
-		{
-			get { return playing ? Time.time - startClock : 0f; }
-			set { startClock = Time.time - value; }
-		}
-
-		internal bool isPlaying { get { return playing && time < length; } }
-
-		internal void Play()
-		{
-			playing = true;
-			startClock = Time.time;
-		}
-
-		internal void Stop()
-		{
-			playing = false;
-		}
+		public float length { get; set; }
 	}
 
-	// Legacy animation: the default clip plays for its length on the engine clock.
+	// Legacy animation. Its clips and states come from the editor's data, so none are set up here.
 	public class Animation : Behaviour, IEnumerable
 	{
 		readonly List<AnimationState> states = new List<AnimationState>();
-		AnimationClip m_Clip;
-
-		public AnimationClip clip
-		{
-			get { return m_Clip; }
-			set
-			{
-				m_Clip = value;
-				if (value != null && !states.Exists(s => s.clip == value))
-					states.Add(new AnimationState(value));
-			}
-		}
-
-		public bool isPlaying
-		{
-			get { return states.Exists(s => s.isPlaying); }
-		}
 
 		public bool IsPlaying(string name)
 		{
-			return states.Exists(s => s.name == name && s.isPlaying);
-		}
-
-		public bool Play()
-		{
-			AnimationState state = states.Find(s => s.clip == m_Clip);
-			if (state == null)
-				return false;
-			Stop();
-			state.Play();
-			return true;
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationState state in states)
-				state.Stop();
+			return enabled && states.Exists(s => s.name == name && s.time < s.length);
 		}
 
 		public IEnumerator GetEnumerator()

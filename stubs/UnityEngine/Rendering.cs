@@ -138,13 +138,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha { get; set; } = 1f;
-
-		public bool interactable { get; set; } = true;
-
-	}
+	public class CanvasGroup : Behaviour { }
 
 	public class Shader : Object
 	{
@@ -253,35 +247,25 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-
 		public Rect rect { get; private set; }
-
-		public Vector2 pivot { get; private set; }
 
 		public Vector4 border { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y) };
+			return new Sprite { rect = rect };
 		}
 	}
 
 	public class Font : Object { }
 
-	// Particles are not simulated: a system is alive while it plays.
+	// Particles are not simulated, so no system is ever alive.
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
+		public void Pause() { }
 
-		bool isPaused;
+		public void Stop() { }
 
-		public void Play() { isPlaying = true; isPaused = false; }
-
-		public void Pause() { isPlaying = false; isPaused = true; }
-
-		public void Stop() { isPlaying = false; isPaused = false; }
-
-		public bool IsAlive() { return isPlaying || isPaused; }
+		public bool IsAlive() { return false; }
 	}
 }
