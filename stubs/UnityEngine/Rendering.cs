@@ -259,13 +259,31 @@ namespace UnityEngine
 
 	public class Font : Object { }
 
-	// Particles are not simulated, so no system is ever alive.
+	// Particles are not simulated: a played system is alive for the engine's default duration of five
+	// seconds on the engine clock, or while paused, until stopped.
 	public class ParticleSystem : Component
 	{
-		public void Pause() { }
+		const float duration = 5f;
+		float playedAt = -1f;
+		bool paused;
 
-		public void Stop() { }
+		public void Play()
+		{
+			playedAt = Time.time;
+			paused = false;
+		}
 
-		public bool IsAlive() { return false; }
+		public void Pause() { paused = playedAt >= 0f; }
+
+		public void Stop()
+		{
+			playedAt = -1f;
+			paused = false;
+		}
+
+		public bool IsAlive()
+		{
+			return playedAt >= 0f && (paused || Time.time - playedAt < duration);
+		}
 	}
 }
