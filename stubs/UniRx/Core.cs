@@ -24,14 +24,9 @@ namespace UniRx
 	}
 
 	[Serializable]
-	public struct Unit : IEquatable<Unit>
+	public struct Unit
 	{
 		public static readonly Unit Default = new Unit();
-
-		public bool Equals(Unit other) { return true; }
-		public override bool Equals(object obj) { return obj is Unit; }
-		public override int GetHashCode() { return 0; }
-		public override string ToString() { return "()"; }
 	}
 
 	[Serializable]
@@ -46,9 +41,6 @@ namespace UniRx
 			this.item2 = item2;
 		}
 
-		public T1 Item1 { get { return item1; } }
-		public T2 Item2 { get { return item2; } }
-
 		public bool Equals(Tuple<T1, T2> other)
 		{
 			return EqualityComparer<T1>.Default.Equals(item1, other.item1) && EqualityComparer<T2>.Default.Equals(item2, other.item2);
@@ -60,21 +52,11 @@ namespace UniRx
 		{
 			return EqualityComparer<T1>.Default.GetHashCode(item1) * 31 + EqualityComparer<T2>.Default.GetHashCode(item2);
 		}
-
-		public override string ToString() { return "(" + item1 + ", " + item2 + ")"; }
 	}
 
-	// Handed to FromCoroutine's function; set once the subscription is disposed.
+	// Handed to FromCoroutine's function, which the game never reads.
 	public struct CancellationToken
 	{
-		readonly BooleanDisposable source;
-
-		internal CancellationToken(BooleanDisposable source)
-		{
-			this.source = source;
-		}
-
-		public bool IsCancellationRequested { get { return source != null && source.IsDisposed; } }
 	}
 
 	public static class Disposable

@@ -32,7 +32,7 @@ namespace UniRx
 		public static IObservable<Unit> FromCoroutine(Func<CancellationToken, IEnumerator> coroutine, bool publishEveryYield = false)
 		{
 			return Create<Unit>(observer => MainThreadDispatcher.StartRoutine(
-				cancel => WrapEnumerator(coroutine(new CancellationToken(cancel)), observer, publishEveryYield)));
+				cancel => WrapEnumerator(coroutine(new CancellationToken()), observer, publishEveryYield)));
 		}
 
 		static IEnumerator WrapEnumerator(IEnumerator enumerator, IObserver<Unit> observer, bool publishEveryYield)

@@ -2,28 +2,25 @@
 // keeps waiting until the observable completes (or fails, which it throws).
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
 
 namespace UniRx
 {
-	public class ObservableYieldInstruction<T> : IEnumerator<T>
+	public class ObservableYieldInstruction<T> : IEnumerator, IDisposable
 	{
 		readonly IDisposable subscription;
 		bool done;
-		T current;
 		Exception error;
 
 		internal ObservableYieldInstruction(IObservable<T> source)
 		{
 			subscription = source.Subscribe(new AnonymousObserver<T>(
-				x => current = x,
+				null,
 				ex => { error = ex; done = true; },
 				() => done = true));
 		}
 
-		public T Current { get { return current; } }
-		object IEnumerator.Current { get { return null; } }
+		public object Current { get { return null; } }
 
 		public bool MoveNext()
 		{

@@ -1,5 +1,6 @@
-// Stands in for UniRx's ReactiveCollection<T> and ReactiveDictionary<TKey, TValue>: a list and a
-// dictionary that publish each added and removed item.
+// Stands in for UniRx's ReactiveCollection<T> and ReactiveDictionary<TKey, TValue>: a list that
+// publishes each added item, a dictionary that publishes each added and removed entry (Clear
+// publishes no removals, as in UniRx, where it is a reset).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -8,24 +9,10 @@ namespace UniRx
 {
 	public struct CollectionAddEvent<T>
 	{
-		public int Index { get; private set; }
 		public T Value { get; private set; }
 
-		public CollectionAddEvent(int index, T value) : this()
+		internal CollectionAddEvent(T value) : this()
 		{
-			Index = index;
-			Value = value;
-		}
-	}
-
-	public struct CollectionRemoveEvent<T>
-	{
-		public int Index { get; private set; }
-		public T Value { get; private set; }
-
-		public CollectionRemoveEvent(int index, T value) : this()
-		{
-			Index = index;
 			Value = value;
 		}
 	}
@@ -35,7 +22,7 @@ namespace UniRx
 		public TKey Key { get; private set; }
 		public TValue Value { get; private set; }
 
-		public DictionaryAddEvent(TKey key, TValue value) : this()
+		internal DictionaryAddEvent(TKey key, TValue value) : this()
 		{
 			Key = key;
 			Value = value;
@@ -47,44 +34,28 @@ namespace UniRx
 		public TKey Key { get; private set; }
 		public TValue Value { get; private set; }
 
-		public DictionaryRemoveEvent(TKey key, TValue value) : this()
+		internal DictionaryRemoveEvent(TKey key, TValue value) : this()
 		{
 			Key = key;
 			Value = value;
 		}
 	}
 
-	// Clear publishes no removals, as in UniRx (it is a reset there).
 	[Serializable]
 	public class ReactiveCollection<T> : Collection<T>
 	{
 		[NonSerialized]
 		Subject<CollectionAddEvent<T>> collectionAdd;
 
-		[NonSerialized]
-		Subject<CollectionRemoveEvent<T>> collectionRemove;
-
 		protected override void InsertItem(int index, T item)
 		{
 			base.InsertItem(index, item);
-			if (collectionAdd != null) collectionAdd.OnNext(new CollectionAddEvent<T>(index, item));
-		}
-
-		protected override void RemoveItem(int index)
-		{
-			T item = this[index];
-			base.RemoveItem(index);
-			if (collectionRemove != null) collectionRemove.OnNext(new CollectionRemoveEvent<T>(index, item));
+			if (collectionAdd != null) collectionAdd.OnNext(new CollectionAddEvent<T>(item));
 		}
 
 		public IObservable<CollectionAddEvent<T>> ObserveAdd()
 		{
 			return collectionAdd ?? (collectionAdd = new Subject<CollectionAddEvent<T>>());
-		}
-
-		public IObservable<CollectionRemoveEvent<T>> ObserveRemove()
-		{
-			return collectionRemove ?? (collectionRemove = new Subject<CollectionRemoveEvent<T>>());
 		}
 	}
 

@@ -4,25 +4,20 @@ using System;
 
 namespace UniRx
 {
-	public class ReactiveCommand<T> : IObservable<T>, IDisposable
+	public class ReactiveCommand<T> : IObservable<T>
 	{
 		readonly Subject<T> trigger = new Subject<T>();
 		readonly ReactiveProperty<bool> canExecute;
-		readonly IDisposable canExecuteSubscription;
-
-		public ReactiveCommand() : this(Observable.Empty<bool>(), true)
-		{
-		}
 
 		public ReactiveCommand(IObservable<bool> canExecuteSource, bool initialValue = true)
 		{
 			canExecute = new ReactiveProperty<bool>(initialValue);
-			canExecuteSubscription = canExecuteSource.Subscribe(x => canExecute.Value = x);
+			canExecuteSource.Subscribe(x => canExecute.Value = x);
 		}
 
 		public IReadOnlyReactiveProperty<bool> CanExecute { get { return canExecute; } }
 
-		public bool Execute(T parameter)
+		internal bool Execute(T parameter)
 		{
 			if (!canExecute.Value) return false;
 			trigger.OnNext(parameter);
@@ -33,28 +28,12 @@ namespace UniRx
 		{
 			return trigger.Subscribe(observer);
 		}
-
-		public void Dispose()
-		{
-			canExecuteSubscription.Dispose();
-			canExecute.Dispose();
-			trigger.OnCompleted();
-		}
 	}
 
 	public class ReactiveCommand : ReactiveCommand<Unit>
 	{
-		public ReactiveCommand() : base()
-		{
-		}
-
 		public ReactiveCommand(IObservable<bool> canExecuteSource, bool initialValue = true) : base(canExecuteSource, initialValue)
 		{
-		}
-
-		public bool Execute()
-		{
-			return Execute(Unit.Default);
 		}
 	}
 }

@@ -97,27 +97,24 @@ namespace UniRx
 	public class StringReactiveProperty : ReactiveProperty<string>
 	{
 		public StringReactiveProperty() : base() { }
-		public StringReactiveProperty(string initialValue) : base(initialValue) { }
 	}
 
 	[Serializable]
 	public class Vector2ReactiveProperty : ReactiveProperty<Vector2>
 	{
 		public Vector2ReactiveProperty() : base() { }
-		public Vector2ReactiveProperty(Vector2 initialValue) : base(initialValue) { }
 	}
 
 	// Follows a source from its creation, keeping the last value; passes on changes only.
-	public class ReadOnlyReactiveProperty<T> : IReadOnlyReactiveProperty<T>, IDisposable
+	public class ReadOnlyReactiveProperty<T> : IReadOnlyReactiveProperty<T>
 	{
 		readonly Subject<T> publisher = new Subject<T>();
-		readonly SerialDisposable sourceSubscription = new SerialDisposable();
 		T latestValue;
 		bool hasValue;
 
 		public ReadOnlyReactiveProperty(IObservable<T> source)
 		{
-			sourceSubscription.Disposable = source.Subscribe(new AnonymousObserver<T>(OnSourceNext, publisher.OnError, publisher.OnCompleted));
+			source.Subscribe(new AnonymousObserver<T>(OnSourceNext, publisher.OnError, publisher.OnCompleted));
 		}
 
 		void OnSourceNext(T value)
@@ -136,29 +133,13 @@ namespace UniRx
 			if (hasValue) observer.OnNext(latestValue);
 			return subscription;
 		}
-
-		public void Dispose()
-		{
-			sourceSubscription.Dispose();
-			publisher.OnCompleted();
-		}
-
-		public override string ToString()
-		{
-			return latestValue == null ? "(null)" : latestValue.ToString();
-		}
 	}
 
 	// Inspector range for a FloatReactiveProperty field.
 	public class RangeReactivePropertyAttribute : PropertyAttribute
 	{
-		public float Min { get; private set; }
-		public float Max { get; private set; }
-
 		public RangeReactivePropertyAttribute(float min, float max)
 		{
-			Min = min;
-			Max = max;
 		}
 	}
 }

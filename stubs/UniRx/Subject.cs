@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UniRx
 {
-	public class Subject<T> : IObservable<T>, IObserver<T>, IDisposable
+	public class Subject<T> : IObservable<T>, IObserver<T>
 	{
 		readonly List<IObserver<T>> observers = new List<IObserver<T>>();
 		bool stopped;
@@ -46,12 +46,6 @@ namespace UniRx
 			}
 			observers.Add(observer);
 			return Disposable.Create(() => observers.Remove(observer));
-		}
-
-		public void Dispose()
-		{
-			stopped = true;
-			observers.Clear();
 		}
 	}
 }
