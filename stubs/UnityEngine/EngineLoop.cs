@@ -81,6 +81,8 @@ namespace UnityEngine
 			var actions = nextFrame.ToArray();
 			nextFrame.Clear();
 			foreach (var a in actions) a();
+			// What was destroyed between frames is gone before any Start.
+			RunDestroys();
 			StartPending();
 			CallAll("FixedUpdate");
 			CallAll("Update");
@@ -280,7 +282,7 @@ namespace UnityEngine
 				{
 					foreach (var c in g.components) Forget(c);
 					g.destroyed = true;
-					objects.Remove(g);
+					objects.RemoveAll(x => ReferenceEquals(x, g));
 				}
 			}
 			else if (target is Component comp)
@@ -310,7 +312,7 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				Coroutines.StopAll(mb);
-				behaviours.Remove(mb);
+				behaviours.RemoveAll(x => ReferenceEquals(x, mb));
 			}
 		}
 	}
