@@ -1,6 +1,7 @@
 // Stands in for UniRx's AddTo: ties a subscription to a GameObject, disposing it when the object
 // is destroyed.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,6 +19,13 @@ namespace UniRx
 			var trigger = gameObject.GetComponent<ObservableDestroyTrigger>();
 			if (trigger == null) trigger = gameObject.AddComponent<ObservableDestroyTrigger>();
 			trigger.AddDisposableOnDestroy(disposable);
+			// An object that was never active gets no OnDestroy, so it is watched until it wakes
+			// or is destroyed.
+			if (!trigger.awoken && !trigger.watched)
+			{
+				trigger.watched = true;
+				MainThreadDispatcher.StartRoutine(cancel => WatchInactive(trigger, gameObject));
+			}
 			return disposable;
 		}
 
@@ -30,12 +38,32 @@ namespace UniRx
 			}
 			return AddTo(disposable, gameObjectComponent.gameObject);
 		}
+
+		static IEnumerator WatchInactive(ObservableDestroyTrigger trigger, GameObject gameObject)
+		{
+			while (!trigger.awoken)
+			{
+				if (gameObject == null)
+				{
+					trigger.DisposeAll();
+					yield break;
+				}
+				yield return null;
+			}
+		}
 	}
 
 	sealed class ObservableDestroyTrigger : MonoBehaviour
 	{
 		readonly List<IDisposable> disposables = new List<IDisposable>();
 		bool destroyed;
+		internal bool awoken;
+		internal bool watched;
+
+		void Awake()
+		{
+			awoken = true;
+		}
 
 		public void AddDisposableOnDestroy(IDisposable disposable)
 		{
@@ -44,6 +72,11 @@ namespace UniRx
 		}
 
 		void OnDestroy()
+		{
+			DisposeAll();
+		}
+
+		internal void DisposeAll()
 		{
 			if (destroyed) return;
 			destroyed = true;
