@@ -33,7 +33,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public uint wait_time;
+			public uint? wait_time;
 		}
 
 		public ApiChatMultiinvite(string message, string room_name)
@@ -46,7 +46,7 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefChat.ReplaceWaitTime(replace.wait_time);
+				Put(replace.wait_time, NetRefChat.ReplaceWaitTime);
 			}
 		}
 	}

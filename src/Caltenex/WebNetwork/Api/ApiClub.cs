@@ -32,7 +32,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public bool club_master;
+			public bool? club_master;
 		}
 
 		public class Insert
@@ -63,7 +63,7 @@ namespace Caltenex.WebNetwork
 			}
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefClubMaster.Replace(replace.club_master);
+				Put(replace.club_master, NetRefClubMaster.Replace);
 			}
 			var update = response.update;
 			if (update != null) {
@@ -141,14 +141,14 @@ namespace Caltenex.WebNetwork
 		public class Replace
 		{
 			public NwoClub club;
-			public bool club_master;
+			public bool? club_master;
 			public List<NwoClubMember> club_member_list;
-			public bool restricting_to_registe_club;
+			public bool? restricting_to_registe_club;
 		}
 
 		public class Update
 		{
-			public int club_point;
+			public int? club_point;
 		}
 
 		protected override void Apply()
@@ -156,13 +156,13 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				NetRefClub.Replace(replace.club);
-				NetRefClubMaster.Replace(replace.club_master);
+				Put(replace.club_master, NetRefClubMaster.Replace);
 				Put(replace.club_member_list, NetRefClubMemberList.Replace);
-				NetRefRestrictingToRegisteClub.Replace(replace.restricting_to_registe_club);
+				Put(replace.restricting_to_registe_club, NetRefRestrictingToRegisteClub.Replace);
 			}
 			var update = response.update;
 			if (update != null) {
-				NetRefClubPoint.Update(update.club_point);
+				Put(update.club_point, NetRefClubPoint.Update);
 			}
 		}
 	}
@@ -241,7 +241,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int invite_result_code;
+			public int? invite_result_code;
 			public List<long> invied_user_profile_id_list;
 		}
 
@@ -255,7 +255,7 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefChat.ReplaceInviteResultCode(replace.invite_result_code);
+				Put(replace.invite_result_code, NetRefChat.ReplaceInviteResultCode);
 				Put(replace.invied_user_profile_id_list, NetRefClubInviedUserProfileIdList.Replace);
 			}
 		}
@@ -298,7 +298,7 @@ namespace Caltenex.WebNetwork
 		public class Replace
 		{
 			public NwoClub club;
-			public bool club_master;
+			public bool? club_master;
 		}
 
 		public ApiClubAllowinvite SetRequest(long club_id)
@@ -312,7 +312,7 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				NetRefClub.Replace(replace.club);
-				NetRefClubMaster.Replace(replace.club_master);
+				Put(replace.club_master, NetRefClubMaster.Replace);
 			}
 		}
 	}
@@ -353,7 +353,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int approve_result_code;
+			public int? approve_result_code;
 			public NwoClub club_applying;
 		}
 
@@ -366,7 +366,7 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefChat.ReplaceApproveResultCode(replace.approve_result_code);
+				Put(replace.approve_result_code, NetRefChat.ReplaceApproveResultCode);
 				NetRefClubApplying.Replace(replace.club_applying);
 			}
 		}
@@ -424,7 +424,7 @@ namespace Caltenex.WebNetwork
 		public class Replace
 		{
 			public NwoClub club;
-			public bool club_master;
+			public bool? club_master;
 		}
 
 		protected override void Apply()
@@ -432,7 +432,7 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				NetRefClub.Replace(replace.club);
-				NetRefClubMaster.Replace(replace.club_master);
+				Put(replace.club_master, NetRefClubMaster.Replace);
 			}
 		}
 	}
@@ -447,7 +447,7 @@ namespace Caltenex.WebNetwork
 		public class Replace
 		{
 			public NwoClub club;
-			public bool club_master;
+			public bool? club_master;
 		}
 
 		protected override void Apply()
@@ -455,7 +455,7 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				NetRefClub.Replace(replace.club);
-				NetRefClubMaster.Replace(replace.club_master);
+				Put(replace.club_master, NetRefClubMaster.Replace);
 			}
 		}
 	}
@@ -608,7 +608,7 @@ namespace Caltenex.WebNetwork
 		public class Replace
 		{
 			public NwoClub club;
-			public bool club_master;
+			public bool? club_master;
 			public List<NwoClubMember> club_member_list;
 		}
 
@@ -623,7 +623,7 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				NetRefClub.Replace(replace.club);
-				NetRefClubMaster.Replace(replace.club_master);
+				Put(replace.club_master, NetRefClubMaster.Replace);
 				Put(replace.club_member_list, NetRefClubMemberList.Replace);
 			}
 		}
@@ -665,7 +665,7 @@ namespace Caltenex.WebNetwork
 
 		public class Delete
 		{
-			public long user_profile_id;
+			public long? user_profile_id;
 		}
 
 		public ApiClubUnblock SetRequest(long user_profile_id)
@@ -678,7 +678,7 @@ namespace Caltenex.WebNetwork
 		{
 			var delete = response.delete;
 			if (delete != null) {
-				NetRefBlockUser.Delete(delete.user_profile_id);
+				Put(delete.user_profile_id, NetRefBlockUser.Delete);
 			}
 		}
 	}

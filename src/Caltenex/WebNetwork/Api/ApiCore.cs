@@ -70,6 +70,13 @@ namespace Caltenex.WebNetwork
 			}
 		}
 
+		protected static void Put<T>(T? value, Action<T> applier) where T : struct
+		{
+			if (value.HasValue) {
+				applier(value.Value);
+			}
+		}
+
 		public IEnumerator ConnectingCore()
 		{
 			var network_data = Data.Instance.network_data;

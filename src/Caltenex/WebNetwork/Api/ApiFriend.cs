@@ -103,7 +103,7 @@ namespace Caltenex.WebNetwork
 
 		public class Delete
 		{
-			public long friend_id;
+			public long? friend_id;
 		}
 
 		public ApiFriendUnfollow SetRequest(long search_id)
@@ -116,7 +116,7 @@ namespace Caltenex.WebNetwork
 		{
 			var delete = response.delete;
 			if (delete != null) {
-				NetRefFriendList.Delete(delete.friend_id);
+				Put(delete.friend_id, NetRefFriendList.Delete);
 			}
 		}
 	}
@@ -151,7 +151,7 @@ namespace Caltenex.WebNetwork
 
 		public class Delete
 		{
-			public long delete_id;
+			public long? delete_id;
 		}
 
 		public ApiFriendReject SetRequest(long search_id)
@@ -164,7 +164,7 @@ namespace Caltenex.WebNetwork
 		{
 			var delete = response.delete;
 			if (delete != null) {
-				NetRefFriendList.DeleteFollower(delete.delete_id);
+				Put(delete.delete_id, NetRefFriendList.DeleteFollower);
 			}
 		}
 	}

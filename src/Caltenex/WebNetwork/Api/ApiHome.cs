@@ -12,17 +12,17 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int present_num;
-			public bool shop_updated;
-			public int raid_status;
-			public int stamina;
-			public long last_update_at;
+			public int? present_num;
+			public bool? shop_updated;
+			public int? raid_status;
+			public int? stamina;
+			public long? last_update_at;
 			public NwoHomeEventInfo home_event_info;
 			public List<NwoHomeBanner> banner_list;
 			public List<NwoCampaign> campaign_list;
 			public NwoConfiguration configuration;
 			public List<uint> service_maintenance;
-			public bool restricting_to_registe_club;
+			public bool? restricting_to_registe_club;
 		}
 
 		public ApiHomeInformation SetRequest(bool force_update, string device_id, string ad_id, string country_code, string currency_code, NwoConfiguration configuration)
@@ -40,16 +40,18 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefHomeInfo.PresentNum(replace.present_num);
-				NetRefHomeInfo.ShopUpdated(replace.shop_updated);
-				NetRefHomeRaidStatus.Replace(replace.raid_status);
-				NetRefStamina.Replace(replace.stamina, replace.last_update_at);
+				Put(replace.present_num, NetRefHomeInfo.PresentNum);
+				Put(replace.shop_updated, NetRefHomeInfo.ShopUpdated);
+				Put(replace.raid_status, NetRefHomeRaidStatus.Replace);
+				if (replace.stamina != null) {
+					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
+				}
 				Put(replace.home_event_info, NetRefHomeEventInfo.Replace);
 				Put(replace.banner_list, NetRefHomeEventInfo.ReplaceHomeBannerList);
 				Put(replace.campaign_list, NetRefCampaign.Replace);
 				Put(replace.configuration, NetRefConfiguration.ReplaceConfiguration);
 				Put(replace.service_maintenance, NetRefServiceMaintenance.Replace);
-				NetRefRestrictingToRegisteClub.Replace(replace.restricting_to_registe_club);
+				Put(replace.restricting_to_registe_club, NetRefRestrictingToRegisteClub.Replace);
 			}
 		}
 	}

@@ -68,7 +68,7 @@ namespace Caltenex.WebNetwork
 			public List<long> receipt_ids;
 			public List<long> over_ids;
 			public List<long> expired_ids;
-			public long last_receipt_time;
+			public long? last_receipt_time;
 		}
 
 		public class Insert
@@ -96,7 +96,7 @@ namespace Caltenex.WebNetwork
 		{
 			var respace = response.respace;
 			if (respace != null) {
-				NetRefPresent.Receipt.RespaceLastReceiptTime(respace.last_receipt_time);
+				Put(respace.last_receipt_time, NetRefPresent.Receipt.RespaceLastReceiptTime);
 				Put(respace.receipt_ids, NetRefPresent.Receipt.Success);
 				Put(respace.over_ids, NetRefPresent.Receipt.Over);
 				Put(respace.expired_ids, NetRefPresent.Receipt.Expired);

@@ -12,12 +12,12 @@ namespace Caltenex.WebNetwork
 
 		public class Update
 		{
-			public uint info_uid;
-			public int pvp_ticket_num;
-			public long league_start_time;
-			public long league_end_time;
-			public int league_entry_count;
-			public int next_win_bonus_point;
+			public uint? info_uid;
+			public int? pvp_ticket_num;
+			public long? league_start_time;
+			public long? league_end_time;
+			public int? league_entry_count;
+			public int? next_win_bonus_point;
 			public NwoUserleague user_league;
 			public NwoPvpRankResult rank_result;
 		}
@@ -26,12 +26,12 @@ namespace Caltenex.WebNetwork
 		{
 			var update = response.update;
 			if (update != null) {
-				NetRefPvpInfoUid.Update(update.info_uid);
-				NetRefPvpTicketNum.Update(update.pvp_ticket_num);
-				NetRefPvpLeagueStartTime.Update(update.league_start_time);
-				NetRefPvpLeagueEndTime.Update(update.league_end_time);
-				NetRefPvpLeagueEntryCount.Update(update.league_entry_count);
-				NetRefPvpNextWinBonusPoint.Update(update.next_win_bonus_point);
+				Put(update.info_uid, NetRefPvpInfoUid.Update);
+				Put(update.pvp_ticket_num, NetRefPvpTicketNum.Update);
+				Put(update.league_start_time, NetRefPvpLeagueStartTime.Update);
+				Put(update.league_end_time, NetRefPvpLeagueEndTime.Update);
+				Put(update.league_entry_count, NetRefPvpLeagueEntryCount.Update);
+				Put(update.next_win_bonus_point, NetRefPvpNextWinBonusPoint.Update);
 				Put(update.user_league, NetRefPvpUserLeague.Update);
 				Put(update.rank_result, NetRefPvpRankResult.Update);
 			}
@@ -49,7 +49,7 @@ namespace Caltenex.WebNetwork
 		{
 			public List<NwoLeaguerank> top_ranking;
 			public List<NwoLeaguerank> user_ranking;
-			public long update_time;
+			public long? update_time;
 		}
 
 		public ApiPvpRanking SetRequest(long last_update_time)
@@ -64,7 +64,7 @@ namespace Caltenex.WebNetwork
 			if (replace != null) {
 				Put(replace.top_ranking, NetRefPvpTopRanking.Replace);
 				Put(replace.user_ranking, NetRefPvpUserRanking.Replace);
-				NetRefPvpUpdateTime.Update(replace.update_time);
+				Put(replace.update_time, NetRefPvpUpdateTime.Update);
 			}
 		}
 	}
@@ -106,7 +106,7 @@ namespace Caltenex.WebNetwork
 
 		public class Update
 		{
-			public int pvp_ticket_num;
+			public int? pvp_ticket_num;
 		}
 
 		public ApiPvpVsinfo(long vs_user_profile_id, int deck_id)
@@ -124,7 +124,7 @@ namespace Caltenex.WebNetwork
 			}
 			var update = response.update;
 			if (update != null) {
-				NetRefPvpTicketNum.Update(update.pvp_ticket_num);
+				Put(update.pvp_ticket_num, NetRefPvpTicketNum.Update);
 			}
 		}
 	}
@@ -138,7 +138,7 @@ namespace Caltenex.WebNetwork
 
 		public class Update
 		{
-			public int add_point;
+			public int? add_point;
 			public NwoUserleague user_league;
 		}
 
@@ -152,7 +152,7 @@ namespace Caltenex.WebNetwork
 		{
 			var update = response.update;
 			if (update != null) {
-				NetRefPvpAddPoint.Update(update.add_point);
+				Put(update.add_point, NetRefPvpAddPoint.Update);
 				Put(update.user_league, NetRefPvpUserLeague.Update);
 			}
 		}
@@ -167,7 +167,7 @@ namespace Caltenex.WebNetwork
 
 		public class Update
 		{
-			public int pvp_ticket_num;
+			public int? pvp_ticket_num;
 			public List<NwoItem> item_list;
 			public NwoCashpoint cash_point;
 		}
@@ -182,7 +182,7 @@ namespace Caltenex.WebNetwork
 		{
 			var update = response.update;
 			if (update != null) {
-				NetRefPvpTicketNum.Update(update.pvp_ticket_num);
+				Put(update.pvp_ticket_num, NetRefPvpTicketNum.Update);
 				Put(update.item_list, NetRefItemList.Update);
 				Put(update.cash_point, NetRefCashPoint.UpdateCashPoint);
 			}

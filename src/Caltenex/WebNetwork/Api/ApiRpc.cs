@@ -126,9 +126,9 @@ namespace Caltenex.WebNetwork
 			public List<NwoStagewave> stage_wave_list;
 			public List<NwoStagerival> stage_rival_list;
 			public List<NwoStagedrop> stage_drop_list;
-			public int continue_cost;
-			public int stamina;
-			public long last_update_at;
+			public int? continue_cost;
+			public int? stamina;
+			public long? last_update_at;
 		}
 
 		public ApiRpcStagestart SetRequest(uint stage_id, bool is_host, string room_name, string device_id, string ad_id, string country_code, string currency_code, int join_type)
@@ -151,8 +151,10 @@ namespace Caltenex.WebNetwork
 				Put(replace.stage_wave_list, NetRefStageStart.ReplaceWave);
 				Put(replace.stage_rival_list, NetRefStageStart.ReplaceRival);
 				Put(replace.stage_drop_list, NetRefStageStart.ReplaceDrop);
-				NetRefStageStart.ReplaceContinueCost(replace.continue_cost);
-				NetRefStamina.Replace(replace.stamina, replace.last_update_at);
+				Put(replace.continue_cost, NetRefStageStart.ReplaceContinueCost);
+				if (replace.stamina != null) {
+					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
+				}
 			}
 		}
 	}
@@ -168,8 +170,8 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int level;
-			public int exp;
+			public int? level;
+			public int? exp;
 			public NwoStage stage_info;
 			public List<NwoDropchest> ordered_list;
 			public List<NwoContent> first_clear_list;
@@ -211,8 +213,8 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefPlayerStatus.Level(replace.level);
-				NetRefPlayerStatus.Exp(replace.exp);
+				Put(replace.level, NetRefPlayerStatus.Level);
+				Put(replace.exp, NetRefPlayerStatus.Exp);
 				NetRefStageList.ReplaceSingle(replace.stage_info);
 				Put(replace.ordered_list, NetRefBattleReward.Ordered);
 				Put(replace.first_clear_list, NetRefBattleReward.FirstClear);

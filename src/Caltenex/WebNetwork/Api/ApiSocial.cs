@@ -68,9 +68,9 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int platform_id;
-			public int compensation_coin_num;
-			public bool is_other_platform;
+			public int? platform_id;
+			public int? compensation_coin_num;
+			public bool? is_other_platform;
 		}
 
 		public ApiSocialConfirm SetRequest(string uuid, string password, string inheritance_id, int service_id)
@@ -86,9 +86,9 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefIdIssue.ReplaceComfirmPlatformId(replace.platform_id);
-				NetRefIdIssue.ReplaceCompensationCoinNum(replace.compensation_coin_num);
-				NetRefIdIssue.ReplaceOtherPlatform(replace.is_other_platform);
+				Put(replace.platform_id, NetRefIdIssue.ReplaceComfirmPlatformId);
+				Put(replace.compensation_coin_num, NetRefIdIssue.ReplaceCompensationCoinNum);
+				Put(replace.is_other_platform, NetRefIdIssue.ReplaceOtherPlatform);
 			}
 		}
 	}

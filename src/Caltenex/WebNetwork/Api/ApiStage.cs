@@ -36,9 +36,9 @@ namespace Caltenex.WebNetwork
 			public List<NwoStagewave> stage_wave_list;
 			public List<NwoStagerival> stage_rival_list;
 			public List<NwoStagedrop> stage_drop_list;
-			public int continue_cost;
-			public int stamina;
-			public long last_update_at;
+			public int? continue_cost;
+			public int? stamina;
+			public long? last_update_at;
 		}
 
 		private uint chapter_id;
@@ -70,8 +70,10 @@ namespace Caltenex.WebNetwork
 				Put(replace.stage_wave_list, NetRefStageStart.ReplaceWave);
 				Put(replace.stage_rival_list, NetRefStageStart.ReplaceRival);
 				Put(replace.stage_drop_list, NetRefStageStart.ReplaceDrop);
-				NetRefStageStart.ReplaceContinueCost(replace.continue_cost);
-				NetRefStamina.Replace(replace.stamina, replace.last_update_at);
+				Put(replace.continue_cost, NetRefStageStart.ReplaceContinueCost);
+				if (replace.stamina != null) {
+					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
+				}
 			}
 		}
 	}
@@ -87,8 +89,8 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int level;
-			public int exp;
+			public int? level;
+			public int? exp;
 			public NwoStage stage_info;
 			public List<NwoDropchest> ordered_list;
 			public List<NwoContent> first_clear_list;
@@ -127,8 +129,8 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefPlayerStatus.Level(replace.level);
-				NetRefPlayerStatus.Exp(replace.exp);
+				Put(replace.level, NetRefPlayerStatus.Level);
+				Put(replace.exp, NetRefPlayerStatus.Exp);
 				NetRefStageList.ReplaceSingle(replace.stage_info);
 				Put(replace.ordered_list, NetRefBattleReward.Ordered);
 				Put(replace.first_clear_list, NetRefBattleReward.FirstClear);
@@ -187,10 +189,10 @@ namespace Caltenex.WebNetwork
 		{
 			public List<NwoContent> speedticket_drop_list;
 			public NwoStage stage_info;
-			public int level;
-			public int exp;
-			public int stamina;
-			public long last_update_at;
+			public int? level;
+			public int? exp;
+			public int? stamina;
+			public long? last_update_at;
 		}
 
 		public class Insert
@@ -222,9 +224,11 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				NetRefStageList.ReplaceSingle(replace.stage_info);
-				NetRefPlayerStatus.Level(replace.level);
-				NetRefPlayerStatus.Exp(replace.exp);
-				NetRefStamina.Replace(replace.stamina, replace.last_update_at);
+				Put(replace.level, NetRefPlayerStatus.Level);
+				Put(replace.exp, NetRefPlayerStatus.Exp);
+				if (replace.stamina != null) {
+					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
+				}
 			}
 			var insert = response.insert;
 			if (insert != null) {

@@ -33,14 +33,14 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public uint card_id;
+			public uint? card_id;
 		}
 
 		protected override void Apply()
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefTutorial.ReplaceGashaDrawResult(replace.card_id);
+				Put(replace.card_id, NetRefTutorial.ReplaceGashaDrawResult);
 			}
 		}
 	}

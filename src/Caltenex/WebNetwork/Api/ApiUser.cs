@@ -109,18 +109,17 @@ namespace Caltenex.WebNetwork
 		public class Replace
 		{
 			public string user_name;
-			public long user_profile_id;
-			public int level;
-			public int exp;
+			public long? user_profile_id;
+			public int? level;
+			public int? exp;
 			public string comment;
-			public long fav_card_id;
-			public int max_card_available;
-			public int max_tank_available;
-			public int user_birthday;
-			public int stamina;
-			public long last_update_at;
-			public uint degree_id;
-			public int friend_coin;
+			public int? max_card_available;
+			public int? max_tank_available;
+			public int? user_birthday;
+			public int? stamina;
+			public long? last_update_at;
+			public uint? degree_id;
+			public int? friend_coin;
 			public NwoCashpoint cash_point;
 			public NwoConfiguration configuration;
 			public NwoChatinfo chat_info;
@@ -146,17 +145,18 @@ namespace Caltenex.WebNetwork
 			var replace = response.replace;
 			if (replace != null) {
 				Put(replace.user_name, NetRefUser.ReplaceUserName);
-				NetRefUser.ReplaceUserProfileId(replace.user_profile_id);
-				NetRefPlayerStatus.Level(replace.level);
-				NetRefPlayerStatus.Exp(replace.exp);
+				Put(replace.user_profile_id, NetRefUser.ReplaceUserProfileId);
+				Put(replace.level, NetRefPlayerStatus.Level);
+				Put(replace.exp, NetRefPlayerStatus.Exp);
 				Put(replace.comment, NetRefPlayerStatus.Comment);
-				NetRefPlayerStatus.FavoriteCard(replace.fav_card_id);
-				NetRefPlayerStatus.CardMaxAvailable(replace.max_card_available);
-				NetRefPlayerStatus.TankMaxAvailable(replace.max_tank_available);
-				NetRefPlayerStatus.UserBirthday(replace.user_birthday);
-				NetRefStamina.Replace(replace.stamina, replace.last_update_at);
-				NetRefDegreeList.RespaceNowDegree(replace.degree_id);
-				NetRefSupport.ReplaceFriendCoin(replace.friend_coin);
+				Put(replace.max_card_available, NetRefPlayerStatus.CardMaxAvailable);
+				Put(replace.max_tank_available, NetRefPlayerStatus.TankMaxAvailable);
+				Put(replace.user_birthday, NetRefPlayerStatus.UserBirthday);
+				if (replace.stamina != null) {
+					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
+				}
+				Put(replace.degree_id, NetRefDegreeList.RespaceNowDegree);
+				Put(replace.friend_coin, NetRefSupport.ReplaceFriendCoin);
 				Put(replace.cash_point, NetRefCashPoint.UpdateCashPoint);
 				Put(replace.configuration, NetRefConfiguration.ReplaceConfiguration);
 				Put(replace.chat_info, NetRefChat.ReplaceChatInfo);
@@ -183,6 +183,7 @@ namespace Caltenex.WebNetwork
 		{
 			public List<NwoItem> item_list;
 			public List<NwoDeck> deck_list;
+			public long? fav_card_id;
 		}
 
 		public class Respace
@@ -212,6 +213,7 @@ namespace Caltenex.WebNetwork
 			if (replace != null) {
 				Put(replace.item_list, NetRefItemList.Replace);
 				Put(replace.deck_list, NetRefDeckList.Replace);
+				Put(replace.fav_card_id, NetRefPlayerStatus.FavoriteCard);
 			}
 		}
 	}
@@ -279,7 +281,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public long fav_card_id;
+			public long? fav_card_id;
 		}
 
 		public ApiUserChangefavcard SetRequest(long fav_card_id)
@@ -292,7 +294,7 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefPlayerStatus.FavoriteCard(replace.fav_card_id);
+				Put(replace.fav_card_id, NetRefPlayerStatus.FavoriteCard);
 			}
 		}
 	}
@@ -313,8 +315,8 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int stamina;
-			public long last_update_at;
+			public int? stamina;
+			public long? last_update_at;
 		}
 
 		public class Update
@@ -333,7 +335,9 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefStamina.Replace(replace.stamina, replace.last_update_at);
+				if (replace.stamina != null) {
+					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
+				}
 			}
 			var update = response.update;
 			if (update != null) {
@@ -352,7 +356,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public uint degree_id;
+			public uint? degree_id;
 		}
 
 		public ApiUserSetdegree(uint degree_id)
@@ -364,7 +368,7 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefDegreeList.RespaceNowDegree(replace.degree_id);
+				Put(replace.degree_id, NetRefDegreeList.RespaceNowDegree);
 			}
 		}
 	}
@@ -378,7 +382,7 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public int user_birthday;
+			public int? user_birthday;
 		}
 
 		public ApiUserRegisterbirthday(int user_birthday)
@@ -390,7 +394,7 @@ namespace Caltenex.WebNetwork
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				NetRefPlayerStatus.UserBirthday(replace.user_birthday);
+				Put(replace.user_birthday, NetRefPlayerStatus.UserBirthday);
 			}
 		}
 	}
