@@ -102,6 +102,7 @@ namespace Caltenex.WebNetwork
 
 		private static async Task<string> Send(HttpRequestMessage message)
 		{
+			using (message)
 			using (var reply = await client.SendAsync(message).ConfigureAwait(false)) {
 				return await reply.Content.ReadAsStringAsync().ConfigureAwait(false);
 			}
@@ -110,7 +111,9 @@ namespace Caltenex.WebNetwork
 		private bool Read(string body)
 		{
 			try {
-				return ReadEnvelope(JsonDocument.Parse(body).RootElement);
+				using (var document = JsonDocument.Parse(body)) {
+					return ReadEnvelope(document.RootElement);
+				}
 			} catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is FormatException) {
 				return false;
 			}
