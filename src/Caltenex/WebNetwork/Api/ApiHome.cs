@@ -18,7 +18,6 @@ namespace Caltenex.WebNetwork
 			public int? stamina;
 			public long? last_update_at;
 			public NwoHomeEventInfo home_event_info;
-			public List<NwoHomeBanner> banner_list;
 			public List<NwoCampaign> campaign_list;
 			public NwoConfiguration configuration;
 			public List<uint> service_maintenance;
@@ -47,7 +46,6 @@ namespace Caltenex.WebNetwork
 					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
 				}
 				Put(replace.home_event_info, NetRefHomeEventInfo.Replace);
-				Put(replace.banner_list, NetRefHomeEventInfo.ReplaceHomeBannerList);
 				Put(replace.campaign_list, NetRefCampaign.Replace);
 				Put(replace.configuration, NetRefConfiguration.ReplaceConfiguration);
 				Put(replace.service_maintenance, NetRefServiceMaintenance.Replace);
