@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Message;
 using DBaccessor;
-using ImageCache;
 
 namespace Tiger
 {

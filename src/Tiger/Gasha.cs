@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Linq;
-using Caltenex.DBaccessor;
 
 namespace Tiger
 {

@@ -1,4 +1,4 @@
-using Message = UI.Message.MessageManager;
+using Message = Message.MessageManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;

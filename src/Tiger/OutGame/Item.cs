@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using brivovio;
-using brivovio.Parameter;
 using Message;
 
 namespace Tiger.OutGame {

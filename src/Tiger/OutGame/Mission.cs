@@ -1,9 +1,7 @@
 using System;
 using Message;
-using DBDef;
 using DBaccessor;
 using AssetBundles;
-using GameUsers;
 
 namespace Tiger.OutGame
 {

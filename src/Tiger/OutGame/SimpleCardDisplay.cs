@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using XeSys.Portal;
 using Tiger.OutGame;
 using System.Collections;
 using System;

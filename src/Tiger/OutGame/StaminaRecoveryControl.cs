@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Tiger.EvdevanJackpot;
 using DBaccessor;
 using Message;
 using Tiger.Photon;

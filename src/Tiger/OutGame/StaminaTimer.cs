@@ -1,9 +1,8 @@
 using System;
 using UniRx;
 using UnityEngine;
-using BasicExtentions = Tiger.EvdevanJackpot.BasicExtentions;
+using BasicExtentions = global::BasicExtentions;
 using MessageManager = Message.MessageManager;
-using Tiger.WebNetwork;
 using Caltenex.WebNetwork;
 using DBaccessor;
 

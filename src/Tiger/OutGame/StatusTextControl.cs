@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using Tiger.EvdevanJackpot;
 using Message;
 using DBaccessor;
 

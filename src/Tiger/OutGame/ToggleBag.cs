@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using UI = UnityEngine.UI;
 using UniRx;
-using Event = UnityEngine.Event;
 
 namespace Tiger.OutGame
 {

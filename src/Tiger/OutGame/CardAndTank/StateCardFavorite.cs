@@ -1,4 +1,3 @@
-using LorleVo;
 using System.Collections;
 using UnityEngine;
 
