@@ -1,16 +1,15 @@
-using Caltenex.WebNetwork;
-
 namespace Tiger.OutGame
 {
 	/// <summary>
-	/// One card of the album: which card the player has met and whether it is new.
+	/// One album entry: a card the player has seen, and whether it is still marked new.
 	/// </summary>
 	public class Album
 	{
 		public uint card_id;
+
 		public bool isNew;
 
-		public Album(NwoAlbum data)
+		public Album(Caltenex.WebNetwork.NwoAlbum data)
 		{
 			card_id = data.card_id;
 			isNew = data.isNew;
@@ -18,7 +17,7 @@ namespace Tiger.OutGame
 
 		public Album(Card card)
 		{
-			card_id = card.card_id;
+			card_id = card.info.uid;
 			isNew = card.isNew;
 		}
 	}
