@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UniRx;
 using Message;
 using DBaccessor;
-using ImageCache;
 
 namespace Tiger
 {
@@ -101,7 +100,7 @@ namespace Tiger
 				}
 			}
 
-			public Tiger.Character GetCharaData(uint charaId)
+			public Tiger.OutGame.Character GetCharaData(uint charaId)
 			{
 				if(!setup)
 				{

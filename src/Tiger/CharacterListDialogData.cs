@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using UniRx;
 using Message;
 using DBaccessor;
-using ImageCache;
 
 namespace Tiger
 {

@@ -6,7 +6,6 @@ using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using Tiger;
-using Master;
 using AssetBundles;
 using Message;
 using DBaccessor;

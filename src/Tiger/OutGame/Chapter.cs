@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Caltenex.WebNetwork;
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using UnityEngine;
 
 namespace Tiger.OutGame

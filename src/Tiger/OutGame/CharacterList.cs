@@ -1,6 +1,5 @@
 using DBaccessor;
 using Message;
-using Studio;
 using System.Collections;
 using System.Collections.Generic;
 using Caltenex.WebNetwork;

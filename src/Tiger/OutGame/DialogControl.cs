@@ -115,12 +115,6 @@ namespace Tiger.OutGame {
             OverTime,
         }
 
-        // The name later callers use for DialogResult's values.
-        public static class Result
-        {
-            public const DialogResult Cancel = DialogResult.Cancel;
-        }
-
         /// <summary>
         /// ダイアログシーケンス
         /// </summary>

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Caltenex.WebNetwork;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Tiger.OutGame
 {

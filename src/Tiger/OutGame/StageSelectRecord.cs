@@ -1,5 +1,4 @@
 using DBaccessor;
-using DBDefinitions;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,6 +1,5 @@
 using System;
 using UI = UnityEngine.UI;
-using Event = UnityEngine.Event;
 using UnityEngine;
 
 namespace Tiger.OutGame

@@ -7,7 +7,6 @@ using RogoDigital.Lipsync;
 using DBaccessor;
 using Sound;
 using AssetBundles;
-using Tiger.Message;
 
 namespace Tiger.OutGame
 {

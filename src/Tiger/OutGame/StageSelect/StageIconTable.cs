@@ -1,7 +1,6 @@
 namespace Tiger.OutGame.StageSelect
 {
     using DBaccessor;
-    using DBDefinitions;
     using Message;
     using Tiger.Common;
     using UnityEngine;
