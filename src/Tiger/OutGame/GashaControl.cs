@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Caltenex.WebNetwork;
 using Tiger.Common;
-using Tiger.Message;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,4 @@
-using Common;
 using DBaccessor;
-using Items;
 using Message;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using DBaccessor.SOUNDSE;
+using static DBaccessor.SOUNDSE;
 
 namespace Tiger.OutGame
 {

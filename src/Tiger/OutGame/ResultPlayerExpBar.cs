@@ -96,7 +96,7 @@ namespace Tiger.OutGame
         /// Fills the bar at about the total gain per second, and at least 1 per frame, so it
         /// finishes in roughly one second no matter how large the gain.
         /// </summary>
-        public IEnumerator Update()
+        public System.Collections.IEnumerator Update()
         {
             int startExp = _before.PlayerExp;
             int startNextExp = _before.PlayerNextExp;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Caltenex.WebNetwork;
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using UnityEngine;
 using UnityEngine.UI;
 
