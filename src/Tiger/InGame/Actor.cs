@@ -519,7 +519,7 @@ namespace Tiger.InGame
         {
             var actionParam = DBaccessor.DB.Instance.BattleActionParam;
             var actionCategory = actionParam.get_category(actionUid);
-            switch (actionCategory)
+            switch ((uint)actionCategory)
             {
                 case (uint)BattleActionEffect.Category.DEFAULT:
                     return IsStunDefault(ref causeByActionDefUid);

@@ -76,7 +76,7 @@ namespace Tiger.InGame
 			}
 
 			// ゲージを更新しないようにする
-			actor.OverwriteGaugeUpdater( NilAdditionalGaugeUpdate.Instance );
+			actor.OverwriteGaugeUpdater( Additional.NilAdditionalGaugeUpdate.Instance );
 
 			// ブラインド
 			mgr.Views.FixUI.SetBlindAdditionalActionGauges(actor, true);

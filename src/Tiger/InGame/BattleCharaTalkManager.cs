@@ -10,6 +10,15 @@ namespace Tiger.InGame
     /// </summary>
     public class BattleCharaTalkManager : MonoBehaviour
     {
+        // Talk types asked for when a wave starts.
+        public enum SituationType : uint
+        {
+            FirstMarch = 1,
+            LastMarch,
+            Middle,
+            Dangerous,
+        }
+
         public const int LONG_TURN = 25;                                                                                    //  長いターン＋メンバーによっては倒されるメッセージ
 
         /// <summary>

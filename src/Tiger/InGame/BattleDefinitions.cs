@@ -1,6 +1,7 @@
 namespace Tiger.InGame
 {
 	using System;
+	using DBaccessor;
 
 	public static class BattleDefinitions
 	{
@@ -18,6 +19,35 @@ namespace Tiger.InGame
 		public const    int ExtraSlotMax             = 1;                                                               // ゲージ解放に依存しないエキスパンドスロット数。増やすならここを変更
 		public const    int ActiveSlotMax            = 2;                                                               // アクティブスロット最大数
 		public const    int PassiveSlotMax           = 4;                                                               // パッシブスロット最大数。パッシブはエキストラとアクティブと別に枠がある
+
+		// BattleAI condition types
+		public enum NpcActCondition : uint
+		{
+			Ping = BATTLEAICONDITIONTYPE.Default,
+			Self_LifeThreshold = BATTLEAICONDITIONTYPE.Self_UnderHp,
+			Self_Sick = BATTLEAICONDITIONTYPE.Self_SickStatusEffect,
+			PassedTurn = BATTLEAICONDITIONTYPE.Self_PassedTurn,
+			IsFullOfExtra = BATTLEAICONDITIONTYPE.Self_FullOfExtraGauge,
+			Our_LifeThreshold = BATTLEAICONDITIONTYPE.OwnTeam_UnderHp,
+			Our_Sick = BATTLEAICONDITIONTYPE.OwnTeam_SickStatusEffect,
+			Our_AliveTanks = BATTLEAICONDITIONTYPE.OwnTeam_TankCount,
+			Target_LifeThreshold = BATTLEAICONDITIONTYPE.RivalTeam_UnderHp,
+			Target_AliveTanks = BATTLEAICONDITIONTYPE.RivalTeam_TankCount,
+			ResetChain = BATTLEAICONDITIONTYPE.WaitOrder,
+		}
+
+		// TankEvent.func
+		public enum TankEventFunction : uint
+		{
+			Nil,
+			Play,
+			Stop,
+		}
+
+		public enum TankEvents : uint
+		{
+			OnFire = TANKEVENT.Fire,
+		}
 
 		/// <summary>
 		/// The literal 3 matches MaxForwardCount: slots 0-2 are forward and everything else is

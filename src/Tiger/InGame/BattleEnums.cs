@@ -142,18 +142,14 @@ namespace Tiger.InGame
 		Right,
 	}
 
+	// Where crew sit in the hatch: a character by its battle body size, or a boco.
 	public enum MountLocator
 	{
-		CHARACTER,
+		SS,
+		S,
+		M,
+		L,
 		BOCO,
-	}
-
-	public enum CommanderRarity
-	{
-		N,
-		R,
-		SR,
-		SSR,
 	}
 }
 

@@ -26,7 +26,7 @@ namespace Tiger.InGame
 		BattleCommandUnit Process(BattleCommandUnit unit);
 	}
 
-	public interface ISkillControl
+	public interface ISkillControl : IVisible, IPausable
 	{
 		void SetStandbySpriteProvider(IStandbySpriteProvider provider);
 		void SetIcon(UnityEngine.Sprite iconSprite);
@@ -91,6 +91,7 @@ namespace Tiger.InGame
 
 	public interface ITankEventArgList
 	{
+		int GetIndex(uint argTypeDef);
 	}
 
 	public interface ITankEventArgIndex
@@ -117,6 +118,9 @@ namespace Tiger.InGame
 
 	public interface ITankAnimatorParameterAccessor
 	{
+		void Set(TankAnimationFloat target, float value);
+		void Set(TankAnimationBool target, bool value);
+		float GetLength(TankAnimationID id);
 	}
 
 	public interface IBotDecision
@@ -130,6 +134,7 @@ namespace Tiger.InGame
 		bool CanTrigger();
 		bool MightTrigger();
 		void ResetTrigger();
+		void Cleanup();
 	}
 
 	public interface IBeginWaveCondition
@@ -146,14 +151,61 @@ namespace Tiger.InGame
 
 	public interface IActorBuiler
 	{
+		TeamIndex GetTeam();
+		uint GetCommanderUid();
+		uint GetCommanderCardUid();
+		int GetCommanderRarity();
+		BattleParameter CreateParameter();
+		AdditionalActionData CreateAdditionalData();
+		BattleAttribute GetAttribute();
+		int GetWeight();
+		bool IsHideHp();
+		Additional.ActiveSkillController CreateSkillController();
+		Additional.ActionGaugeController CreateExtraController();
+		Additional.IAdditionalGaugeUpdate CreateGaugeUpdater(Additional.ActiveSkillController skillController, Additional.ActionGaugeController extraController);
+		PassiveSkillController CreatePassiveSkills(Actor owner);
+		TargetDecision CreateTargetDecision();
+		HateList CreateHateList(Actor controlTo);
+		ITurnBegin CreateTurnBeginLogic();
+		BattleBot CreateBot(Actor controlTo);
 	}
 
 	public interface ICoreParameter
 	{
+		uint Lv { get; set; }
+		int MaxHP { get; set; }
+		int HP { get; set; }
+		TBFixedDecimal HPRate { get; }
+		int Attack { get; set; }
+		int Defense { get; set; }
+		int Reload { get; set; }
+		int Recast { get; set; }
+		int Critical { get; set; }
+		int Block { get; set; }
+		int[] ResistBadStatus { get; set; }
+		TBFixedDecimal[] ResistAttributes { get; set; }
+		TBFixedDecimal GetResist(uint attributeUid);
+		void Clear();
 	}
 
 	public interface IPotentialParameter
 	{
+		int AttackAdd { get; set; }
+		int DefenseAdd { get; set; }
+		int ReloadAdd { get; set; }
+		int AccuracyAdd { get; set; }
+		int EvasionAdd { get; set; }
+		TBFixedDecimal AttackRateAdd { get; set; }
+		TBFixedDecimal DefenseRateAdd { get; set; }
+		TBFixedDecimal ReloadRateAdd { get; set; }
+		int CriticalRateAdd { get; set; }
+		int BlockRateAdd { get; set; }
+		TBFixedDecimal[] VsAttributeDamageRateAdd { get; set; }
+		TBFixedDecimal[] VsAttributeDamageRateSub { get; set; }
+		int[] ResistBadStatusRateAdd { get; set; }
+		TBFixedDecimal GetVsAttributeDamageRateAdd(uint attributeUid);
+		TBFixedDecimal GetVsAttributeDamageRateSub(uint attributeUid);
+		void Clear();
 	}
 
 	public interface IBattleParameter
@@ -183,6 +235,7 @@ namespace Tiger.InGame
 
 	public interface IActionInterrupt
 	{
+		bool AddPassive(Actor actor, uint actionUid);
 	}
 
 	public interface IModeExit
@@ -190,22 +243,50 @@ namespace Tiger.InGame
 		void OnKpi();
 		void OnGame();
 		void OnRetire();
+		bool NeedsResultStaging(bool isRetire);
+		void Dispose();
 	}
 
 	public interface IOptionProperty
 	{
 	}
 
+	// A dialog whose contents a caller supplies.
+	public interface ICustomIngameDialogConfiguration
+	{
+		string GetTitle();
+		string GetMessage();
+		IngameDialogControl.ButtonDispType GetButtonType();
+		void OnShowBefore(IngameDialogControl control);
+		void OnShowAfter(IngameDialogControl control);
+	}
+
 	public interface IResourceSelector
 	{
+		uint GetCrewCharacterInfoUid(uint indexInTeam);
+		uint GetCrewCharacterHair(uint indexInTeam);
+		uint GetCrewCharacterBody(uint indexInTeam);
+		bool TrySetTargetTankResource(uint indexInTeam, TankResourceLoader loader);
+		bool TrySetTargetUIResource(uint indexInTeam, UIResourceLoader loader);
+		bool TrySetLoadTargetAnimatorResource(uint indexInTeam, CharacterCrewResourceLoader loader);
+		bool TrySetUIData(uint indexInTeam, ref BattleFixUI.PlayerUISettings settings);
 	}
 
 	public interface IOutGameDataConverter
 	{
+		int GetMemberCount();
+		IResourceSelector CreateResourceSelector();
+		BattleUserSetting CreateUserSetting(uint indexInTeam, TeamID teamId);
+		Actor ConvertToActor(uint indexInTeam, TeamID teamId, IBattleUserSetting userSetting);
 	}
 
 	public interface IMountableCharacter
 	{
+		UnityEngine.Transform Head { get; }
+		MountLocator GetLocatorType();
+		void Mount(UnityEngine.Transform locator);
+		void SetVisible(bool isVisible);
+		TankAnimator CreateAnimationController();
 	}
 }
 
@@ -311,14 +392,16 @@ namespace Tiger.InGame.UI
 
 	public interface IStandbySpriteProvider
 	{
+		UnityEngine.Sprite GetOrderNumberSprite(uint number);
 	}
 
 	public interface ISkillIconSpriteProvider
 	{
 	}
 
-	public interface IExtraControl
+	public interface IExtraControl : IVisible, IPausable
 	{
+		bool IsSleep();
 	}
 
 	public interface ISkillButtonEvent
@@ -328,6 +411,11 @@ namespace Tiger.InGame.UI
 
 	public interface IExtraCutsceneCaption
 	{
+		IExtraCutsceneCaption SetCaption(string caption);
+		IExtraCutsceneCaption SetLevel(string level);
+		IExtraCutsceneCaption SetFlavor(string flavor);
+		void Play();
+		void Stop();
 	}
 
 	public interface IProvideButtonBlock
@@ -337,21 +425,26 @@ namespace Tiger.InGame.UI
 
 	public interface IOptionControls
 	{
+		void DeactivateAll();
+		void ActivateAuto(UnityEngine.Events.UnityAction<bool> onChanged, bool firstValue, bool isMulti);
+		void ActivateGameSpeed(UnityEngine.Events.UnityAction<bool> onChanged, bool firstValue);
+		void ActivatePause(UnityEngine.Events.UnityAction<bool> onChanged, bool firstValue);
+		void ActivateStampParette();
 	}
 
 	public interface IGauge
 	{
 	}
 
-	public interface ICustomIngameDialogConfiguration
-	{
-	}
-
 	public interface IReceivableHp
 	{
+		void ApplyHp(int hp, int maxHp);
+		bool IsDead();
 	}
 
 	public interface IReceivableExtraGauge
 	{
+		void Apply(float rate);
+		void SetSleep(bool isSleep);
 	}
 }

@@ -234,7 +234,7 @@ namespace Tiger.InGame
 		/// <summary>回避回数を記録しているもの.</summary>
 		public ChallengeCount Challange { get { return this.challangeCount; } }
 		/// <summary>乱数シード値を入れ替える.</summary>
-		public void SetNewSeedNum( long newNum )
+		public void SetNewSeedNum( long newNum = 0 )
 		{
 			// IsReplacedSeedNum is true for any non-zero seed, so passing 0 marks the seed as not
 			// replaced.

@@ -64,6 +64,13 @@ namespace Tiger.InGame
 			if (null != animator) { animator.SetTrigger(isLarge ? ShakeLargeHash : ShakeSmallHash); }
 		}
 
+		// Lets go of the animator before the view goes away.
+		public void Cleanup()
+		{
+			animator = null;
+			locatedIndex = -1;
+		}
+
 		public void Pause()
 		{
 			if (null != animator) { animator.speed = 0f; }

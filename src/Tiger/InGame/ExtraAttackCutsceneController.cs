@@ -503,7 +503,7 @@ namespace Tiger.InGame
 					}
 					else
 					{
-						tankView.ResetBeforeExtraAttack();
+						tankView.ResetBeforeExtraAttack(memberList[i].CommanderRarity);
 					}
 				}
 			}

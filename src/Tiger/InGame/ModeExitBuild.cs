@@ -10,7 +10,7 @@ namespace Tiger.InGame {
         /// </summary>
         public IModeExit Build(GameStatus.BattleMode mode) {
 			switch (mode) {
-				case GameStatus.BattleMode.Single: return new SingleExit();
+				case GameStatus.BattleMode.Single: return new State.SingleExit();
 				case GameStatus.BattleMode.Multi:  return new MultiExit();
 				case GameStatus.BattleMode.PvP:    return new PvPModeExit();
 				case GameStatus.BattleMode.Raid:   return new RaidModeExit();

@@ -16,7 +16,7 @@ namespace Tiger.InGame
 		/// Creates and immediately stops generateCount effects per effect-list uid, so later plays
 		/// can reuse them.
 		/// </summary>
-		public static void CreateParticles( uint generateCount ){
+		public static void CreateParticles( uint generateCount = 1 ){
 
 			uint[] uidArray = DBaccessor.DB.Instance.EffectList.GetUIDArray();
 			for( uint i = 0; i < uidArray.Length; ++i ){

@@ -9,13 +9,13 @@ namespace Tiger.InGame
 	/// </summary>
 	public class SortieSchedule
 	{
-		private struct Request
+		private struct SortieRequest
 		{
 			public TeamID id;
 			public int arriveToTeamIndex;
 		}
 
-		private List<Request> requests;
+		private List<SortieRequest> requests;
 
 		public bool HasRequest
 		{
@@ -24,7 +24,7 @@ namespace Tiger.InGame
 
 		public void Initialize()
 		{
-			requests = new List<Request>();
+			requests = new List<SortieRequest>();
 		}
 
 		public void Dispose()
@@ -44,7 +44,7 @@ namespace Tiger.InGame
 			{
 				return false;
 			}
-			requests.Add(new Request { id = id, arriveToTeamIndex = arriveToTeamIndex });
+			requests.Add(new SortieRequest { id = id, arriveToTeamIndex = arriveToTeamIndex });
 			return true;
 		}
 
@@ -52,7 +52,7 @@ namespace Tiger.InGame
 		{
 			BattleManager manager = BattleManager.Instance;
 			TeamInfo team = manager.Info.Team;
-			foreach (Request request in requests)
+			foreach (SortieRequest request in requests)
 			{
 				Actor leaving = team.GetMember(request.id, (uint)request.arriveToTeamIndex);
 				Actor reserve = team.SwapReserve(request.id, (uint)request.arriveToTeamIndex);

@@ -104,7 +104,7 @@ namespace Tiger.InGame
         /// <summary>
         /// アニメーターのパラメータ引数を返す。自分は静的なのでシングルトンモード時は利用しないでください。
         /// </summary>
-        public static ITankAnimatorParameter GetTankAnimationParameter(AnimatorMode mode)
+        public static ITankAnimatorParameter GetTankAnimationParameter(this AnimatorMode mode)
         {
             ITankAnimatorParameter param = null;
             switch (mode)

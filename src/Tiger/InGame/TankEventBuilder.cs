@@ -43,7 +43,7 @@ namespace Tiger.InGame{
 			TankEventEffectSelector effectSelector = new TankEventEffectSelector( this.eventArgs, eventData.argType, eventData.varArg);
 
 			ITankEvent buildiedEvent = null;
-			switch ( eventData.func) {
+			switch ( (uint)eventData.func) {
 			case ( uint )BattleDefinitions.TankEventFunction.Nil:
 				break;
 			case ( uint )BattleDefinitions.TankEventFunction.Play :

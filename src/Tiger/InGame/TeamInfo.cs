@@ -104,17 +104,23 @@ namespace Tiger.InGame
 			return null != actor && actor.IsAlive;
 		}
 
-		// Lost when no member on the field is alive.
-		public bool IsLose(TeamID id)
+		public uint GetSuvivorNum(TeamID id)
 		{
+			uint count = 0;
 			for (uint i = 0, num = GetMemberNum(id); i < num; i++)
 			{
 				if (IsAlive(id, i))
 				{
-					return false;
+					++count;
 				}
 			}
-			return true;
+			return count;
+		}
+
+		// Lost when no member on the field is alive.
+		public bool IsLose(TeamID id)
+		{
+			return 0 == GetSuvivorNum(id);
 		}
 
 		// The wave is decided once either side has lost.

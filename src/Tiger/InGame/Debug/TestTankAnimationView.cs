@@ -115,7 +115,7 @@ namespace Tiger.InGame.Debug
 
         private Tiger.InGame.TankEventArgs eventArgs = null;
 
-        private TankAnimatorExtensions.AnimatorMode selectMode = TankAnimatorExtensions.AnimatorMode.Idle;
+        private TankAnimatorExtensions.AnimatorMode selectMode = TankAnimatorExtensions.AnimatorMode.Stop;
 
         private GameObject crewObject = null;
 

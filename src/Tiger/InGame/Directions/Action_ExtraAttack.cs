@@ -122,7 +122,7 @@ namespace Tiger.InGame.Directions
             _parentObj = ExtraAttackParent.Instance;
             _parentObj.gameObject.SetActive(true);
 
-            ExtraCutsceneCaptionBundle.Direction direction = attack.JoinTeam.teamId == TeamID.Own ? ExtraCutsceneCaptionBundle.Direction.LEFT : ExtraCutsceneCaptionBundle.Direction.RIGHT;
+            ExtraCutsceneCaptionBundle.Direction direction = attack.JoinTeam.teamId == TeamID.Own ? ExtraCutsceneCaptionBundle.Direction.Left : ExtraCutsceneCaptionBundle.Direction.Right;
             _caption = _parentObj.CaptionBundle.GetControl(direction);
             if (_caption != null)
             {

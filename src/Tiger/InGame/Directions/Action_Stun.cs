@@ -28,7 +28,7 @@ namespace Tiger.InGame.Directions
             this.actorView = BattleManager.Instance.Views.GetTankView(receiver);
             var actionDef = DB.Instance.BattleActionDef[this.reactionData.actionDefUid];
             this.commonEffectUid = actionDef.commonEffect;
-            this.time = new TimeWait(DirectionSecond, onDirectionStart:null, timing:BattleDirectionTyming.OnLastInActor);
+            this.time = new TimeWait(DirectionSecond, null, BattleDirectionTyming.OnLastInActor);
             this.isPlay = false;
         }
 

@@ -196,7 +196,7 @@ namespace Tiger.InGame.Directions
             {
                 fixUI.Heal ( receiver, receiver.CurrentHPForUI, receiver.CurrentSpec.Core.MaxHP );
                 // The reinforce prompt shown in OnDown for this slot is hidden again here.
-                fixUI.Reinforce.Hide ( receiver.JoinTeam.teamIndex );
+                fixUI.Reinforce.Hide ( (uint)receiver.JoinTeam.teamIndex );
                 fixUI.MightApplyGauges ( receiver );
                 // If the receiver's owner is not alive, the extra action gauges for the revived
                 // actor stay blinded.
@@ -311,11 +311,11 @@ namespace Tiger.InGame.Directions
             // Both of these calls use fixUI without checking it for null, unlike the calls further
             // down.
             if ( victimTeam == TeamID.Rival && GameStatus.CanDropItem ) fixUI.ItemDropEffect ( victim );
-            if ( victimTeam == TeamID.Own && teamInfo.ExistsReserve ( victimTeam ) && ! teamInfo.IsDoneOfReserveSortie ( victimTeam ) ) fixUI.Reinforce.Show ( victim.JoinTeam.teamIndex );
+            if ( victimTeam == TeamID.Own && teamInfo.ExistsReserve ( victimTeam ) && ! teamInfo.IsDoneOfReserveSortie ( victimTeam ) ) fixUI.Reinforce.Show ( (uint)victim.JoinTeam.teamIndex );
 
             // victim is dereferenced here without a null check, even though the team lookup above
             // allows a null victim.
-            BattleManager.Instance.ActionProcessor.RemoveSkillOrder ( victim.JoinTeam.teamId, victim.JoinTeam.uniqueId );
+            BattleManager.Instance.ActionProcessor.RemoveSkillOrder ( victim.JoinTeam.teamId, (uint)victim.JoinTeam.uniqueId );
             victim.ChargeClear();
 
             if ( null != fixUI )

@@ -118,7 +118,7 @@ namespace Tiger.InGame.Directions
 			DirectionUtility.ClearStatusEffectIcon(this.victim);
 
 			DirectionUtility.OnDown(this.assailant, this.victim);
-			DirectionPlay directionPlay = BattleManager.Instance.Director;
+			BattleDirector directionPlay = BattleManager.Instance.Director;
 			directionPlay.PlayCrash(this.victim);
 
 			if (this.victim.JoinTeam.teamId == TeamID.Rival)

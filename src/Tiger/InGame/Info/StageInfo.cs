@@ -83,7 +83,7 @@ namespace Tiger.InGame.Info
         /// 
         /// 遷移先は、indexOfNextTo を選択可能な数で割った余りのindexのウェーブになる。
         /// </summary>
-        public bool TryNext(uint indexOfNextTo)
+        public bool TryNext(uint indexOfNextTo = 0)
         {
             // ウェーブの時間経過を更新
             traverseWaveCount++;

@@ -380,7 +380,7 @@ namespace Tiger.InGame.State {
 			else
 			{
 				// その他(シングルだわ)
-				PlayerStatus playerStatus = Common.Data.Instance.player;
+				OutGame.PlayerStatus playerStatus = Common.Data.Instance.player;
 				Team team = null;
 				// Without a friend, both the deck and the friend are dummy data.
 				if (hasFriend)

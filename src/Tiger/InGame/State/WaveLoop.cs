@@ -12,6 +12,14 @@ namespace Tiger.InGame.State
     /// </summary>
     public class WaveLoop : TBstate<BattleManager>
     {
+        // What the wave states' GetStateType reports: their BattleStateID.
+        public enum State
+        {
+            Begin = BattleStateID.WaveBegin,
+            Result = BattleStateID.RaidResult,
+            Clear = BattleStateID.WaveClear,
+        }
+
         private enum LocalState
         {
             Standby,

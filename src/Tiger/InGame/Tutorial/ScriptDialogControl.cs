@@ -73,7 +73,7 @@ namespace Tiger.InGame.Tutorial
 
 		public IngameDialogControl.ButtonDispType GetButtonType()
 		{
-			return hasButton ? IngameDialogControl.ButtonDispType.YesNo : IngameDialogControl.ButtonDispType.NoButton;
+			return hasButton ? IngameDialogControl.ButtonDispType.YES_NO : IngameDialogControl.ButtonDispType.NONE;
 		}
 
 		/// <summary>

@@ -24,7 +24,7 @@ namespace Tiger.InGame.UI
         public void Initialize()
         {
             // レイドバトル時のみ表示する
-            if (GameStatus.IsRaid)
+            if (Common.GameStatus.IsRaid)
             {
                 // レイドボスの総ダメージ用のサーバ通信で「被ダメージ」の値を使うので、 
                 // ここに書かれている最大ダメージ値は無視する

@@ -116,7 +116,7 @@ namespace Tiger.InGame.UI
 				relation.eventer		   =
 					isMineActor ?
 					new RequestSkillButtonEvent ( button , control , owner , indexer , relation.orderConfigurator.Provider ) :
-					new InfoPopupButtonEvent	( button , owner , (CARDSKILLTITLEDEF.Defs)(CARDSKILLTITLEDEF.Defs.ACTIVE + indexer) , owner.ActiveSkill.GetActionUid(indexer) );
+					new InfoPopupButtonEvent	( button , owner , (CARDSKILLTITLEDEF.Defs)(CARDSKILLTITLEDEF.Defs.Active_01 + indexer) , owner.ActiveSkill.GetActionUid(indexer) );
 				
 				relation.handler		   = new SkillControlHandle(control);
 

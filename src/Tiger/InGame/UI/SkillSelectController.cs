@@ -35,7 +35,7 @@ namespace Tiger.InGame.UI
 				// either sentinel can be set.
 				if( slot < 0 || SLOT_MAX <= slot )
 				{
-					Debug.AssertFormat( false, "SetSlotOrder : 不正なスロットが指定されました. slot[{0}]", slot );
+					UnityEngine.Debug.AssertFormat( false, "SetSlotOrder : 不正なスロットが指定されました. slot[{0}]", slot );
 					return;
 				}
 

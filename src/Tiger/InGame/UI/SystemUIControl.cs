@@ -342,9 +342,7 @@ namespace Tiger.InGame.UI
 			_continueConfirmDialog.ClearCallback();
 			_continueConfirmDialog.AddClosingCallback(DontClosing);
 			_continueConfirmDialog.AddClosingCallback(OnDecideConfirmContinue);
-			// Single play uses the CHOOSE_RANDOM_RETIRE layout for the confirm step, and
-			// multiplayer uses INFO_CONFIRM_CONTINUE.
-			_continueConfirmDialog.ShowDialog((!GameStatus.IsMulti) ? IngameDialogControl.DialogType.CHOOSE_RANDOM_RETIRE : IngameDialogControl.DialogType.INFO_CONFIRM_CONTINUE);
+			_continueConfirmDialog.ShowDialog((!GameStatus.IsMulti) ? IngameDialogControl.DialogType.CHOOSE_CONTINUE_CONFIRM : IngameDialogControl.DialogType.CHOOSE_MULTI_CONTINUE_CONFIRM);
 		}
 
 		private void ShowRetireDialog()
