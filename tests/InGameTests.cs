@@ -1,6 +1,8 @@
 using brivovio;
 using Tiger.InGame;
 using Tiger.InGame.Additional;
+using Tiger.InGame.Net;
+using System.Collections.Generic;
 using UniRx;
 using UnityEngine;
 using Xunit;
@@ -145,5 +147,93 @@ public class InGameTests : GameTest
 		Assert.Equal(TeamID.Own, TeamID.Rival.GetRivalID());
 		Assert.Equal(TeamID.Nil, TeamID.Nil.GetRivalID());
 		Assert.Equal(2, TeamIDExtensions.TeamNum);
+	}
+
+	[Fact]
+	public void TurnAdvancesOnlyOnTheRelaysEndOfThatTurn()
+	{
+		var net = new BattleNetInfo();
+		net.InitializeCallbackHandler();
+		Assert.False(net.RcvTurnEnd);
+
+		net.SetTurnEnd(0);
+		Assert.True(net.RcvTurnEnd);
+		net.AddReferenceTurn();
+		Assert.Equal(1, net.TurnCount);
+		Assert.False(net.RcvTurnEnd);
+
+		net.SetTurnEnd(0);
+		Assert.False(net.RcvTurnEnd);
+		net.SetTurnEnd(1);
+		Assert.True(net.RcvTurnEnd);
+
+		net.SetReceiveContinue();
+		Assert.True(net.ReceiveContinue);
+		net.ResetContinueFlag();
+		Assert.False(net.ReceiveContinue);
+
+		net.InitializeCallbackHandler();
+		Assert.Equal(0, net.TurnCount);
+		Assert.False(net.RcvTurnEnd);
+	}
+
+	class NumberedOrder : IOrder<string>
+	{
+		public string name;
+		public uint number = 99;
+		public bool removed;
+		public void Order() { }
+		public void Lock() { }
+		public void Unlock() { }
+		public bool IsLocked() { return false; }
+		public void OnAdd() { }
+		public void OnRemove() { removed = true; }
+		public void OnUpdate(uint orderNumber) { number = orderNumber; }
+		public string GetValue() { return name; }
+	}
+
+	// Keeps the newest two orders.
+	class KeepTwo : IOrderListThrottle<string>
+	{
+		public bool Adjust(List<IOrder<string>> list, IOrder<string> nowOrder, List<IOrder<string>> dstCutOffList)
+		{
+			while (list.Count >= 2)
+			{
+				dstCutOffList.Add(list[0]);
+				list.RemoveAt(0);
+			}
+			return true;
+		}
+		public bool Overflows(List<IOrder<string>> list, IOrder<string> nowOrder) { return list.Count >= 2; }
+	}
+
+	[Fact]
+	public void OrderListNumbersFromOneAndReportsCutOrders()
+	{
+		var list = new OrderList<string>(new KeepTwo());
+		var a = new NumberedOrder { name = "a" };
+		var b = new NumberedOrder { name = "b" };
+		var c = new NumberedOrder { name = "c" };
+		var cut = new List<IOrder<string>>();
+
+		Assert.True(list.TryAdd(a));
+		Assert.True(list.TryAdd(b));
+		Assert.Equal(1u, a.number);
+		Assert.Equal(2u, b.number);
+		Assert.True(list.Overflows(c));
+
+		Assert.True(list.TryAdd(c, o => cut.Add(o)));
+		Assert.Equal(new IOrder<string>[] { a }, cut);
+		Assert.Equal(1u, b.number);
+		Assert.Equal(2u, c.number);
+
+		list.Remove(b);
+		Assert.True(b.removed);
+		Assert.Equal(0u, b.number);
+		Assert.Equal(1u, c.number);
+		Assert.Equal("c", list.Dequeue());
+		Assert.True(list.IsEmpty);
+
+		Assert.False(new OrderList<string>(null).TryAdd(a));
 	}
 }
