@@ -14,9 +14,9 @@ namespace UnityEngine
 
 	public enum TransparencySortMode { Orthographic = 2 }
 
-	public enum TextureFormat { RGBA32 = 4, RGB24 = 3 }
+	public enum TextureFormat { RGB24 = 3 }
 
-	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+	public enum RenderTextureFormat { ARGB32 }
 
 	public enum TextureWrapMode { Clamp = 1 }
 
@@ -226,8 +226,9 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth)
-			: this(width, height, depth, RenderTextureFormat.Default)
 		{
+			this.width = width;
+			this.height = height;
 		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
@@ -241,8 +242,6 @@ namespace UnityEngine
 		public int antiAliasing { get; set; } = 1;
 
 		public bool useMipMap { get; set; }
-
-		public void Release() { }
 	}
 
 	public class Sprite : Object

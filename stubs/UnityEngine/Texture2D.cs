@@ -11,7 +11,10 @@ namespace UnityEngine
 	{
 		byte[] pixels;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+		public Texture2D(int width, int height)
+		{
+			Resize(width, height);
+		}
 
 		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
 		{

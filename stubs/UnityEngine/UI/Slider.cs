@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.UI.Slider and Scrollbar: values kept within their range; onValueChanged
-// fires when the value changes.
+// Stand-in for UnityEngine.UI.Slider and Scrollbar: values kept within their range; a slider's
+// onValueChanged fires when its value changes.
 using System;
 using UnityEngine.Events;
 
@@ -39,26 +39,12 @@ namespace UnityEngine.UI
 
 	public class Scrollbar : Selectable
 	{
-		[Serializable]
-		public class ScrollEvent : UnityEvent<float> { }
-
 		float m_Value;
-
-		public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-
-		public float size { get; set; } = 0.2f;
 
 		public float value
 		{
 			get { return m_Value; }
-			set
-			{
-				float v = Mathf.Clamp01(value);
-				if (m_Value == v)
-					return;
-				m_Value = v;
-				onValueChanged.Invoke(v);
-			}
+			set { m_Value = Mathf.Clamp01(value); }
 		}
 	}
 }
