@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using CinemaDirector;
 using Sound;
 using Tiger.OutGame;
@@ -129,5 +131,32 @@ public class PluginTests : GameTest
 		control.cutscene.Stop();
 		control.cutscene.Play();
 		Assert.Equal(new[] { "started" }, events);
+	}
+
+	// The SDK part of ManagerStarter.Init, in its order: none of them may throw on start.
+	[Fact]
+	public void SdkComponentsStartWithoutAnException()
+	{
+		var errors = new StringWriter();
+		var console = Console.Error;
+		Console.SetError(errors);
+		try
+		{
+			new GameObject("FabricInit").AddComponent<Fabric.Internal.FabricInit>();
+			new GameObject("CrashlyticsInit").AddComponent<Fabric.Internal.Crashlytics.CrashlyticsInit>();
+			new GameObject("GlobalObject").AddComponent<Tiger.Common.GrowthPushComponent>();
+			var cri = UnityEngine.Object.Instantiate(Resources.Load("Sound/CriWareLibraryInitializer"));
+			new GameObject("Twitter Kit for Unity").AddComponent<TwitterKit.Internal.TwitterInit>();
+			new GameObject("Facebook SDK Init").AddComponent<Tiger.Common.FacebookInit>();
+			EngineLoop.RunFrames(3);
+
+			Assert.NotNull(cri);
+			Assert.Equal(1f, Time.timeScale);
+		}
+		finally
+		{
+			Console.SetError(console);
+		}
+		Assert.Equal("", errors.ToString());
 	}
 }
