@@ -31,12 +31,6 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public List<NwoFriend> friend_list;
 		}
 
 		public ApiFriendSearchlist SetRequest(List<long> search_id_list)

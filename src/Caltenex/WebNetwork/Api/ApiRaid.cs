@@ -14,13 +14,6 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public NwoRaidInformation raid_information;
-			public List<NwoRaidJoinuser> join_user_list;
 		}
 
 		public ApiRaidInformation SetRequest(long raid_id)

@@ -59,11 +59,6 @@ namespace Caltenex.WebNetwork
 
 	public class ApiRpcMultiinfo : ApiCore<ApiRpcMultiinfo.Response>
 	{
-		public int ResultCode
-		{
-			get { return Result; }
-		}
-
 		public class Response
 		{
 			public Respace respace;
