@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Message;
 using DBaccessor;
-using ImageCache;
 
 namespace Tiger
 {

@@ -1,6 +1,5 @@
 using Message;
 using DBaccessor;
-using ImageCache;
 
 namespace Tiger
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Message;
 using DBaccessor;
-using ImageCache;
 
 namespace Tiger
 {

@@ -1,16 +1,9 @@
-using Core.Local;
 using Facebook.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using Caltenex.WebNetwork;
-using UI;
-using UI.Animator;
-using UI.Message;
-using UI.Widget;
 using UnityEngine;
 using UnityEngine.UI;
-using static CommonLogic.CommonLogic;
-using Message = UI.Message.MessageManager;
 
 namespace Tiger.OutGame
 {
@@ -60,9 +53,9 @@ namespace Tiger.OutGame
 				else
 				{
 					HeaderControl.ShowConfirmDialog(
-						UI.Message.MessageManager.Instance.GetMessage(18565), 
-						UI.Message.MessageManager.Instance.GetMessage(18566), 
-						UI.Message.MessageManager.Instance.GetMessage(19936), "キャンセル", 
+						Message.MessageManager.Instance.GetMessage(18565), 
+						Message.MessageManager.Instance.GetMessage(18566), 
+						Message.MessageManager.Instance.GetMessage(19936), "キャンセル", 
 						() => {
 							// The confirm callback rereads linkageType, so it still follows
 							// whatever is selected when the player confirms.
@@ -85,8 +78,8 @@ namespace Tiger.OutGame
 										else
 										{
 											HeaderControl.ShowAlertDialog(
-												UI.Message.MessageManager.Instance.GetMessage(18567),
-												UI.Message.MessageManager.Instance.GetMessage(18568),
+												Message.MessageManager.Instance.GetMessage(18567),
+												Message.MessageManager.Instance.GetMessage(18568),
 												"OK",
 												Open, false);
 										}
@@ -114,8 +107,8 @@ namespace Tiger.OutGame
 									// A failed login reopens the selection screen through Open,
 									// which also clears the ID and password fields.
 									HeaderControl.ShowAlertDialog(
-											UI.Message.MessageManager.Instance.GetMessage(18569),
-											UI.Message.MessageManager.Instance.GetMessage(18570),
+											Message.MessageManager.Instance.GetMessage(18569),
+											Message.MessageManager.Instance.GetMessage(18570),
 											"OK",
 											Open, false);
 								});

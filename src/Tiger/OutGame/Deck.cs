@@ -1,4 +1,3 @@
-using Message = Message.MessageManager;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,6 +5,7 @@ using Caltenex.WebNetwork;
 
 namespace Tiger.OutGame
 {
+    using Message = global::Message.MessageManager;
     /// <summary>
     /// デッキのチーム情報
     /// </summary>

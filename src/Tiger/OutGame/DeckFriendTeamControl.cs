@@ -1,11 +1,9 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
-using UI.Message;
-using Message = UI.Message.MessageManager;
 
 namespace Tiger.OutGame
 {
+	using Message = global::Message.MessageManager;
 	/// <summary>
 	/// スクロールタイプ：デッキの一行分を管理
 	/// </summary>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Recruit;
 using Tiger.EvdevanJackpot;
 using Tiger.Photon;
 using UnityEngine;

@@ -4,14 +4,9 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Tiger.Sound;
-using Caltenex.EntityRecord;
 using DBaccessor;
 using Tiger;
 using brivovio;
-using Tiger.OutGame.AwakeMessage;
-using Tiger.GashaCategory;
-using Tiger.Shop;
 
 namespace Tiger.OutGame
 {

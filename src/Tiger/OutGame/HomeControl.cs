@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Caltenex.Util;
 using Caltenex.WebNetwork;
 using Tiger.Common;
 using UniRx;
@@ -9,10 +8,8 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using System;
 using System.Linq;
-using GameDatabase.DBModel;
 using Sound;
 using Message;
-using Tiger.Force;
 
 namespace Tiger.OutGame
 {

@@ -1,7 +1,6 @@
 using System;
 using UniRx;
 using UnityEngine;
-using BasicExtentions = global::BasicExtentions;
 using MessageManager = Message.MessageManager;
 using Caltenex.WebNetwork;
 using DBaccessor;

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using BasicExtentions = Tiger.EvdevanJackpot.BasicExtentions;
 using Tiger.EvdevanJackpot;
-using Tiger.Ingame;
 using DBaccessor;
 using Message;
 
 using System.Collections;
-using Tiger.WebNetwork.Net;
 
-using WebAPI;
-using Tiger.WebNetwork.Command;
 
 namespace Tiger.OutGame
 {
