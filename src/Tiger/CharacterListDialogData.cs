@@ -137,7 +137,7 @@ namespace Tiger
 		
 				uint imageNumber = DB.Instance.CharacterInfo.get_icon(uid);
 		
-		        ImageCache.ImageCache.SubscribeToImage(charaImage, imageNumber).AddTo(this);
+		        ImageCache.SubscribeToImage(charaImage, imageNumber).AddTo(this);
 			}
 	
 			void SetLvText(int lv)

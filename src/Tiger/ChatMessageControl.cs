@@ -24,7 +24,7 @@ namespace Tiger {
             {
                 if (stampIcon != null && chatMessage.stampId != 0) {
                     uint res = DB.Instance.StampInfo.get_res(chatMessage.stampId);
-                    ImageCache.ImageCache.SubscribeToImage(stampIcon, res);
+                    ImageCache.SubscribeToImage(stampIcon, res);
                 }
 
                 if (playerName != null && !string.IsNullOrEmpty(chatMessage.playerName)) {

@@ -146,7 +146,7 @@ namespace Tiger
                     // The medal base picks one of two images by clear state and shows only when a
                     // reward exists.
                     uint resId = (isCleared ? 600011U : 600010U);
-                    ImageCache.ImageCache.SubscribeToImage(_medalBaseImage, resId);
+                    ImageCache.SubscribeToImage(_medalBaseImage, resId);
                     _medalBaseImage.gameObject.SetActive(isEnable);
                 }
 

@@ -54,7 +54,7 @@ namespace Tiger
 						introduction.text = _club.introduction;
 						// Member count is shown against a fixed 30.
 						memberCount.text = Message.MessageManager.Instance.GetMessage(12989, _club.member_count.ToString(), 30);
-						ImageCache.ImageCache.SubscribeToImage(clubMark, DBaccessor.DB.Instance.ClubMarkInfo[_club.mark_id].image);
+						ImageCache.SubscribeToImage(clubMark, DBaccessor.DB.Instance.ClubMarkInfo[_club.mark_id].image);
 						id = _club.id;
 						clubId.text = Message.MessageManager.Instance.GetMessage(12990, _club.id);
 						if(recommend != null)

@@ -28,7 +28,7 @@ namespace Tiger
                 // Every Init adds the validator again, so calling it more than once adds it again
                 // each time.
                 inputField.onValidateInput += ValidateInputText.Validation;
-                ImageCache.ImageCache.SubscribeToImage(this.clubIcon, DB.Instance.ClubMarkInfo[club.mark_id].image);
+                ImageCache.SubscribeToImage(this.clubIcon, DB.Instance.ClubMarkInfo[club.mark_id].image);
                 this.clubIcon.enabled = true;
 
                 this.clubMasterName.text = "クラブ長：" + club.master.playerName;

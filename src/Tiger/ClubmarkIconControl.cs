@@ -40,7 +40,7 @@ namespace Tiger
 					_clubmark = value;
 					if (_clubmark != null)
 					{
-						ImageCache.ImageCache.SubscribeToImage(this.markIcon, _clubmark.clubmarkImage);
+						ImageCache.SubscribeToImage(this.markIcon, _clubmark.clubmarkImage);
 					}
 					else
 					{

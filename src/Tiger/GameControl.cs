@@ -58,7 +58,7 @@ public class GameControl : MonoBehaviour {
 	/// Returns false and claims the block when nothing holds it or this same object already holds
 	/// it; any other holder makes it return true. Loading a scene releases the claim.
 	/// </summary>
-	public static bool IsBlocked(GameObject block)
+	public static bool IsBlocked(GameObject block = null)
 	{
 		var result = current.blockObject != null && current.blockObject != block;
 		if (result) {

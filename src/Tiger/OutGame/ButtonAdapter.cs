@@ -1,18 +1,24 @@
 using UnityEngine;
 using UnityEngine.UI;
+using UniRx;
 
 namespace Tiger.OutGame
 {
 	/// <summary>
-	/// Wraps a uGUI Button with its label, so screens reach the click, the state and the text in one place.
+	/// Wraps a uGUI Button with its label, lock mark, selection mark and animation, so screens reach
+	/// the click, the state and the text in one place.
 	/// </summary>
 	public class ButtonAdapter : MonoBehaviour
 	{
 		public Button targetButton;
-		public Text label;
+		public Text buttonLabel;
+		public GameObject lockObject;
+		public GameObject selectedObject;
 		public Color disabledDisplayColor = new Color(0.5f, 0.5f, 0.5f, 1.0f);
+		public BoolReactiveProperty isSelected = new BoolReactiveProperty();
 
 		Color? enabledDisplayColor;
+		CompositeAnimatorGroup _animatorGroup;
 
 		Button button
 		{
@@ -45,23 +51,45 @@ namespace Tiger.OutGame
 		{
 			get
 			{
-				if (label == null) label = GetComponentInChildren<Text>();
-				return label != null ? label.text : null;
+				if (buttonLabel == null) buttonLabel = GetComponentInChildren<Text>();
+				return buttonLabel != null ? buttonLabel.text : null;
 			}
 			set
 			{
-				if (label == null) label = GetComponentInChildren<Text>();
-				if (label != null) label.text = value;
+				if (buttonLabel == null) buttonLabel = GetComponentInChildren<Text>();
+				if (buttonLabel != null) buttonLabel.text = value;
 			}
 		}
 
-		// Greys the button out while it stays clickable, so a tap can still tell why it is locked.
-		public void SetDisabledDisplay(bool disabled)
+		public CompositeAnimatorGroup animatorGroup
+		{
+			get
+			{
+				if (_animatorGroup == null) _animatorGroup = GetComponent<CompositeAnimatorGroup>();
+				return _animatorGroup;
+			}
+		}
+
+		// False greys the button out while it stays clickable, so a tap can still tell why it cannot be used.
+		public void SetDisabledDisplay(bool enable)
 		{
 			var graphic = button.targetGraphic;
 			if (graphic == null) return;
 			if (enabledDisplayColor == null) enabledDisplayColor = graphic.color;
-			graphic.color = disabled ? disabledDisplayColor : enabledDisplayColor.Value;
+			graphic.color = enable ? enabledDisplayColor.Value : disabledDisplayColor;
+		}
+
+		public void SetLocked(bool locked)
+		{
+			if (lockObject != null) lockObject.SetActive(locked);
+		}
+
+		void Awake()
+		{
+			isSelected.Subscribe(selected =>
+			{
+				if (selectedObject != null) selectedObject.SetActive(selected);
+			}).AddTo(this);
 		}
 	}
 }

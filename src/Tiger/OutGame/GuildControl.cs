@@ -869,9 +869,9 @@ namespace Tiger.OutGame
 		/// Unlike _commonDialog, these subscriptions are not limited to one close and stay active
 		/// for every later close that matches.
 		/// </summary>
-		public static void OnResult(DialogControl dialogControl, DialogControl.DialogResult result, Action<DialogControl> action, int delayFrame = 0)
+		public static void OnResult(DialogControl dialogControl, DialogControl.DialogResult result, Action<DialogControl> action, int priority = 0)
 		{
-			dialogControl.onClose.AsObservable().Where((DialogControl dlg) => dlg.result == result).DelayFrame(delayFrame)
+			dialogControl.onClose.AsObservable().Where((DialogControl dlg) => dlg.result == result).DelayFrame(priority)
 				.Subscribe(action);
 		}
 

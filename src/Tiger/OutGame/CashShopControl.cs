@@ -1,0 +1,38 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Tiger.OutGame
+{
+	/// <summary>
+	/// The cash shop layer: the categories the server lists and the products of the chosen one.
+	/// </summary>
+	public class CashShopControl : MonoBehaviour
+	{
+		public Text categoryText;
+		public Text itemText;
+
+		List<CashShop> shops = new List<CashShop>();
+		CashShop current;
+
+		public IEnumerator Show(bool isCoin)
+		{
+			shops.Clear();
+			yield return ApiControl.CashpointShoplist(res =>
+			{
+				if (res.response.replace == null || res.response.replace.cash_point_shop_list == null) return;
+				shops = res.response.replace.cash_point_shop_list.Select(a => new CashShop(a, this)).ToList();
+			});
+			if (shops.Count > 0) SetCashShop(shops[0]);
+		}
+
+		public void SetCashShop(CashShop shop)
+		{
+			current = shop;
+			if (categoryText != null) categoryText.text = shop.ToString();
+			if (itemText != null) itemText.text = string.Join("\n", shop.ItemList.Select(a => a.data.product_name).ToArray());
+		}
+	}
+}
