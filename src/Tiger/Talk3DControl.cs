@@ -311,7 +311,7 @@ namespace Tiger
                 {
                     return null;
                 }
-                return Tiger.Message.MessageManager.Instance.GetMessage((ushort)messageId);
+                return Message.MessageManager.Instance.GetMessage((ushort)messageId);
             }
 
             /// <summary>

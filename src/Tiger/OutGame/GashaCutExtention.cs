@@ -1,6 +1,6 @@
 using Caltenex.WebNetwork;
 using Tiger.Common;
-using Tiger.Message;
+using Message;
 using UniRx;
 using UnityEngine;
 using UnityEngine.UI;

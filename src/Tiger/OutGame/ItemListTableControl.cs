@@ -1,9 +1,8 @@
 using UnityEngine;
 using Tiger.Common;
 using Caltenex.WebNetwork;
-using Tiger.Message;
+using Message;
 using UniRx;
-using Tiger.DB;
 
 namespace Tiger.OutGame
 {

@@ -4,10 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using Tiger.Common;
 using Caltenex.WebNetwork;
-using Tiger.Message;
+using Message;
 using UniRx;
 using System.Linq;
-using Tiger.DB;
 
 namespace Tiger.OutGame
 {

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Msg = Tiger.Message;
+using Msg = Message;
 
 namespace Tiger.OutGame
 {

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Msg = Tiger.Message;
-using Tiger.DB;
+using Msg = Message;
+using DBaccessor;
 
 namespace Tiger.OutGame
 {

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using AssetBundles;
 using System.Collections;
-using Tiger.Message;
+using Message;
 
 namespace Tiger.OutGame
 {

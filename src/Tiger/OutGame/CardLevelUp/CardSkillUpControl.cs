@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Linq;
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using Tiger.OutGame.CardDetail;
 using UniRx;
 using UnityEngine;
@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Tiger.OutGame.CardLevelUp
 {
-    using Message = Tiger.Message.MessageManager;
+    using Message = global::Message.MessageManager;
 
     /// <summary>カードスキルのレベルアップ</summary>
     public class CardSkillUpControl : MonoBehaviour

@@ -1,5 +1,5 @@
-using Tiger.DBaccessor;
-using Tiger.Message;
+using DBaccessor;
+using Message;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Linq;
 using Caltenex.WebNetwork;
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using Tiger.OutGame.CardDetail;
 using UniRx;
 using UnityEngine;
@@ -11,7 +11,7 @@ using UnityEngine.UI;
 
 namespace Tiger.OutGame.CardLimitUp
 {
-    using Message = Tiger.Message.MessageManager;
+    using Message = global::Message.MessageManager;
 
     /// <summary>カード限界突破、排気再生の画面</summary>
     public class CardLimitUpControl : MonoBehaviour

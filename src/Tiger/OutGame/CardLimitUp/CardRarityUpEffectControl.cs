@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 
-using GameParameter;
 using Message;
 
 namespace Tiger.OutGame.CardLimitUp

@@ -1,11 +1,11 @@
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Tiger.OutGame.CardLimitUp
 {
-    using Message = Tiger.Message.MessageManager;
+    using Message = global::Message.MessageManager;
 
     /// <summary>限界突破時のカードの説明</summary>
     public class CardStatusControl : MonoBehaviour

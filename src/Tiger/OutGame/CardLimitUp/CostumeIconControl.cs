@@ -1,11 +1,11 @@
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using UnityEngine;
 using UnityEngine.UI;
 
 namespace Tiger.OutGame.CardLimitUp
 {
-    using Message = Tiger.Message.MessageManager;
+    using Message = global::Message.MessageManager;
 
     /// <summary>衣装画像表示</summary>
     public class CostumeIconControl : MonoBehaviour

@@ -1,6 +1,6 @@
 using System.Collections;
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using UnityEngine;
 using UnityEngine.UI;
 
