@@ -115,6 +115,11 @@ public class GameControl : MonoBehaviour {
 		GotoScene(name, isResume, isRestart, isPushHome, stamina, bg_id, title, true);
 	}
 
+	public static void GotoScene(string sceneName, bool usingWaitScreen, bool usingFade, bool crossFade, HeaderControl.StaminaType stamina, uint contentsNameId, uint BGMUid, bool loadNextBGMToPreload, float bgmFadeInTime, float bgmFadeOutTime, System.Action<GameObject[]> callback)
+	{
+		GotoScene(sceneName, usingWaitScreen, usingFade, crossFade, stamina, contentsNameId, BGMUid, loadNextBGMToPreload, bgmFadeInTime, bgmFadeOutTime, callback, null);
+	}
+
 	// The trailing parameters are the later callers' names: goback/backScene, shut_down/shut_out, animation, bg and stamina_type
 	// stand for back, header/back, withAnimation, bg_id and stamina; useLoading, addHistory and isTutorial have nothing to act on here.
 	public static void GotoScene(string sceneName, bool header = true, bool back = true, bool home = true, HeaderControl.StaminaType stamina = HeaderControl.StaminaType.Stamina, uint bg_id = 1, uint title = 0, bool withAnimation = true, float headerDistance = 15, float bgDistance = 100, System.Action<GameObject[]> callback = null,

@@ -54,6 +54,25 @@ namespace Tiger.OutGame
 			isPlaying.Value = false;
 		}
 
+		// Fades in when opened and out when closed; with animate false it goes straight to the end.
+		public void OnOpen(bool open, bool animate)
+		{
+			if (open)
+			{
+				FadeIn(!animate);
+			}
+			else
+			{
+				FadeOut(!animate);
+			}
+		}
+
+		// Puts the elements of the fade last started back at its start; stop leaves them there.
+		public void Rewind(bool stop)
+		{
+			Seek(0.0f, !stop);
+		}
+
 		public void Seek(float time, bool play = false)
 		{
 			foreach (var animator in playing)

@@ -153,7 +153,7 @@ namespace Tiger.OutGame {
 
 				// Falls back to the full icon when no mini icon is set.
 				if (id == 0) {
-					Debug.LogErrorFormat("mini_icon が見つかりません: {0}, {1}, {2}", item_group, item_id, name);
+					UnityEngine.Debug.LogErrorFormat("mini_icon が見つかりません: {0}, {1}, {2}", item_group, item_id, name);
 					id = icon;
 				}
 

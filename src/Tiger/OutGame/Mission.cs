@@ -27,7 +27,7 @@ namespace Tiger.OutGame
 
             if( missionId != this.info.uid )
             {
-                Debug.LogError("無効なミッションです: " + missionId );
+                UnityEngine.Debug.LogError("無効なミッションです: " + missionId );
             }
         }
 

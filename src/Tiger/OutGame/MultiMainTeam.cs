@@ -295,7 +295,7 @@ namespace Tiger.OutGame
 			}
 			if( this.charaLevel != null )
 			{
-				this.charaLevel.text = MessageManager.Instance.GetMessage( 10021, new object[] { setCard.level } );
+				this.charaLevel.text = Message.MessageManager.Instance.GetMessage( 10021, new object[] { setCard.level } );
 				this.charaLevel.enabled = true;
 			}
 			if( this.charaAttribute != null )

@@ -29,7 +29,7 @@ namespace Tiger.OutGame
 				Init();
 
 				List<Item> newList = value;
-				global::Debug.LogFormat("PickupItemControl: {0}, {1}", newList.Count, viewItems.Length);
+				UnityEngine.Debug.LogFormat("PickupItemControl: {0}, {1}", newList.Count, viewItems.Length);
 				// Only as many icons as exist in content are used; any items beyond that are left
 				// out.
 				for (int i = 0; i < viewItems.Length; i++) {

@@ -41,7 +41,7 @@ namespace Tiger.OutGame
 				Init();
 
 				List<Card> newList = value;
-				global::Debug.Log("PickupMemberControl: " + newList.Count);
+				UnityEngine.Debug.Log("PickupMemberControl: " + newList.Count);
 				for (int i = 0; i < viewItems.Length; i++) {
 					CardIconControl control = viewItems[i];
 					// Extra cards beyond the number of icons are not shown.

@@ -274,7 +274,7 @@ namespace Tiger.OutGame
 				Card card = this.card[i];
 				if (card != null && card.id == before.id)
 				{
-					Debug.Log("ReplaceCard: " + card);
+					UnityEngine.Debug.Log("ReplaceCard: " + card);
 					this.card[i] = after;
 				}
 			}

@@ -7,6 +7,7 @@ using RogoDigital.Lipsync;
 using DBaccessor;
 using Sound;
 using AssetBundles;
+using Message;
 
 namespace Tiger.OutGame
 {

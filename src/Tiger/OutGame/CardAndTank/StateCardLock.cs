@@ -115,7 +115,7 @@ namespace Tiger.OutGame.CardAndTank {
                 HeaderControl.OnBack();
             } else {
                 //変更がある
-                HeaderControl.ShowConfirmDialog(MessageManager.Instance.GetMessage(10128), MessageManager.Instance.GetMessage(10127), callback: () => {
+                HeaderControl.ShowConfirmDialog(MessageManager.Instance.GetMessage(10128), MessageManager.Instance.GetMessage(10127), okAction: () => {
                     //データをサーバーへ
                     StartCoroutine(ApiControl.CardState(cardData.ToArray()));
                     //前の画面へ戻す
@@ -170,7 +170,7 @@ namespace Tiger.OutGame.CardAndTank {
                 System.Action cancelButton = cancel;
                 // Confirming reverts the changes and then runs the action; cancelling re-pushes
                 // the guard and stays here.
-                HeaderControl.ShowConfirmDialog(message, title, callback: () => Cancel(action), cancel: cancelButton);
+                HeaderControl.ShowConfirmDialog(message, title, okAction: () => Cancel(action), cancelAction: cancelButton);
             }
         }
 
