@@ -14,6 +14,7 @@ namespace Tiger
 					FreeCashPoint,
 					PaidCashPoint,
 					GashaTicket,
+					PaidAppileStorePoint,
 				}
 				
 				public Gasha gasha;

@@ -767,7 +767,7 @@ namespace Tiger.OutGame
 			{
 				// Checks every deck and also the arranged deck. This is O(decks) on every call,
 				// and sorting by unit calls it for each comparison.
-				for (int i = 0; i < PlayerStatus.current.deckList.Length; i++)
+				for (int i = 0; i < PlayerStatus.current.deckList.Count; i++)
 				{
 					Deck deck = PlayerStatus.current.deckList[i];
 					Team team;

@@ -89,7 +89,7 @@ namespace Tiger.OutGame {
 
             // New ids are captured once at start; the callback later sends exactly this set, even
             // if the album changes in between.
-            newCardIds = PlayerStatus.current.cardAlbum.Where(x => x.isNew).Select(y => y.card_id).ToList();
+            newCardIds = PlayerStatus.current.cardAlbum.Where(x => x.isNew).Select(y => (long)y.card_id).ToList();
             if (newCardIds.Count != 0) {
                 // The "new" marks are cleared only after the next click, so icons still show NEW
                 // on this first display.

@@ -171,7 +171,7 @@ namespace Tiger.OutGame
 
 			// Converted to local time, so the nowTime passed to TimeUpdata is compared as local
 			// time.
-			endTime = setEvent.end_date.ToLocalTime();
+			endTime = ((long)setEvent.end_date).ToLocalTime();
 
 			SetTitle(setEvent.multi_event_id);
 			SetSelectFlameActive(false);

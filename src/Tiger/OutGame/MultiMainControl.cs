@@ -1027,7 +1027,7 @@ namespace Tiger.OutGame {
         }
 
         private void InitializeEventRecorder(bool isHost) {
-            MultiMatchingEventRecorder.MultiMatchingMode mode = (isHost) ? MultiMatchingEventRecorder.MultiMatchingMode.HOST : MultiMatchingEventRecorder.MultiMatchingMode.GUEST;
+            MultiMatchingEventRecorder.MultiMatchingMode mode = (isHost) ? MultiMatchingEventRecorder.MultiMatchingMode.Host : MultiMatchingEventRecorder.MultiMatchingMode.Guest;
             MultiMatchingEventRecorder.current.Initialize(mode);
         }
 

@@ -33,7 +33,7 @@ namespace Tiger.OutGame {
         private static MultiMatchingWindowControl _current = null;
 
         [SerializeField]
-        private MultiMatchingEventRecorder.MultiMatchingMode _mode = MultiMatchingEventRecorder.MultiMatchingMode.None;
+        private MultiMatchingEventRecorder.MultiMatchingMode _mode = MultiMatchingEventRecorder.MultiMatchingMode.Nil;
 
         [SerializeField]
         private State _currentState = State.None;
@@ -127,7 +127,7 @@ namespace Tiger.OutGame {
 
             // With no recorder or a None matching mode, nothing is registered and _stateMethod
             // stays null, so Update does nothing for the life of this object.
-            if (EventRecorder == null || EventRecorder.MatchingMode == MultiMatchingEventRecorder.MultiMatchingMode.None) {
+            if (EventRecorder == null || EventRecorder.MatchingMode == MultiMatchingEventRecorder.MultiMatchingMode.Nil) {
                 return;
             }
 

@@ -97,7 +97,7 @@ namespace Tiger.OutGame {
                 // The character limit comes from a data table, so any change to the comment length
                 // belongs in the table entry.
                 _commentField.characterLimit = DBaccessor.DB.Instance.CommonKeyValue.IntValue(14011u);
-                _commentField.onValidateInput += Message.ValidateInputText.Validation;
+                _commentField.onValidateInput += ValidateInputText.Validation;
             }
 
             // The null check keeps a repeat Initialize from rebuilding the holders, but it does

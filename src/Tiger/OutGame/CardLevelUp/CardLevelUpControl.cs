@@ -24,7 +24,7 @@ public class Attribute : SortHandler<Attribute>
     public DBaccessor.ATTRIBUTETYPE _data;
     public bool _magnification;
     public List<Item> _items = new List<Item>();
-    public Attribute (DBaccessor.ATTRIBUTETYPE data, bool levelup, Card card)
+    public Attribute (DBaccessor.ATTRIBUTETYPE data, bool levelup = false, Card card = null)
     {
         _data = data;
         for (int i = 0; i < 3; i++)

@@ -259,7 +259,7 @@ namespace Tiger.OutGame.CardLevelUp
             // result_code 0 skips the detail screen; 1 shows a normal skill-up and anything above
             // 1 shows the critical version.
             if (result_code > 0)
-                CardDetailControl.SetCard(before, after, result_code > 1 ? CardDetailControl.Mode.SkillUpCritical : CardDetailControl.Mode.SkillUp);
+                CardDetailControl.SetCard(before, after, result_code > 1 ? CardDetailControl.Mode.SkillUpRare : CardDetailControl.Mode.SkillUp);
             gameObject.SetActive(false);
             _isOpen = false;
         }

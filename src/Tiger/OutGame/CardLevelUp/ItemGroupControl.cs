@@ -28,7 +28,7 @@ namespace Tiger.OutGame.CardLevelUp
             }
             // Exactly three slots are filled, so both item and data._items need at least three
             // entries.
-            for (uint i = 0; i < 3; i++)
+            for (int i = 0; i < 3; i++)
             {
                 item[i].item = data._items[i];
             }
