@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Linq;
 using Tiger.Common;
-using Tiger.DBaccessor;
+using DBaccessor;
 using Tiger.OutGame.CardDetail;
 using UniRx;
 using UnityEngine;
@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace Tiger.OutGame.CardLevelUp
 {
-    using Message = Tiger.Message.MessageManager;
+    using Message = global::Message.MessageManager;
 
     /// <summary>カードスキルのレベルアップ</summary>
     public class CardSkillUpControl : MonoBehaviour
@@ -259,7 +259,7 @@ namespace Tiger.OutGame.CardLevelUp
             // result_code 0 skips the detail screen; 1 shows a normal skill-up and anything above
             // 1 shows the critical version.
             if (result_code > 0)
-                CardDetailControl.SetCard(before, after, result_code > 1 ? CardDetailControl.Mode.SkillUpCritical : CardDetailControl.Mode.SkillUp);
+                CardDetailControl.SetCard(before, after, result_code > 1 ? CardDetailControl.Mode.SkillUpRare : CardDetailControl.Mode.SkillUp);
             gameObject.SetActive(false);
             _isOpen = false;
         }
