@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Message;
 using DBaccessor;
-using ImageCache;
 
 
 namespace Tiger
@@ -41,7 +40,7 @@ namespace Tiger
 					_clubmark = value;
 					if (_clubmark != null)
 					{
-						ImageCache.ImageCache.SubscribeToImage(this.markIcon, _clubmark.clubmarkImage);
+						ImageCache.SubscribeToImage(this.markIcon, _clubmark.clubmarkImage);
 					}
 					else
 					{
