@@ -1,0 +1,8 @@
+namespace Tiger.InGame.Conditions
+{
+	public interface ICondition
+	{
+		bool IsMatch();
+		void Dispose();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Tiger.InGame.Tutorial
+{
+	public interface IEventCommand
+	{
+		void Execute(EventCommandArgs args);
+		void Dispose();
+	}
+}
