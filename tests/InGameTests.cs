@@ -236,4 +236,40 @@ public class InGameTests : GameTest
 
 		Assert.False(new OrderList<string>(null).TryAdd(a));
 	}
+
+	[Fact]
+	public void MarchCutscenePlaysToItsEndAndPutsTheTanksBack()
+	{
+		var march = new GameObject("March");
+		var cutscene = march.AddComponent<CinemaDirector.Cutscene>();
+		cutscene.Duration = 1f;
+		var groups = new CinemaDirector.ActorTrackGroup[7];
+		for (int i = 0; i < groups.Length; i++)
+		{
+			var track = new GameObject("Track" + i);
+			track.transform.SetParent(march.transform);
+			groups[i] = track.AddComponent<CinemaDirector.ActorTrackGroup>();
+		}
+		var field = new GameObject("Field");
+		var tank = new GameObject("Tank");
+		tank.transform.SetParent(field.transform);
+		tank.transform.localPosition = new Vector3(1f, 2f, 3f);
+
+		bool finished = false;
+		var controller = new CommonCutsceneController();
+		controller.Initialize(march, () => finished = true);
+		controller.SetActor(tank.transform, 0, true);
+		Assert.Same(tank.transform, groups[0].Actor);
+
+		tank.transform.SetParent(march.transform);
+		tank.transform.localPosition = Vector3.zero;
+		controller.Play();
+		Assert.True(controller.IsPlaying());
+		Assert.True(EngineLoop.RunUntil(() => finished, 600));
+		Assert.False(controller.IsPlaying());
+
+		controller.Destroy();
+		Assert.Same(field.transform, tank.transform.parent);
+		Assert.Equal(new Vector3(1f, 2f, 3f), tank.transform.localPosition);
+	}
 }
