@@ -58,7 +58,7 @@ public class GameControl : MonoBehaviour {
 	/// Returns false and claims the block when nothing holds it or this same object already holds
 	/// it; any other holder makes it return true. Loading a scene releases the claim.
 	/// </summary>
-	public static bool IsBlocked(GameObject block)
+	public static bool IsBlocked(GameObject block = null)
 	{
 		var result = current.blockObject != null && current.blockObject != block;
 		if (result) {
@@ -113,6 +113,11 @@ public class GameControl : MonoBehaviour {
 	public static void GotoScene(string name, bool isResume, bool isRestart, bool isPushHome, HeaderControl.StaminaType stamina, uint bg_id, uint title)
 	{
 		GotoScene(name, isResume, isRestart, isPushHome, stamina, bg_id, title, true);
+	}
+
+	public static void GotoScene(string sceneName, bool usingWaitScreen, bool usingFade, bool crossFade, HeaderControl.StaminaType stamina, uint contentsNameId, uint BGMUid, bool loadNextBGMToPreload, float bgmFadeInTime, float bgmFadeOutTime, System.Action<GameObject[]> callback)
+	{
+		GotoScene(sceneName, usingWaitScreen, usingFade, crossFade, stamina, contentsNameId, BGMUid, loadNextBGMToPreload, bgmFadeInTime, bgmFadeOutTime, callback, null);
 	}
 
 	// The trailing parameters are the later callers' names: goback/backScene, shut_down/shut_out, animation, bg and stamina_type
