@@ -212,9 +212,9 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
+		public int width { get; set; }
 
-		public virtual int height { get; set; }
+		public int height { get; set; }
 
 		public TextureWrapMode wrapMode { get; set; }
 

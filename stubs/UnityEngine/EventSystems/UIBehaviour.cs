@@ -13,7 +13,7 @@ namespace UnityEngine.EventSystems
 
 		protected virtual void OnDestroy() { }
 
-		public virtual bool IsActive()
+		public bool IsActive()
 		{
 			return isActiveAndEnabled;
 		}

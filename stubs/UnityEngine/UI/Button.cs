@@ -12,7 +12,7 @@ namespace UnityEngine.UI
 
 		public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-		public virtual void OnPointerClick(PointerEventData eventData)
+		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (!IsActive() || !IsInteractable())
 				return;

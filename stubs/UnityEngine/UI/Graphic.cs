@@ -8,15 +8,15 @@ namespace UnityEngine.UI
 	{
 		Color m_Color = Color.white;
 
-		public virtual Color color
+		public Color color
 		{
 			get { return m_Color; }
 			set { m_Color = value; }
 		}
 
-		public virtual Material material { get; set; }
+		public Material material { get; set; }
 
-		public virtual bool raycastTarget { get; set; } = true;
+		public bool raycastTarget { get; set; } = true;
 
 		public RectTransform rectTransform
 		{

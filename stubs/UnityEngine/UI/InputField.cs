@@ -50,7 +50,7 @@ namespace UnityEngine.UI
 			}
 		}
 
-		public virtual void OnPointerClick(PointerEventData eventData)
+		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (!IsActive() || !IsInteractable())
 				return;

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 	{
 		public RectOffset padding { get; set; } = new RectOffset();
 
-		public virtual void SetLayoutVertical() { }
+		public void SetLayoutVertical() { }
 	}
 
 	public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup

@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 
 		public Graphic targetGraphic { get; set; }
 
-		public virtual bool IsInteractable()
+		public bool IsInteractable()
 		{
 			return interactable;
 		}

@@ -21,7 +21,7 @@ namespace UnityEngine.UI
 			set { m_MaxValue = value; Set(m_Value); }
 		}
 
-		public virtual float value
+		public float value
 		{
 			get { return m_Value; }
 			set { Set(value); }

@@ -6,7 +6,7 @@ namespace UnityEngine.UI
 	{
 		string m_Text = "";
 
-		public virtual string text
+		public string text
 		{
 			get { return m_Text; }
 			set { m_Text = value ?? ""; }
@@ -22,7 +22,7 @@ namespace UnityEngine.UI
 
 		public VerticalWrapMode verticalOverflow { get; set; }
 
-		public virtual float preferredHeight
+		public float preferredHeight
 		{
 			get { return m_Text.Split('\n').Length * fontSize * lineSpacing; }
 		}

@@ -61,7 +61,7 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(m_IsOn);
 		}
 
-		public virtual void OnPointerClick(PointerEventData eventData)
+		public void OnPointerClick(PointerEventData eventData)
 		{
 			if (!IsActive() || !IsInteractable())
 				return;
