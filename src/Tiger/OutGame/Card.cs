@@ -12,6 +12,12 @@ namespace Tiger.OutGame
 	[Serializable]
 	public class Card : SortHandler<Card>
 	{
+		// Card roles as CardInfo numbers them (isClover is role 0).
+		public enum CardRole
+		{
+			Clover = 0,
+		}
+
 		#region 静的メソッド
 
 		static Dictionary<string, System.Comparison<Card>> comparisons = new Dictionary<string, System.Comparison<Card>>

@@ -696,7 +696,7 @@ namespace Tiger.OutGame
       Debug.LogWarning("ダミーデータを設定します");
 
       playerLevel.Value = 20;
-      coin.Value = 1000000;
+      this.coin.Value = 1000000;
       freeCashPoint = 1000;
       paidCashPoint = 1000;
       // token is set to the sum of free and paid points only at this point, so it does not follow

@@ -40,7 +40,7 @@ namespace Tiger.OutGame
         {
         }
 
-        public Stage(NwoStage data, int battleMode)
+        public Stage(NwoStage data, int battleMode = 0)
         {
             this.data = data;
             _battleMode = battleMode;

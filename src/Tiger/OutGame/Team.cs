@@ -223,7 +223,7 @@ namespace Tiger.OutGame
 
 		public bool ExistsCard(long id)
 		{
-			if (id == 0 || card == null)
+			if (id == 0 || this.card == null)
 			{
 				return false;
 			}
