@@ -14,9 +14,9 @@ namespace UnityEngine
 
 	public enum TransparencySortMode { Orthographic = 2 }
 
-	public enum TextureFormat { RGBA32 = 4, RGB24 = 3 }
+	public enum TextureFormat { RGB24 = 3 }
 
-	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+	public enum RenderTextureFormat { ARGB32 }
 
 	public enum TextureWrapMode { Clamp = 1 }
 
@@ -138,13 +138,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class CanvasGroup : Behaviour
-	{
-		public float alpha { get; set; } = 1f;
-
-		public bool interactable { get; set; } = true;
-
-	}
+	public class CanvasGroup : Behaviour { }
 
 	public class Shader : Object
 	{
@@ -232,8 +226,9 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth)
-			: this(width, height, depth, RenderTextureFormat.Default)
 		{
+			this.width = width;
+			this.height = height;
 		}
 
 		public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
@@ -247,41 +242,47 @@ namespace UnityEngine
 		public int antiAliasing { get; set; } = 1;
 
 		public bool useMipMap { get; set; }
-
-		public void Release() { }
 	}
 
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-
 		public Rect rect { get; private set; }
-
-		public Vector2 pivot { get; private set; }
 
 		public Vector4 border { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(rect.width * pivot.x, rect.height * pivot.y) };
+			return new Sprite { rect = rect };
 		}
 	}
 
 	public class Font : Object { }
 
-	// Particles are not simulated: a system is alive while it plays.
+	// Particles are not simulated: a played system is alive for the engine's default duration of five
+	// seconds on the engine clock, or while paused, until stopped.
 	public class ParticleSystem : Component
 	{
-		public bool isPlaying { get; private set; }
+		const float duration = 5f;
+		float playedAt = -1f;
+		bool paused;
 
-		bool isPaused;
+		public void Play()
+		{
+			playedAt = Time.time;
+			paused = false;
+		}
 
-		public void Play() { isPlaying = true; isPaused = false; }
+		public void Pause() { paused = playedAt >= 0f; }
 
-		public void Pause() { isPlaying = false; isPaused = true; }
+		public void Stop()
+		{
+			playedAt = -1f;
+			paused = false;
+		}
 
-		public void Stop() { isPlaying = false; isPaused = false; }
-
-		public bool IsAlive() { return isPlaying || isPaused; }
+		public bool IsAlive()
+		{
+			return playedAt >= 0f && (paused || Time.time - playedAt < duration);
+		}
 	}
 }

@@ -70,6 +70,13 @@ namespace Caltenex.WebNetwork
 			}
 		}
 
+		protected static void Put<T>(T? value, Action<T> applier) where T : struct
+		{
+			if (value.HasValue) {
+				applier(value.Value);
+			}
+		}
+
 		public IEnumerator ConnectingCore()
 		{
 			var network_data = Data.Instance.network_data;
@@ -95,6 +102,7 @@ namespace Caltenex.WebNetwork
 
 		private static async Task<string> Send(HttpRequestMessage message)
 		{
+			using (message)
 			using (var reply = await client.SendAsync(message).ConfigureAwait(false)) {
 				return await reply.Content.ReadAsStringAsync().ConfigureAwait(false);
 			}
@@ -103,7 +111,9 @@ namespace Caltenex.WebNetwork
 		private bool Read(string body)
 		{
 			try {
-				return ReadEnvelope(JsonDocument.Parse(body).RootElement);
+				using (var document = JsonDocument.Parse(body)) {
+					return ReadEnvelope(document.RootElement);
+				}
 			} catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is FormatException) {
 				return false;
 			}

@@ -31,12 +31,6 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public List<NwoFriend> friend_list;
 		}
 
 		public ApiFriendSearchlist SetRequest(List<long> search_id_list)
@@ -103,7 +97,7 @@ namespace Caltenex.WebNetwork
 
 		public class Delete
 		{
-			public long friend_id;
+			public long? friend_id;
 		}
 
 		public ApiFriendUnfollow SetRequest(long search_id)
@@ -116,7 +110,7 @@ namespace Caltenex.WebNetwork
 		{
 			var delete = response.delete;
 			if (delete != null) {
-				NetRefFriendList.Delete(delete.friend_id);
+				Put(delete.friend_id, NetRefFriendList.Delete);
 			}
 		}
 	}
@@ -151,7 +145,7 @@ namespace Caltenex.WebNetwork
 
 		public class Delete
 		{
-			public long delete_id;
+			public long? delete_id;
 		}
 
 		public ApiFriendReject SetRequest(long search_id)
@@ -164,7 +158,7 @@ namespace Caltenex.WebNetwork
 		{
 			var delete = response.delete;
 			if (delete != null) {
-				NetRefFriendList.DeleteFollower(delete.delete_id);
+				Put(delete.delete_id, NetRefFriendList.DeleteFollower);
 			}
 		}
 	}
