@@ -49,7 +49,7 @@ namespace Tiger.OutGame
 			set{
 				// "#,0" groups thousands and shows zero as "0", e.g. 12345 becomes "12,345" before
 				// it goes into message 9777.
-				if(itemNumber)itemNumber.text = Message.MessageBuilder.GetMessage(9777, value.ToString("#,0"));
+				if(itemNumber)itemNumber.text = MessageBuilder.GetMessage(9777, value.ToString("#,0"));
 			}
 		}
 
