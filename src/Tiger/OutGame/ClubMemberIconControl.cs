@@ -61,7 +61,7 @@ namespace Tiger.OutGame
           this.introduction.text = _clubMember.friend_team.player.playerComment;
           this.totalPower.text = "総合力：" + _clubMember.friend_team.team.TotalPower.ToString();
 
-          ImageCache.SubscribeToImage(titleIcon, _clubMember.friend_team.player.titleImage, rectification: false);
+          ImageCache.SubscribeToImage(titleIcon, _clubMember.friend_team.player.titleImage, false);
 
           // Only the leader mark's Image is toggled; its GameObject stays active.
           var lm = cardIcon.GetComponentInChildren<LeadermarkControl>();

@@ -66,7 +66,7 @@ namespace Tiger.OutGame.CardDetail
 
                 _title.SetData(_card);
                 _level.SetData(_card);
-                _attributeTypeIcon.SubscribeToImage(_card.AttributeIcon);
+                ImageCache.SubscribeToImage(_attributeTypeIcon, _card.AttributeIcon);
                 _roleTypeName.text = MessageManager.Instance.GetMessage(DBaccessor.DB.Instance.CardRoleDef.get_name(_card.Role));
                 string htmlColor = DBaccessor.DB.Instance.CardRoleDef.get_outlineColor(_card.Role);
                 Color color;

@@ -41,7 +41,7 @@ namespace Tiger.OutGame.CardDetail
             _lockToggle.isOn = _card.isLock;
 
             // アイコン
-            _schoolIcon.SubscribeToImage(_card.SchoolIcon);
+            ImageCache.SubscribeToImage(_schoolIcon, _card.SchoolIcon);
 
             // 名称
             _schoolName.text = _card.SchoolName;
