@@ -12,7 +12,7 @@ using Tiger.InGame.UI;
 using Tiger.OutGame;
 using brivovio;
 using DBaccessor;
-using DBaccessor.MESSAGEGROUP;
+using static DBaccessor.MESSAGEGROUP;
 using Caltenex.WebNetwork;
 using Message;
 using Sound;
@@ -234,7 +234,7 @@ namespace Tiger.InGame
 		/// <summary>回避回数を記録しているもの.</summary>
 		public ChallengeCount Challange { get { return this.challangeCount; } }
 		/// <summary>乱数シード値を入れ替える.</summary>
-		public void SetNewSeedNum( long newNum )
+		public void SetNewSeedNum( long newNum = 0 )
 		{
 			// IsReplacedSeedNum is true for any non-zero seed, so passing 0 marks the seed as not
 			// replaced.

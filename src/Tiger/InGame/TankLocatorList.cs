@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DBtype;
 
 namespace Tiger.InGame {
 	/// <summary>
@@ -81,7 +80,7 @@ namespace Tiger.InGame {
 
 			// The true argument presumably includes inactive children, so locators under disabled
 			// objects are still indexed.
-			var children = parent.GetChildren(true);
+			var children = parent.gameObject.GetChildren(true);
 			for(int index = 0; index < children.Length; ++index) {
 				AddDictionary(dictionary, children[index].transform);
 			}
