@@ -62,6 +62,12 @@ namespace Tiger.InGame
 				}
 				reserve.Spawn(false);
 
+				// The reserve's own panel takes the downed member's place.
+				if (TeamID.Own == request.id && null != manager.Views.FixUI)
+				{
+					manager.Views.FixUI.Players.SwitchPosition(BattleDefinitions.MaxSortieTeamMemberCount, request.arriveToTeamIndex);
+				}
+
 				TankView leavingView = null == leaving ? null : manager.Views.GetTankView(leaving);
 				if (null != leavingView)
 				{

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.UI;
 using Tiger.OutGame;
 
 namespace Tiger.InGame.UI
@@ -58,6 +59,7 @@ namespace Tiger.InGame.UI
 		[SerializeField] private StampChatIngameControl chat;
 		[SerializeField] private IconResourceSupplier iconSupplier;
 		[SerializeField] private StageInfoControl stageInfo;
+		[SerializeField] private Toggle extraSwitch;
 
 		private ActionMessageCache actionMessages = new ActionMessageCache();
 		private Actor extraStandbyActor;
@@ -78,6 +80,19 @@ namespace Tiger.InGame.UI
 		private void Awake()
 		{
 			Instance = this;
+			if (null != extraSwitch)
+			{
+				extraSwitch.onValueChanged.AddListener(OnExtraSwitchChanged);
+			}
+		}
+
+		// The switch turns every own panel to its extra attack.
+		private void OnExtraSwitchChanged(bool isOn)
+		{
+			if (null != players && null != players.Member)
+			{
+				players.SwitchPlayersIcon(isOn);
+			}
 		}
 
 		private void OnDestroy()
@@ -299,8 +314,8 @@ namespace Tiger.InGame.UI
 		}
 
 		//------------------------------------------------------------
-		// Extra attack switch: while an actor's extra attack waits to run, the switch is off and
-		// that actor stands by.
+		// Extra attack switch: turned on, the own panels show their extra attacks. While an
+		// actor's extra attack waits to run the switch is disabled and that actor stands by.
 
 		public Actor GetExtraStandbyActor()
 		{
@@ -323,26 +338,32 @@ namespace Tiger.InGame.UI
 
 		public void ReleaseExtraSwitch()
 		{
-			extraStandbyActor = null;
-			isExtraSwitchEnabled = true;
+			if (null != extraSwitch)
+			{
+				extraSwitch.isOn = false;
+			}
 			UpdateExtraSwitchInteraction();
 		}
 
-		// Each own panel shows its extra attack while the switch is on and the gauge is full.
+		// The switch can be used while it is enabled and some own member's extra attack is ready.
 		public void UpdateExtraSwitchInteraction()
 		{
-			if (null == players || null == players.Member)
+			if (null == extraSwitch)
 			{
 				return;
 			}
-			foreach (PlayerStatus status in players.Member)
+			bool isReady = false;
+			if (null != players && null != players.MemberData)
 			{
-				if (!status.HasActor)
+				foreach (Actor actor in players.MemberData)
 				{
-					continue;
+					isReady |= null != actor && actor.IsAlive && actor.IsExecutableExtraAction();
 				}
-				Actor actor = FindActor(status);
-				status.SwitchIcon(isExtraSwitchEnabled && null != actor && actor.IsExecutableExtraAction());
+			}
+			extraSwitch.interactable = isExtraSwitchEnabled && isReady;
+			if (!extraSwitch.interactable)
+			{
+				extraSwitch.isOn = false;
 			}
 		}
 
@@ -396,18 +417,6 @@ namespace Tiger.InGame.UI
 			if (null == status && null != rivals) { status = rivals.FindTarget(actor); }
 			if (null == status && null != raid) { status = raid.FindTarget(actor); }
 			return status;
-		}
-
-		private Actor FindActor(PlayerStatus status)
-		{
-			for (int i = 0; i < players.Member.Length && i < players.MemberData.Length; i++)
-			{
-				if (players.Member[i] == status)
-				{
-					return players.MemberData[i];
-				}
-			}
-			return null;
 		}
 	}
 }
