@@ -272,4 +272,45 @@ public class InGameTests : GameTest
 		Assert.Same(field.transform, tank.transform.parent);
 		Assert.Equal(new Vector3(1f, 2f, 3f), tank.transform.localPosition);
 	}
+
+	[Fact]
+	public void WaveObjectsGoAtWaveEndAndBattleObjectsAtBattleEnd()
+	{
+		GameObject wave = BattleObjectList.CreateEmpty(BattleObjectLife.WaveEnd);
+		GameObject battle = BattleObjectList.CreateEmpty(BattleObjectLife.BattleEnd);
+		GameObject handedOver = BattleObjectList.CreateEmpty(BattleObjectLife.BattleEnd);
+		BattleObjectList.Remove(handedOver);
+
+		BattleObjectList.Destroy(BattleObjectLife.WaveEnd);
+		EngineLoop.RunFrame();
+		Assert.True(wave == null);
+		Assert.False(battle == null);
+
+		BattleObjectList.Destroy(BattleObjectLife.All);
+		EngineLoop.RunFrame();
+		Assert.True(battle == null);
+		Assert.False(handedOver == null);
+	}
+
+	[Fact]
+	public void FastModeSpeedsTheBattleAndSuspendKeepsTheChoice()
+	{
+		GameSpeed speed = GameSpeed.Instance.Startup().SetDefaultTimeScale(1f).SetFastTimeScale(2f);
+		Assert.False(speed.IsFast);
+		Assert.Equal(1f, Time.timeScale);
+
+		speed.SetEnableFast(true);
+		Assert.True(speed.IsFast);
+		Assert.Equal(2f, Time.timeScale);
+
+		speed.Suspend();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(2f, speed.GetCurrentTargetTimeScale());
+		speed.Resume();
+		Assert.Equal(2f, Time.timeScale);
+
+		speed.Cleanup();
+		Assert.False(speed.IsFast);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }
