@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text;
 
 /// <summary>
 /// 配列とリストに対する拡張クラス
@@ -23,5 +24,21 @@ public static class ArrayExtentions {
 
     public static void ForEach<T>(this T[] self, Action<T> action) {
         Array.ForEach(self, action);
+    }
+
+    public static int CountOrElse<T>(this T[] self, int orElse = 0) {
+        return self == null ? orElse : self.Length;
+    }
+
+    /// <summary>
+    /// Output looks like "3 [a, b, c]", as BasicExtentions.Dump gives for lists.
+    /// </summary>
+    public static string Dump<T>(this T[] self) {
+        var str = new StringBuilder();
+        str.Append(self.Length.ToString());
+        str.Append(" [");
+        str.Append(string.Join(", ", self));
+        str.Append("]");
+        return str.ToString();
     }
 }
