@@ -80,7 +80,7 @@ namespace Tiger.InGame {
 
 			// The true argument presumably includes inactive children, so locators under disabled
 			// objects are still indexed.
-			var children = parent.gameObject.GetChildren(true);
+			var children = parent.GetChildren(true);
 			for(int index = 0; index < children.Length; ++index) {
 				AddDictionary(dictionary, children[index].transform);
 			}
