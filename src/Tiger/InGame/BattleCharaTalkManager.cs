@@ -10,13 +10,13 @@ namespace Tiger.InGame
     /// </summary>
     public class BattleCharaTalkManager : MonoBehaviour
     {
-        // Talk types asked for when a wave starts.
+        // Talk categories asked for when a wave starts.
         public enum SituationType : uint
         {
-            FirstMarch = 1,
-            LastMarch,
-            Middle,
-            Dangerous,
+            FirstMarch = DBaccessor.BATTLECHARTALKCATEGORY.FirstWave,
+            Middle = DBaccessor.BATTLECHARTALKCATEGORY.StartWaveAdvantage,
+            Dangerous = DBaccessor.BATTLECHARTALKCATEGORY.StartWaveDisadvantage,
+            LastMarch = DBaccessor.BATTLECHARTALKCATEGORY.StartLastWave,
         }
 
         public const int LONG_TURN = 25;                                                                                    //  長いターン＋メンバーによっては倒されるメッセージ

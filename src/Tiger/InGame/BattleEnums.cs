@@ -96,32 +96,6 @@ namespace Tiger.InGame
 		Player,
 	}
 
-	// Target rule uids of the BattleTargetRule table.
-	public enum TargetRuleId : uint
-	{
-		Random = 1,
-		Shuffle,
-		Forward_Back,
-		Back_Forward,
-		Live,
-		Dying,
-		HpLeast,
-		HpMost,
-		HpRateLeast,
-		HpRateMost,
-		MaxHpLeast,
-		MaxHpMost,
-		AttackLeast,
-		AttackMost,
-		DefenseLeast,
-		DefenseMost,
-		ReloadTimeLeast,
-		ReloadTimeMost,
-		RarityLeast,
-		RarityMost,
-		Infection,
-	}
-
 	// Action categories of the plan table.
 	public enum CategoryType : byte
 	{

@@ -62,22 +62,22 @@ namespace Tiger.InGame
 		BAD_STATUS_TAKEN,
 	}
 
-	// BattleActionParam.battle_skill_def
+	// BattleActionParam.battle_skill_def, BattleSkillDef uids
 	public static class battle_skill_def
 	{
-		public const uint ENEMY_DAMAGE = 1;
-		public const uint SELF_HEAL = 2;
+		public const uint ENEMY_DAMAGE = BATTLESKILLDEF.Skill_Attack;
+		public const uint SELF_HEAL = BATTLESKILLDEF.Skill_Heal;
 	}
 
-	// Talk categories asked for by the directions.
+	// Talk categories (BattleCharTalkCategory uids) asked for by the directions.
 	public static class CharaTalk
 	{
 		public enum Situation : uint
 		{
-			EnemyTankCrashedByOwn = 16,
-			HealedBySkillOrStatuseffect = 17,
-			LessThanQuarterHPRemete = 18,
-			LessThanTenHPDamagedByEnemy = 19,
+			EnemyTankCrashedByOwn = BATTLECHARTALKCATEGORY.FirstCrash,
+			HealedBySkillOrStatuseffect = BATTLECHARTALKCATEGORY.Reaction_Recovery,
+			LessThanQuarterHPRemete = BATTLECHARTALKCATEGORY.LargeDamage,
+			LessThanTenHPDamagedByEnemy = BATTLECHARTALKCATEGORY.DyingDamage,
 		}
 	}
 
@@ -85,8 +85,8 @@ namespace Tiger.InGame
 	{
 		public enum TRIGGERTYPE
 		{
-			BATTLE_CHARA_TALK_14_アクティブ技発動時 = 14,
-			BATTLE_CHARA_TALK_15_回復が始まったとき = 15,
+			BATTLE_CHARA_TALK_14_アクティブ技発動時 = (int)BATTLECHARTALKCATEGORY.Action_SkillStart,
+			BATTLE_CHARA_TALK_15_回復が始まったとき = (int)BATTLECHARTALKCATEGORY.Action_Recovery,
 			BATTLE_CHARA_TALK_152_超攻撃演出開始 = 152,
 		}
 	}
@@ -95,17 +95,17 @@ namespace Tiger.InGame
 	{
 		public enum TYPE : uint
 		{
-			SUPPORT_ACTION_RECOVERY = 20,
-			SUPPORT_REACTION_RECOVERY = 21,
-			SUPPORT_RESPONSE_RECOVERY = 22,
+			SUPPORT_ACTION_RECOVERY = BATTLECHARTALKCATEGORY.Action_Recovery,
+			SUPPORT_REACTION_RECOVERY = BATTLECHARTALKCATEGORY.Reaction_Recovery,
+			SUPPORT_RESPONSE_RECOVERY = BATTLECHARTALKCATEGORY.Reaction_Recovery + 1,
 		}
 	}
 
 	// BattleCharTalkCategory.resetType
 	public enum CharaTalkResetType : uint
 	{
-		NONE,
-		WAVE,
+		NONE = BATTLECHARTALKCATEGORYTYPE.ResetNone,
+		WAVE = BATTLECHARTALKCATEGORYTYPE.ResetWave,
 	}
 
 	// Effect positions on the map, written after the tank's own in the effect tables.
