@@ -108,14 +108,14 @@ namespace Tiger.InGame
 		WAVE = BATTLECHARTALKCATEGORYTYPE.ResetWave,
 	}
 
-	// Effect positions on the map, written after the tank's own in the effect tables.
+	// Effect positions on the map: the last entries of the tank effect definitions.
 	public static class Sphere
 	{
 		public enum Effect
 		{
-			MapForward = 100,
-			MapBack,
-			MapCenter,
+			MapForward = (int)TANKEFFECTDEF.Hit_Forward,
+			MapBack = (int)TANKEFFECTDEF.Hit_Back,
+			MapCenter = (int)TANKEFFECTDEF.Hit_All,
 		}
 	}
 }
