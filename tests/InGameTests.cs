@@ -313,4 +313,36 @@ public class InGameTests : GameTest
 		Assert.False(speed.IsFast);
 		Assert.Equal(1f, Time.timeScale);
 	}
+
+	static ActionGaugeController SkillGauge(uint actionUid, int coolSecond)
+	{
+		var gauge = new ActionGauge();
+		gauge.Initialize(new TBFixedDecimal(coolSecond));
+		return new ActionGaugeController(actionUid, gauge);
+	}
+
+	[Fact]
+	public void SkillSlotsFillOnTheirOwnAndRunOnlyWhenFullAndUnlocked()
+	{
+		var skills = new ActiveSkillController(SkillGauge(501, 2), null, SkillGauge(0, 1), SkillGauge(502, 4));
+		Assert.Equal(2, skills.GetSlotNum);
+		Assert.Equal(502u, skills.GetActionUid(1));
+		Assert.Equal(1, skills.FindSlotIndex(502));
+		Assert.Equal(0u, skills.GetActionUid(2));
+
+		skills.ClockForward(new TBFixedDecimal(2));
+		Assert.True(skills.IsExecutable(0));
+		Assert.False(skills.IsExecutable(1));
+
+		skills.Lock(0);
+		Assert.False(skills.IsExecutable(0));
+		skills.Unlock(0);
+		Assert.True(skills.IsExecutable(0));
+
+		skills.Reset(0);
+		Assert.False(skills.IsFull(0));
+		skills.ClockForward(1, new TBFixedDecimal(2));
+		Assert.True(skills.IsFull(1));
+		Assert.False(skills.IsFull(0));
+	}
 }
