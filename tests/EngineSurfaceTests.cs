@@ -18,6 +18,25 @@ public class EngineSurfaceTests : GameTest
 		ExecuteEvents.Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
 	}
 
+	// Any of a slide tab's switch buttons slides the panel in and out; its blocker shows while it is in.
+	[Fact]
+	public void SwitchButtonsSlideTheTabInAndOut()
+	{
+		var tab = new GameObject("SlideTab").AddComponent<SlideTabControl>();
+		var open = new GameObject("Open").AddComponent<Button>();
+		var close = new GameObject("Close").AddComponent<Button>();
+		tab.switchButton = new[] { open, close };
+		tab.blockerRawImage = new GameObject("Blocker").AddComponent<RawImage>();
+		EngineLoop.RunFrame();
+		Assert.False(tab.blockerRawImage.gameObject.activeSelf);
+
+		open.OnPointerClick(new PointerEventData(null));
+		Assert.True(tab.blockerRawImage.gameObject.activeSelf);
+
+		close.OnPointerClick(new PointerEventData(null));
+		Assert.False(tab.blockerRawImage.gameObject.activeSelf);
+	}
+
 	// A toggle shows its checkmark while on and its background while off, from the start and on
 	// every click.
 	[Fact]
