@@ -2,6 +2,8 @@ using System.Collections;
 using Tiger.OutGame;
 using UniRx;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 // Game components whose work rests on UniRx streams, run on the engine's frames.
@@ -52,5 +54,122 @@ public class UniRxTests : GameTest
 		}
 		group.StartCoroutine(Show());
 		Assert.Equal(2, steps);
+	}
+
+	static void PointerDown(GameObject target, PointerEventData data)
+	{
+		ExecuteEvents.Execute<IPointerDownHandler>(target, data, (handler, eventData) => handler.OnPointerDown((PointerEventData)eventData));
+	}
+
+	static void PointerUp(GameObject target, PointerEventData data)
+	{
+		ExecuteEvents.Execute<IPointerUpHandler>(target, data, (handler, eventData) => handler.OnPointerUp((PointerEventData)eventData));
+	}
+
+	static Button AddHoldButton(System.Action onHold)
+	{
+		var go = new GameObject("button");
+		var button = go.AddComponent<Button>();
+		go.AddComponent<HoldControl>().onHold.AddListener(() => onHold());
+		EngineLoop.RunFrame();
+		return button;
+	}
+
+	static PointerEventData Press(GameObject target)
+	{
+		return new PointerEventData(null) { eligibleForClick = true, pointerPress = target, rawPointerPress = target };
+	}
+
+	// A press held for the threshold on the game clock fires onHold once and cancels the tap.
+	[Fact]
+	public void HoldingAButtonFiresOnHoldAfterTheThreshold()
+	{
+		int held = 0;
+		var button = AddHoldButton(() => held++);
+		var press = Press(button.gameObject);
+		PointerDown(button.gameObject, press);
+		EngineLoop.RunFrames(30);
+		Assert.Equal(0, held);
+		Assert.True(EngineLoop.RunUntil(() => held == 1, 60));
+		Assert.False(press.eligibleForClick);
+		Assert.Null(press.pointerPress);
+		EngineLoop.RunFrames(120);
+		Assert.Equal(1, held);
+	}
+
+	// A release before the threshold drops that press; the stream is armed again for the next one.
+	[Fact]
+	public void ReleasingEarlyCancelsTheHoldAndRearmsIt()
+	{
+		int held = 0;
+		var button = AddHoldButton(() => held++);
+		var first = Press(button.gameObject);
+		PointerDown(button.gameObject, first);
+		EngineLoop.RunFrames(30);
+		PointerUp(button.gameObject, first);
+		EngineLoop.RunFrames(120);
+		Assert.Equal(0, held);
+		Assert.True(first.eligibleForClick);
+
+		PointerDown(button.gameObject, Press(button.gameObject));
+		Assert.True(EngineLoop.RunUntil(() => held == 1, 90));
+		PointerDown(button.gameObject, Press(button.gameObject));
+		Assert.True(EngineLoop.RunUntil(() => held == 2, 90));
+	}
+
+	// A control that turns non-interactable while held does not fire.
+	[Fact]
+	public void HoldIsDroppedWhenTheControlIsNotInteractable()
+	{
+		int held = 0;
+		var button = AddHoldButton(() => held++);
+		PointerDown(button.gameObject, Press(button.gameObject));
+		button.interactable = false;
+		EngineLoop.RunFrames(120);
+		Assert.Equal(0, held);
+	}
+
+	// A fade runs as a coroutine on the game clock; Skip stops it at the target colour.
+	[Fact]
+	public void TalkFadeRunsToItsColourAndSkipStopsIt()
+	{
+		var go = new GameObject("fade");
+		var image = go.AddComponent<RawImage>();
+		image.color = Color.black;
+		var fade = go.AddComponent<TalkFade>();
+		fade.PlayFade(1f, Color.white);
+		Assert.True(fade.IsPlaying());
+		EngineLoop.RunFrames(30);
+		Assert.InRange(image.color.r, 0.3f, 0.7f);
+		Assert.True(EngineLoop.RunUntil(() => !fade.IsPlaying(), 60));
+		Assert.Equal(Color.white, image.color);
+
+		fade.PlayFade(1f, Color.clear);
+		EngineLoop.RunFrames(10);
+		fade.Skip();
+		Assert.False(fade.IsPlaying());
+		Assert.Equal(Color.clear, image.color);
+		Assert.False(go.activeSelf);
+		image.color = Color.red;
+		EngineLoop.RunFrames(90);
+		Assert.Equal(Color.red, image.color);
+	}
+
+	// The fade's coroutine is tied to its object and ends when the object is destroyed.
+	[Fact]
+	public void DestroyingTheObjectStopsItsFade()
+	{
+		var go = new GameObject("fade");
+		var image = go.AddComponent<RawImage>();
+		image.color = Color.black;
+		var fade = go.AddComponent<TalkFade>();
+		fade.PlayFade(1f, Color.white);
+		EngineLoop.RunFrames(10);
+		Object.Destroy(go);
+		EngineLoop.RunFrame();
+		Color stopped = image.color;
+		EngineLoop.RunFrames(90);
+		Assert.Equal(stopped, image.color);
+		Assert.True(stopped.r < 1f);
 	}
 }
