@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Tiger.EvdevanJackpot;
 using DBaccessor;
-using ImageCache;
 using UniRx;
 
 

@@ -1,5 +1,4 @@
 using Tiger.OutGame;
-using Tiger.Unit;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using Tiger.Duel.Model;
 using UnityEngine;
 using UnityEngine.UI;
 

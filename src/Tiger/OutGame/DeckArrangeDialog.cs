@@ -1,15 +1,12 @@
 using System;
 using System.Collections.Generic;
-using UI;
-using UI.Widget;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UI.Message;
-using Message = UI.Message.MessageManager;
 
 namespace Tiger.OutGame
 {
+    using Message = global::Message.MessageManager;
     /// <summary>
     /// Serializable so Unity can hold the dialog references and the current state inside the owning
     /// component.

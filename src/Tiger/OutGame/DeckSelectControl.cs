@@ -1,37 +1,20 @@
 #pragma warning disable 0108
 
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Sound;
 using Message;
 using DBaccessor;
-using MainData;
 using Caltenex.WebNetwork;
 using System;
 using System.Collections.Generic;
 using System.Collections;
 using UniRx;
 using UniRx.Triggers;
-using SDData;
-using Tiger.CommonAPI.Result;
-using NetLoginPayload = Caltenex.WebNetwork.AutoReflection.NetRefLogin.Param_Payload;
-using NetInitPayload = Caltenex.WebNetwork.AutoReflection.NetRefLoginInit.Param_Payload;
-using NetPvpCommonPayload = Caltenex.WebNetwork.AutoReflection.NetRefPvpCommon.Param_Payload;
-using NetGetUnitPayload = Caltenex.WebNetwork.AutoReflection.NetRefPresentGetUnit.Param_Payload;
-using NetGetPkgUnitPayload = Caltenex.WebNetwork.AutoReflection.NetRefPresentGetpackageUnit.Param_Payload;
-using NetSaleUnitPayload = Caltenex.WebNetwork.AutoReflection.NetRefPresentSaleUnit.Param_Payload;
-using NetDisassembleUnitPayload = Caltenex.WebNetwork.AutoReflection.NetRefPresentDisassembleUnit.Param_Payload;
-using NetChangeEquipLeaderPayload = Caltenex.WebNetwork.AutoReflection.NetRefPresentChangeEquipLeader.Param_Payload;
-using NetRevertEquipLeaderPayload = Caltenex.WebNetwork.AutoReflection.NetRefPresentRevertEquipLeader.Param_Payload;
-using Native.NetStatic;
 using Caltenex.WebNetwork.AutoReflection;
 using Tiger.Common;
-using NetRefLoginGet = Caltenex.WebNetwork.AutoReflection.NetRefLogin.Result_Get;
-using NetRefLoginInitPlayerGet = Caltenex.WebNetwork.AutoReflection.NetRefLoginInit.Result_PlayerGet;
-using NetPvpVsinfoGet = Caltenex.WebNetwork.AutoReflection.NetRefPvpVsinfo.Result_Get;
 using Tiger.OutGame;
 
 namespace Tiger.OutGame

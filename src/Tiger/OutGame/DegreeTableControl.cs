@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Tiger.Scene;
 using Caltenex;
 using Caltenex.WebNetwork;
 using UniRx;

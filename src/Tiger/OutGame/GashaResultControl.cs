@@ -1,15 +1,8 @@
-using Card;
-using Common;
-using Dialog;
-using Gacha.Cut;
-using Image;
-using Items;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using Tiger.Common;
 using Caltenex.WebNetwork;
-using UI;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Gacha.Cut;
 using Message;
 using System.Collections;
 using System.Collections.Generic;

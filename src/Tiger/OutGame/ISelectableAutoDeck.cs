@@ -1,5 +1,3 @@
-using brivovio.Parameter;
-using brivovio.StatCalc.BattleJudge;
 
 namespace Tiger.OutGame
 {

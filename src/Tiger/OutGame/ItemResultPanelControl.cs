@@ -1,11 +1,9 @@
 using UnityEngine;
 using System.Collections;
-using ActionExec = Tiger.Common.ActionExec;
 using Tiger.Common;
 using Caltenex.WebNetwork;
-using Tiger.Sound;
+using Sound;
 using DBaccessor;
-using DBaccessor.SOUNDSE;
 
 namespace Tiger.OutGame
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 
 using UniRx;
 
-using DBaccessor.DBClass;
 
 
 namespace Tiger.OutGame

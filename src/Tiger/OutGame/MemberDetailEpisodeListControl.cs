@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using DBaccessor.MESSAGEGROUP;
+using static DBaccessor.MESSAGEGROUP;
 using Message;
 using Tiger.Common;
 using UniRx;

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DBaccessor;
-using DBaccessor.MESSAGEGROUP;
 using Message;
 using Tiger.Common;
 

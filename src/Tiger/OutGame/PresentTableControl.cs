@@ -6,12 +6,10 @@ namespace Tiger.OutGame
     using System.Linq;
     using System.Text;
     using DBaccessor;
-    using DBaccessor.Extensions;
     using Message;
     using Caltenex.WebNetwork;
     using UnityEngine;
     using UnityEngine.Events;
-    using UnityEngine.Serialization;
     using UnityEngine.UI;
     using Object = UnityEngine.Object;
 

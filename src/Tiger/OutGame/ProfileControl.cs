@@ -3,7 +3,6 @@ namespace Tiger.OutGame
     using DBaccessor;
     using Tiger.Common;
     using System;
-    using DBaccessor.Extensions;
     using Caltenex.WebNetwork;
     using UniRx;
     using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using DBaccessor;
 using Message;
-using Models;
 using Caltenex.WebNetwork;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System.Collections;
 using DBaccessor;
-using DBaccessor.SOUNDSE;
+using static DBaccessor.SOUNDSE;
 using Sound;
 using UnityEngine;
 using UnityEngine.UI;

@@ -4,7 +4,7 @@ using UnityEngine.Events;
 using Caltenex.WebNetwork;
 using System.Collections.Generic;
 using DBaccessor;
-using DBaccessor.SOUNDSE;
+using static DBaccessor.SOUNDSE;
 using Sound;
 using Message;
 using Tiger.Common;

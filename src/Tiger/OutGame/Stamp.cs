@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using BasicExtentions = Tiger.EvdevanJackpot.BasicExtentions;
 using DBaccessor;
 using Message;
-using PlayerStatus = Tiger.PlayerStatus;
-using SortHandler = Tiger.EvdevanJackpot.SortHandler<Tiger.OutGame.Stamp>;
+using PlayerStatus = Tiger.OutGame.PlayerStatus;
+using SortHandler = Tiger.OutGame.SortHandler<Tiger.OutGame.Stamp>;
 
 namespace Tiger.OutGame
 {

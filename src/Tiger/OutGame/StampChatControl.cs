@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
-using BasicExtentions = Tiger.EvdevanJackpot.BasicExtentions;
 using ChatManager = Tiger.EvdevanJackpot.ChatManager;
 using DBaccessor;
-using GenericTableControl = Tiger.EvdevanJackpot.GenericTableControl<Tiger.OutGame.StampIconControl, Tiger.OutGame.Stamp>;
+using GenericTableControl = Tiger.OutGame.GenericTableControl<Tiger.OutGame.StampIconControl, Tiger.OutGame.Stamp>;
 using MessageManager = Message.MessageManager;
-using PlayerStatus = Tiger.PlayerStatus;
+using PlayerStatus = Tiger.OutGame.PlayerStatus;
 using Sound;
 
 namespace Tiger.OutGame

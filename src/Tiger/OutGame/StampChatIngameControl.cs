@@ -4,8 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using Tiger.EvdevanJackpot;
-using BasicExtentions = Tiger.EvdevanJackpot.BasicExtentions;
-using GenericTableControl = Tiger.EvdevanJackpot.GenericTableControl<Tiger.OutGame.StampIconControl, Tiger.OutGame.Stamp>;
+using GenericTableControl = Tiger.OutGame.GenericTableControl<Tiger.OutGame.StampIconControl, Tiger.OutGame.Stamp>;
 using Tiger;
 using Tiger.Photon;
 

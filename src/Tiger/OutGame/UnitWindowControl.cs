@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using Caltenex.WebNetwork;
 using Tiger.Common;
-using Tiger.Sound;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DBaccessor;
-using DBValue;
 using Message;
 
 namespace Tiger.OutGame {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UniRx;
-using DBValue;
 using DBaccessor;
 
 namespace Tiger.OutGame

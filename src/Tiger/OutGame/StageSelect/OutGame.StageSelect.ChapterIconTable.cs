@@ -1,5 +1,4 @@
 using DBaccessor;
-using DBNodes;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,9 +7,7 @@ using Caltenex.WebNetwork;
 using UniRx;
 using UniRx.Triggers;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
-using UnityEngine.Video;
 
 namespace Tiger.OutGame.StageSelect
 {

@@ -1,9 +1,7 @@
 using DBaccessor;
-using DBNodes;
 using Tiger.Common;
 using UniRx;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Tiger.OutGame.StageSelect
