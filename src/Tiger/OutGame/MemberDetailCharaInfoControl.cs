@@ -62,7 +62,7 @@ namespace Tiger.OutGame
 
         private string teamUnit;
 
-        public void SetChara(global::Character setData)
+        public void SetChara(Character setData)
         {
             // Until StartSetup has loaded the message group and cached the unit strings, calls are
             // ignored.
@@ -302,7 +302,7 @@ namespace Tiger.OutGame
         /// <summary>
         /// 経験値情報を設定する
         /// </summary>
-        private void SetExp(global::Character setData)
+        private void SetExp(Character setData)
         {
             if(lvText != null)
             {
