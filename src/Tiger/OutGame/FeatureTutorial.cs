@@ -75,7 +75,7 @@ namespace Tiger.OutGame {
             /// <summary>
             /// MASTERのデータ
             /// </summary>
-            private FEATURESRELEASETUTORIALINFO_CONTENTS _data = null;
+            private FEATURESRELEASETUTORIALINFO_CONTENTS _data;
 
             /// <summary>
             /// 文言マネージャーから貰った説明タイトル用文字列

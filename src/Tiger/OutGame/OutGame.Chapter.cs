@@ -14,7 +14,7 @@ namespace Tiger.OutGame
     public class EventChapter : SortHandler<EventChapter>
     {
         [SerializeField] private NwoEventchapter _data = null;
-        [SerializeField] private EVENTCHAPTERINFO _info = null;
+        [SerializeField] private EVENTCHAPTERINFO _info;
         [SerializeField] private List<Stage> _stageList = new List<Stage>();
         [SerializeField] private DateTime _endDate = default;
 
