@@ -236,4 +236,81 @@ public class InGameTests : GameTest
 
 		Assert.False(new OrderList<string>(null).TryAdd(a));
 	}
+
+	[Fact]
+	public void MarchCutscenePlaysToItsEndAndPutsTheTanksBack()
+	{
+		var march = new GameObject("March");
+		var cutscene = march.AddComponent<CinemaDirector.Cutscene>();
+		cutscene.Duration = 1f;
+		var groups = new CinemaDirector.ActorTrackGroup[7];
+		for (int i = 0; i < groups.Length; i++)
+		{
+			var track = new GameObject("Track" + i);
+			track.transform.SetParent(march.transform);
+			groups[i] = track.AddComponent<CinemaDirector.ActorTrackGroup>();
+		}
+		var field = new GameObject("Field");
+		var tank = new GameObject("Tank");
+		tank.transform.SetParent(field.transform);
+		tank.transform.localPosition = new Vector3(1f, 2f, 3f);
+
+		bool finished = false;
+		var controller = new CommonCutsceneController();
+		controller.Initialize(march, () => finished = true);
+		controller.SetActor(tank.transform, 0, true);
+		Assert.Same(tank.transform, groups[0].Actor);
+
+		tank.transform.SetParent(march.transform);
+		tank.transform.localPosition = Vector3.zero;
+		controller.Play();
+		Assert.True(controller.IsPlaying());
+		Assert.True(EngineLoop.RunUntil(() => finished, 600));
+		Assert.False(controller.IsPlaying());
+
+		controller.Destroy();
+		Assert.Same(field.transform, tank.transform.parent);
+		Assert.Equal(new Vector3(1f, 2f, 3f), tank.transform.localPosition);
+	}
+
+	[Fact]
+	public void WaveObjectsGoAtWaveEndAndBattleObjectsAtBattleEnd()
+	{
+		GameObject wave = BattleObjectList.CreateEmpty(BattleObjectLife.WaveEnd);
+		GameObject battle = BattleObjectList.CreateEmpty(BattleObjectLife.BattleEnd);
+		GameObject handedOver = BattleObjectList.CreateEmpty(BattleObjectLife.BattleEnd);
+		BattleObjectList.Remove(handedOver);
+
+		BattleObjectList.Destroy(BattleObjectLife.WaveEnd);
+		EngineLoop.RunFrame();
+		Assert.True(wave == null);
+		Assert.False(battle == null);
+
+		BattleObjectList.Destroy(BattleObjectLife.All);
+		EngineLoop.RunFrame();
+		Assert.True(battle == null);
+		Assert.False(handedOver == null);
+	}
+
+	[Fact]
+	public void FastModeSpeedsTheBattleAndSuspendKeepsTheChoice()
+	{
+		GameSpeed speed = GameSpeed.Instance.Startup().SetDefaultTimeScale(1f).SetFastTimeScale(2f);
+		Assert.False(speed.IsFast);
+		Assert.Equal(1f, Time.timeScale);
+
+		speed.SetEnableFast(true);
+		Assert.True(speed.IsFast);
+		Assert.Equal(2f, Time.timeScale);
+
+		speed.Suspend();
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(2f, speed.GetCurrentTargetTimeScale());
+		speed.Resume();
+		Assert.Equal(2f, Time.timeScale);
+
+		speed.Cleanup();
+		Assert.False(speed.IsFast);
+		Assert.Equal(1f, Time.timeScale);
+	}
 }
