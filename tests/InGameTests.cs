@@ -153,18 +153,18 @@ public class InGameTests : GameTest
 	public void TurnAdvancesOnlyOnTheRelaysEndOfThatTurn()
 	{
 		var net = new BattleNetInfo();
-		net.InitializeCallbackHandler();
-		Assert.False(net.RcvTurnEnd);
-
-		net.SetTurnEnd(0);
-		Assert.True(net.RcvTurnEnd);
-		net.AddReferenceTurn();
 		Assert.Equal(1, net.TurnCount);
 		Assert.False(net.RcvTurnEnd);
 
-		net.SetTurnEnd(0);
-		Assert.False(net.RcvTurnEnd);
 		net.SetTurnEnd(1);
+		Assert.True(net.RcvTurnEnd);
+		net.AddReferenceTurn();
+		Assert.Equal(2, net.TurnCount);
+		Assert.False(net.RcvTurnEnd);
+
+		net.SetTurnEnd(1);
+		Assert.False(net.RcvTurnEnd);
+		net.SetTurnEnd(2);
 		Assert.True(net.RcvTurnEnd);
 
 		net.SetReceiveContinue();
@@ -173,7 +173,7 @@ public class InGameTests : GameTest
 		Assert.False(net.ReceiveContinue);
 
 		net.InitializeCallbackHandler();
-		Assert.Equal(0, net.TurnCount);
+		Assert.Equal(1, net.TurnCount);
 		Assert.False(net.RcvTurnEnd);
 	}
 

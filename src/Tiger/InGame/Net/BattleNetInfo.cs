@@ -6,9 +6,12 @@ namespace Tiger.InGame.Net
 	/// </summary>
 	public class BattleNetInfo
 	{
+		// Turns count from 1, as the relay counts them.
+		private const long FirstTurn = 1;
+
 		private long lastTurnEnd = -1;
 
-		public long TurnCount { get; private set; }
+		public long TurnCount { get; private set; } = FirstTurn;
 
 		public bool RcvLoadEnd { get; private set; }
 
@@ -30,7 +33,7 @@ namespace Tiger.InGame.Net
 
 		public void InitializeCallbackHandler()
 		{
-			TurnCount = 0;
+			TurnCount = FirstTurn;
 			lastTurnEnd = -1;
 			RcvLoadEnd = false;
 			RcvWaveStart = false;
