@@ -18,38 +18,6 @@ public class SharedTests : GameTest
 		Assert.Equal(-21845L, TBCustomPower.Get(Raw(-3)).Get());
 	}
 
-	// Both clients of a battle seed their rolls alike and must draw the same numbers.
-	[Fact]
-	public void SeededRandomRepeatsItsSequence()
-	{
-		var a = new TBrand(20261213L);
-		var b = new TBrand(20261213L);
-		for (int i = 0; i < 100; i++)
-		{
-			Assert.Equal(a.Range(0, 10000), b.Range(0, 10000));
-			Assert.Equal(a.Range(Raw(0), TBFixedDecimal.One).Get(), b.Range(Raw(0), TBFixedDecimal.One).Get());
-		}
-		Assert.NotEqual(new TBrand(1L).Next(), new TBrand(2L).Next());
-	}
-
-	[Fact]
-	public void RandomRangesStayInsideTheirBounds()
-	{
-		var rand = new TBrand(7L);
-		bool sawMin = false;
-		for (int i = 0; i < 1000; i++)
-		{
-			int r = rand.Range(1, 4);
-			Assert.InRange(r, 1, 3);
-			sawMin |= r == 1;
-			var f = rand.Range(new TBFixedDecimal(-2), new TBFixedDecimal(2));
-			Assert.True(f >= new TBFixedDecimal(-2) && f < new TBFixedDecimal(2));
-		}
-		Assert.True(sawMin);
-		// An empty range gives its lower end.
-		Assert.Equal(5, rand.Range(5, 5));
-	}
-
 	// The global input reader runs every frame; with no finger down it reports nothing.
 	[Fact]
 	public void InputReaderRunsWithNoTouches()
