@@ -155,21 +155,27 @@ public class UniRxTests : GameTest
 		Assert.Equal(Color.red, image.color);
 	}
 
-	// The fade's coroutine is tied to its object and ends when the object is destroyed.
+	// A hatch follows its open flag from Start on, and stops once its object is destroyed.
 	[Fact]
-	public void DestroyingTheObjectStopsItsFade()
+	public void HatchFollowsItsFlagUntilDestroyed()
 	{
-		var go = new GameObject("fade");
-		var image = go.AddComponent<RawImage>();
-		image.color = Color.black;
-		var fade = go.AddComponent<TalkFade>();
-		fade.PlayFade(1f, Color.white);
-		EngineLoop.RunFrames(10);
+		var go = new GameObject("tank");
+		var hatch = go.AddComponent<Tiger.InGame.HatchCover>();
+		var cover = new GameObject("cover").transform;
+		var settings = new Tiger.InGame.HatchCoverSettings { cover = cover, localOffset = new Vector3(0f, 1f, 0f) };
+		typeof(Tiger.InGame.HatchCover).GetField("covers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+			.SetValue(hatch, new[] { settings });
+		hatch.Open = false;
+		EngineLoop.RunFrame();
+		Assert.Equal(Vector3.zero, cover.localPosition);
+		hatch.Open = true;
+		Assert.Equal(new Vector3(0f, 1f, 0f), cover.localPosition);
+		hatch.Open = false;
+		Assert.Equal(Vector3.zero, cover.localPosition);
+
 		Object.Destroy(go);
 		EngineLoop.RunFrame();
-		Color stopped = image.color;
-		EngineLoop.RunFrames(90);
-		Assert.Equal(stopped, image.color);
-		Assert.True(stopped.r < 1f);
+		hatch.Open = true;
+		Assert.Equal(Vector3.zero, cover.localPosition);
 	}
 }
