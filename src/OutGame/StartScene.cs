@@ -2,7 +2,6 @@ using UnityEngine;
 
 using UniRx;
 
-using Tiger.Player;
 using Caltenex.WebNetwork;
 using DBaccessor;
 

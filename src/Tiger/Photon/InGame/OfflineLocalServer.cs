@@ -395,7 +395,7 @@ namespace Tiger.Photon.InGame
                             // PlayerState value, which is what the SET_INPUT_AUTOMODE handler in
                             // RPCCommandManager casts back.
                             bool isauto = (bool)data.Parameters[0];
-                            LobbyPlayer.PlayerState state = isauto == true ? LobbyPlayer.PlayerState.BATTLE_AUTO : LobbyPlayer.PlayerState.BATTLE_MANUAL;
+                            LobbyPlayer.PlayerState state = isauto == true ? LobbyPlayer.PlayerState.BATTLE_AUTO : LobbyPlayer.PlayerState.BATTLE_NORMAL;
                             sendlocalcmdlist.Add(EncodeRPCCommnadObject(new RPCCommandData(data.CommandCode, data.PlayerIndex, new object[] { (int)state })));
                             break;
                         }
