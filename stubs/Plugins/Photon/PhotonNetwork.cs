@@ -3,7 +3,11 @@
 // callbacks by name on SendMonoMessageTargets.
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using UnityEngine;
+
+// Tests connect a second player straight to the in-process server.
+[assembly: InternalsVisibleTo("Tests")]
 
 public static class PhotonNetwork
 {

@@ -119,7 +119,7 @@ internal static class PhotonServer
 			return copy;
 		}
 		var objects = value as object[];
-		if (objects != null)
+		if (objects != null && value.GetType() == typeof(object[]))
 		{
 			var copy = new object[objects.Length];
 			for (int i = 0; i < objects.Length; i++)
