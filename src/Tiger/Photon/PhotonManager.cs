@@ -14,8 +14,6 @@ namespace Tiger.Photon
 
         public static PhotonManager Instance { get; private set; }
 
-        private static bool _typesRegistered;
-
         private LobbyStateManager _lobby;
         private RPCCommandManager _rpc;
         private int _errorCount;
@@ -47,11 +45,7 @@ namespace Tiger.Photon
         private void Awake()
         {
             Instance = this;
-            if (!_typesRegistered)
-            {
-                TBCustomTypes.Register();
-                _typesRegistered = true;
-            }
+            TBCustomTypes.Register();
             _lobby = gameObject.AddComponent<LobbyStateManager>();
         }
 
