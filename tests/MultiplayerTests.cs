@@ -136,5 +136,35 @@ public class MultiplayerTests : GameTest
 		Assert.False(PhotonNetwork.inRoom);
 		if (how == "host left") Assert.Equal(new[] { 0 }, left);
 	}
+
+	// The host's branch: the lobby creates the room with the plug-in, a player who joins reaches
+	// it, and the host's room settings come back through the plug-in.
+	[Fact]
+	public void HostCreatesTheRoomAndSeesThePlayerWhoJoins()
+	{
+		var me = Guest();
+		me.HostCreateRoom(Address, "room-h", 11, 22, 1, 2);
+		Assert.True(EngineLoop.RunUntil(() => roomJoins == 1, 300));
+		Assert.True(me.IsHostConnect);
+
+		var other = new OtherPlayer();
+		var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
+		auth.AddAuthParameter("auth_key", "other-key");
+		other.Client.Connect(Address, auth);
+		Assert.True(other.Run(() => other.Callbacks.Contains("OnConnectedToMaster")));
+		other.Client.JoinRoom("room-h");
+		Assert.True(other.Run(() => other.Callbacks.Contains("OnJoinedRoom")));
+		other.Command(300, "other-key", "room-h");
+		Assert.True(other.Run(() => other.Last(1040) != null));
+		Assert.Equal(22L, (long)other.Last(1040)[3]);
+		other.Command(200, "other-key", "room-h", 0, 0, 11L);
+		Assert.True(other.Run(() => joined.Count == 2));
+		Assert.Equal(new[] { 0, 1 }, joined);
+
+		me.UpdateRoomInfo("hello", 3, true);
+		Assert.True(other.Run(() => LobbyData.Instance.GetRoomData().RoomComment == "hello"));
+		Assert.Equal("hello", (string)other.Last(1070)[2]);
+		other.Client.Drop();
+	}
 }
 #endif
