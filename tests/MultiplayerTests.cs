@@ -39,7 +39,7 @@ public class MultiplayerTests : GameTest
 		{
 			var data = new Dictionary<byte, object>();
 			for (int i = 0; i < values.Length; i++) data.Add((byte)i, values[i]);
-			Client.RaiseEvent(122, data, RaiseEventOptions.Default);
+			Client.RaiseEvent(122, data);
 		}
 
 		// Creates the room through the room plug-in and takes the first seat.

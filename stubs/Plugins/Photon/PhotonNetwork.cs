@@ -105,7 +105,7 @@ public static class PhotonNetwork
 	// Safe from any thread: the server takes its lock and the receivers get it on their frames.
 	public static bool RaiseEvent(byte eventCode, object eventContent, bool sendReliable, RaiseEventOptions options)
 	{
-		return PhotonClient.Local.RaiseEvent(eventCode, eventContent, options);
+		return PhotonClient.Local.RaiseEvent(eventCode, eventContent);
 	}
 
 	internal static void SendMonoMessage(string methodName, object value)
@@ -350,8 +350,8 @@ internal class PhotonClient
 		State = ClientState.PeerCreated;
 	}
 
-	internal bool RaiseEvent(byte eventCode, object eventContent, RaiseEventOptions options)
+	internal bool RaiseEvent(byte eventCode, object eventContent)
 	{
-		return PhotonServer.RaiseEvent(this, eventCode, eventContent, options ?? RaiseEventOptions.Default);
+		return PhotonServer.RaiseEvent(this, eventCode, eventContent);
 	}
 }

@@ -86,7 +86,7 @@ internal static class PhotonServer
 		rooms.Remove(room.Key);
 	}
 
-	internal static bool RaiseEvent(PhotonClient sender, byte code, object content, RaiseEventOptions options)
+	internal static bool RaiseEvent(PhotonClient sender, byte code, object content)
 	{
 		lock (Sync)
 		{
@@ -95,7 +95,7 @@ internal static class PhotonServer
 			{
 				return false;
 			}
-			room.RaiseEvent(sender, code, content, options);
+			room.RaiseEvent(sender, code, content);
 			return true;
 		}
 	}
@@ -198,7 +198,7 @@ internal class PhotonRoom
 		return Actors.Find(a => a.ActorId == actorId);
 	}
 
-	internal void RaiseEvent(PhotonClient sender, byte code, object content, RaiseEventOptions options)
+	internal void RaiseEvent(PhotonClient sender, byte code, object content)
 	{
 		if (plugin != null && plugin.OnRaiseEvent(sender.ActorId, code, PhotonServer.Transfer(content)))
 		{
@@ -206,14 +206,7 @@ internal class PhotonRoom
 		}
 		foreach (PhotonClient target in Actors.ToArray())
 		{
-			bool send;
-			switch (options.Receivers)
-			{
-				case ReceiverGroup.All: send = true; break;
-				case ReceiverGroup.MasterClient: send = target == Actors[0]; break;
-				default: send = target != sender; break;
-			}
-			if (send)
+			if (target != sender)
 			{
 				SendEvent(target, code, content, sender.ActorId);
 			}

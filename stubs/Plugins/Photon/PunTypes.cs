@@ -32,7 +32,7 @@ public class AuthenticationValues
 
 	internal readonly Dictionary<string, string> Parameters = new Dictionary<string, string>();
 
-	public virtual void AddAuthParameter(string key, string value)
+	public void AddAuthParameter(string key, string value)
 	{
 		Parameters[key] = value;
 	}
@@ -52,9 +52,8 @@ public class TypedLobby
 
 public class RaiseEventOptions
 {
+	// Events go to the other players of the room.
 	public static readonly RaiseEventOptions Default = new RaiseEventOptions();
-
-	internal ReceiverGroup Receivers;
 }
 
 public class PhotonPlayer
