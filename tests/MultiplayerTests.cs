@@ -166,5 +166,22 @@ public class MultiplayerTests : GameTest
 		Assert.Equal("hello", (string)other.Last(1070)[2]);
 		other.Client.Drop();
 	}
+
+	// Solo battles run the relay offline; leaving afterwards goes through the lobby's exit and
+	// ends with the lobby data cleared and offline mode left.
+	[Fact]
+	public void ExitAfterAnOfflineBattleLeavesOfflineMode()
+	{
+		var me = Guest();
+		Assert.True(me.OfflineMode);
+		me.BattleStart();
+		Assert.True(PhotonNetwork.offlineMode);
+		LobbyData.Instance.MyActorIndex = 3;
+
+		me.ExitRoom();
+		Assert.True(EngineLoop.RunUntil(() => LobbyData.Instance.MyActorIndex == 0, 30));
+		Assert.False(PhotonNetwork.offlineMode);
+		Assert.Empty(errors);
+	}
 }
 #endif

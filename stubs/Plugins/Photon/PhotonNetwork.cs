@@ -73,18 +73,31 @@ public static class PhotonNetwork
 		{
 			address = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS");
 		}
+		StartHandler();
+		return PhotonClient.Local.Connect(address, AuthValues);
+	}
+
+	// Leaving offline mode is a disconnect too.
+	public static void Disconnect()
+	{
+		if (offlineMode)
+		{
+			offlineMode = false;
+			StartHandler();
+			PhotonClient.Local.Post(() => SendMonoMessage("OnDisconnectedFromPhoton", null));
+			return;
+		}
+		PhotonClient.Local.Disconnect();
+	}
+
+	static void StartHandler()
+	{
 		if (handler == null)
 		{
 			var go = new GameObject("PhotonMono");
 			UnityEngine.Object.DontDestroyOnLoad(go);
 			handler = go.AddComponent<PhotonHandler>();
 		}
-		return PhotonClient.Local.Connect(address, AuthValues);
-	}
-
-	public static void Disconnect()
-	{
-		PhotonClient.Local.Disconnect();
 	}
 
 	public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
