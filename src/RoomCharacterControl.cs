@@ -2,6 +2,7 @@ using UnityEngine;
 using AssetBundles;
 using System.Collections;
 using UniRx;
+using Tiger.OutGame;
 
 /// <summary>
 /// Character in a room. On top of the base loading it applies override animator controllers and

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Tiger.Photon;
+
+namespace Tiger.OutGame
+{
+	/// <summary>
+	/// The full-screen loading tips before a battle: a progress gauge and, in a multiplayer battle,
+	/// the names of the other players.
+	/// </summary>
+	public class TipsFullScreenControl : MonoBehaviour
+	{
+		public Image gauge;
+		public Text percent;
+		public Text[] playerNames;
+
+		private float progress;
+
+		public void SetProgress(float value)
+		{
+			progress = Mathf.Clamp01(value);
+			if (gauge != null) gauge.fillAmount = progress;
+			if (percent != null) percent.text = string.Format("{0}%", (int)(progress * 100));
+		}
+
+		public float GetProgress()
+		{
+			return progress;
+		}
+
+		public void SetOtherPlayer(Dictionary<int, LobbyPlayer> others)
+		{
+			if (playerNames == null)
+			{
+				return;
+			}
+			int i = 0;
+			if (others != null)
+			{
+				foreach (var player in others.Values)
+				{
+					if (i >= playerNames.Length) break;
+					playerNames[i].text = player.PlayerName;
+					playerNames[i].gameObject.SetActive(true);
+					i++;
+				}
+			}
+			for (; i < playerNames.Length; i++)
+			{
+				playerNames[i].gameObject.SetActive(false);
+			}
+		}
+	}
+}
