@@ -33,7 +33,7 @@ namespace Tiger
                 HeaderControl.ClearState();
 
 				var result = (GameStatus.IsHost)
-					? ResultData.ResultType.Host : ResultData.ResultType.Guest;
+					? ResultData.ResultType.MultiHost_Win : ResultData.ResultType.MultiGuest_Win;
 
 				this.FixResult(result);
 

@@ -31,7 +31,7 @@ namespace Tiger
 				// The result type follows IsWin, and a retire counts as a loss unless IsWin is
 				// set.
 				var result = (GameStatus.IsWin)
-					? ResultData.ResultType.Win : ResultData.ResultType.Lose;
+					? ResultData.ResultType.PvP_Win : ResultData.ResultType.PvP_Lose;
 
 				this.FixResult(result);
 

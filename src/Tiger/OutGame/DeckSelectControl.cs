@@ -257,7 +257,7 @@ namespace Tiger.OutGame
 				HeaderControl.PushState(() => {
 					GameControl.GotoScene(
 						"DeckSelect_002", true, true, true,
-						isPVP ? HeaderControl.StaminaType.Pvp : HeaderControl.StaminaType.Stamina,
+						isPVP ? HeaderControl.StaminaType.PvPTicket : HeaderControl.StaminaType.Stamina,
 						1,
 						msg_id,
 						true, 15f, 100f);
@@ -269,7 +269,7 @@ namespace Tiger.OutGame
 				PlayerStatus.current.arrangedDeck = Deck.Clone(PlayerStatus.current.currentDeck);
 				GameControl.GotoScene(
 						"UnitEdit", true, true, true,
-						isPVP ? HeaderControl.StaminaType.Pvp : HeaderControl.StaminaType.Stamina,
+						isPVP ? HeaderControl.StaminaType.PvPTicket : HeaderControl.StaminaType.Stamina,
 						1,
 						10123,
 						true, 15f, 100f);
@@ -285,9 +285,9 @@ namespace Tiger.OutGame
 			{
 				switch(state)
 				{
-					case DeckArrangeDialog.ButtonState.ENTER:
+					case DeckArrangeDialog.ButtonState.OK:
 					{
-						// Only ENTER is handled; any other close state leaves _arrangedDeck and
+						// Only OK is handled; any other close state leaves _arrangedDeck and
 						// the saved deck unchanged.
 						_arrangedDeck = _deckArrangeDialog.ArrangedDeck;
 

@@ -79,7 +79,7 @@ public class MemberDetailEpisodeListControl : MonoBehaviour
 
 		ListClear();
 
-		List<Acme.WebNetwork.NwoTalkinfo> talkinfolist = (Data.Instance.network_data.talk_info_list != null)? Data.Instance.network_data.talk_info_list.FindAll(a => DBaccessor.DB.Instance.TalkInfo.get_Chara(a.talk_id) == charaUid): null;
+		List<Caltenex.WebNetwork.NwoTalkinfo> talkinfolist = (Data.Instance.network_data.talk_info_list != null)? Data.Instance.network_data.talk_info_list.FindAll(a => DBaccessor.DB.Instance.TalkInfo.get_Chara(a.talk_id) == charaUid): null;
 
 		if (!talkinfolist.IsNullOrEmpty())
 		{

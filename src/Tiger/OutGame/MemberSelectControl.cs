@@ -106,10 +106,10 @@ namespace Tiger.OutGame
 		private bool GetData(uint schoolUid, uint teamUid, ref CharacterList.SchoolData out_schoolData , ref CharacterList.TeamData out_teamData)
 		{
 			// 参照するDataがなかったら抜ける
-			if (CharacterList.Instance.GetSchoolData(schoolUid, ref out_schoolData) == false) return false;
+			if (CharacterList.Instance.GetSchoolData(schoolUid, out out_schoolData) == false) return false;
 			// The result is not checked, so a null team stays null and the school-wide list is
 			// used.
-			CharacterList.Instance.GetTeamData(out_schoolData.teamDataList, teamUid, ref out_teamData);
+			CharacterList.Instance.GetTeamData(out_schoolData.teamDataList, teamUid, out out_teamData);
 
 			// 参照先のキャラリストがなかったらNG
 			return (out_schoolData != null) && (out_teamData != null ? out_teamData.charaDataList != null : out_schoolData.charaDataList != null);
@@ -294,7 +294,7 @@ namespace Tiger.OutGame
 		//------------------------------------------------------------------------------------------------------
 		private bool GetSchoolData(uint uid, ref CharacterList.SchoolData out_data)
 		{
-			return CharacterList.Instance.GetSchoolData(uid, ref out_data);
+			return CharacterList.Instance.GetSchoolData(uid, out out_data);
 		}
 
 
@@ -304,7 +304,7 @@ namespace Tiger.OutGame
 		//------------------------------------------------------------------------------------------------------
 		private bool GetTeamData(List<CharacterList.TeamData> teamList, uint uid, ref CharacterList.TeamData out_data)
 		{
-			return CharacterList.Instance.GetTeamData(teamList, uid, ref out_data);
+			return CharacterList.Instance.GetTeamData(teamList, uid, out out_data);
 		}
 
 
@@ -702,10 +702,10 @@ namespace Tiger.OutGame
 		private void ReflectGlobalSetTeam()
 		{
 			// 学校インデックスが取れなかったら抜ける
-			if(CharacterList.Instance.GetSchoolIndex(globalSchoolUid, ref selectSchoolId) == false) return;
+			if(CharacterList.Instance.GetSchoolIndex(globalSchoolUid, out selectSchoolId) == false) return;
 			
 			// テーム配列取得を試みる
-			if(CharacterList.Instance.GetTeamIndex(CharacterList.Instance.sortTeamList[selectSchoolId].teamDataList, globalTeamUid, ref selectTeamId) == false) return;
+			if(CharacterList.Instance.GetTeamIndex(CharacterList.Instance.sortTeamList[selectSchoolId].teamDataList, globalTeamUid, out selectTeamId) == false) return;
 		}
 	}
 }

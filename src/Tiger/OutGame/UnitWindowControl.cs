@@ -309,9 +309,9 @@ namespace Tiger.OutGame
 			{
 				this._deckArrangeDialog.SetCloseAction(delegate(DeckArrangeDialog.ButtonState state)
 				{
-					// Only the None result with a non-null arranged deck applies the
+					// Only the OK result with a non-null arranged deck applies the
 					// rearrangement. Any other result returns to input without changes.
-					if (state == DeckArrangeDialog.ButtonState.None)
+					if (state == DeckArrangeDialog.ButtonState.OK)
 					{
 						Deck arrangedDeck = this._deckArrangeDialog.ArrangedDeck;
 						if (arrangedDeck != null)
@@ -348,7 +348,7 @@ namespace Tiger.OutGame
 			}
 			this._autoDeckConditionDialog.SetCloseAction(delegate(AutoDeckConditionDialog.ButtonState state)
 			{
-				if (state != AutoDeckConditionDialog.ButtonState.Ok)
+				if (state != AutoDeckConditionDialog.ButtonState.OK)
 				{
 					this.ChangeState(UnitWindowControl.State.WaitUserInput);
 				}
