@@ -5,7 +5,7 @@ namespace Tiger.OutGame
 	/// <summary>
 	/// One product of the cash shop.
 	/// </summary>
-	public class CashShopItem
+	public partial class CashShopItem
 	{
 		public readonly NwoCashpointshop data;
 

@@ -43,6 +43,18 @@ namespace Tiger.OutGame
 			return Fade(fadeOutGroup, skip);
 		}
 
+		// Plays the elements of any one group.
+		public CompositeAnimatorGroup FadeFor(string groupName)
+		{
+			return Fade(groupName, false);
+		}
+
+		// True once every element of the fade last started has waited out its delay.
+		public bool IsFinishedDelay
+		{
+			get { return playing.All(a => a == null || a.IsFinishedDelay); }
+		}
+
 		// Puts every element back at its start, as before a fade-in.
 		public void Mark()
 		{
@@ -52,6 +64,17 @@ namespace Tiger.OutGame
 			}
 			playing = new CompositeAnimator[0];
 			isPlaying.Value = false;
+		}
+
+		// Puts the elements of one group back at their start.
+		public void Mark(string groupName)
+		{
+			foreach (var animator in GetAnimators(groupName))
+			{
+				animator.Mark();
+			}
+			playing = playing.Where(a => a.group != groupName).ToArray();
+			UpdatePlaying();
 		}
 
 		// Fades in when opened and out when closed; with animate false it goes straight to the end.

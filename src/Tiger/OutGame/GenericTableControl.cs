@@ -630,7 +630,7 @@ namespace Tiger.OutGame
         /// <summary>
         /// set anchored position ratio.
         /// </summary>
-        public void SetRatio(float ratio, bool instantly)
+        public void SetRatio(float ratio, bool instantly = true)
         {
             if (instantly)
             {
