@@ -82,6 +82,7 @@ namespace Tiger.OutGame
 
 		public void Stop()
 		{
+			wait = 0.0f;
 			Apply();
 			isPlaying.Value = false;
 			if (hideOnStop)
