@@ -24,7 +24,7 @@ namespace Tiger.OutGame
 		Bookmark[] bookmarks = new Bookmark[0];
 
 		// Pages the master data does not know come as null and are left out.
-		public void SetBookmark(Bookmark[] bookmarks)
+		public void SetBookmark(params Bookmark[] bookmarks)
 		{
 			this.bookmarks = bookmarks.Where(a => a != null).ToArray();
 			if (this.bookmarks.Length == 0) return;

@@ -36,6 +36,14 @@ namespace Tiger.OutGame
 
         private int _battleMode;
 
+        /// <summary>
+        /// Battle modes a stage is played in, as the values of GameStatus.BattleMode.
+        /// </summary>
+        public static class PlayType
+        {
+            public const int Raid = (int)Tiger.Common.GameStatus.BattleMode.Raid;
+        }
+
         protected Stage()
         {
         }

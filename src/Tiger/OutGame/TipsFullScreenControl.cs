@@ -14,8 +14,10 @@ namespace Tiger.OutGame
 		public Image gauge;
 		public Text percent;
 		public Text[] playerNames;
+		public Image[] playerGauges;
 
 		private float progress;
+		private List<LobbyPlayer> others = new List<LobbyPlayer>();
 
 		public void SetProgress(float value)
 		{
@@ -35,12 +37,14 @@ namespace Tiger.OutGame
 			{
 				return;
 			}
+			this.others.Clear();
 			int i = 0;
 			if (others != null)
 			{
 				foreach (var player in others.Values)
 				{
 					if (i >= playerNames.Length) break;
+					this.others.Add(player);
 					playerNames[i].text = player.PlayerName;
 					playerNames[i].gameObject.SetActive(true);
 					i++;
@@ -50,6 +54,17 @@ namespace Tiger.OutGame
 			{
 				playerNames[i].gameObject.SetActive(false);
 			}
+		}
+
+		// Shows how far another player's loading has got.
+		public void SetOtherProgress(LobbyPlayer player)
+		{
+			int i = others.IndexOf(player);
+			if (i < 0 || playerGauges == null || i >= playerGauges.Length)
+			{
+				return;
+			}
+			playerGauges[i].fillAmount = Mathf.Clamp01(player.Indicator);
 		}
 	}
 }
