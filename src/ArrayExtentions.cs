@@ -26,6 +26,26 @@ public static class ArrayExtentions {
         Array.ForEach(self, action);
     }
 
+    public static bool Exists<T>(this T[] self, Predicate<T> match) {
+        return Array.Exists(self, match);
+    }
+
+    public static bool TrueForAll<T>(this T[] self, Predicate<T> match) {
+        return Array.TrueForAll(self, match);
+    }
+
+    public static int FindIndex<T>(this T[] self, Predicate<T> match) {
+        return Array.FindIndex(self, match);
+    }
+
+    public static int FindIndex<T>(this T[] self, int startIndex, Predicate<T> match) {
+        return Array.FindIndex(self, startIndex, match);
+    }
+
+    public static void Clear<T>(this T[] self) {
+        Array.Clear(self, 0, self.Length);
+    }
+
     public static int CountOrElse<T>(this T[] self, int orElse = 0) {
         return self == null ? orElse : self.Length;
     }

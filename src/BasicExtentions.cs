@@ -132,6 +132,10 @@ public static class BasicExtentions{
     /// <summary>
     /// 配列のソートを複数条件で行うための集約関数
     /// </summary>
+    public static int MultiSort<T>(T a, T b, params Comparison<T>[] multi){
+        return multi.MultiSort(a, b);
+    }
+
     public static int MultiSort<T>(this Comparison<T>[] multi, T a, T b){
         // The first comparison that returns non-zero decides the order. An empty array treats
         // every pair as equal.

@@ -6,7 +6,7 @@ namespace brivovio
     {
         // Position of the touch at this place in Input.touches; pos is left as it was when there
         // is none.
-        private static void GetTouchPosition( int index, ref Vector2 pos )
+        public static void GetTouchPosition( int index, ref Vector2 pos )
         {
             if( index < Input.touchCount )
             {

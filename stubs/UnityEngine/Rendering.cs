@@ -85,6 +85,21 @@ namespace UnityEngine
 			return new Vector2(h * pixelWidth / pixelHeight, h);
 		}
 
+		// Camera space looks down -z, as in the engine.
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get
+			{
+				Vector3 o = transform.InverseTransformPoint(Vector3.zero);
+				Vector3 flip = new Vector3(1f, 1f, -1f);
+				return new Matrix4x4(
+					Vector3.Scale(transform.InverseTransformPoint(Vector3.right) - o, flip),
+					Vector3.Scale(transform.InverseTransformPoint(Vector3.up) - o, flip),
+					Vector3.Scale(transform.InverseTransformPoint(Vector3.forward) - o, flip),
+					Vector3.Scale(o, flip));
+			}
+		}
+
 		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			Vector3 local = transform.InverseTransformPoint(position);

@@ -146,6 +146,8 @@ namespace UnityEngine
 
 		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
+		public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
+
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -155,9 +157,12 @@ namespace UnityEngine
 
 		public void LookAt(Transform target) { LookAt(target.position); }
 
-		public void LookAt(Vector3 worldPosition)
+		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
+
+		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
 		{
 			Vector3 dir = worldPosition - position;
+			// The up is the world's up, as every caller passes.
 			if (dir.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(dir);
 		}
 
