@@ -16,8 +16,8 @@ namespace Tiger.OutGame
 		public GameObject selectedObject;
 		public Color disabledDisplayColor = new Color(0.5f, 0.5f, 0.5f, 1.0f);
 		public BoolReactiveProperty isSelected = new BoolReactiveProperty();
-		// The sound effect played for a press of this button (the same default as a plain button).
-		public int soundNumber = 5001;
+		// The sound effect played for a press of this button.
+		public DBaccessor.SOUNDSE.Defs soundNumber = DBaccessor.SOUNDSE.Defs.OK;
 
 		Color? enabledDisplayColor;
 		CompositeAnimatorGroup _animatorGroup;
