@@ -314,6 +314,23 @@ namespace DBaccessor
 [Serializable()]
 public class CommonKeyValue_accessor : AccessorBase<COMMONKEYVALUE>
 {
+	/// <summary>
+	/// Keys under the names the player status uses them by.
+	/// </summary>
+	public enum Def : uint
+	{
+		StaminaRecoverTicketCost = COMMONKEYVALUE.USER_STAMINA_RECOV_TICKET_COST,
+		StaminaRecoverMoneyCost = COMMONKEYVALUE.USER_STAMINA_RECOV_CASH_POINT_COST,
+		PvPTicketRevocable = COMMONKEYVALUE.USER_PVPTICKET_ENABLE_RECOV_MIN,
+		PvPTicketRecoverTicketCost = COMMONKEYVALUE.USER_PVPTICKET_RECOV_TICKET_COST,
+		PvPTicketRecoverMoneyCost = COMMONKEYVALUE.USER_PVPTICKET_RECOV_CASH_POINT_COST,
+		TeamCount2LevelLimit = COMMONKEYVALUE.REQUIRED_USER_RANK_UNLOCK_TEAM2,
+		TeamCount3LevelLimit = COMMONKEYVALUE.REQUIRED_USER_RANK_UNLOCK_TEAM3,
+		TeamCount4LevelLimit = COMMONKEYVALUE.REQUIRED_USER_RANK_UNLOCK_TEAM4,
+		MaxCardCount = COMMONKEYVALUE.CARD_MAX_AVAILABLE_INIT_VALUE,
+		MaxTankCount = COMMONKEYVALUE.TANK_MAX_AVAILABLE_INIT_VALUE,
+	}
+
 	private Dictionary<uint, int> _uidtable ;
 
 	public CommonKeyValue_accessor()

@@ -26,6 +26,10 @@ namespace DBaccessor {
 
             OK = 5001,
             CANCEL = 5002,
+            SE_1061_UI_SYS_06 = 1061,
+            SE_5002_CH_TXT = 5002,
+            // Its number is not known; the cancel sound stands in.
+            NAVI_CLOSE = CANCEL,
 
             TANK_M_SHOT_00 = 10001,    //M戦車砲撃
             TANK_M_ENGINE_00 = 10002,    //M戦車エンジン01

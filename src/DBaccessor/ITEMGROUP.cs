@@ -9,7 +9,7 @@ namespace DBaccessor
 /// Field order in AttachData defines the binary layout.
 /// </summary>
 [System.Serializable]
-public struct ITEMGROUP
+public partial struct ITEMGROUP
 {
 
     // ユニークID

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Message;
+using DBaccessor;
 
 namespace Tiger.OutGame
 {

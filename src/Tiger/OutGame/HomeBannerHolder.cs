@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using BATTLE_MODE = DBaccessor.BATTLE_MODE;
 
 namespace Tiger.OutGame
 {

@@ -1,3 +1,4 @@
+using DBaccessor;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using DBaccessor;
 using Message;
 using Caltenex.WebNetwork;
+using CommonKeyValue = DBaccessor.CommonKeyValue_accessor;
 
 namespace Tiger.OutGame
 {

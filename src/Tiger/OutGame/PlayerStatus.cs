@@ -9,6 +9,7 @@ using Caltenex.WebNetwork;
 using Message;
 using UnityEngine;
 using UniRx;
+using CommonKeyValue = DBaccessor.CommonKeyValue_accessor;
 
 namespace Tiger.OutGame
 {

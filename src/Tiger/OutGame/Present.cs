@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Caltenex.WebNetwork;
+using DBaccessor;
 
 namespace Tiger.OutGame
 {

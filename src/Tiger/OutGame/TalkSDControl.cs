@@ -3,6 +3,7 @@ using Tiger.Common;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
+using TalkDef = DBaccessor.TalkDef;
 
 //--------------------------------------------------------------------------------
 //! \file	SDCharaトーク再生機能
