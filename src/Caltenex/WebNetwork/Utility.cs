@@ -94,6 +94,14 @@ namespace Caltenex.WebNetwork
 		}
 
 		/// <summary>
+		/// Logs an assertion failure when the condition is false.
+		/// </summary>
+		public static void Assertion(bool condition, string message)
+		{
+			Debug.Assert(condition, message);
+		}
+
+		/// <summary>
 		/// 現在のサーバー時間をDateTimeで取得
 		/// </summary>
 		public static DateTime NowServerDateTime()

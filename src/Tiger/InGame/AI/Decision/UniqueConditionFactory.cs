@@ -1,3 +1,4 @@
+using Caltenex.WebNetwork;
 using Tiger.InGame.AI.Decision.Condition;
 
 namespace Tiger.InGame.AI.Decision
