@@ -1,4 +1,5 @@
 using System;
+using DBaccessor;
 
 namespace Tiger.InGame
 {
