@@ -57,6 +57,7 @@ namespace Tiger.OutGame
             Title,
             GameStart,
             End,
+            DuelStandbyPod,
         }
 
         [SerializeField]
