@@ -229,6 +229,14 @@ namespace Tiger.OutGame
             return false;
         }
 
+        // The rank keys that unlock the home buttons. No key names a shrine; 0 reads no key, so
+        // that button stays unlocked.
+        public static class HomeButton
+        {
+            public const uint Multi = DBaccessor.COMMONKEYVALUE.REQUIRED_USER_RANK_UNLOCK_MODE_MULTI;
+            public const uint Shrine = 0;
+        }
+
         /// <summary>
         /// ボタンの解禁確認
         /// </summary>

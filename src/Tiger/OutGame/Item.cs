@@ -11,6 +11,19 @@ namespace Tiger.OutGame {
 	public class Item : SortHandler<Item> {
 		public static Item Empty = new Item(0, 0);
 
+		// Item groups (ITEMGROUP) as the shop reads them. The hair front and face customizes are the
+		// hair and body costumes they are checked against; a plain hair customize has no group of
+		// its own, so its value matches none.
+		public const int GROUP_CONSUMABLE = (int)DBaccessor.ITEMGROUP.Item;
+		public const int GROUP_CASH = (int)DBaccessor.ITEMGROUP.CashPoint;
+		public const int GROUP_CARD = (int)DBaccessor.ITEMGROUP.Card;
+		public const int GROUP_TANK = (int)DBaccessor.ITEMGROUP.Tank;
+		public const int GROUP_HAIR_CUSTOMIZE = int.MaxValue;
+		public const int GROUP_HAIR_FRONT_CUSTOMIZE = (int)DBaccessor.ITEMGROUP.Clothes_Hair;
+		public const int GROUP_FACE_CUSTOMIZE = (int)DBaccessor.ITEMGROUP.Clothes_Body;
+		public const int GROUP_CARD_EXTEND = (int)DBaccessor.ITEMGROUP.ExtendCardList;
+		public const int GROUP_TANK_EXTEND = (int)DBaccessor.ITEMGROUP.ExtendTankList;
+
 		public Item(Caltenex.WebNetwork.NwoItem data) {
 			this.data = data;
 		}

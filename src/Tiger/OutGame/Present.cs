@@ -10,6 +10,18 @@ namespace Tiger.OutGame
     /// </summary>
     public class Present : SortHandler<Present>
     {
+        /// <summary>
+        /// A present's content group (ITEMGROUP) as the capacity checks read it. No table group is a
+        /// drawn card, so its value matches none.
+        /// </summary>
+        public enum ContentGroup : uint
+        {
+            Item = DBaccessor.ITEMGROUP.Item,
+            NormalCard = DBaccessor.ITEMGROUP.Card,
+            NormalTank = DBaccessor.ITEMGROUP.Tank,
+            DrawCard = uint.MaxValue,
+        }
+
         public NwoPresentInfo data;
         public DateTime drop_time;
         public DateTime expire_time;

@@ -57,6 +57,9 @@ namespace Tiger.OutGame
             Title,
             GameStart,
             End,
+
+            // Named by the tutorial canvas; no step reaches it, so it comes after End.
+            DuelStandbyPod,
         }
 
         [SerializeField]
