@@ -79,4 +79,23 @@ public class OutGame2Tests : GameTest
 		Assert.True(EngineLoop.RunUntil(() => !group.isPlaying.Value, 100));
 		Assert.Equal(1.0f, element.Seek);
 	}
+
+	// The start: the game's own start-up builds the global object with its services, loads the
+	// header scene beside the title, and a scene change goes through the engine.
+	[Fact]
+	public void StartBuildsTheGlobalObjectAndSceneChangesLoad()
+	{
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(5);
+
+		var global = GameObject.Find("GlobalObject");
+		Assert.NotNull(global);
+		Assert.NotNull(global.GetComponent<GameControl>());
+		Assert.NotNull(global.GetComponent<ApiControl>());
+		Assert.NotNull(global.GetComponent<Tiger.Common.Data>());
+		Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Header").isLoaded);
+
+		GameControl.GotoScene("Title", false, false, false);
+		Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Title", 300));
+	}
 }
