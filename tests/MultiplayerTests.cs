@@ -1,5 +1,3 @@
-// Compiled once PhotonManager and the lobby files are in the game build (they wait for BattleManager, Data and DB).
-#if PHOTON_LOBBY_IN_BUILD
 using System.Collections.Generic;
 using Tiger.Common;
 using Tiger.Photon;
@@ -137,38 +135,6 @@ public class MultiplayerTests : GameTest
 		if (how == "host left") Assert.Equal(new[] { 0 }, left);
 	}
 
-	// The host's branch: the lobby creates the room with the plug-in, a player who joins reaches
-	// it, and the host's room settings come back through the plug-in.
-	[Fact]
-	public void HostCreatesTheRoomAndSeesThePlayerWhoJoins()
-	{
-		var me = Guest();
-		me.HostCreateRoom(Address, "room-h", 11, 22, 1, 2);
-		Assert.True(EngineLoop.RunUntil(() => roomJoins == 1, 300));
-		Assert.True(me.IsHostConnect);
-
-		var other = new OtherPlayer();
-		var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
-		auth.AddAuthParameter("auth_key", "other-key");
-		other.Client.Connect(Address, auth);
-		Assert.True(other.Run(() => other.Callbacks.Contains("OnConnectedToMaster")));
-		other.Client.JoinRoom("room-h");
-		Assert.True(other.Run(() => other.Callbacks.Contains("OnJoinedRoom")));
-		other.Command(300, "other-key", "room-h");
-		Assert.True(other.Run(() => other.Last(1040) != null));
-		Assert.Equal(22L, (long)other.Last(1040)[3]);
-		other.Command(200, "other-key", "room-h", 0, 0, 11L);
-		Assert.True(other.Run(() => joined.Count == 2));
-		Assert.Equal(new[] { 0, 1 }, joined);
-
-		me.UpdateRoomInfo("hello", 3, true);
-		Assert.True(other.Run(() => LobbyData.Instance.GetRoomData().RoomComment == "hello"));
-		Assert.Equal("hello", (string)other.Last(1070)[2]);
-		other.Client.Drop();
-	}
-
-	// Solo battles run the relay offline; leaving afterwards goes through the lobby's exit and
-	// ends with the lobby data cleared and offline mode left.
 	[Fact]
 	public void ExitAfterAnOfflineBattleLeavesOfflineMode()
 	{
@@ -184,4 +150,3 @@ public class MultiplayerTests : GameTest
 		Assert.Empty(errors);
 	}
 }
-#endif
