@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset: assets read from <assets>/Resources
-// (.prefab files as blank GameObject templates, other files as TextAssets).
+// (.prefab files as GameObject templates holding the scripts they name, other files as TextAssets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,13 +45,39 @@ namespace UnityEngine
 			{
 				string ext = Path.GetExtension(file);
 				if (Path.GetFileNameWithoutExtension(file) != stem || ext == ".meta") continue;
-				if (ext == ".prefab") asset = new GameObject(stem, false);
+				if (ext == ".prefab") asset = Prefab(stem, file);
 				else asset = new TextAsset(File.ReadAllBytes(file));
 				asset.name = stem;
 				break;
 			}
 			if (asset != null) cache[path] = asset;
 			return asset;
+		}
+
+		// A prefab file names the scripts on its root, one type a line; an empty file is a blank object.
+		static GameObject Prefab(string name, string file)
+		{
+			var go = new GameObject(name, false);
+			EngineLoop.lifecycleSuspended++;
+			try
+			{
+				foreach (var line in File.ReadAllLines(file))
+				{
+					if (line.Trim().Length == 0) continue;
+					foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+					{
+						Type type = assembly.GetType(line.Trim());
+						if (type == null) continue;
+						go.AddComponent(type);
+						break;
+					}
+				}
+			}
+			finally
+			{
+				EngineLoop.lifecycleSuspended--;
+			}
+			return go;
 		}
 
 		static Object OfType(Object asset, Type type)
