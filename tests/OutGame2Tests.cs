@@ -93,6 +93,8 @@ public class OutGame2Tests : GameTest
 		Assert.NotNull(global.GetComponent<GameControl>());
 		Assert.NotNull(global.GetComponent<ApiControl>());
 		Assert.NotNull(global.GetComponent<Tiger.Common.Data>());
+		Assert.NotNull(global.GetComponent<Tiger.Common.LocalNotification>());
+		Assert.True(EngineLoop.RunUntil(() => DBaccessor.DB.IsReady, 60));
 		Assert.True(UnityEngine.SceneManagement.SceneManager.GetSceneByName("Header").isLoaded);
 
 		GameControl.GotoScene("Title", false, false, false);
