@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CinemaDirector;
 using Sound;
 using Tiger.OutGame;
@@ -158,5 +159,94 @@ public class PluginTests : GameTest
 			Console.SetError(console);
 		}
 		Assert.Equal("", errors.ToString());
+	}
+
+	// The master SoundGroup table over cue sheets written in the data folder (rooted ACB paths), then
+	// the SoundManager as the game's scene holds it.
+	void StartSound(params (uint group, string sheet, string cues)[] groups)
+	{
+		new GameObject("DB").AddComponent<DBaccessor.DB>();
+		Assert.True(EngineLoop.RunUntil(() => DBaccessor.DB.IsReady, 60));
+		var rows = groups.Select(g => (Action<TestData.Row>)(r =>
+		{
+			string acb = Path.Combine(DataPath, g.sheet + ".acb");
+			if (g.cues != null) File.WriteAllText(acb, g.cues);
+			r.U32(g.group).Str(g.sheet).Str(null).Str(acb).Str(null).U8(0);
+		})).ToArray();
+		Assert.Equal(0, DBaccessor.DB.Instance.SoundGroup.attach(TestData.Table("SoundGroup", 24, rows)));
+		new GameObject("Sound").AddComponent<SoundManager>();
+	}
+
+	[Fact]
+	public void SoundManagerPlaysAndStopsAVoiceCue()
+	{
+		StartSound((10001, "VoicePlay", "1 hello 2.5\n"));
+
+		SoundManager.PlayVoice(10001, "hello");
+		Assert.True(EngineLoop.RunUntil(SoundManager.IsPlayVoice, 5));
+		EngineLoop.RunFrames(60);
+		Assert.True(SoundManager.IsPlayVoice());
+
+		SoundManager.StopVoice();
+		Assert.False(SoundManager.IsPlayVoice());
+	}
+
+	[Fact]
+	public void SoundEffectEndsAtItsLengthAndIsDropped()
+	{
+		StartSound((2020, "SeEnd", "7 click 1.0\n8 engine 0.5\n"));
+
+		var once = SoundManager.PlaySE(2020, 7, false);
+		var looped = SoundManager.PlaySE(2020, 8, true);
+		Assert.True(EngineLoop.RunUntil(() => once.status == CriAtomSource.Status.PlayEnd, 120));
+		Assert.InRange(Time.time, 1f, 1.1f);
+		Assert.Equal(CriAtomSource.Status.Playing, looped.status);
+
+		// An ended effect is destroyed a second later; a loop plays on until StopSEAll.
+		EngineLoop.RunFrames(70);
+		Assert.True(once == null);
+		Assert.Equal(CriAtomSource.Status.Playing, looped.status);
+		SoundManager.StopSEAll();
+		Assert.Equal(CriAtomSource.Status.Stop, looped.status);
+		EngineLoop.RunFrames(70);
+		Assert.True(looped == null);
+	}
+
+	[Fact]
+	public void CueSheetStaysUntilItsLastLoadIsUnloaded()
+	{
+		StartSound((2010, "SeCount", "3 hit 1.0\n"));
+		var sound = SoundManager.instance;
+		sound.StartCoroutine(SoundManager.Load(2010));
+		sound.StartCoroutine(SoundManager.Load(2010));
+		EngineLoop.RunFrame();
+		// From here a new load of the group fails.
+		File.Delete(Path.Combine(DataPath, "SeCount.acb"));
+
+		SoundManager.Unload(2010);
+		var se = SoundManager.PlaySE(2010, 3, false);
+		EngineLoop.RunFrame();
+		Assert.Equal(CriAtomSource.Status.Playing, se.status);
+
+		SoundManager.Unload(2010);
+		se = SoundManager.PlaySE(2010, 3, false);
+		EngineLoop.RunFrame();
+		Assert.Equal(CriAtomSource.Status.Error, se.status);
+	}
+
+	[Fact]
+	public void SoundEffectsAreNotPlayedAtZeroVolumeOrForAMissingCue()
+	{
+		StartSound((2030, "SeMissing", "1 only 1.0\n"));
+
+		var missing = SoundManager.PlaySE(2030, 2, false);
+		EngineLoop.RunFrame();
+		Assert.Equal(CriAtomSource.Status.Error, missing.status);
+		EngineLoop.RunFrames(70);
+		Assert.True(missing == null);
+
+		SoundManager.SetVolumeSE(0f);
+		Assert.Null(SoundManager.PlaySE(2030, 1, false));
+		Assert.Equal(0f, SoundManager.GetVolumeSE());
 	}
 }
