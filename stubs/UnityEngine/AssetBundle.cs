@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AssetBundle. A bundle here is a zip archive of files named by asset:
-// an entry ending in .prefab loads as a blank GameObject template, any other entry as a TextAsset
-// of its bytes, as Resources reads its folder.
+// an entry ending in .prefab loads as a GameObject template and any other entry as a TextAsset of
+// its bytes, as Resources reads its folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +46,7 @@ namespace UnityEngine
 			{
 				string stem = Path.GetFileNameWithoutExtension(entry.Key);
 				if (!string.Equals(entry.Key, name, StringComparison.OrdinalIgnoreCase) && !string.Equals(stem, name, StringComparison.OrdinalIgnoreCase)) continue;
-				Object asset = Path.GetExtension(entry.Key) == ".prefab" ? new GameObject(stem, false) : new TextAsset(entry.Value);
+				Object asset = Path.GetExtension(entry.Key) == ".prefab" ? Resources.Prefab(stem, entry.Value) : new TextAsset(entry.Value);
 				asset.name = stem;
 				if (type.IsInstanceOfType(asset)) return asset;
 				if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);

@@ -45,7 +45,7 @@ namespace UnityEngine
 			{
 				string ext = Path.GetExtension(file);
 				if (Path.GetFileNameWithoutExtension(file) != stem || ext == ".meta") continue;
-				if (ext == ".prefab") asset = Prefab(stem, file);
+				if (ext == ".prefab") asset = Prefab(stem, File.ReadAllBytes(file));
 				else asset = new TextAsset(File.ReadAllBytes(file));
 				asset.name = stem;
 				break;
@@ -55,13 +55,13 @@ namespace UnityEngine
 		}
 
 		// A prefab file names the scripts on its root, one type a line; an empty file is a blank object.
-		static GameObject Prefab(string name, string file)
+		internal static GameObject Prefab(string name, byte[] content)
 		{
 			var go = new GameObject(name, false);
 			EngineLoop.lifecycleSuspended++;
 			try
 			{
-				foreach (var line in File.ReadAllLines(file))
+				foreach (var line in Encoding.UTF8.GetString(content).Split('\n'))
 				{
 					if (line.Trim().Length == 0) continue;
 					foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
