@@ -134,6 +134,25 @@ public class PluginTests : GameTest
 		Assert.Equal(new[] { "started" }, events);
 	}
 
+	// The store as the start builds it: with no public key in the project, Initialize stops before
+	// billing is set up, so a purchase ends at once and nothing is bought or sent.
+	[Fact]
+	public void StorePurchaseWithoutTheKeyBuysNothing()
+	{
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(5);
+		var store = Tiger.Common.StoreManager.Instance;
+		var answers = new List<string>();
+
+		store.StartCoroutine(store.Initialize(new[] { "gem_100" }, () => answers.Add("ready"), answers.Add));
+		EngineLoop.RunFrames(5);
+		store.StartCoroutine(store.Purchase("gem_100", nwo => answers.Add("bought"), answers.Add));
+		EngineLoop.RunFrames(5);
+
+		Assert.Empty(answers);
+		Assert.Null(store.GetUntreatedReceiptId());
+	}
+
 	// The SDK part of ManagerStarter.Init, in its order: none of them may throw on start.
 	[Fact]
 	public void SdkComponentsStartWithoutAnException()
