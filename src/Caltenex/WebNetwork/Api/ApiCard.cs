@@ -65,7 +65,12 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var update = response.update;
+			ApplyUpdate(response.update);
+		}
+
+		// ApiCardEvolve answers with the same lists.
+		internal static void ApplyUpdate(Update update)
+		{
 			if (update != null) {
 				Put(update.card_list, NetRefCardList.Update);
 				Put(update.item_list, NetRefItemList.Update);
@@ -73,19 +78,8 @@ namespace Caltenex.WebNetwork
 		}
 	}
 
-	public class ApiCardEvolve : ApiCore<ApiCardEvolve.Response>
+	public class ApiCardEvolve : ApiCore<ApiCardBreakthroughlimit.Response>
 	{
-		public class Response
-		{
-			public Update update;
-		}
-
-		public class Update
-		{
-			public List<NwoCard> card_list;
-			public List<NwoItem> item_list;
-		}
-
 		public ApiCardEvolve SetRequest(long card_id)
 		{
 			Set("card_id", card_id);
@@ -94,11 +88,7 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var update = response.update;
-			if (update != null) {
-				Put(update.card_list, NetRefCardList.Update);
-				Put(update.item_list, NetRefItemList.Update);
-			}
+			ApiCardBreakthroughlimit.ApplyUpdate(response.update);
 		}
 	}
 

@@ -93,7 +93,12 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var replace = response.replace;
+			ApplyReplace(response.replace);
+		}
+
+		// ApiClubClublist answers with the same list.
+		internal static void ApplyReplace(Replace replace)
+		{
 			if (replace != null) {
 				Put(replace.club_list, NetRefClubList.Replace);
 			}
@@ -437,48 +442,14 @@ namespace Caltenex.WebNetwork
 		}
 	}
 
-	public class ApiClubBreakup : ApiCore<ApiClubBreakup.Response>
+	// Answers as ApiClubLeave does.
+	public class ApiClubBreakup : ApiClubLeave
 	{
-		public class Response
-		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public NwoClub club;
-			public bool? club_master;
-		}
-
-		protected override void Apply()
-		{
-			var replace = response.replace;
-			if (replace != null) {
-				NetRefClub.Replace(replace.club);
-				Put(replace.club_master, NetRefClubMaster.Replace);
-			}
-		}
 	}
 
-	public class ApiClubCancelrequest : ApiCore<ApiClubCancelrequest.Response>
+	// Answers as ApiClubApplying does.
+	public class ApiClubCancelrequest : ApiClubApplying
 	{
-		public class Response
-		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public NwoClub club_applying;
-		}
-
-		protected override void Apply()
-		{
-			var replace = response.replace;
-			if (replace != null) {
-				NetRefClubApplying.Replace(replace.club_applying);
-			}
-		}
 	}
 
 	public class ApiClubExpulsion : ApiCore<ApiClubExpulsion.Response>
@@ -529,18 +500,8 @@ namespace Caltenex.WebNetwork
 		}
 	}
 
-	public class ApiClubClublist : ApiCore<ApiClubClublist.Response>
+	public class ApiClubClublist : ApiCore<ApiClubSearch.Response>
 	{
-		public class Response
-		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public List<NwoClub> club_list;
-		}
-
 		public ApiClubClublist SetRequest(List<long> club_id)
 		{
 			Set("club_id", club_id);
@@ -549,10 +510,7 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var replace = response.replace;
-			if (replace != null) {
-				Put(replace.club_list, NetRefClubList.Replace);
-			}
+			ApiClubSearch.ApplyReplace(response.replace);
 		}
 	}
 

@@ -50,7 +50,12 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var update = response.update;
+			ApplyUpdate(response.update);
+		}
+
+		// ApiGooutCancel and ApiGooutForce answer with the same slot, items and cash point.
+		internal static void ApplyUpdate(Update update)
+		{
 			if (update != null) {
 				Put(update.goout_slot, NetRefGooutList.UpdateSingle);
 				Put(update.item_list, NetRefItemList.Update);
@@ -59,20 +64,8 @@ namespace Caltenex.WebNetwork
 		}
 	}
 
-	public class ApiGooutCancel : ApiCore<ApiGooutCancel.Response>
+	public class ApiGooutCancel : ApiCore<ApiGooutDeparture.Response>
 	{
-		public class Response
-		{
-			public Update update;
-		}
-
-		public class Update
-		{
-			public NwoGooutslot goout_slot;
-			public List<NwoItem> item_list;
-			public NwoCashpoint cash_point;
-		}
-
 		public ApiGooutCancel SetRequest(int sort_id)
 		{
 			Set("sort_id", sort_id);
@@ -81,29 +74,12 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var update = response.update;
-			if (update != null) {
-				Put(update.goout_slot, NetRefGooutList.UpdateSingle);
-				Put(update.item_list, NetRefItemList.Update);
-				Put(update.cash_point, NetRefCashPoint.UpdateCashPoint);
-			}
+			ApiGooutDeparture.ApplyUpdate(response.update);
 		}
 	}
 
-	public class ApiGooutForce : ApiCore<ApiGooutForce.Response>
+	public class ApiGooutForce : ApiCore<ApiGooutDeparture.Response>
 	{
-		public class Response
-		{
-			public Update update;
-		}
-
-		public class Update
-		{
-			public NwoGooutslot goout_slot;
-			public List<NwoItem> item_list;
-			public NwoCashpoint cash_point;
-		}
-
 		public ApiGooutForce SetRequest(int sort_id)
 		{
 			Set("sort_id", sort_id);
@@ -112,12 +88,7 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var update = response.update;
-			if (update != null) {
-				Put(update.goout_slot, NetRefGooutList.UpdateSingle);
-				Put(update.item_list, NetRefItemList.Update);
-				Put(update.cash_point, NetRefCashPoint.UpdateCashPoint);
-			}
+			ApiGooutDeparture.ApplyUpdate(response.update);
 		}
 	}
 

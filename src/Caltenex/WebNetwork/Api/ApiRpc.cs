@@ -81,22 +81,12 @@ namespace Caltenex.WebNetwork
 		}
 	}
 
-	public class ApiRpcRandommatch : ApiCore<ApiRpcRandommatch.Response>
+	// Answers with the room to join, as ApiRpcMultiinfo does.
+	public class ApiRpcRandommatch : ApiCore<ApiRpcMultiinfo.Response>
 	{
 		public int ResultCode
 		{
 			get { return Result; }
-		}
-
-		public class Response
-		{
-			public Respace respace;
-		}
-
-		public class Respace
-		{
-			public string address;
-			public string roomname;
 		}
 
 		public ApiRpcRandommatch SetRequest(uint event_id, uint stage_id, int deck_id, int team_id)
@@ -113,17 +103,7 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
-			public Replace replace;
-		}
-
-		public class Replace
-		{
-			public List<NwoStagewave> stage_wave_list;
-			public List<NwoStagerival> stage_rival_list;
-			public List<NwoStagedrop> stage_drop_list;
-			public int? continue_cost;
-			public int? stamina;
-			public long? last_update_at;
+			public ApiStageStart.Replace replace;
 		}
 
 		public ApiRpcStagestart SetRequest(uint stage_id, bool is_host, string room_name, string device_id, string ad_id, string country_code, string currency_code, int join_type)
@@ -141,16 +121,7 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var replace = response.replace;
-			if (replace != null) {
-				Put(replace.stage_wave_list, NetRefStageStart.ReplaceWave);
-				Put(replace.stage_rival_list, NetRefStageStart.ReplaceRival);
-				Put(replace.stage_drop_list, NetRefStageStart.ReplaceDrop);
-				Put(replace.continue_cost, NetRefStageStart.ReplaceContinueCost);
-				if (replace.stamina != null) {
-					NetRefStamina.Replace(replace.stamina.Value, replace.last_update_at.GetValueOrDefault());
-				}
-			}
+			ApiStageStart.ApplyReplace(response.replace);
 		}
 	}
 
@@ -158,36 +129,14 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
-			public Replace replace;
+			public ApiStageFinish.Replace replace;
 			public Insert insert;
-			public Update update;
+			public ApiStageFinish.Update update;
 		}
 
-		public class Replace
+		public class Insert : ApiStageFinish.Insert
 		{
-			public int? level;
-			public int? exp;
-			public NwoStage stage_info;
-			public List<NwoDropchest> ordered_list;
-			public List<NwoContent> first_clear_list;
-			public List<NwoContent> challenge_clear_list;
-			public List<NwoDropchest> luck_bonus_list;
-			public NwoEventresult event_result;
-		}
-
-		public class Insert
-		{
-			public List<NwoCard> card_list;
-			public List<NwoTank> tank_list;
-			public List<NwoCharacter> character_list;
 			public List<NwoFriend> member_list;
-		}
-
-		public class Update
-		{
-			public List<NwoCard> card_list;
-			public List<NwoCharacter> character_list;
-			public List<NwoItem> item_list;
 		}
 
 		public ApiRpcStagefinish(int battle_result, int[] challenge_list, int[] rival_list, bool is_host, string room_name, string device_id, string ad_id, string country_code, string currency_code, bool is_alive)
@@ -206,29 +155,9 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var replace = response.replace;
-			if (replace != null) {
-				Put(replace.level, NetRefPlayerStatus.Level);
-				Put(replace.exp, NetRefPlayerStatus.Exp);
-				NetRefStageList.ReplaceSingle(replace.stage_info);
-				Put(replace.ordered_list, NetRefBattleReward.Ordered);
-				Put(replace.first_clear_list, NetRefBattleReward.FirstClear);
-				Put(replace.challenge_clear_list, NetRefBattleReward.ChallengeClear);
-				Put(replace.luck_bonus_list, NetRefBattleReward.LuckBonus);
-				Put(replace.event_result, NetRefEventResult.Replace);
-			}
-			var insert = response.insert;
-			if (insert != null) {
-				Put(insert.card_list, NetRefCardList.Insert);
-				Put(insert.tank_list, NetRefTankList.Insert);
-				Put(insert.character_list, NetRefCharacterList.Insert);
-				Put(insert.member_list, NetRefMultiResult.Insert);
-			}
-			var update = response.update;
-			if (update != null) {
-				Put(update.card_list, NetRefCardList.Update);
-				Put(update.character_list, NetRefCharacterList.Update);
-				Put(update.item_list, NetRefItemList.Update);
+			ApiStageFinish.ApplyResult(response.replace, response.insert, response.update);
+			if (response.insert != null) {
+				Put(response.insert.member_list, NetRefMultiResult.Insert);
 			}
 		}
 	}

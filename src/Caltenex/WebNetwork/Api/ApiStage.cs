@@ -65,7 +65,12 @@ namespace Caltenex.WebNetwork
 		{
 			Tiger.Common.Data.Instance.network_data.chapter_id = chapter_id;
 			Tiger.Common.Data.Instance.network_data.battle_mode = battle_mode;
-			var replace = response.replace;
+			ApplyReplace(response.replace);
+		}
+
+		// ApiRpcStagestart answers with the same stage data.
+		internal static void ApplyReplace(Replace replace)
+		{
 			if (replace != null) {
 				Put(replace.stage_wave_list, NetRefStageStart.ReplaceWave);
 				Put(replace.stage_rival_list, NetRefStageStart.ReplaceRival);
@@ -127,7 +132,12 @@ namespace Caltenex.WebNetwork
 
 		protected override void Apply()
 		{
-			var replace = response.replace;
+			ApplyResult(response.replace, response.insert, response.update);
+		}
+
+		// ApiRpcStagefinish answers with the same result, and the members besides.
+		internal static void ApplyResult(Replace replace, Insert insert, Update update)
+		{
 			if (replace != null) {
 				Put(replace.level, NetRefPlayerStatus.Level);
 				Put(replace.exp, NetRefPlayerStatus.Exp);
@@ -138,13 +148,11 @@ namespace Caltenex.WebNetwork
 				Put(replace.luck_bonus_list, NetRefBattleReward.LuckBonus);
 				Put(replace.event_result, NetRefEventResult.Replace);
 			}
-			var insert = response.insert;
 			if (insert != null) {
 				Put(insert.card_list, NetRefCardList.Insert);
 				Put(insert.tank_list, NetRefTankList.Insert);
 				Put(insert.character_list, NetRefCharacterList.Insert);
 			}
-			var update = response.update;
 			if (update != null) {
 				Put(update.card_list, NetRefCardList.Update);
 				Put(update.character_list, NetRefCharacterList.Update);
