@@ -129,27 +129,25 @@ namespace UniRx
 		// Publishes each value (and the completion) dueTime later on the game clock.
 		public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime)
 		{
-			return Create<T>(observer =>
-			{
-				var subscriptions = new CompositeDisposable();
-				subscriptions.Add(source.Subscribe(new AnonymousObserver<T>(
-					x => subscriptions.Add(MainThreadDispatcher.Schedule(dueTime, () => observer.OnNext(x))),
-					observer.OnError,
-					() => subscriptions.Add(MainThreadDispatcher.Schedule(dueTime, observer.OnCompleted)))));
-				return subscriptions;
-			});
+			return DelayCore(source, action => MainThreadDispatcher.Schedule(dueTime, action));
 		}
 
 		// Publishes each value (and the completion) frameCount frames later.
 		public static IObservable<T> DelayFrame<T>(this IObservable<T> source, int frameCount)
 		{
+			return DelayCore(source, action => MainThreadDispatcher.ScheduleFrames(frameCount, action));
+		}
+
+		// Publishes each value (and the completion) through schedule, which calls its action later.
+		static IObservable<T> DelayCore<T>(IObservable<T> source, Func<Action, IDisposable> schedule)
+		{
 			return Create<T>(observer =>
 			{
 				var subscriptions = new CompositeDisposable();
 				subscriptions.Add(source.Subscribe(new AnonymousObserver<T>(
-					x => subscriptions.Add(MainThreadDispatcher.ScheduleFrames(frameCount, () => observer.OnNext(x))),
+					x => subscriptions.Add(schedule(() => observer.OnNext(x))),
 					observer.OnError,
-					() => subscriptions.Add(MainThreadDispatcher.ScheduleFrames(frameCount, observer.OnCompleted)))));
+					() => subscriptions.Add(schedule(observer.OnCompleted)))));
 				return subscriptions;
 			});
 		}
