@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Reflection;
+using Tiger.Common;
 using UnityEngine;
 
 // Plays the Unity player's part: sets the data folders and the server address, boots the game
@@ -28,14 +28,13 @@ static class Program
 		assets ??= FindAssets();
 		Directory.CreateDirectory(data);
 
-		Assembly game = Assembly.Load("Assembly-CSharp");
 		if (server != null)
 		{
 			// NetworkData.base_url is where every address of the game starts.
-			game.GetType("Tiger.Common.NetworkData")?.GetField("base_url")?.SetValue(null, server);
+			NetworkData.base_url = server;
 		}
 		EngineLoop.Configure(data, assets);
-		EngineLoop.Boot(game, "Title");
+		EngineLoop.Boot(typeof(NetworkData).Assembly, "Title");
 		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, frames);
 		Console.WriteLine("frames run: " + Time.frameCount);
 		return 0;
