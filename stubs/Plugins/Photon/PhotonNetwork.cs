@@ -52,7 +52,7 @@ public static class PhotonNetwork
 
 	public static bool connected
 	{
-		get { return offlineMode || PhotonClient.Local.Connected; }
+		get { return offlineMode || connectionState == ConnectionState.Connected; }
 	}
 
 	public static bool connectedAndReady
@@ -179,15 +179,6 @@ internal class PhotonClient
 	{
 		this.callback = callback;
 		this.onEvent = onEvent;
-	}
-
-	internal bool Connected
-	{
-		get
-		{
-			ClientState s = State;
-			return s != ClientState.PeerCreated && s != ClientState.Disconnected && s != ClientState.ConnectingToMasterserver && s != ClientState.Disconnecting;
-		}
 	}
 
 	internal bool Ready
