@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 
 // Sets one component of a transform's position or rotation, keeping the others; callable as
@@ -36,8 +35,7 @@ public static class TBtransform {
 
 	// Every object below this one, as GameObjectExtensions.GetChildren gives them for a GameObject.
 	public static GameObject[] GetChildren(this Transform t, bool includeInactive = false) {
-		return t.GetComponentsInChildren<Transform>(includeInactive).Where(c => c != t)
-			.Select(c => c.gameObject).ToArray();
+		return t.gameObject.GetChildren(includeInactive);
 	}
 
 	public static bool GetActive(this GameObject go) {
