@@ -46,11 +46,7 @@ namespace UnityEngine
 			{
 				string stem = Path.GetFileNameWithoutExtension(entry.Key);
 				if (!string.Equals(entry.Key, name, StringComparison.OrdinalIgnoreCase) && !string.Equals(stem, name, StringComparison.OrdinalIgnoreCase)) continue;
-				Object asset = Path.GetExtension(entry.Key) == ".prefab" ? Resources.Prefab(stem, entry.Value) : new TextAsset(entry.Value);
-				asset.name = stem;
-				if (type.IsInstanceOfType(asset)) return asset;
-				if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
-				return null;
+				return Resources.OfType(Resources.Asset(entry.Key, entry.Value), type);
 			}
 			return null;
 		}

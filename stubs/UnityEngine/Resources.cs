@@ -43,19 +43,25 @@ namespace UnityEngine
 			Object asset = null;
 			foreach (var file in Directory.GetFiles(dir, stem + ".*"))
 			{
-				string ext = Path.GetExtension(file);
-				if (Path.GetFileNameWithoutExtension(file) != stem || ext == ".meta") continue;
-				if (ext == ".prefab") asset = Prefab(stem, File.ReadAllBytes(file));
-				else asset = new TextAsset(File.ReadAllBytes(file));
-				asset.name = stem;
+				if (Path.GetFileNameWithoutExtension(file) != stem || Path.GetExtension(file) == ".meta") continue;
+				asset = Asset(file, File.ReadAllBytes(file));
 				break;
 			}
 			if (asset != null) cache[path] = asset;
 			return asset;
 		}
 
+		// A .prefab file loads as a GameObject template, any other as a TextAsset, named by its stem.
+		internal static Object Asset(string file, byte[] content)
+		{
+			string stem = Path.GetFileNameWithoutExtension(file);
+			Object asset = Path.GetExtension(file) == ".prefab" ? Prefab(stem, content) : new TextAsset(content);
+			asset.name = stem;
+			return asset;
+		}
+
 		// A prefab file names the scripts on its root, one type a line; an empty file is a blank object.
-		internal static GameObject Prefab(string name, byte[] content)
+		static GameObject Prefab(string name, byte[] content)
 		{
 			var go = new GameObject(name, false);
 			EngineLoop.lifecycleSuspended++;
@@ -80,7 +86,7 @@ namespace UnityEngine
 			return go;
 		}
 
-		static Object OfType(Object asset, Type type)
+		internal static Object OfType(Object asset, Type type)
 		{
 			if (asset == null || type.IsInstanceOfType(asset)) return asset;
 			if (asset is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
