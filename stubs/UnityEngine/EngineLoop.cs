@@ -211,7 +211,7 @@ namespace UnityEngine
 		{
 			foreach (var mb in behaviours.ToArray())
 			{
-				if (mb.started && mb.isActiveAndEnabled && Messages.Has(mb, message)) Messages.Call(mb, message);
+				if (mb.started && mb.isActiveAndEnabled) Messages.Call(mb, message);
 			}
 		}
 

@@ -22,8 +22,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		internal static bool Has(MonoBehaviour target, string name) { return NoArgs(target.GetType(), name) != null; }
-
 		static MethodInfo NoArgs(Type type, string name)
 		{
 			if (!noArgs.TryGetValue((type, name), out var m))
