@@ -72,6 +72,6 @@ namespace UnityEngine
 			if (routine != null) Coroutines.Stop(this, c => c == routine);
 		}
 
-		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
+		public void StopAllCoroutines() { Coroutines.StopAll(this); }
 	}
 }
