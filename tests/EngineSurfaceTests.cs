@@ -7,17 +7,6 @@ using Xunit;
 // The engine's UI components as the game's own UI scripts use them.
 public class EngineSurfaceTests : GameTest
 {
-	// What the event system's input module does on a press and a release.
-	static void Press(GameObject target, PointerEventData data)
-	{
-		ExecuteEvents.Execute<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d));
-	}
-
-	static void Release(GameObject target, PointerEventData data)
-	{
-		ExecuteEvents.Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
-	}
-
 	// Any of a slide tab's switch buttons slides the panel in and out; its blocker shows while it is in.
 	[Fact]
 	public void SwitchButtonsSlideTheTabInAndOut()
@@ -80,7 +69,7 @@ public class EngineSurfaceTests : GameTest
 		EngineLoop.RunFrame();
 
 		var held = new PointerEventData(events) { pointerPress = button.gameObject, eligibleForClick = true };
-		Press(button.gameObject, held);
+		PointerDown(button.gameObject, held);
 		EngineLoop.RunFrames(30);
 		Assert.Equal(0, holds);
 		Assert.True(EngineLoop.RunUntil(() => holds > 0, 120));
@@ -90,15 +79,15 @@ public class EngineSurfaceTests : GameTest
 		Assert.Equal(1, holds);
 
 		var tapped = new PointerEventData(events) { pointerPress = button.gameObject, eligibleForClick = true };
-		Press(button.gameObject, tapped);
+		PointerDown(button.gameObject, tapped);
 		EngineLoop.RunFrames(30);
-		Release(button.gameObject, tapped);
+		PointerUp(button.gameObject, tapped);
 		EngineLoop.RunFrames(120);
 		Assert.Equal(1, holds);
 		Assert.True(tapped.eligibleForClick);
 
 		var locked = new PointerEventData(events) { pointerPress = button.gameObject, eligibleForClick = true };
-		Press(button.gameObject, locked);
+		PointerDown(button.gameObject, locked);
 		button.interactable = false;
 		EngineLoop.RunFrames(120);
 		Assert.Equal(1, holds);

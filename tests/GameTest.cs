@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 // The engine is one process-wide state, as Unity's is: tests run one at a time.
@@ -25,6 +26,17 @@ public abstract class GameTest : IDisposable
 	{
 		EngineLoop.Reset();
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
+	}
+
+	// What the event system's input module does on a press and a release.
+	protected static void PointerDown(GameObject target, PointerEventData data)
+	{
+		ExecuteEvents.Execute<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d));
+	}
+
+	protected static void PointerUp(GameObject target, PointerEventData data)
+	{
+		ExecuteEvents.Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
 	}
 
 	static string FindAssets()

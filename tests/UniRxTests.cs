@@ -56,16 +56,6 @@ public class UniRxTests : GameTest
 		Assert.Equal(2, steps);
 	}
 
-	static void PointerDown(GameObject target, PointerEventData data)
-	{
-		ExecuteEvents.Execute<IPointerDownHandler>(target, data, (handler, eventData) => handler.OnPointerDown((PointerEventData)eventData));
-	}
-
-	static void PointerUp(GameObject target, PointerEventData data)
-	{
-		ExecuteEvents.Execute<IPointerUpHandler>(target, data, (handler, eventData) => handler.OnPointerUp((PointerEventData)eventData));
-	}
-
 	static Button AddHoldButton(System.Action onHold)
 	{
 		var go = new GameObject("button");
