@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Caltenex.WebNetwork;
@@ -23,10 +22,7 @@ public class NetworkTests : GameTest
 
 	public NetworkTests()
 	{
-		var probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
+		int port = GameServer.Server.FreePort();
 		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		listener.Start();
 		new Thread(Serve) { IsBackground = true }.Start();
