@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using brivovio;
 using Tiger.Common;
 using UnityEngine;
@@ -36,11 +35,6 @@ public class EngineTests : GameTest
 	[Fact]
 	public void GlobalCanvasIsMadeOnceAndOutlivesSceneLoads()
 	{
-		string assets = Path.Combine(DataPath, "Assets");
-		Directory.CreateDirectory(Path.Combine(assets, "Resources", "2D"));
-		File.WriteAllText(Path.Combine(assets, "Resources", "2D", "GlobalCanvas.prefab"), "");
-		EngineLoop.Configure(DataPath, assets);
-
 		var first = new GameObject("GlobalObject").AddComponent<GlobalCanvasControl>();
 		var copy = new GameObject("Copy").AddComponent<GlobalCanvasControl>();
 		Assert.Same(first, GlobalCanvasControl.current);
