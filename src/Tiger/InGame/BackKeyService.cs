@@ -68,11 +68,6 @@ namespace Tiger.InGame {
             return this.eventEscalator.Push(action, onInvokeSe);
         }
 
-        // A button's sound number is the sound effect's uid.
-        public EscalatableEventHandler PushEvent(Action action, int onInvokeSe) {
-            return PushEvent(action, (DBaccessor.SOUNDSE.Defs)onInvokeSe);
-        }
-
         /// <summary>
         /// イベントスタックを一つ消去する
         /// </summary>
