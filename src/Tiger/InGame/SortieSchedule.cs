@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Tiger.InGame
 {
@@ -68,22 +67,11 @@ namespace Tiger.InGame
 					manager.Views.FixUI.Players.SwitchPosition(BattleDefinitions.MaxSortieTeamMemberCount, request.arriveToTeamIndex);
 				}
 
-				TankView leavingView = null == leaving ? null : manager.Views.GetTankView(leaving);
-				if (null != leavingView)
-				{
-					leavingView.gameObject.transform.SetParent(null);
-					leavingView.SetVisible(false);
-				}
-
-				TankView view = manager.Views.GetTankView(reserve);
+				TankView view = manager.Views.SwitchAndReadySortieTank(leaving, reserve, manager.Info.Stage.CurrentWave.uid);
 				if (null == view)
 				{
 					continue;
 				}
-				AssignLocator locator = manager.Views.GetTankLocator(request.id);
-				view.gameObject.transform.SetParent(locator.Positions[request.arriveToTeamIndex]);
-				view.gameObject.transform.localPosition = Vector3.zero;
-				view.SetVisible(true);
 				view.ResetGauge();
 				view.PlayAnimation(TankAnimationID.FrameIn, reserve.CommanderRarity);
 				dstSortieViews.Add(view);
