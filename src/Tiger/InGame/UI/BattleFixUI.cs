@@ -378,8 +378,7 @@ namespace Tiger.InGame.UI
 			{
 				return;
 			}
-			BattleManager.Instance.Views.Drop.Play(items, victim);
-			if (null != dropUI) { dropUI.AddDropItemList(items); }
+			BattleManager.Instance.Views.AddDropItem(items, victim);
 		}
 
 		public void ApplyRaidTotalDamage(int totalDamage)
