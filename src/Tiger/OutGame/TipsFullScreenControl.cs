@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Tiger.Photon;
 
 namespace Tiger.OutGame
@@ -11,10 +10,8 @@ namespace Tiger.OutGame
 	/// </summary>
 	public class TipsFullScreenControl : MonoBehaviour
 	{
-		public Image gauge;
-		public Text percent;
-		public Text[] playerNames;
-		public Image[] playerGauges;
+		public TipsProgressBar progressBar;
+		public TipsProgressBar[] playerBars;
 
 		private float progress;
 		private List<LobbyPlayer> others = new List<LobbyPlayer>();
@@ -22,8 +19,7 @@ namespace Tiger.OutGame
 		public void SetProgress(float value)
 		{
 			progress = Mathf.Clamp01(value);
-			if (gauge != null) gauge.fillAmount = progress;
-			if (percent != null) percent.text = string.Format("{0}%", (int)(progress * 100));
+			if (progressBar != null) progressBar.SetProgress(progress);
 		}
 
 		public float GetProgress()
@@ -33,7 +29,7 @@ namespace Tiger.OutGame
 
 		public void SetOtherPlayer(Dictionary<int, LobbyPlayer> others)
 		{
-			if (playerNames == null)
+			if (playerBars == null)
 			{
 				return;
 			}
@@ -43,16 +39,16 @@ namespace Tiger.OutGame
 			{
 				foreach (var player in others.Values)
 				{
-					if (i >= playerNames.Length) break;
+					if (i >= playerBars.Length) break;
 					this.others.Add(player);
-					playerNames[i].text = player.PlayerName;
-					playerNames[i].gameObject.SetActive(true);
+					playerBars[i].SetPlayer(player);
+					playerBars[i].gameObject.SetActive(true);
 					i++;
 				}
 			}
-			for (; i < playerNames.Length; i++)
+			for (; i < playerBars.Length; i++)
 			{
-				playerNames[i].gameObject.SetActive(false);
+				playerBars[i].gameObject.SetActive(false);
 			}
 		}
 
@@ -60,11 +56,11 @@ namespace Tiger.OutGame
 		public void SetOtherProgress(LobbyPlayer player)
 		{
 			int i = others.IndexOf(player);
-			if (i < 0 || playerGauges == null || i >= playerGauges.Length)
+			if (i < 0 || playerBars == null || i >= playerBars.Length)
 			{
 				return;
 			}
-			playerGauges[i].fillAmount = Mathf.Clamp01(player.Indicator);
+			playerBars[i].SetProgress(player.Indicator);
 		}
 	}
 }
