@@ -19,24 +19,19 @@ namespace Tiger.OutGame
 			if (raidInfo == null) return;
 			if (_defeatRewardText != null && raidInfo.defeat_reward != null)
 			{
-				_defeatRewardText.text = string.Join("\n", raidInfo.defeat_reward.Select(a => RewardText(new Reward(a))).ToArray());
+				_defeatRewardText.text = string.Join("\n", raidInfo.defeat_reward.Select(a => new Reward(a).DisplayString).ToArray());
 			}
 			if (_rankingRewardText != null && raidInfo.ranking_reward_list != null)
 			{
 				_rankingRewardText.text = string.Join("\n", raidInfo.ranking_reward_list.Select(band =>
 					string.Format("{0}-{1}: {2}", band.start_rank, band.end_rank,
-						string.Join(", ", band.rewards.Select(a => RewardText(new Reward(a))).ToArray()))).ToArray());
+						string.Join(", ", band.rewards.Select(a => new Reward(a).DisplayString).ToArray()))).ToArray());
 			}
 		}
 
 		public void Show()
 		{
 			dialog.Show();
-		}
-
-		static string RewardText(Reward reward)
-		{
-			return string.Format("{0} x{1}", Reward.GetName(reward.Group, reward.Value), reward.Num);
 		}
 	}
 }
