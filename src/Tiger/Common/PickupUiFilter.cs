@@ -76,26 +76,28 @@ namespace Tiger.Common
 				return;
 			}
 			// The hole in screen fractions; with no target it is empty and the top panel covers all.
-			Vector2 min = Vector2.zero;
-			Vector2 max = Vector2.zero;
-			if (target != null)
-			{
-				Canvas canvas = target.GetComponentInParent<Canvas>();
-				Camera cam = (canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay) ? null : canvas.worldCamera;
-				var corners = new Vector3[4];
-				target.GetWorldCorners(corners);
-				min = ToViewport(RectTransformUtility.WorldToScreenPoint(cam, corners[0]));
-				max = ToViewport(RectTransformUtility.WorldToScreenPoint(cam, corners[2]));
-			}
+			Vector4 hole = target != null ? GetScreenRect(target) : Vector4.zero;
+			Vector2 min = new Vector2(hole.x, hole.y);
+			Vector2 max = new Vector2(hole.z, hole.w);
 			Place(panels[0], new Vector2(0f, max.y), Vector2.one);
 			Place(panels[1], Vector2.zero, new Vector2(1f, min.y));
 			Place(panels[2], new Vector2(0f, min.y), new Vector2(min.x, max.y));
 			Place(panels[3], new Vector2(max.x, min.y), new Vector2(1f, max.y));
 		}
 
-		static Vector2 ToViewport(Vector2 screen)
+		/// <summary>
+		/// The target's rectangle on the screen as fractions of the screen size: x and y the lower-left
+		/// corner, z and w the upper-right one.
+		/// </summary>
+		public static Vector4 GetScreenRect(RectTransform target)
 		{
-			return new Vector2(screen.x / Screen.width, screen.y / Screen.height);
+			var corners = new Vector3[4];
+			target.GetWorldCorners(corners);
+			var canvas = target.GetComponentInParent<Canvas>();
+			Camera camera = (canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay) ? canvas.worldCamera : null;
+			Vector2 min = RectTransformUtility.WorldToScreenPoint(camera, corners[0]);
+			Vector2 max = RectTransformUtility.WorldToScreenPoint(camera, corners[2]);
+			return new Vector4(min.x / Screen.width, min.y / Screen.height, max.x / Screen.width, max.y / Screen.height);
 		}
 
 		// The panel fills the anchored area exactly.
