@@ -1,3 +1,4 @@
+using GameServer;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,7 +70,7 @@ public class DataTests : GameTest
 
 	static byte[] Files()
 	{
-		return TestData.ResourceFilesTable((132660, "title", "bg.bytes"), (7, "messages", "SystemMessage"), (8, null, "日本語"));
+		return Tables.ResourceFilesTable((132660, "title", "bg.bytes"), (7, "messages", "SystemMessage"), (8, null, "日本語"));
 	}
 
 	[Fact]
@@ -108,7 +109,7 @@ public class DataTests : GameTest
 	[Fact]
 	public void DownloadAllSplitsTheArchiveAndLoadAttachesEveryTable()
 	{
-		Serve(ArchiveName, TestData.Archive(AssetBundleManager.Decrypt, ("ResourceFiles", Files()), ("MessageGroup", TestData.MessageGroupTable((10, 7)))));
+		Serve(ArchiveName, Tables.Archive(AssetBundleManager.Decrypt, ("ResourceFiles", Files()), ("MessageGroup", Tables.MessageGroupTable((10, 7)))));
 		AssetBundleManager.SetSourceAssetBundleURL(_server.Url, "1");
 		Assert.True(Run(() => DB.IsReady));
 		Assert.False(DB.Instance.IsDownloaded());
@@ -126,7 +127,7 @@ public class DataTests : GameTest
 	[Fact]
 	public void ArchiveEntriesNamedOutsideTheDataFolderAreSkipped()
 	{
-		var archive = TestData.Archive(AssetBundleManager.Decrypt, ("ResourceFiles", Files()));
+		var archive = Tables.Archive(AssetBundleManager.Decrypt, ("ResourceFiles", Files()));
 		Serve(ArchiveName, Rename(archive, "../escaped"));
 		AssetBundleManager.SetSourceAssetBundleURL(_server.Url, "1");
 
@@ -161,16 +162,16 @@ public class DataTests : GameTest
 	void MessageData()
 	{
 		Assert.True(Run(() => DB.IsReady));
-		DB.Instance.MessageGroup.attach(TestData.MessageGroupTable(((uint)MESSAGEGROUP.Defs.SystemMessage, 7), ((uint)MESSAGEGROUP.Defs.Tips, 8)));
-		DB.Instance.ResourceFiles.attach(TestData.ResourceFilesTable((7, "messages", "SystemMessage"), (8, "messages", "Tips.enc")));
-		byte[] system = TestData.MessageFile(10,
-			(1, TestData.Text("A", TestData.Tag((byte)Code.SIZE, (ushort)30), "B", TestData.Tag((byte)Code.SIZE_RETURN),
-				TestData.Tag((byte)Code.COLOR, 0xFF0000FFu), "C", TestData.Tag((byte)Code.COLOR_RETURN), "\r",
-				TestData.Tag((byte)Code.PARAM, (ushort)1), " ", TestData.Tag((byte)Code.PARAM_THOUSAND_SEP, (ushort)0))),
-			(2, TestData.Text("[", TestData.Tag((byte)Code.PARAM, (ushort)5), TestData.Tag((byte)Code.PARAM, (ushort)1), "]")),
-			(3, TestData.Text("Hi ", TestData.Tag((byte)Code.PLAYER_NICKNAME))));
-		byte[] tips = TestData.MessageFile(190, (100, TestData.Text("tip")));
-		Serve("messages", TestData.Bundle(("SystemMessage", system), ("Tips.enc", TestData.Seal(tips, AssetBundleManager.Decrypt))));
+		DB.Instance.MessageGroup.attach(Tables.MessageGroupTable(((uint)MESSAGEGROUP.Defs.SystemMessage, 7), ((uint)MESSAGEGROUP.Defs.Tips, 8)));
+		DB.Instance.ResourceFiles.attach(Tables.ResourceFilesTable((7, "messages", "SystemMessage"), (8, "messages", "Tips.enc")));
+		byte[] system = Tables.MessageFile(10,
+			(1, Tables.Text("A", Tables.Tag((byte)Code.SIZE, (ushort)30), "B", Tables.Tag((byte)Code.SIZE_RETURN),
+				Tables.Tag((byte)Code.COLOR, 0xFF0000FFu), "C", Tables.Tag((byte)Code.COLOR_RETURN), "\r",
+				Tables.Tag((byte)Code.PARAM, (ushort)1), " ", Tables.Tag((byte)Code.PARAM_THOUSAND_SEP, (ushort)0))),
+			(2, Tables.Text("[", Tables.Tag((byte)Code.PARAM, (ushort)5), Tables.Tag((byte)Code.PARAM, (ushort)1), "]")),
+			(3, Tables.Text("Hi ", Tables.Tag((byte)Code.PLAYER_NICKNAME))));
+		byte[] tips = Tables.MessageFile(190, (100, Tables.Text("tip")));
+		Serve("messages", Tables.Bundle(("SystemMessage", system), ("Tips.enc", Tables.Seal(tips, AssetBundleManager.Decrypt))));
 		AssetBundleManager.SetSourceAssetBundleURL(_server.Url, "1");
 	}
 
@@ -223,7 +224,7 @@ public class DataTests : GameTest
 	public void MissingBundleGivesNoAsset()
 	{
 		MessageData();
-		DB.Instance.ResourceFiles.attach(TestData.ResourceFilesTable((5, "nothing", "x")));
+		DB.Instance.ResourceFiles.attach(Tables.ResourceFilesTable((5, "nothing", "x")));
 
 		var op = AssetBundleManager.LoadAssetAsync(5, typeof(TextAsset));
 		Assert.True(Run(op.IsDone));

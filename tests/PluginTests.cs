@@ -1,3 +1,4 @@
+using GameServer;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -186,13 +187,13 @@ public class PluginTests : GameTest
 	{
 		new GameObject("DB").AddComponent<DBaccessor.DB>();
 		Assert.True(EngineLoop.RunUntil(() => DBaccessor.DB.IsReady, 60));
-		var rows = groups.Select(g => (Action<TestData.Row>)(r =>
+		var rows = groups.Select(g => (Action<Tables.Row>)(r =>
 		{
 			string acb = Path.Combine(DataPath, g.sheet + ".acb");
 			if (g.cues != null) File.WriteAllText(acb, g.cues);
 			r.U32(g.group).Str(g.sheet).Str(null).Str(acb).Str(null).U8(0);
 		})).ToArray();
-		Assert.Equal(0, DBaccessor.DB.Instance.SoundGroup.attach(TestData.Table("SoundGroup", 24, rows)));
+		Assert.Equal(0, DBaccessor.DB.Instance.SoundGroup.attach(Tables.Table("SoundGroup", 24, rows)));
 		new GameObject("Sound").AddComponent<SoundManager>();
 	}
 

@@ -1,5 +1,5 @@
-// Stand-in for the game's server: plain HTTP on 127.0.0.1 that serves the files of its data
-// folder (the master-data archive, the asset bundles and their index) by GET.
+// Stand-in for the game's server: plain HTTP on 127.0.0.1 that answers the game's API by POST (Api.cs)
+// and serves the files of its data folder (the master-data archive, the asset bundles) by GET.
 using System;
 using System.IO;
 using System.Net;
@@ -15,6 +15,8 @@ namespace GameServer
 
 		public int Port { get; }
 
+		public readonly Users Users;
+
 		public string Url
 		{
 			get { return "http://127.0.0.1:" + Port + "/"; }
@@ -25,6 +27,7 @@ namespace GameServer
 			Port = port;
 			_dataFolder = Path.GetFullPath(dataFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			_listener.Prefixes.Add(Url);
+			Users = new Users(_dataFolder);
 		}
 
 		/// <summary>
@@ -41,6 +44,7 @@ namespace GameServer
 
 		public void Start()
 		{
+			MasterData.Build(_dataFolder);
 			_listener.Start();
 			new Thread(Listen) { IsBackground = true }.Start();
 		}
@@ -64,6 +68,11 @@ namespace GameServer
 
 		void Answer(HttpListenerContext context)
 		{
+			if (context.Request.HttpMethod == "POST")
+			{
+				Api.Answer(this, context);
+				return;
+			}
 			using (HttpListenerResponse response = context.Response)
 			{
 				if (context.Request.HttpMethod != "GET")
