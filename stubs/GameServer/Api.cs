@@ -76,6 +76,26 @@ namespace GameServer
 			}
 			s[field] = JsonSerializer.SerializeToNode(value, Json);
 		}
+
+		// Adds value to the list response.{section}.{field}, first dropping the entries for which same holds.
+		public void Append(string section, string field, object value, Func<JsonNode, bool> same = null)
+		{
+			if (!(Response[section] is JsonObject s))
+			{
+				s = new JsonObject();
+				Response[section] = s;
+			}
+			if (!(s[field] is JsonArray list))
+			{
+				list = new JsonArray();
+				s[field] = list;
+			}
+			if (same != null)
+			{
+				foreach (JsonNode old in list.Where(same).ToList()) list.Remove(old);
+			}
+			list.Add(JsonSerializer.SerializeToNode(value, Json));
+		}
 	}
 
 	public static class Api

@@ -17,6 +17,18 @@ namespace GameServer
 
 		public readonly Users Users;
 
+		// The version of the master data and bundles served (the folder under the data folder they are in).
+		public string ResVersion { get; private set; }
+
+		// The Photon master server the rooms are made on (rpc/multiinfo, rpc/randommatch answer it).
+		public string PhotonAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS") ?? "";
+
+		// The chat service login answers (chat_info.evdevan_url); none leaves the game's chat off.
+		public string ChatUrl = Environment.GetEnvironmentVariable("CHAT_SERVER_URL") ?? "";
+
+		// The chat application login answers (chat_info.application_code/application_key).
+		public string ChatApplication = Environment.GetEnvironmentVariable("CHAT_APPLICATION") ?? "game";
+
 		public string Url
 		{
 			get { return "http://127.0.0.1:" + Port + "/"; }
@@ -44,7 +56,7 @@ namespace GameServer
 
 		public void Start()
 		{
-			MasterData.Build(_dataFolder);
+			ResVersion = MasterData.Build(_dataFolder);
 			_listener.Start();
 			new Thread(Listen) { IsBackground = true }.Start();
 		}
@@ -98,23 +110,29 @@ namespace GameServer
 			_listener.Close();
 		}
 
-		// dotnet run --project stubs/GameServer -- --port N --data DIR  (or GAME_SERVER_PORT, GAME_SERVER_DATA)
+		// dotnet run --project stubs/GameServer -- --port N --data DIR [--photon ADDRESS] [--chat URL]
+		// (or GAME_SERVER_PORT, GAME_SERVER_DATA, PHOTON_SERVER_ADDRESS, CHAT_SERVER_URL)
 		static int Main(string[] args)
 		{
 			string port = Environment.GetEnvironmentVariable("GAME_SERVER_PORT") ?? "8080";
 			string data = Environment.GetEnvironmentVariable("GAME_SERVER_DATA") ?? "server-data";
+			string photon = null, chat = null;
 			for (int i = 0; i + 1 < args.Length; i += 2)
 			{
 				switch (args[i])
 				{
 					case "--port": port = args[i + 1]; break;
 					case "--data": data = args[i + 1]; break;
+					case "--photon": photon = args[i + 1]; break;
+					case "--chat": chat = args[i + 1]; break;
 					default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
 				}
 			}
 			Directory.CreateDirectory(data);
 			using (var server = new Server(int.Parse(port), data))
 			{
+				server.PhotonAddress = photon ?? server.PhotonAddress;
+				server.ChatUrl = chat ?? server.ChatUrl;
 				server.Start();
 				Console.WriteLine("serving " + Path.GetFullPath(data) + " on " + server.Url);
 				var stop = new ManualResetEventSlim();

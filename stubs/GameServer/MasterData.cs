@@ -5,7 +5,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Linq;
+using System.Security.Cryptography;
 using AssetBundles;
 
 namespace GameServer
@@ -53,14 +55,66 @@ namespace GameServer
 			return text;
 		}
 
-		public static void Build(string dataFolder)
+		// The record of a table whose uid column is uid, or null.
+		public static Dictionary<string, string> Row(string table, uint uid)
+		{
+			string key = uid.ToString(CultureInfo.InvariantCulture);
+			return Rows(table).FirstOrDefault(r => r.TryGetValue("uid", out string v) && v == key);
+		}
+
+		// A cell as a number (0 when the record or the cell is missing).
+		public static long Number(string table, uint uid, string column)
+		{
+			var row = Row(table, uid);
+			return row != null && row.TryGetValue(column, out string v) && v.Length > 0 ? long.Parse(v, CultureInfo.InvariantCulture) : 0;
+		}
+
+		// CommonKeyValue's value_int of a key.
+		public static int Key(uint uid) { return (int)Number("CommonKeyValue", uid, "value_int"); }
+
+		// Writes the archive and the message bundle into <data>/<version>/, the version being the
+		// digest of what is served, so that a changed master data is downloaded again. Returns it.
+		public static string Build(string dataFolder)
 		{
 			var tables = Directory.GetFiles(Folder, "*.txt")
 				.Select(f => Path.GetFileNameWithoutExtension(f))
 				.Where(name => name.IndexOf('.') < 0)
+				.OrderBy(name => name, StringComparer.Ordinal)
 				.Select(name => (name, Tables.FromText(name, Text(Folder, name))))
 				.ToArray();
-			File.WriteAllBytes(Path.Combine(dataFolder, ArchiveName), Tables.Archive(AssetBundleManager.Decrypt, tables));
+			byte[] archive = Tables.Archive(AssetBundleManager.Decrypt, tables);
+			var files = new List<(string name, byte[] bytes)> { (ArchiveName, archive) };
+			files.AddRange(Bundles());
+			string version;
+			using (var md5 = MD5.Create())
+			{
+				foreach (var f in files) md5.TransformBlock(f.bytes, 0, f.bytes.Length, null, 0);
+				md5.TransformFinalBlock(new byte[0], 0, 0);
+				version = Convert.ToHexString(md5.Hash).Substring(0, 12).ToLowerInvariant();
+			}
+			string folder = Path.Combine(dataFolder, version);
+			Directory.CreateDirectory(folder);
+			foreach (var f in files) File.WriteAllBytes(Path.Combine(folder, f.name), f.bytes);
+			using (var md5 = MD5.Create())
+			{
+				File.WriteAllLines(Path.Combine(folder, "assetbundle.index"),
+					files.Skip(1).Select(f => f.name + "\t" + f.bytes.Length + "\t" + Convert.ToHexString(md5.ComputeHash(f.bytes))));
+			}
+			return version;
+		}
+
+		// The message files: each resource of ResourceFiles that a MessageGroup record names, put in
+		// its bundle under its file name, holding that group's texts of Data/Messages.txt.
+		static IEnumerable<(string name, byte[] bytes)> Bundles()
+		{
+			var messages = Rows("Messages");
+			var files = Rows("ResourceFiles").ToDictionary(r => r["uid"]);
+			return Rows("MessageGroup")
+				.Where(g => files.ContainsKey(g["res_id"].Split(',')[0]))
+				.Select(g => (group: g["uid"], file: files[g["res_id"].Split(',')[0]]))
+				.GroupBy(x => x.file["assetBundleName"])
+				.Select(b => (b.Key, Tables.Bundle(b.Select(x => (x.file["fileName"], Tables.MessageFile(ushort.Parse(x.group),
+					messages.Where(m => m["group"] == x.group).Select(m => (uint.Parse(m["id"]), Tables.Text(m["text"].Replace("\\n", "\n")))).ToArray()))).ToArray())));
 		}
 	}
 }

@@ -63,6 +63,7 @@ namespace GameServer
 				token_key = Guid.NewGuid().ToString("N"),
 				user_profile_id = All().Select(u => u.user_profile_id).DefaultIfEmpty(100000000).Max() + 1,
 			};
+			user.Start();
 			loaded[uuid] = user;
 			Save(user);
 			return user;

@@ -1,0 +1,117 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using AssetBundles;
+using Caltenex.WebNetwork;
+using DBaccessor;
+using Tiger.Common;
+using Tiger.OutGame;
+using UnityEngine;
+using Xunit;
+
+// The start's requests through ApiControl, against the game-server stand-in started in-process.
+public class ServerTests : GameTest
+{
+	readonly GameServer.Server server;
+	readonly string baseUrl = NetworkData.base_url;
+
+	public ServerTests()
+	{
+		// The local save's folder is looked up once per process; each test has its own data folder.
+		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
+		server.Start();
+		NetworkData.base_url = server.Url.TrimEnd('/');
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(2);
+	}
+
+	public override void Dispose()
+	{
+		server.Dispose();
+		NetworkData.base_url = baseUrl;
+		base.Dispose();
+	}
+
+	// Runs a coroutine on ApiControl until it ends; requests and downloads take real time.
+	static bool Run(IEnumerator routine)
+	{
+		bool done = false;
+		ApiControl.current.StartCoroutine(Then(routine, () => done = true));
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done && clock.ElapsedMilliseconds < 10000) {
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return done;
+	}
+
+	static IEnumerator Then(IEnumerator routine, Action end)
+	{
+		yield return routine;
+		end();
+	}
+
+	// The title's steps: init, a new account, its session, the master data, login and the stock.
+	static IEnumerator LogIn()
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate("Tester");
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
+	}
+
+	[Fact]
+	public void LoginSequenceFillsThePlayerFromTheServersState()
+	{
+		Assert.True(Run(LogIn()));
+		Assert.True(Run(ApiControl.HomeInformation(true)));
+
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		Assert.Equal(user.token_key, Data.Instance.local_save.token_key);
+		Assert.True(DB.Instance.IsDownloaded());
+		Assert.True(DB.Instance.CardInfo.HasUIDRecord(user.cards[0].card_id));
+		// Every table the server serves attached its records.
+		foreach (string file in Directory.GetFiles(GameServer.MasterData.Folder, "*.txt"))
+		{
+			string table = Path.GetFileNameWithoutExtension(file).Split('.')[0];
+			object accessor = typeof(DB).GetField(table).GetValue(DB.Instance);
+			Assert.True(Convert.ToInt64(accessor.GetType().GetMethod("GetSize").Invoke(accessor, null)) > 0, table);
+		}
+		var player = PlayerStatus.current;
+		Assert.True(player.isLogined);
+		Assert.Equal("Tester", player.playerName.Value);
+		Assert.Equal(user.level, player.playerLevel.Value);
+		Assert.Equal(user.cards.Count, player.cardList.Count);
+		Assert.Equal(user.tanks.Count, player.tankList.Count);
+		Assert.Equal(user.cards[0].id, player.currentDeck.team[0].card[0].id);
+		Assert.Equal(user.tanks[0].id, player.currentDeck.team[0].tank.id);
+		Assert.Equal(user.cash_point.free_cash_point, player.freeCashPoint);
+		Assert.NotEmpty(Data.Instance.player.homeBannerList);
+	}
+
+	// A stamina recovery with no ticket left is refused: the error path gets its codes, and
+	// neither the player nor the server's record changes.
+	[Fact]
+	public void RecoveryWithoutATicketIsRefused()
+	{
+		Assert.True(Run(LogIn()));
+		Assert.True(Run(ApiControl.UserStaminaRecover(ApiUserRecoverstamina.ConsumeType.Ticket)));
+		Assert.Equal(0, PlayerStatus.current.staminaRecoveryCount);
+		ApiCore failed = null;
+		bool completed = false;
+		ApiControl.current.onError.AddListener(res => failed = res);
+
+		Assert.True(Run(ApiControl.UserStaminaRecover(ApiUserRecoverstamina.ConsumeType.Ticket, res => completed = true)));
+		Assert.False(completed);
+		Assert.Equal(GameServer.User.Short, failed.Result);
+		Assert.Equal(0, failed.ControlCode);
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		Assert.Equal(0, user.Count(GameServer.User.Item, ITEMINFO.StaminaRecovery));
+	}
+}
