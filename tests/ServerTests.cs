@@ -53,6 +53,11 @@ public class ServerTests : GameTest
 		end();
 	}
 
+	static IEnumerator Group(MESSAGEGROUP.Defs group)
+	{
+		yield return Message.MessageManager.Instance.LoadGroup(group);
+	}
+
 	// The title's steps: init, a new account, its session, the master data, login and the stock.
 	static IEnumerator LogIn()
 	{
@@ -71,6 +76,7 @@ public class ServerTests : GameTest
 	{
 		Assert.True(Run(LogIn()));
 		Assert.True(Run(ApiControl.HomeInformation(true)));
+		Assert.True(Run(Group(MESSAGEGROUP.Defs.CharacterName)));
 
 		var user = server.Users.Find(Data.Instance.local_save.uuid);
 		Assert.Equal(user.token_key, Data.Instance.local_save.token_key);
@@ -93,6 +99,8 @@ public class ServerTests : GameTest
 		Assert.Equal(user.tanks[0].id, player.currentDeck.team[0].tank.id);
 		Assert.Equal(user.cash_point.free_cash_point, player.freeCashPoint);
 		Assert.NotEmpty(Data.Instance.player.homeBannerList);
+		// The message files come in the bundle the server built.
+		Assert.NotEmpty(Message.MessageManager.Instance.GetMessage(DB.Instance.CharacterInfo.get_name(user.characters[0].character_id)));
 	}
 
 	// A stamina recovery with no ticket left is refused: the error path gets its codes, and

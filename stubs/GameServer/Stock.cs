@@ -108,6 +108,7 @@ namespace GameServer
 		public void Spend(int group, uint id, int num, Call call = null)
 		{
 			if (num < 0 || Count(group, id) < num) throw new Refused(Short, 0, "not enough " + group + "/" + id);
+			if (num == 0) return;
 			switch (group)
 			{
 				case Item:
