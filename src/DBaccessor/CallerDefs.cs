@@ -147,12 +147,12 @@ namespace DBaccessor
 	}
 
 	/// <summary>
-	/// Battle modes a home banner selects. Hard has no number of its own in the tables.
+	/// Battle modes a home banner selects. The hard banner opens the event chapter (mode slot 1).
 	/// </summary>
 	public enum BATTLE_MODE : uint
 	{
 		MAIN = BATTLEMODEDEF.CHAPTER_TYPE_STORY,
-		HARD = BATTLEMODEDEF.CHAPTER_TYPE_STORY,
+		HARD = BATTLEMODEDEF.CHAPTER_TYPE_EVENT,
 	}
 
 	public struct SettingdData
@@ -176,7 +176,8 @@ namespace DBaccessor
 	}
 
 	/// <summary>
-	/// Message ids the member detail screen shows. The ids are not known; 0 gives an empty text.
+	/// Message ids the member detail screen shows, as the member select screens use them. The
+	/// level, level title and next-level ids are given nowhere; 0 gives an empty text.
 	/// </summary>
 	public struct MESSAGE_ID
 	{
@@ -186,10 +187,10 @@ namespace DBaccessor
 			MEMBER_DETAIL_LV_TITLE = 0,
 			MEMBER_DETAIL_NEXT_INFO = 0,
 			MEMBER_DETAIL_NEXT_UNIT = 0,
-			MEMBER_DETAIL_LV_UNIT = 0,
-			MEMBER_DETAIL_NOT_HAVE = 0,
-			MEMBER_DETAIL_TEAM_CONNECT = 0,
-			MEMBER_DETAIL_TEAM_UNIT = 0,
+			MEMBER_DETAIL_LV_UNIT = 671,
+			MEMBER_DETAIL_NOT_HAVE = 674,
+			MEMBER_DETAIL_TEAM_CONNECT = 669,
+			MEMBER_DETAIL_TEAM_UNIT = 670,
 		}
 	}
 }

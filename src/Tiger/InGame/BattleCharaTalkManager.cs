@@ -10,12 +10,13 @@ namespace Tiger.InGame
     /// </summary>
     public class BattleCharaTalkManager : MonoBehaviour
     {
-        // Talk categories asked for when a wave starts.
+        // Talk categories asked for when a wave starts. A middle wave asks for Dangerous while the
+        // lead tank holds at least half its HP, Middle otherwise (StateID RequestCharaTalk).
         public enum SituationType : uint
         {
             FirstMarch = DBaccessor.BATTLECHARTALKCATEGORY.FirstWave,
-            Middle = DBaccessor.BATTLECHARTALKCATEGORY.StartWaveAdvantage,
-            Dangerous = DBaccessor.BATTLECHARTALKCATEGORY.StartWaveDisadvantage,
+            Middle = DBaccessor.BATTLECHARTALKCATEGORY.StartWaveDisadvantage,
+            Dangerous = DBaccessor.BATTLECHARTALKCATEGORY.StartWaveAdvantage,
             LastMarch = DBaccessor.BATTLECHARTALKCATEGORY.StartLastWave,
         }
 

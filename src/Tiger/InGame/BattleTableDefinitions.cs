@@ -87,17 +87,19 @@ namespace Tiger.InGame
 		{
 			BATTLE_CHARA_TALK_14_アクティブ技発動時 = (int)BATTLECHARTALKCATEGORY.Action_SkillStart,
 			BATTLE_CHARA_TALK_15_回復が始まったとき = (int)BATTLECHARTALKCATEGORY.Action_Recovery,
-			BATTLE_CHARA_TALK_152_超攻撃演出開始 = 152,
+			BATTLE_CHARA_TALK_152_超攻撃演出開始 = (int)BATTLECHARTALKCATEGORY.ExtraAttack,
 		}
 	}
 
+	// The greeting and interception talks these serve are requested nowhere here, so their
+	// numbers match no category a battle requests.
 	public static class BattleCharaTalkCategory
 	{
 		public enum TYPE : uint
 		{
-			SUPPORT_ACTION_RECOVERY = BATTLECHARTALKCATEGORY.Action_Recovery,
-			SUPPORT_REACTION_RECOVERY = BATTLECHARTALKCATEGORY.Reaction_Recovery,
-			SUPPORT_RESPONSE_RECOVERY = BATTLECHARTALKCATEGORY.Reaction_Recovery + 1,
+			SUPPORT_ACTION_RECOVERY = uint.MaxValue - 2,
+			SUPPORT_REACTION_RECOVERY,
+			SUPPORT_RESPONSE_RECOVERY,
 		}
 	}
 

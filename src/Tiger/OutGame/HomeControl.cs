@@ -229,12 +229,12 @@ namespace Tiger.OutGame
             return false;
         }
 
-        // The rank keys that unlock the home buttons. No key names a shrine; 0 reads no key, so
-        // that button stays unlocked.
+        // The rank keys that unlock the home buttons; the shrine (walk) screen shares the walk
+        // button's key.
         public static class HomeButton
         {
             public const uint Multi = DBaccessor.COMMONKEYVALUE.REQUIRED_USER_RANK_UNLOCK_MODE_MULTI;
-            public const uint Shrine = 0;
+            public const uint Shrine = DBaccessor.COMMONKEYVALUE.REQUIRED_USER_RANK_UNLOCK_MODE_GOOUT;
         }
 
         /// <summary>

@@ -12,13 +12,13 @@ namespace Tiger.OutGame {
 		public static Item Empty = new Item(0, 0);
 
 		// Item groups (ITEMGROUP) as the shop reads them. The hair front and face customizes are the
-		// hair and body costumes they are checked against; a plain hair customize has no group of
-		// its own, so its value matches none.
+		// hair and body costumes they are checked against; the shop's switches list the groups in
+		// table order, which puts the plain hair customize at group 5.
 		public const int GROUP_CONSUMABLE = (int)DBaccessor.ITEMGROUP.Item;
 		public const int GROUP_CASH = (int)DBaccessor.ITEMGROUP.CashPoint;
 		public const int GROUP_CARD = (int)DBaccessor.ITEMGROUP.Card;
 		public const int GROUP_TANK = (int)DBaccessor.ITEMGROUP.Tank;
-		public const int GROUP_HAIR_CUSTOMIZE = int.MaxValue;
+		public const int GROUP_HAIR_CUSTOMIZE = (int)DBaccessor.ITEMGROUP.Scenario;
 		public const int GROUP_HAIR_FRONT_CUSTOMIZE = (int)DBaccessor.ITEMGROUP.Clothes_Hair;
 		public const int GROUP_FACE_CUSTOMIZE = (int)DBaccessor.ITEMGROUP.Clothes_Body;
 		public const int GROUP_CARD_EXTEND = (int)DBaccessor.ITEMGROUP.ExtendCardList;
