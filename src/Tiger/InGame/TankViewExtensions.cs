@@ -25,8 +25,8 @@ namespace Tiger.InGame {
 			// アタッチする先.
 			cacheTransform.SetParent(locateTo);
 			cacheTransform.localPosition	= Vector3.zero;
-			// Rival tanks are turned 180 degrees to face the other side.
-			cacheTransform.localRotation	= (id == TeamID.Rival) ? Quaternion.Euler(0f, 180f, 0f) : Quaternion.identity;
+			// Own (Souei) tanks are turned 180 degrees, as the wave's start turns team 0.
+			cacheTransform.localRotation	= (id == TeamID.Own) ? Quaternion.Euler(0f, 180f, 0f) : Quaternion.identity;
 
 			// 表示しちゃいましょう（フレームイン演出中は非表示で処理が来てる）
 			self.SetVisible(true);
