@@ -236,8 +236,10 @@ namespace Tiger.OutGame
                     GameControl.SetBlockObject(null);
                     HeaderControl.ShowAlertDialog(res.ErrorMessage, "サーバーエラー", "OK", null, false);
                 }, // resultAction
-                // Errors, which are subject to a dialog
+                // Success and the errors, which are subject to a dialog
                 new int[] {
+                    (int)Caltenex.WebNetwork.ApiClubRegister.RESULT_CODE.SUCCESS,
+                    (int)Caltenex.WebNetwork.ApiClubRegister.RESULT_CODE.ERROR_ALREADY_IN_CLUB_MYSELF,
                     (int)Caltenex.WebNetwork.ApiClubRegister.RESULT_CODE.ERROR_NG_WORD_CLUB,
                     (int)Caltenex.WebNetwork.ApiClubRegister.RESULT_CODE.ERROR_LOW_ARENA_RANK,
                     (int)Caltenex.WebNetwork.ApiClubRegister.RESULT_CODE.ERROR_LOW_ARENA_RATING,

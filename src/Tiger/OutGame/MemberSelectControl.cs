@@ -701,11 +701,15 @@ namespace Tiger.OutGame
 		//------------------------------------------------------------------------------------------------------
 		private void ReflectGlobalSetTeam()
 		{
+			// A failed lookup leaves the current selection as it is.
+			int index;
 			// 学校インデックスが取れなかったら抜ける
-			if(CharacterList.Instance.GetSchoolIndex(globalSchoolUid, out selectSchoolId) == false) return;
+			if(CharacterList.Instance.GetSchoolIndex(globalSchoolUid, out index) == false) return;
+			selectSchoolId = index;
 			
 			// テーム配列取得を試みる
-			if(CharacterList.Instance.GetTeamIndex(CharacterList.Instance.sortTeamList[selectSchoolId].teamDataList, globalTeamUid, out selectTeamId) == false) return;
+			if(CharacterList.Instance.GetTeamIndex(CharacterList.Instance.sortTeamList[selectSchoolId].teamDataList, globalTeamUid, out index) == false) return;
+			selectTeamId = index;
 		}
 	}
 }
