@@ -64,7 +64,8 @@ namespace Tiger.OutGame
 		{
 			if (isDisableBlocker) return;
 			onClick.Invoke();
-			if (onShowClick != null)
+			// A listener that closed the dialog has hidden the blocker; the tap goes no further.
+			if (onShowClick != null && blocker.activeSelf)
 			{
 				onShowClick();
 			}

@@ -70,6 +70,7 @@ namespace Tiger.OutGame
 				return;
 			}
 			isPlaying.Value = true;
+			enabled = true;
 		}
 
 		public void Replay()
@@ -125,6 +126,8 @@ namespace Tiger.OutGame
 			}
 			seek = 1.0f;
 			Stop();
+			// Callers read an enabled animator as one still playing.
+			enabled = false;
 		}
 
 		void Apply()
