@@ -42,6 +42,7 @@ namespace UnityEngine
 			Application.quit = false;
 			Resources.Reset();
 			SceneManager.Reset();
+			SceneHost.Reset();
 			Random.generator = new System.Random(0);
 		}
 

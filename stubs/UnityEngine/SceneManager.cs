@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.SceneManagement: scenes by name; the engine has no scene files, so every scene loads empty.
+// Stand-in for UnityEngine.SceneManagement: scenes by name; the engine has no scene files, so a scene loads empty
+// but for the roots SceneHost holds for it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -120,6 +121,7 @@ namespace UnityEngine.SceneManagement
 				loadedScenes.Add(scene);
 			}
 			scene.loaded = true;
+			SceneHost.SceneLoaded(scene);
 		}
 
 		static void Unload(SceneData scene)
