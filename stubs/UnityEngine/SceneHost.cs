@@ -14,11 +14,12 @@ namespace UnityEngine
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		// How deep placeholders of scripts get placeholders of their own (a dialog's buttons).
-		const int MaxDepth = 3;
+		const int MaxDepth = 5;
 		static readonly Assembly engine = typeof(Object).Assembly;
 		static readonly List<(string scene, Type script, Action<MonoBehaviour> setup)> held = new List<(string, Type, Action<MonoBehaviour>)>();
 
-		// Every later load of the scene gets a root holding the script.
+		// Every later load of the scene gets a root holding the script. The setup sets what the scene
+		// would (values, array sizes, objects it adds); placeholders fill what it leaves null.
 		public static void Hold(string scene, Type script, Action<MonoBehaviour> setup = null)
 		{
 			held.Add((scene, script, setup));
@@ -41,42 +42,54 @@ namespace UnityEngine
 		}
 
 		// Built with the lifecycle held, then woken as a loaded scene's objects are: all before Awake.
+		// What the setup adds is filled after it: the null elements of arrays it sizes, and the
+		// references of scripts it puts into the tree.
 		static MonoBehaviour Put(SceneData scene, Type script, Action<MonoBehaviour> setup)
 		{
-			var made = new List<GameObject>();
+			var filled = new HashSet<Component>();
 			MonoBehaviour root;
 			EngineLoop.lifecycleSuspended++;
 			try
 			{
-				var go = Blank(script.Name, null, made);
+				var go = Blank(script.Name, null);
 				go.MoveToScene(scene);
 				root = (MonoBehaviour)go.AddComponent(script);
-				Fill(root, go.transform, 0, made);
-				setup?.Invoke(root);
+				Fill(root, new List<Component> { root }, false, filled);
+				if (setup != null)
+				{
+					setup(root);
+					foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))
+					{
+						if (c.GetType().Assembly == engine) continue;
+						bool known = filled.Contains(c);
+						Fill(c, c == root ? new List<Component> { root } : new List<Component> { root, c }, known, filled);
+					}
+				}
 			}
 			finally
 			{
 				EngineLoop.lifecycleSuspended--;
 			}
 			var before = new List<(GameObject, bool)>();
-			foreach (var go in made) before.Add((go, false));
+			foreach (var t in root.GetComponentsInChildren<Transform>(true)) before.Add((t.gameObject, false));
 			EngineLoop.ApplyActivation(before);
 			return root;
 		}
 
-		static GameObject Blank(string name, Transform parent, List<GameObject> made)
+		static GameObject Blank(string name, Transform parent)
 		{
 			var go = new GameObject(name);
 			go.AddComponent(typeof(RectTransform));
 			if (parent != null) go.transform.SetParent(parent, false);
-			made.Add(go);
 			return go;
 		}
 
 		// Serialized Component/GameObject fields left null get a placeholder child; so do the null
-		// elements of arrays and lists the script has already sized.
-		static void Fill(Component script, Transform owner, int depth, List<GameObject> made)
+		// elements of arrays and lists the script has already sized. A script's reference to the type
+		// of a script it is placed under (its screen's controller) is that script.
+		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
+			filled.Add(script);
 			for (var t = script.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(Flags))
@@ -86,20 +99,21 @@ namespace UnityEngine
 					object value = f.GetValue(script);
 					if (value == null)
 					{
-						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owner, depth, made));
+						if (elementsOnly) continue;
+						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
 						for (int i = 0; i < array.Length; i++)
 						{
-							if (array.GetValue(i) == null) array.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, owner, depth, made), i);
+							if (array.GetValue(i) == null) array.SetValue(Make(f.FieldType.GetElementType(), f.Name + i, owners, filled), i);
 						}
 					}
 					else if (value is IList list && f.FieldType.IsGenericType && CanMake(f.FieldType.GetGenericArguments()[0]))
 					{
 						for (int i = 0; i < list.Count; i++)
 						{
-							if (list[i] == null) list[i] = Make(f.FieldType.GetGenericArguments()[0], f.Name + i, owner, depth, made);
+							if (list[i] == null) list[i] = Make(f.FieldType.GetGenericArguments()[0], f.Name + i, owners, filled);
 						}
 					}
 				}
@@ -112,13 +126,22 @@ namespace UnityEngine
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 		}
 
-		static Object Make(Type type, string name, Transform owner, int depth, List<GameObject> made)
+		static Object Make(Type type, string name, List<Component> owners, HashSet<Component> filled)
 		{
-			var go = Blank(name, owner, made);
+			if (type.Assembly != engine)
+			{
+				for (int i = owners.Count - 1; i >= 0; i--)
+				{
+					if (type.IsInstanceOfType(owners[i])) return owners[i];
+				}
+			}
+			var go = Blank(name, owners[owners.Count - 1].transform);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
 			var c = go.AddComponent(type);
-			if (c != null && type.Assembly != engine && depth < MaxDepth) Fill(c, go.transform, depth + 1, made);
+			if (c == null || type.Assembly == engine) return c;
+			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
+			else filled.Add(c);
 			return c;
 		}
 	}
