@@ -23,8 +23,10 @@ namespace GameServer
 		// The Photon master server the rooms are made on (rpc/multiinfo, rpc/randommatch answer it).
 		public string PhotonAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS") ?? "";
 
-		// The chat service login answers (chat_info.evdevan_url); none leaves the game's chat off.
-		public string ChatUrl = Environment.GetEnvironmentVariable("CHAT_SERVER_URL") ?? "";
+		// The chat service login answers (chat_info.evdevan_url): the setting, else a chat path of this
+		// server's own address, which the in-process chat stand-in takes as the service's name. An
+		// empty one leaves the game's chat off.
+		public string ChatUrl;
 
 		// The chat application login answers (chat_info.application_code/application_key).
 		public string ChatApplication = Environment.GetEnvironmentVariable("CHAT_APPLICATION") ?? "game";
@@ -39,6 +41,7 @@ namespace GameServer
 			Port = port;
 			_dataFolder = Path.GetFullPath(dataFolder).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
 			_listener.Prefixes.Add(Url);
+			ChatUrl = Environment.GetEnvironmentVariable("CHAT_SERVER_URL") ?? Url + "chat";
 			Users = new Users(_dataFolder);
 		}
 
