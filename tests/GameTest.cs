@@ -20,6 +20,8 @@ public abstract class GameTest : IDisposable
 		AssetsPath = FindAssets();
 		EngineLoop.Reset();
 		EngineLoop.Configure(DataPath, AssetsPath);
+		// The local save's folder is looked up once per process; each test has its own data folder.
+		typeof(Tiger.Common.LocalSaveData).GetField("_persistentDataPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	public virtual void Dispose()

@@ -22,8 +22,6 @@ public class ReviewTests : GameTest
 {
 	public ReviewTests()
 	{
-		// The save folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		var global = new GameObject("GlobalObject");
 		global.AddComponent<AssetBundles.AssetBundleManager>();
 		global.AddComponent<DBaccessor.DB>();

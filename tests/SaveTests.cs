@@ -8,12 +8,6 @@ using Xunit;
 // The local save as the game keeps it: Data's live copy, encrypted in the Android files folder.
 public class SaveTests : GameTest
 {
-	public SaveTests()
-	{
-		// The files folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
-
 	[Fact]
 	public void SaveThenLoadRestoresTheLiveCopy()
 	{

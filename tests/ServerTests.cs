@@ -18,8 +18,6 @@ public class ServerTests : GameTest
 
 	public ServerTests()
 	{
-		// The local save's folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
 		server.Start();
 		NetworkData.base_url = server.Url.TrimEnd('/');
