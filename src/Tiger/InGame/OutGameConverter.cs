@@ -25,10 +25,20 @@ namespace Tiger.InGame
 			return null == teams ? 0 : teams.Length;
 		}
 
-		// Stand-in data for a battle started with no deck set up.
+		// Stand-in data for a battle started with no deck set up: a team for each of the scene's
+		// dummy cards, led by the card and riding the tank of the same slot.
 		public static Deck CreateDummyDeckData()
 		{
-			return new Deck();
+			var deck = new Deck();
+			uint[] cards = BattleManager.Instance.DummyCardUids;
+			uint[] tanks = BattleManager.Instance.DummyTankUids;
+			for (int i = 0; i < deck.team.Length && i < cards.Length; i++)
+			{
+				if (cards[i] == 0) continue;
+				deck.team[i].card[0] = new Card(cards[i]);
+				deck.team[i].tank = (i < tanks.Length && tanks[i] != 0) ? new Tank(tanks[i]) : null;
+			}
+			return deck;
 		}
 
 		public static Team CreateDummyFriendData()

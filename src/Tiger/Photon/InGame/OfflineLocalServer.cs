@@ -101,6 +101,7 @@ namespace Tiger.Photon.InGame
                     System.Threading.Thread.Sleep(1);
                     continue;
                 }
+                lock (mReceiveList)
                 switch (_server_state)
                 {
                     case SERVER_BATTLE_STATE.SYNC:
@@ -156,11 +157,14 @@ namespace Tiger.Photon.InGame
 
         /// <summary>
         /// Called from the game thread while Process reads and removes from the same list on the
-        /// worker thread. The list has no lock. Index 0 is stamped as the sender.
+        /// worker thread, both under the list's lock. Index 0 is stamped as the sender.
         /// </summary>
         public void RaiseEventRPC(int Rpccommandcode, object[] parameters)
         {
-            mReceiveList.Add(new RPCCommandData(Rpccommandcode, 0, parameters));
+            lock (mReceiveList)
+            {
+                mReceiveList.Add(new RPCCommandData(Rpccommandcode, 0, parameters));
+            }
         }//
 
         private long _frameCount;
@@ -170,9 +174,9 @@ namespace Tiger.Photon.InGame
         private SERVER_BATTLE_STATE _server_state;
 
         /// <summary>
-        /// Marks a player ready only for a signal of exactly the current turn; earlier or later
-        /// turns are ignored. Every entry with this code is then dropped, including future-turn
-        /// ones. Parameters[0] must be a boxed long, otherwise the unboxing cast throws.
+        /// Marks a player ready only for a signal of exactly the current turn; earlier turns are
+        /// dropped, later ones stay queued for their turn. Parameters[0] must be a boxed long,
+        /// otherwise the unboxing cast throws.
         /// </summary>
         private void AggregateSystemCode(int systemcode, long turn)
         {
@@ -190,7 +194,7 @@ namespace Tiger.Photon.InGame
                 }
             }
 
-            mReceiveList.RemoveAll(d => d.CommandCode == systemcode);
+            mReceiveList.RemoveAll(d => d.CommandCode == systemcode && (long)d.Parameters[0] <= turn);
         }//
 
         private void AggregateLoadend()
@@ -244,8 +248,7 @@ namespace Tiger.Photon.InGame
 
 
         /// <summary>
-        /// The load-end flag is never reset here, so while it stays set a LOAD_END frame is logged
-        /// and raised on every tick.
+        /// Raises one LOAD_END frame per load end received, then clears the flag.
         /// </summary>
         private bool CheckLoadEnd()
         {
@@ -260,6 +263,8 @@ namespace Tiger.Photon.InGame
             CreateFramePacket(commandarray);
 
             PhotonManager.Instance.RaiseEvent(RaiseEventCode.SEND_SERVER_RPC, getSendFrameData(), 0);
+            // ClearReady keeps the load-end flag; nothing else is pending at this point of a tick.
+            LobbyData.Instance.PlayerDataList()[0].ResetReady();
 
             return true;
         }//
