@@ -1,4 +1,8 @@
 using System.Collections;
+using System.Linq;
+using Caltenex.WebNetwork;
+using DBaccessor;
+using Tiger.Common;
 using UnityEngine;
 
 namespace Tiger.OutGame
@@ -41,12 +45,40 @@ namespace Tiger.OutGame
 
 		public ResultPanelBase CurrentPanel { get { return _current; } }
 
-		void Start()
+		IEnumerator Start()
 		{
-			var first = ResultData.current.IsPvp ? _pvpResultPanel : _stageResultPanel;
+			var result = ResultData.current;
+			// A won solo battle is settled here: the server is sent what the battle left in
+			// ResultData, and its answer fills the panels.
+			if (result.IsSingle)
+			{
+				bool finished = false;
+				if (LocalSaveData.Instance.IsTutorial())
+				{
+					yield return ApiControl.TutorialStageFinish(res => finished = true);
+					LocalSaveData.Instance.SetTutorialProgress(1300);
+				}
+				else
+				{
+					uint stageId = StageSelectRecord.current.Stage == null ? 0 : StageSelectRecord.current.Stage.StageId;
+					var challenges = result.ChallengeList == null ? new int[0] : result.ChallengeList.ToArray();
+					yield return ApiControl.BattleFinish(stageId, DB.Instance.CommonKeyValue.IntValue(COMMONKEYVALUE.BATTLE_RESULT_WIN), challenges,
+						result.TakeDownTankIdList.ToArray(), result.SingleKpi_AliveTeamCount, res =>
+						{
+							result.SetFirstClear(result.FirstClearRewardList.Count > 0);
+							finished = true;
+						});
+				}
+				if (!finished)
+				{
+					yield break;
+				}
+				result.SetupAfterData();
+			}
+			var first = result.IsPvp ? _pvpResultPanel : _stageResultPanel;
 			if (first != null)
 			{
-				StartCoroutine(ShowPanel(first));
+				yield return ShowPanel(first);
 			}
 		}
 
@@ -64,6 +96,23 @@ namespace Tiger.OutGame
 			{
 				StartCoroutine(ShowPanel(next));
 			}
+			else
+			{
+				OnFinish();
+			}
+		}
+
+		/// <summary>
+		/// The finish button: back to the stage select, or to the title's talk after the tutorial battle.
+		/// </summary>
+		public void OnFinish()
+		{
+			if (LocalSaveData.Instance.IsTutorial())
+			{
+				GameControl.GotoScene("Title");
+				return;
+			}
+			GameControl.GotoScene("StageSelect_002");
 		}
 
 		private IEnumerator ShowPanel(ResultPanelBase panel)

@@ -11,12 +11,15 @@ namespace GameServer
 	{
 		// The stage being played (0: none), its rivals' drops by rival uid, and each stage's record.
 		public uint playing_stage;
+		public uint playing_chapter;
 		public Dictionary<int, List<NwoContent>> playing_drops = new Dictionary<int, List<NwoContent>>();
 		public Dictionary<uint, NwoStage> stages = new Dictionary<uint, NwoStage>();
 	}
 
 	static class StageApi
 	{
+		static readonly Random random = new Random();
+
 		internal static Dictionary<string, string> Row(string table, uint uid)
 		{
 			return MasterData.Rows(table).FirstOrDefault(r => r["uid"] == uid.ToString());
@@ -63,12 +66,17 @@ namespace GameServer
 					int uid = rivals.Count + 1;
 					var rival = new NwoStagerival { uid = uid, table_id = (int)tank, drop = new int[0] };
 					var rivalRow = Row("BattleRivalParam", tank);
+					var dropRow = rivalRow == null ? null : Row("BattleDropRivalParam", uint.Parse(rivalRow["dropSettings"]));
 					var contents = new List<NwoContent>();
-					foreach (uint item in rivalRow == null ? new uint[0] : Cells(rivalRow, "dropSettings").Where(i => i != 0))
+					for (int i = 0; dropRow != null && i < int.Parse(dropRow["tryCount"]); i++)
 					{
-						drops.Add(new NwoStagedrop { uid = drops.Count + 1, reality = 1 });
+						// A try gives nothing at blankRate %, else the first of the four drops its rate hits.
+						if (random.Next(100) < int.Parse(dropRow["blankRate"])) continue;
+						int slot = Enumerable.Range(0, 4).FirstOrDefault(s => dropRow["item" + s] != "0" && random.Next(100) < int.Parse(dropRow["rate" + s]), -1);
+						if (slot < 0) continue;
+						drops.Add(new NwoStagedrop { uid = drops.Count + 1, reality = int.Parse(dropRow["type" + slot]) });
 						rival.drop = rival.drop.Append(drops.Count).ToArray();
-						contents.Add(new NwoContent { group = 3, id = item, num = 1 });
+						contents.Add(new NwoContent { group = (int)DBaccessor.ITEMGROUP.Item, id = uint.Parse(dropRow["item" + slot]), num = 1 });
 					}
 					user.playing_drops[uid] = contents;
 					rivals.Add(rival);
@@ -79,10 +87,102 @@ namespace GameServer
 				waveId = next.Length > 0 ? next[0] : 0;
 			}
 			user.playing_stage = stageId;
+			user.playing_chapter = call.Get<uint>("chapter_id");
 			call.Put("replace", "stage_wave_list", waves);
 			call.Put("replace", "stage_rival_list", rivals);
 			call.Put("replace", "stage_drop_list", drops);
 			call.Put("replace", "continue_cost", 0);
+		}
+
+		// The result of the battle stage/start began: a win (CommonKeyValue 21000) clears the stage and
+		// gives the drops of the rivals taken down, the first clear's and the challenges' rewards.
+		[Route("stage/finish")]
+		static void Finish(Call call)
+		{
+			User user = call.User;
+			uint stageId = user.playing_stage;
+			if (stageId == 0) throw new Refused(1, 0, "no battle started");
+			user.playing_stage = 0;
+			NwoStage record = Record(user, stageId);
+			record.is_new = false;
+			int win = int.Parse(Row("CommonKeyValue", 21000)?["value_int"] ?? "0");
+			if (call.Get<int>("battle_result") != win)
+			{
+				call.Put("replace", "stage_info", record);
+				return;
+			}
+			var stage = Row("StageInfo", stageId);
+			var ordered = new List<NwoDropchest>();
+			foreach (int rival in call.Get<int[]>("rival_list") ?? new int[0])
+			{
+				if (user.playing_drops.TryGetValue(rival, out var contents)) ordered.AddRange(contents.Select(c => new NwoDropchest { type = 1, content = c }));
+			}
+			var firstClear = new List<NwoContent>();
+			if (!record.is_cleared)
+			{
+				record.is_cleared = true;
+				firstClear.AddRange(Rewards(uint.Parse(stage["firstTimeClearBonus_item"])));
+			}
+			var challengeClear = new List<NwoContent>();
+			uint[] pairs = Cells(stage, "challenge_list");
+			int[] done = call.Get<int[]>("challenge_list") ?? new int[0];
+			for (int i = 0; i + 1 < pairs.Length; i += 2)
+			{
+				int bit = 1 << (i / 2);
+				if (pairs[i] == 0 || (record.challenge_state & bit) != 0 || !done.Contains((int)pairs[i])) continue;
+				record.challenge_state |= bit;
+				challengeClear.AddRange(Rewards(pairs[i + 1]));
+			}
+			user.playing_drops.Clear();
+			call.Put("replace", "stage_info", record);
+			call.Put("replace", "ordered_list", ordered);
+			call.Put("replace", "first_clear_list", firstClear);
+			call.Put("replace", "challenge_clear_list", challengeClear);
+		}
+
+		static IEnumerable<NwoContent> Rewards(uint rewardUid)
+		{
+			var row = rewardUid == 0 ? null : Row("RewardInfo", rewardUid);
+			if (row != null) yield return new NwoContent { group = int.Parse(row["Group"]), id = uint.Parse(row["Value"]), num = int.Parse(row["Num"]) };
+		}
+
+		[Route("stage/talk")]
+		static void Talk(Call call)
+		{
+			uint stageId = call.Get<uint>("stage_id");
+			if (Row("StageInfo", stageId) == null) throw new Refused(1, 0, "no such stage");
+			call.Put("replace", "stage_info", Record(call.User, stageId));
+		}
+
+		// A cleared stage played by speed ticket: the drops of its rivals and the clear's experience.
+		[Route("stage/skip")]
+		static void Skip(Call call)
+		{
+			uint stageId = call.Get<uint>("stage_id");
+			var stage = Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage");
+			NwoStage record = Record(call.User, stageId);
+			if (!record.is_cleared || stage["enableSpeedTicket"] == "0") throw new Refused(1, 0, "stage not skippable");
+			var drops = new List<NwoContent>();
+			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"]));
+			for (uint waveId = uint.Parse(param["beginWave"]); waveId != 0;)
+			{
+				var wave = Row("BattleWaveParam", waveId);
+				foreach (uint tank in Cells(wave, "tanks").Where(v => v != 0))
+				{
+					var dropRow = Row("BattleDropRivalParam", uint.Parse(Row("BattleRivalParam", tank)?["dropSettings"] ?? "0"));
+					if (dropRow != null && dropRow["item0"] != "0") drops.Add(new NwoContent { group = (int)DBaccessor.ITEMGROUP.Item, id = uint.Parse(dropRow["item0"]), num = 1 });
+				}
+				uint[] next = Cells(wave, "nextTo");
+				waveId = next.Length > 0 && next[0] != waveId ? next[0] : 0;
+			}
+			call.Put("replace", "speedticket_drop_list", drops);
+			call.Put("replace", "stage_info", record);
+		}
+
+		[Route("stage/continue")]
+		static void Continue(Call call)
+		{
+			if (call.User.playing_stage == 0) throw new Refused(1, 0, "no battle started");
 		}
 	}
 }

@@ -1,0 +1,36 @@
+// Stand-in for the game server's chapter/* actions: the story chapters of ChapterInfo with the user's
+// record of each stage; a chapter's stages open one after another as each is cleared.
+using System.Collections.Generic;
+using System.Linq;
+using Caltenex.WebNetwork;
+
+namespace GameServer
+{
+	static class ChapterApi
+	{
+		// The stages played or opened: the first of a chapter, and those a cleared stage unlocks.
+		static List<NwoStage> Open(User user, uint[] stageIds)
+		{
+			var list = new List<NwoStage>();
+			foreach (uint id in stageIds.Where(s => s != 0))
+			{
+				bool opened = list.Count == 0 || user.stages.ContainsKey(id) || list.Any(s => s.is_cleared && StageApi.Cells(StageApi.Row("StageInfo", s.stage_id), "unlock_stage").Contains(id));
+				if (opened) list.Add(StageApi.Record(user, id));
+			}
+			return list;
+		}
+
+		[Route("chapter/list")]
+		static void List(Call call)
+		{
+			var chapters = MasterData.Rows("ChapterInfo").Select(row => new NwoChapter
+			{
+				uid = uint.Parse(row["uid"]),
+				normal_stage_list = Open(call.User, StageApi.Cells(row, "stage_normal")),
+				hard_stage_list = Open(call.User, StageApi.Cells(row, "stage_hard")),
+			}).ToList();
+			call.Put("replace", "chapter_list", chapters);
+			call.Put("replace", "event_chapter_list", new List<NwoEventchapter>());
+		}
+	}
+}
