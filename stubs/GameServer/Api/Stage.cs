@@ -44,7 +44,12 @@ namespace GameServer
 		[Route("stage/start")]
 		static void Start(Call call)
 		{
-			uint stageId = call.Get<uint>("stage_id");
+			Begin(call, call.Get<uint>("stage_id"));
+			call.User.playing_chapter = call.Get<uint>("chapter_id");
+		}
+
+		internal static void Begin(Call call, uint stageId)
+		{
 			var stage = Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage");
 			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"])) ?? throw new Refused(1, 0, "no battle for the stage");
 			User user = call.User;
@@ -87,7 +92,6 @@ namespace GameServer
 				waveId = next.Length > 0 ? next[0] : 0;
 			}
 			user.playing_stage = stageId;
-			user.playing_chapter = call.Get<uint>("chapter_id");
 			call.Put("replace", "stage_wave_list", waves);
 			call.Put("replace", "stage_rival_list", rivals);
 			call.Put("replace", "stage_drop_list", drops);

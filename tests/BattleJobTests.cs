@@ -1,0 +1,131 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AssetBundles;
+using DBaccessor;
+using Message;
+using Tiger.Common;
+using Tiger.InGame;
+using Tiger.OutGame;
+using UnityEngine;
+using Xunit;
+
+public class BattleJobTests : GameTest
+{
+	readonly GameServer.Server server;
+	readonly GameObject global;
+
+	public BattleJobTests()
+	{
+		// The save's files folder is looked up once per process; each test has its own data folder.
+		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		string data = Path.Combine(DataPath, "server");
+		Directory.CreateDirectory(data);
+		server = new GameServer.Server(GameServer.Server.FreePort(), data);
+		server.Start();
+		global = new GameObject("GlobalObject");
+		UnityEngine.Object.DontDestroyOnLoad(global);
+		global.AddComponent<AssetBundleManager>();
+		global.AddComponent<DB>();
+		global.AddComponent<MessageManager>();
+		global.AddComponent<Data>();
+		global.AddComponent<GameControl>();
+		global.AddComponent<ApiControl>();
+		global.AddComponent<StoreManager>();
+		var photon = new GameObject("PhotonManager");
+		UnityEngine.Object.DontDestroyOnLoad(photon);
+		photon.AddComponent<Tiger.Photon.PhotonManager>();
+		AssetBundleManager.SetSourceAssetBundleURL(server.Url, "");
+		Data.Instance.network_data.url = server.Url.TrimEnd('/');
+	}
+
+	public override void Dispose()
+	{
+		server.Dispose();
+		base.Dispose();
+	}
+
+	bool Run(IEnumerator routine, int frames = 3000)
+	{
+		bool done = false;
+		global.GetComponent<GameControl>().StartCoroutine(Wrap(routine, () => done = true));
+		return Until(() => done, frames);
+	}
+
+	static bool Until(Func<bool> condition, int frames)
+	{
+		for (int i = 0; i < frames && !condition(); i++)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return condition();
+	}
+
+	static IEnumerator Wrap(IEnumerator routine, Action end)
+	{
+		yield return routine;
+		end();
+	}
+
+	// A new user logged in with the master data loaded, as the title leaves the game.
+	void LoggedIn()
+	{
+		Assert.True(Run(ApiControl.UserCreate("tester")));
+		Assert.True(Run(ApiControl.Prelogin()));
+		Assert.True(Until(() => DB.IsReady, 100));
+		Assert.True(Run(DB.Instance.DownloadAll()));
+		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		Assert.True(Until(() => DB.IsReady, 1000));
+	}
+
+	// Job 15: the Result scene after a won stage settles it with the server and shows its answer.
+	[Fact]
+	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		Assert.True(Run(ApiControl.BattleStart(102, 1)));
+		Assert.Equal(new[] { 2, 3 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
+		ResultData.current.SetResultType();
+		ResultData.current.SetKpiData_Single(2);
+
+		new GameObject("Result").AddComponent<ResultControl>();
+		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
+
+		Assert.False(ResultData.current.IsFirstClear);
+		var user = server.Users.All().Single();
+		Assert.True(user.stages[102].is_cleared);
+		Assert.Equal(0u, user.playing_stage);
+	}
+
+	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.
+	[Fact]
+	public void RelayEndsEachTurnOnceInOrderAndKeepsLaterSignals()
+	{
+		var photon = Tiger.Photon.PhotonManager.Instance;
+		Assert.True(Until(() => photon.Initialized, 10));
+		PhotonNetwork.offlineMode = true;
+		photon.BattleStart();
+		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_LOAD_END, true, 1L);
+		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 2L);
+		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 1L);
+		Assert.True(Until(() => photon.RPCLastSerialNo() >= 3, 3000));
+		System.Threading.Thread.Sleep(200);
+
+		Assert.Equal(3, photon.RPCLastSerialNo());
+		var rpc = (Tiger.Photon.InGame.RPCCommandManager)typeof(Tiger.Photon.PhotonManager).GetField("_rpc", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(photon);
+		var frames = Enumerable.Range(1, 3).Select(serial =>
+		{
+			var queue = new System.Collections.Generic.Queue<Tiger.Photon.InGame.RPCCommandData>();
+			rpc.GetRPCCommandQueue(serial, ref queue);
+			var command = queue.Single();
+			return command.CommandCode + ":" + command.Parameters[0];
+		}).ToArray();
+		photon.EndRPCBattle();
+		Assert.Equal(new[] { Tiger.Photon.RPCCommandCode.LOAD_END + ":1", Tiger.Photon.RPCCommandCode.TURN_END + ":1", Tiger.Photon.RPCCommandCode.TURN_END + ":2" }, frames);
+	}
+}
