@@ -71,7 +71,6 @@ namespace Jackpot.Messaging
 	{
 		static readonly Dictionary<string, List<Talk>> channels = new Dictionary<string, List<Talk>>();
 		static readonly List<MessagingService> clients = new List<MessagingService>();
-		static long lastId;
 
 		public static bool Maintenance;
 
@@ -94,14 +93,15 @@ namespace Jackpot.Messaging
 			return Post(url + "\n" + applicationCode, channelId, userId, body);
 		}
 
-		// Appends a talk and tells every connected client but the sender.
+		// Appends a talk (ids count up within its channel) and tells the channel's other subscribers.
 		internal static Talk Post(string application, string channelId, string userId, string body)
 		{
-			var talk = new Talk { Id = ++lastId, ChannelId = channelId, UserId = userId, Body = body, Created = DateTime.Now };
-			GetChannel(application, channelId).Add(talk);
+			var talks = GetChannel(application, channelId);
+			var talk = new Talk { Id = talks.Count + 1, ChannelId = channelId, UserId = userId, Body = body, Created = DateTime.Now };
+			talks.Add(talk);
 			foreach (var client in clients.ToArray())
 			{
-				if (client.Application == application && client.UserId != userId)
+				if (client.Application == application && client.UserId != userId && client.Channels.Contains(channelId))
 				{
 					client.Receive(talk);
 				}
@@ -144,6 +144,9 @@ namespace Jackpot.Messaging
 
 		internal string Application { get; private set; }
 		internal string UserId { get; private set; }
+
+		// The channels this client reads or talks in; only their talks reach it.
+		internal readonly HashSet<string> Channels = new HashSet<string>();
 
 		public bool IsConnected
 		{
@@ -203,6 +206,7 @@ namespace Jackpot.Messaging
 		{
 			return new SendMessageContext(service =>
 			{
+				service.Channels.Add(channelId);
 				var channel = new Channel { Id = channelId, Talks = MessagingServer.Load(service.Application, channelId, count) };
 				onLoaded(new List<Channel> { channel }, false);
 			}, onFailed);
@@ -212,6 +216,7 @@ namespace Jackpot.Messaging
 		{
 			return new SendMessageContext(service =>
 			{
+				service.Channels.Add(channelId);
 				onSent(MessagingServer.Post(service.Application, channelId, service.UserId, body));
 			}, onFailed);
 		}

@@ -1,0 +1,116 @@
+// Stand-in for the game server's rpc/* actions: the multiplayer rooms the game lists, makes and joins
+// before it meets the others on the Photon server, whose address is a setting.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Caltenex.WebNetwork;
+
+namespace GameServer
+{
+	public static class RpcApi
+	{
+		// The Photon server the rooms live on: PHOTON_SERVER_ADDRESS, or the Photon stand-in's port here.
+		public static string PhotonAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS") ?? "localhost:5055";
+
+		sealed class Room
+		{
+			internal string name;
+			internal uint event_id, stage_id;
+			internal int deck_id, team_id;
+			internal string host;
+			internal readonly List<string> members = new List<string>();
+			internal readonly HashSet<string> finished = new HashSet<string>();
+			internal bool started;
+		}
+
+		// A server's rooms live as long as it does.
+		static readonly ConditionalWeakTable<Server, Dictionary<string, Room>> rooms = new ConditionalWeakTable<Server, Dictionary<string, Room>>();
+
+		static Dictionary<string, Room> Rooms(Call call) { return rooms.GetOrCreateValue(call.Server); }
+
+		static NwoRoom Listed(Call call, Room room)
+		{
+			User host = call.Server.Users.Find(room.host);
+			return new NwoRoom { event_id = room.event_id, stage_id = room.stage_id, room_name = room.name, host_name = host?.user_name ?? "" };
+		}
+
+		static void Answer(Call call, Room room)
+		{
+			if (!room.members.Contains(call.User.uuid)) room.members.Add(call.User.uuid);
+			call.Put("respace", "address", PhotonAddress);
+			call.Put("respace", "roomname", room.name);
+		}
+
+		// Without a name a room is made with a fresh one; with a name the room of that name is joined.
+		[Route("rpc/multiinfo")]
+		static void Multiinfo(Call call)
+		{
+			string name = call.Get<string>("room_name");
+			Dictionary<string, Room> all = Rooms(call);
+			if (string.IsNullOrEmpty(name))
+			{
+				var random = new Random();
+				do name = random.Next(100000, 1000000).ToString(); while (all.ContainsKey(name));
+				var room = new Room { name = name, event_id = call.Get<uint>("event_id"), stage_id = call.Get<uint>("stage_id"),
+					deck_id = call.Get<int>("deck_id"), team_id = call.Get<int>("team_id"), host = call.User.uuid };
+				all.Add(name, room);
+				Answer(call, room);
+				return;
+			}
+			if (!all.TryGetValue(name, out Room found) || found.started) throw new Refused(1, 0, "no such room");
+			Answer(call, found);
+		}
+
+		[Route("rpc/randommatch")]
+		static void Randommatch(Call call)
+		{
+			uint ev = call.Get<uint>("event_id"), stage = call.Get<uint>("stage_id");
+			Room room = Rooms(call).Values.FirstOrDefault(r => !r.started && r.host != call.User.uuid && r.event_id == ev && r.stage_id == stage);
+			if (room == null) throw new Refused(1, 0, "no room to match");
+			Answer(call, room);
+		}
+
+		[Route("rpc/search")]
+		static void Search(Call call)
+		{
+			string name = call.Get<string>("room_name");
+			call.Put("respace", "room_list", Rooms(call).Values.Where(r => !r.started && (string.IsNullOrEmpty(name) || r.name == name)).Select(r => Listed(call, r)).ToList());
+		}
+
+		// The events whose stages have rooms open now.
+		[Route("rpc/stagelist")]
+		static void Stagelist(Call call)
+		{
+			call.Put("replace", "multi_event_list", Rooms(call).Values.GroupBy(r => r.event_id).Select(g => new NwoMultievent {
+				multi_event_id = g.Key, stage_list = g.Select(r => r.stage_id).Distinct().Select(s => new NwoStage { stage_id = s }).ToList() }).ToList());
+		}
+
+		static Room MemberRoom(Call call)
+		{
+			Rooms(call).TryGetValue(call.Get<string>("room_name") ?? "", out Room room);
+			if (room == null || !room.members.Contains(call.User.uuid)) throw new Refused(1, 0, "not in the room");
+			return room;
+		}
+
+		[Route("rpc/stagestart")]
+		static void Stagestart(Call call)
+		{
+			Room room = MemberRoom(call);
+			if (room.stage_id != call.Get<uint>("stage_id")) throw new Refused(1, 0, "another stage");
+			room.started = true;
+			call.Put("replace", "continue_cost", 0);
+		}
+
+		// Each player's finish; the room goes when all have finished. The others are the new acquaintances.
+		[Route("rpc/stagefinish")]
+		static void Stagefinish(Call call)
+		{
+			Room room = MemberRoom(call);
+			room.finished.Add(call.User.uuid);
+			call.Put("insert", "member_list", room.members.Where(m => m != call.User.uuid).Select(m => call.Server.Users.Find(m))
+				.Where(u => u != null).Select(ClubApi.FriendOf).ToList());
+			if (room.members.All(room.finished.Contains)) Rooms(call).Remove(room.name);
+		}
+	}
+}
