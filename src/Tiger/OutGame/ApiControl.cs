@@ -1167,9 +1167,9 @@ namespace Tiger.OutGame
 			});
 		}
 
-		public static IEnumerator MultiRoomCreate(uint eventId, uint stageId, System.Action<ApiRpcMultiinfo> onComplete = null, System.Action<ApiRpcMultiinfo> onError = null)
+		public static IEnumerator MultiRoomCreate(uint eventId, uint stageId, int deckId, int teamId, System.Action<ApiRpcMultiinfo> onComplete = null, System.Action<ApiRpcMultiinfo> onError = null)
 		{
-			var api = new ApiRpcMultiinfo().SetRequest(null, eventId, stageId);
+			var api = new ApiRpcMultiinfo().SetRequest(null, eventId, stageId, deckId, teamId);
 			return ApiControl.ApiFilter2(api, (ApiRpcMultiinfo res) => {
 				ApiControl.ApiHandle(res, onComplete, onError, 0);
 			});

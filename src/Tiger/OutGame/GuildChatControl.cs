@@ -262,6 +262,7 @@ namespace Tiger.OutGame
 
 			StartCoroutine(ApiControl.MultiRoomJoin(message.roomName, team.deck_number, team.number, (res) =>
 			{
+				if (res.Result != 0) return;
 				MultiRoomSettings.current.Reset();
 				MultiRoomSettings.current.Matching(false, res.response.respace.address, res.response.respace.roomname, DBaccessor.DB.Instance.CommonKeyValue.get_value_int((uint)CommonKeyValueDB.KeyId.PresentTime));
 				GameControl.GotoScene("MultiMatching", true, true, true, HeaderControl.StaminaType.Stamina, 10006, (uint)DB.HelpDB.Id.MultiMatching);

@@ -919,7 +919,7 @@ namespace Tiger.OutGame {
             if (MultiMatchingEventRecorder.current != null) {
                 InitializeEventRecorder(true);
 
-                yield return StartCoroutine(ApiControl.MultiRoomCreate(eventId, stageId, (ApiRpcMultiinfo res) => {
+                yield return StartCoroutine(ApiControl.MultiRoomCreate(eventId, stageId, deckId, teamId, (ApiRpcMultiinfo res) => {
                     roomCreateFailed = false;
                     // The stage and event are recorded before Matching changes scene, so the next
                     // scene can read them.
@@ -976,6 +976,7 @@ namespace Tiger.OutGame {
 
                 Team team = PlayerStatus.current.currentMultiTeam;
                 yield return StartCoroutine(ApiControl.MultiRoomJoin(pushRoom.room_name, team.deck_number, team.number, (ApiRpcMultiinfo res) => {
+                    if (res.Result != 0) return;
                     searchFailed = false;
                     Matching(false, res.response.respace.address, res.response.respace.roomname, DBaccessor.DB.Instance.CommonKeyValue.value_int(15012u));
                 }, (ApiRpcMultiinfo res) => {

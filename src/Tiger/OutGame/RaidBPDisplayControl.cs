@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Tiger.OutGame
 {
@@ -7,5 +8,11 @@ namespace Tiger.OutGame
 	/// </summary>
 	public class RaidBPDisplayControl : MonoBehaviour
 	{
+		public Text bpText;
+
+		public void SetBp(uint bp)
+		{
+			if (bpText != null) bpText.text = bp.ToString();
+		}
 	}
 }

@@ -41,12 +41,34 @@ namespace Tiger.OutGame
 
 		public ResultPanelBase CurrentPanel { get { return _current; } }
 
-		void Start()
+		IEnumerator Start()
 		{
+			if (ResultData.current.IsPvp)
+			{
+				yield return PvpFinish();
+			}
 			var first = ResultData.current.IsPvp ? _pvpResultPanel : _stageResultPanel;
 			if (first != null)
 			{
 				StartCoroutine(ShowPanel(first));
+			}
+		}
+
+		// Sends the PvP result (battle_result 0 = win) and hands the points of the answer to the PvP panel.
+		private IEnumerator PvpFinish()
+		{
+			int getPoint = 0;
+			ResultData.current.SetupBeforeData(StageSelectRecord.current.Stage);
+			yield return ApiControl.PvPFinish(ResultData.current.IsWin ? 0 : 1, res =>
+			{
+				if (res.response.update != null) getPoint = res.response.update.add_point.GetValueOrDefault();
+			});
+			ResultData.current.SetupAfterData();
+			ResultData.current.SetPvpResult(new ResultData.PvpResultData(getPoint, PvPData.CurrentPoint));
+			var panel = _pvpResultPanel as PvpResultPanel;
+			if (panel != null)
+			{
+				panel.SetInfo(ResultData.current.BeforeData, ResultData.current.AfterData, PvPData.CurrentLeague, getPoint, PvPData.CurrentPoint);
 			}
 		}
 

@@ -7,6 +7,14 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
+			public Replace replace;
+		}
+
+		public class Replace
+		{
+			public List<NwoRaid> raid_list;
+			public uint current_lp;
+			public uint full_recovery_time;
 		}
 	}
 
@@ -14,6 +22,7 @@ namespace Caltenex.WebNetwork
 	{
 		public class Response
 		{
+			public ApiRaidSupportrequest.Replace replace;
 		}
 
 		public ApiRaidInformation SetRequest(long raid_id)
