@@ -15,10 +15,10 @@ namespace GameServer
 		public List<NwoClubnotification> club_notifications = new List<NwoClubnotification>();
 	}
 
-	static class ClubApi
+	public static class ClubApi
 	{
 		// NwoClubnotification types the game reads
-		const uint Approved = 5, Refused = 6;
+		const uint Approved = 5, Denied = 6;
 		// ClubApprovalType: 1 asks the master
 		const uint ByApproval = 1;
 
@@ -204,7 +204,7 @@ namespace GameServer
 			}
 			else
 			{
-				Notify(target, id, Refused);
+				Notify(target, id, Denied);
 			}
 			call.Server.Users.Save(target);
 			Approvelist(call);
