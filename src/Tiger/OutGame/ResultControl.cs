@@ -75,10 +75,32 @@ namespace Tiger.OutGame
 				}
 				result.SetupAfterData();
 			}
+			if (result.IsPvp)
+			{
+				yield return PvpFinish();
+			}
 			var first = result.IsPvp ? _pvpResultPanel : _stageResultPanel;
 			if (first != null)
 			{
 				yield return ShowPanel(first);
+			}
+		}
+
+		// Sends the PvP result (battle_result 0 = win) and hands the points of the answer to the PvP panel.
+		private IEnumerator PvpFinish()
+		{
+			int getPoint = 0;
+			ResultData.current.SetupBeforeData(StageSelectRecord.current.Stage);
+			yield return ApiControl.PvPFinish(ResultData.current.IsWin ? 0 : 1, res =>
+			{
+				if (res.response.update != null) getPoint = res.response.update.add_point.GetValueOrDefault();
+			});
+			ResultData.current.SetupAfterData();
+			ResultData.current.SetPvpResult(new ResultData.PvpResultData(getPoint, PvPData.CurrentPoint));
+			var panel = _pvpResultPanel as PvpResultPanel;
+			if (panel != null)
+			{
+				panel.SetInfo(ResultData.current.BeforeData, ResultData.current.AfterData, PvPData.CurrentLeague, getPoint, PvPData.CurrentPoint);
 			}
 		}
 
