@@ -49,12 +49,19 @@ namespace Caltenex.WebNetwork
 		public class Response
 		{
 			public Update update;
+			public Insert insert;
 		}
 
 		public class Update
 		{
 			public List<NwoCard> card_list;
 			public List<NwoItem> item_list;
+		}
+
+		// The costumes a rarity-up grants.
+		public class Insert
+		{
+			public List<NwoCostumeInfo> costume_list;
 		}
 
 		public ApiCardBreakthroughlimit SetRequest(long card_id)
@@ -89,6 +96,9 @@ namespace Caltenex.WebNetwork
 		protected override void Apply()
 		{
 			ApiCardBreakthroughlimit.ApplyUpdate(response.update);
+			if (response.insert != null) {
+				Put(response.insert.costume_list, NetRefCostume.Insert);
+			}
 		}
 	}
 

@@ -116,11 +116,11 @@ namespace Tiger.OutGame.CardAndTank {
             } else {
                 //変更がある
                 HeaderControl.ShowConfirmDialog(MessageManager.Instance.GetMessage(10128), MessageManager.Instance.GetMessage(10127), okAction: () => {
-                    //データをサーバーへ
-                    StartCoroutine(ApiControl.CardState(cardData.ToArray()));
-                    //前の画面へ戻す
-                    HeaderControl.PopState();
-                    HeaderControl.OnBack();
+                    //データをサーバーへ、反映後に前の画面へ戻す
+                    StartCoroutine(ApiControl.CardState(cardData.ToArray(), _ => {
+                        HeaderControl.PopState();
+                        HeaderControl.OnBack();
+                    }));
                 });
             }
         }

@@ -96,13 +96,17 @@ namespace Tiger.OutGame.CardAndTank
             HeaderControl.ShowConfirmDialog(okMsg, overMsg, "OK", "キャンセル",
                 () =>
                 {
-                    // The request is started and the screen is left without waiting for it to
-                    // finish.
-                    StartCoroutine(ApiControl.TankState(lockData.ToArray()));
-                    HeaderControl.PopState();
-                    HeaderControl.PopHome();
-                    HeaderControl.OnBack();
+                    StartCoroutine(SaveAndBack());
                 });
+        }
+
+        // The screen is left once the server has the new lock states.
+        private IEnumerator SaveAndBack()
+        {
+            yield return ApiControl.TankState(lockData.ToArray());
+            HeaderControl.PopState();
+            HeaderControl.PopHome();
+            HeaderControl.OnBack();
         }
 
         private void PushState()
