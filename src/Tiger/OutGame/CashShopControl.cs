@@ -13,9 +13,24 @@ namespace Tiger.OutGame
 	{
 		public Text categoryText;
 		public Text itemText;
+		public GiftDetailControl giftDetail;
 
 		List<CashShop> shops = new List<CashShop>();
 		CashShop current;
+		CashShopItem chosen;
+
+		void Start()
+		{
+			// The detail's OK buys the product through the store, which first asks the server.
+			giftDetail.Dialog.OnNext(() => StartCoroutine(Tiger.Common.StoreManager.Instance.Purchase(chosen.ProductId, _ => StartCoroutine(Show(true)))));
+		}
+
+		// A product chosen: its detail, with the price the store gives.
+		public void OnProduct(CashShopItem item)
+		{
+			chosen = item;
+			giftDetail.Show(item);
+		}
 
 		public IEnumerator Show(bool isCoin)
 		{
