@@ -59,6 +59,7 @@ public class OutGameJobTests : GameTest
 	public void ADrawWithTooLittleToPayIsRefused()
 	{
 		GameServer.User user = Login();
+		int cards = user.cards.Count;
 		user.cash_point.free_cash_point = 49;
 		server.Users.Save(user);
 		ApiCore failed = null;
@@ -69,8 +70,8 @@ public class OutGameJobTests : GameTest
 		Run(ApiControl.GashaPurchase(new Gasha.Button(null, button), res => drawn = true));
 
 		Assert.False(drawn);
-		Assert.Equal(3, failed.Result);
+		Assert.Equal(GameServer.User.Short, failed.Result);
 		Assert.Equal(49, server.Users.Find(user.uuid).cash_point.free_cash_point);
-		Assert.Empty(server.Users.Find(user.uuid).card_list);
+		Assert.Equal(cards, server.Users.Find(user.uuid).cards.Count);
 	}
 }

@@ -10,8 +10,8 @@ namespace GameServer
 		static void Update(Call call)
 		{
 			var ids = call.Get<long[]>("update_card_ids") ?? new long[0];
-			foreach (var album in call.User.album_list.Where(a => ids.Contains(a.card_id))) album.isNew = false;
-			call.Put("respace", "album_list", call.User.album_list);
+			foreach (var album in call.User.albums.Where(a => ids.Contains(a.card_id))) album.isNew = false;
+			call.Put("respace", "album_list", call.User.albums);
 		}
 	}
 }

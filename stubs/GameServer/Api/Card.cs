@@ -8,31 +8,23 @@ namespace GameServer
 {
 	static class CardApi
 	{
-		// A cell of a master table's row by uid, or "" when the row or column is not there.
-		internal static string Cell(string table, uint uid, string column)
-		{
-			var row = MasterData.Rows(table).FirstOrDefault(r => r["uid"] == uid.ToString());
-			return row != null && row.TryGetValue(column, out string v) ? v : "";
-		}
-
 		internal static int Int(string table, uint uid, string column)
 		{
-			int.TryParse(Cell(table, uid, column), out int v);
-			return v;
+			return (int)MasterData.Number(table, uid, column);
 		}
 
 		static NwoCard Owned(User user, long id)
 		{
-			return user.card_list.FirstOrDefault(c => c.id == id) ?? throw new Refused(1, 0, "no such card");
+			return user.cards.FirstOrDefault(c => c.id == id) ?? throw new Refused(1, 0, "no such card");
 		}
 
 		// Items taken for growth, refused when the user has fewer than asked.
-		static int SpendItems(User user, NwoItem[] items, Changes changes)
+		static int SpendItems(Call call, NwoItem[] items)
 		{
 			int value = 0;
 			foreach (NwoItem item in items ?? new NwoItem[0])
 			{
-				Stock.Spend(user, Stock.Item, item.item_id, item.value, changes, 2);
+				call.User.Spend(User.Item, item.item_id, item.value, call);
 				value += Int("ItemInfo", item.item_id, "value") * item.value;
 			}
 			return value;
@@ -46,10 +38,9 @@ namespace GameServer
 			return int.Parse(row["Level"]);
 		}
 
-		static void Updated(Call call, NwoCard card, Changes changes)
+		static void Updated(Call call, NwoCard card)
 		{
 			call.Put("update", "card_list", new List<NwoCard> { card });
-			if (changes.items.Count > 0) call.Put("update", "item_list", changes.items.Distinct().ToList());
 		}
 
 		[Route("card/setstate")]
@@ -72,16 +63,14 @@ namespace GameServer
 		{
 			User user = call.User;
 			var ids = call.Get<long[]>("card_ids") ?? new long[0];
-			var changes = new Changes();
 			foreach (long id in ids)
 			{
 				NwoCard card = Owned(user, id);
-				if (card.is_lock || card.id == user.fav_card_id || user.deck_list.Any(d => d.team_list.Any(t => t.members.Contains(id)))) throw new Refused(2, 0, "card in use");
-				Stock.Grant(user, Stock.Item, 10000, Int("CardInfo", card.card_id, "coinPrice"), changes);
-				Stock.Grant(user, Stock.Item, 13000, Int("CardInfo", card.card_id, "rareMedalPrice"), changes);
-				user.card_list.Remove(card);
+				if (card.is_lock || card.id == user.fav_card_id || user.decks.Any(d => d.team_list.Any(t => t.members.Contains(id)))) throw new Refused(2, 0, "card in use");
+				user.Grant(User.Item, 10000, Int("CardInfo", card.card_id, "coinPrice"), call);
+				user.Grant(User.Item, 13000, Int("CardInfo", card.card_id, "rareMedalPrice"), call);
+				user.cards.Remove(card);
 			}
-			call.Put("update", "item_list", changes.items.Distinct().ToList());
 			call.Put("delete", "card_ids", ids);
 		}
 
@@ -89,12 +78,11 @@ namespace GameServer
 		static void Enhance(Call call)
 		{
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
-			var changes = new Changes();
-			card.exp += SpendItems(call.User, call.Get<NwoItem[]>("item_list"), changes);
+			card.exp += SpendItems(call, call.Get<NwoItem[]>("item_list"));
 			int level = card.level;
 			card.level = System.Math.Max(card.level, LevelOf(card.exp));
 			call.Put("replace", "enhance_result", card.level > level ? 1 : 0);
-			Updated(call, card, changes);
+			Updated(call, card);
 		}
 
 		// Each item set raises the skill one level.
@@ -102,8 +90,7 @@ namespace GameServer
 		static void SkillEnhance(Call call)
 		{
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
-			var changes = new Changes();
-			SpendItems(call.User, call.Get<NwoItem[]>("item_list"), changes);
+			SpendItems(call, call.Get<NwoItem[]>("item_list"));
 			switch (call.Get<int>("skill_index"))
 			{
 				case 0: card.skill_1_level++; break;
@@ -113,7 +100,7 @@ namespace GameServer
 				default: card.skill_5_level++; break;
 			}
 			call.Put("insert", "result_code", 0);
-			Updated(call, card, changes);
+			Updated(call, card);
 		}
 
 		[Route("card/breakthroughlimit")]
@@ -121,7 +108,7 @@ namespace GameServer
 		{
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
 			card.limit_break_level++;
-			Updated(call, card, new Changes());
+			Updated(call, card);
 		}
 
 		// The card becomes its next card (CardInfo.NextCardID) at level 1, with the costumes it wears.
@@ -136,13 +123,12 @@ namespace GameServer
 			card.level = 1;
 			card.exp = 0;
 			card.limit_break_level = 0;
-			var changes = new Changes();
-			Stock.Grant(user, Stock.Hair, (uint)Int("CardInfo", next, "CostumeHairType"), 1, changes);
-			Stock.Grant(user, Stock.Body, (uint)Int("CardInfo", next, "CostumeBodyType"), 1, changes);
-			changes.costumes.RemoveAll(c => c.costume_uid == 0);
-			if (!user.album_list.Any(a => a.card_id == next)) user.album_list.Add(new NwoAlbum { card_id = next, isNew = true });
-			if (changes.costumes.Count > 0) call.Put("insert", "costume_list", changes.costumes);
-			Updated(call, card, changes);
+			uint hair = (uint)Int("CardInfo", next, "CostumeHairType");
+			uint body = (uint)Int("CardInfo", next, "CostumeBodyType");
+			if (hair != 0) user.Grant(User.CostumeHair, hair, 1, call);
+			if (body != 0) user.Grant(User.CostumeBody, body, 1, call);
+			if (!user.albums.Any(a => a.card_id == next)) user.albums.Add(new NwoAlbum { card_id = next, isNew = true });
+			Updated(call, card);
 		}
 
 		// Material cards raise luck (and the extra attack when they are the same card) and go.
@@ -152,17 +138,16 @@ namespace GameServer
 			User user = call.User;
 			NwoCard card = Owned(user, call.Get<long>("card_id"));
 			var ids = call.Get<long[]>("material_card_ids") ?? new long[0];
-			var changes = new Changes();
 			foreach (long id in ids)
 			{
 				NwoCard material = Owned(user, id);
 				if (material.is_lock || material.id == card.id) throw new Refused(2, 0, "card in use");
 				if (material.card_id == card.card_id) card.extra_attack_level++;
 				card.luck_level++;
-				Stock.Spend(user, Stock.Item, 10000, Int("CardInfo", material.card_id, "luckEnhancePrice"), changes, 3);
-				user.card_list.Remove(material);
+				user.Spend(User.Item, 10000, Int("CardInfo", material.card_id, "luckEnhancePrice"), call);
+				user.cards.Remove(material);
 			}
-			Updated(call, card, changes);
+			Updated(call, card);
 			call.Put("delete", "card_ids", ids);
 		}
 

@@ -19,7 +19,7 @@ namespace GameServer
 					product_name = r["product_name"],
 					banner_id = uint.Parse(r["banner_id"]),
 					is_enable = true,
-					content_list = new List<NwoContent> { new NwoContent { group = Stock.CashPoint, id = 1, num = int.Parse(r["paid_cash_point"]) } },
+					content_list = new List<NwoContent> { new NwoContent { group = User.CashPoint, id = 1, num = int.Parse(r["paid_cash_point"]) } },
 					loginbonus_list = new List<NwoContent>(),
 				}).ToList(),
 			}).ToList();

@@ -66,32 +66,24 @@ namespace GameServer
 			var row = MasterData.Rows("GashaButton").FirstOrDefault(b => b["button_id"] == buttonId.ToString()) ?? throw new Refused(1, 0, "no such gasha");
 			NwoGashabutton button = Button(user, row);
 			if (button.max_times > 0 && button.remain_times <= 0) throw new Refused(2, 0, "no draws left");
-			var changes = new Changes();
-			Stock.Spend(user, button.cost_group, button.cost_id, button.cost_num, changes, 3);
+			user.Spend(button.cost_group, button.cost_id, button.cost_num, call);
 			user.gasha_draws[buttonId] = user.gasha_draws.TryGetValue(buttonId, out int drawn) ? drawn + 1 : 1;
 
 			var pool = MasterData.Rows("GashaCard").Where(c => c["gasha_id"] == row["gasha_id"]).ToList();
 			int total = pool.Sum(c => int.Parse(c["weight"]));
-			int room = Common.Int(4000) - user.card_list.Count;
+			int room = user.max_card_available - user.cards.Count;
 			var shown = new List<NwoCard>();
 			for (int i = 0; i < button.button_num; i++)
 			{
 				int pick = random.Next(total);
 				var card = pool.First(c => (pick -= int.Parse(c["weight"])) < 0);
 				uint cardId = uint.Parse(card["card_id"]);
-				bool isNew = !user.album_list.Any(a => a.card_id == cardId) && !shown.Any(c => c.card_id == cardId);
-				if (room-- > 0)
-				{
-					NwoCard given = Stock.NewCard(user, cardId);
-					given.is_new = isNew;
-					changes.cards.Add(given);
-					shown.Add(given);
-				}
-				else shown.Add(new NwoCard { card_id = cardId, level = 1, is_new = isNew });
+				bool isNew = !user.albums.Any(a => a.card_id == cardId) && !shown.Any(c => c.card_id == cardId);
+				NwoCard given = room-- > 0 ? user.GrantCard(cardId, call) : new NwoCard { card_id = cardId, level = 1 };
+				shown.Add(new NwoCard { id = given.id, card_id = cardId, level = given.level, is_new = isNew });
 			}
 			call.Put("replace", "display_card_list", shown);
 			call.Put("replace", "gasha_list", Gashas(user));
-			changes.Put(call, user);
 		}
 	}
 }

@@ -60,12 +60,10 @@ namespace GameServer
 			var category = MasterData.Rows("ShopCategory").First(c => c["category_id"] == row["category_id"]);
 			NwoShop item = Item(user, row);
 			if (item.remain_times == 0) throw new Refused(2, 0, "sold out");
-			var changes = new Changes();
-			Stock.Spend(user, int.Parse(category["cost_group"]), uint.Parse(category["cost_id"]), item.cost, changes, 3);
-			foreach (NwoContent content in item.content_list) Stock.Grant(user, content.group, content.id, content.num, changes);
+			user.Spend(int.Parse(category["cost_group"]), uint.Parse(category["cost_id"]), item.cost, call);
+			foreach (NwoContent content in item.content_list) user.Grant(content.group, content.id, content.num, call);
 			user.shop_bought[shopId] = user.shop_bought.TryGetValue(shopId, out int bought) ? bought + 1 : 1;
 			call.Put("replace", "game_money_shop_category_list", Categories(user));
-			changes.Put(call, user);
 		}
 	}
 }

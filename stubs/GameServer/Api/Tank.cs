@@ -9,7 +9,7 @@ namespace GameServer
 	{
 		static NwoTank Owned(User user, long id)
 		{
-			return user.tank_list.FirstOrDefault(t => t.id == id) ?? throw new Refused(1, 0, "no such tank");
+			return user.tanks.FirstOrDefault(t => t.id == id) ?? throw new Refused(1, 0, "no such tank");
 		}
 
 		[Route("tank/setstate")]
@@ -31,15 +31,13 @@ namespace GameServer
 		{
 			User user = call.User;
 			var ids = call.Get<long[]>("tank_ids") ?? new long[0];
-			var changes = new Changes();
 			foreach (long id in ids)
 			{
 				NwoTank tank = Owned(user, id);
-				if (tank.isLock || user.deck_list.Any(d => d.team_list.Any(t => t.tank_id == id))) throw new Refused(2, 0, "tank in use");
-				Stock.Grant(user, Stock.Item, 10000, CardApi.Int("TankInfo", tank.tank_id, "SellPrice"), changes);
-				user.tank_list.Remove(tank);
+				if (tank.isLock || user.decks.Any(d => d.team_list.Any(t => t.tank_id == id))) throw new Refused(2, 0, "tank in use");
+				user.Grant(User.Item, 10000, CardApi.Int("TankInfo", tank.tank_id, "SellPrice"), call);
+				user.tanks.Remove(tank);
 			}
-			call.Put("update", "item_list", changes.items.Distinct().ToList());
 			call.Put("delete", "tank_ids", ids);
 		}
 
@@ -49,16 +47,14 @@ namespace GameServer
 		{
 			User user = call.User;
 			NwoTank tank = Owned(user, call.Get<long>("tank_id"));
-			int max = Common.Int(9004);
+			int max = MasterData.Key(9004);
 			if (max > 0 && tank.level >= max) throw new Refused(2, 0, "level max");
-			var changes = new Changes();
 			foreach (NwoItem item in call.Get<NwoItem[]>("item_list") ?? new NwoItem[0])
 			{
-				Stock.Spend(user, Stock.Item, item.item_id, item.value, changes, 3);
+				user.Spend(User.Item, item.item_id, item.value, call);
 			}
 			tank.level++;
 			call.Put("update", "tank_list", new List<NwoTank> { tank });
-			call.Put("update", "item_list", changes.items.Distinct().ToList());
 		}
 	}
 }

@@ -16,11 +16,11 @@ namespace GameServer
 			NwoTeam[] teams = call.Get<NwoTeam[]>("team_list") ?? new NwoTeam[0];
 			foreach (NwoTeam team in teams)
 			{
-				if (team.tank_id != 0 && !user.tank_list.Any(t => t.id == team.tank_id)) throw new Refused(1, 0, "no such tank");
-				if ((team.members ?? new long[0]).Any(m => m != 0 && !user.card_list.Any(c => c.id == m))) throw new Refused(1, 0, "no such card");
+				if (team.tank_id != 0 && !user.tanks.Any(t => t.id == team.tank_id)) throw new Refused(1, 0, "no such tank");
+				if ((team.members ?? new long[0]).Any(m => m != 0 && !user.cards.Any(c => c.id == m))) throw new Refused(1, 0, "no such card");
 			}
-			NwoDeck deck = user.deck_list.FirstOrDefault(d => d.deck_id == deckId);
-			if (deck == null) user.deck_list.Add(deck = new NwoDeck { deck_id = deckId });
+			NwoDeck deck = user.decks.FirstOrDefault(d => d.deck_id == deckId);
+			if (deck == null) user.decks.Add(deck = new NwoDeck { deck_id = deckId });
 			deck.team_list = teams;
 			call.Put("update", "deck_list", new List<NwoDeck> { deck });
 		}
