@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
+using AssetBundles;
 using Caltenex.WebNetwork;
+using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using UnityEngine;
@@ -15,14 +18,14 @@ public class OutGameJobTests : GameTest
 
 	public OutGameJobTests()
 	{
+		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
 		server.Start();
+		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services and the header scene.
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
 		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
-		NetworkData.base_url = server.Url;
-		Data.Instance.network_data.url = server.Url;
 	}
 
 	public override void Dispose()
@@ -36,7 +39,13 @@ public class OutGameJobTests : GameTest
 	{
 		bool done = false;
 		api.StartCoroutine(Then(request, () => done = true));
-		Assert.True(EngineLoop.RunUntil(() => done, 2000));
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!done && clock.ElapsedMilliseconds < 10000)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(done);
 	}
 
 	static IEnumerator Then(IEnumerator request, Action done)
@@ -45,12 +54,24 @@ public class OutGameJobTests : GameTest
 		done();
 	}
 
-	// A new user registered and logged in as the title does it; returns the server's record.
+	// A new user registered and logged in as the title's steps do it (master data included);
+	// returns the server's record.
 	GameServer.User Login()
 	{
-		Run(ApiControl.UserCreate("tester"));
-		Run(ApiControl.Prelogin());
+		Run(LogIn());
 		return server.Users.Find(Data.Instance.local_save.uuid);
+	}
+
+	static IEnumerator LogIn()
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate("Tester");
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
 	}
 
 	// A draw the user cannot pay for is refused: nothing is spent or given, and the error reaches
