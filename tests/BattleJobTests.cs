@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
+using Caltenex.WebNetwork;
 using DBaccessor;
 using Message;
 using Tiger.Common;
@@ -19,26 +20,18 @@ public class BattleJobTests : GameTest
 
 	public BattleJobTests()
 	{
-		// The save's files folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		string data = Path.Combine(DataPath, "server");
 		Directory.CreateDirectory(data);
 		server = new GameServer.Server(GameServer.Server.FreePort(), data);
 		server.Start();
-		global = new GameObject("GlobalObject");
-		UnityEngine.Object.DontDestroyOnLoad(global);
-		global.AddComponent<AssetBundleManager>();
-		global.AddComponent<DB>();
-		global.AddComponent<MessageManager>();
-		global.AddComponent<Data>();
-		global.AddComponent<GameControl>();
-		global.AddComponent<ApiControl>();
-		global.AddComponent<StoreManager>();
+		NetworkData.base_url = server.Url.TrimEnd('/');
+		// The game's own start: the global services, the Photon manager and the header scene.
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(5);
+		global = GameObject.Find("GlobalObject");
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
-		AssetBundleManager.SetSourceAssetBundleURL(server.Url, "");
-		Data.Instance.network_data.url = server.Url.TrimEnd('/');
 	}
 
 	public override void Dispose()
@@ -70,15 +63,22 @@ public class BattleJobTests : GameTest
 		end();
 	}
 
-	// A new user logged in with the master data loaded, as the title leaves the game.
+	// A new user registered and logged in as the title's steps do it, master data included.
 	void LoggedIn()
 	{
-		Assert.True(Run(ApiControl.UserCreate("tester")));
-		Assert.True(Run(ApiControl.Prelogin()));
-		Assert.True(Until(() => DB.IsReady, 100));
-		Assert.True(Run(DB.Instance.DownloadAll()));
-		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		Assert.True(Until(() => DB.IsReady, 1000));
+		Assert.True(Run(LogIn()));
+	}
+
+	static IEnumerator LogIn()
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate("tester");
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
 	}
 
 	// Job 15: the Result scene after a won stage settles it with the server and shows its answer.
