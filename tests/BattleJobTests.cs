@@ -13,7 +13,7 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public class BattleJobTests : GameTest
+public partial class BattleJobTests : GameTest
 {
 	readonly GameServer.Server server;
 	readonly GameObject global;
@@ -81,14 +81,32 @@ public class BattleJobTests : GameTest
 		yield return ApiControl.UserInfo();
 	}
 
-	// Job 15: the Result scene after a won stage settles it with the server and shows its answer.
+	// What the Battle scene holds: the manager with its views, the fader, the generator, the talk
+	// managers, the direction tool, the reactions and a main camera.
+	static void HoldBattle()
+	{
+		SceneHost.Hold("Battle", typeof(BattleManager), m =>
+		{
+			var views = m.GetComponentInChildren<BattleView>(true);
+			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
+		});
+		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
+		SceneHost.Hold("Battle", typeof(BattleCharaTalkManager));
+		SceneHost.Hold("Battle", typeof(BattleRivalTalkManager));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
+		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
+	}
+
+	// The Result scene after a won stage settles it with the server: the first clear's reward and
+	// the clear's experience are in the stock the next user/information brings.
 	[Fact]
 	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		Assert.Equal(new[] { 2, 3 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+		Assert.True(Run(ApiControl.BattleStart(101, 1)));
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
 		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
 		ResultData.current.SetResultType();
 		ResultData.current.SetKpiData_Single(2);
@@ -96,10 +114,13 @@ public class BattleJobTests : GameTest
 		new GameObject("Result").AddComponent<ResultControl>();
 		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
 
-		Assert.False(ResultData.current.IsFirstClear);
+		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
-		Assert.True(user.stages[102].is_cleared);
-		Assert.Equal(0u, user.playing_stage);
+		Assert.True(user.stages[101].is_cleared);
+		Assert.Equal(30, user.exp);
+		PlayerStatus.current.itemList = null;
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(1 + 3, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.

@@ -31,7 +31,7 @@ namespace GameServer
 		}
 
 		// The level that exp reaches (CardExpTable: the first row past it, as the game reads it).
-		static int LevelOf(int exp)
+		internal static int LevelOf(int exp)
 		{
 			var rows = MasterData.Rows("CardExpTable");
 			var row = rows.FirstOrDefault(r => int.Parse(r["SumExp"]) > exp) ?? rows.Last();

@@ -12,6 +12,7 @@ namespace GameServer
 		// The stage being played (0: none), its rivals' drops by rival uid, and each stage's record.
 		public uint playing_stage;
 		public uint playing_chapter;
+		public int playing_deck;
 		public Dictionary<int, List<NwoContent>> playing_drops = new Dictionary<int, List<NwoContent>>();
 		public Dictionary<uint, NwoStage> stages = new Dictionary<uint, NwoStage>();
 	}
@@ -46,6 +47,7 @@ namespace GameServer
 		{
 			Begin(call, call.Get<uint>("stage_id"));
 			call.User.playing_chapter = call.Get<uint>("chapter_id");
+			call.User.playing_deck = call.Get<int>("deck_id");
 		}
 
 		internal static void Begin(Call call, uint stageId)
@@ -138,10 +140,32 @@ namespace GameServer
 				challengeClear.AddRange(Rewards(pairs[i + 1]));
 			}
 			user.playing_drops.Clear();
+			foreach (var content in ordered.Select(o => o.content).Concat(firstClear).Concat(challengeClear)) user.Grant(content, call);
+			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"]));
+			GainExp(call, int.Parse(param["clearPlayerExp"]), int.Parse(param["clearCardExp"]));
 			call.Put("replace", "stage_info", record);
 			call.Put("replace", "ordered_list", ordered);
 			call.Put("replace", "first_clear_list", firstClear);
 			call.Put("replace", "challenge_clear_list", challengeClear);
+		}
+
+		// The clear's experience: the player's (PlayerExpTable: the last level whose SumExp it reaches)
+		// and that of each card of the deck played (CardExpTable, as card/enhance counts it).
+		static void GainExp(Call call, int playerExp, int cardExp)
+		{
+			User user = call.User;
+			user.exp += playerExp;
+			user.level = MasterData.Rows("PlayerExpTable").Where(r => int.Parse(r["SumExp"]) <= user.exp).Select(r => int.Parse(r["uid"])).DefaultIfEmpty(user.level).Max();
+			call.Put("replace", "level", user.level);
+			call.Put("replace", "exp", user.exp);
+			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list).SelectMany(t => t.members).Where(id => id != 0).ToList();
+			var cards = user.cards.Where(c => members.Contains(c.id)).ToList();
+			foreach (NwoCard card in cards)
+			{
+				card.exp += cardExp;
+				card.level = CardApi.LevelOf(card.exp);
+			}
+			if (cards.Count > 0) call.Put("update", "card_list", cards);
 		}
 
 		static IEnumerable<NwoContent> Rewards(uint rewardUid)
