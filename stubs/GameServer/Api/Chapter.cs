@@ -6,8 +6,28 @@ using Caltenex.WebNetwork;
 
 namespace GameServer
 {
+	public partial class User
+	{
+		partial void ListEventChapters(ref List<NwoEventchapter> chapters)
+		{
+			chapters.AddRange(ChapterApi.Events(this));
+		}
+	}
+
 	static class ChapterApi
 	{
+		// The events held now (Data/EventChapter.txt), each with its stages opened so far.
+		internal static IEnumerable<NwoEventchapter> Events(User user)
+		{
+			return HomeApi.Running("EventChapter").Select(row => new NwoEventchapter
+			{
+				uid = uint.Parse(row["uid"]),
+				priority = int.Parse(row["priority"]),
+				end_date = long.Parse(row["end"]),
+				stage_list = Open(user, StageApi.Cells(row, "stages")),
+			}).ToList();
+		}
+
 		// The stages played or opened: the first of a chapter, and those a cleared stage unlocks.
 		static List<NwoStage> Open(User user, uint[] stageIds)
 		{
@@ -30,7 +50,7 @@ namespace GameServer
 				hard_stage_list = Open(call.User, StageApi.Cells(row, "stage_hard")),
 			}).ToList();
 			call.Put("replace", "chapter_list", chapters);
-			call.Put("replace", "event_chapter_list", new List<NwoEventchapter>());
+			call.Put("replace", "event_chapter_list", Events(call.User).ToList());
 		}
 	}
 }

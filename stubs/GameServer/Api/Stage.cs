@@ -207,6 +207,27 @@ namespace GameServer
 			call.Put("replace", "stage_info", record);
 		}
 
+		// Other players' first teams (a tank and its cards) to take along as support.
+		[Route("stage/friendteamlist")]
+		static void FriendTeamList(Call call)
+		{
+			var list = new List<NwoFriendTeam>();
+			foreach (User other in call.Server.Users.All().Where(u => u.uuid != call.User.uuid))
+			{
+				NwoTeam team = other.Teams().FirstOrDefault();
+				NwoTank tank = team == null ? null : other.tanks.FirstOrDefault(t => t.id == team.tank_id);
+				if (tank == null) continue;
+				var cards = team.members.Where(id => id != 0).Select(id => other.cards.FirstOrDefault(c => c.id == id)).Where(c => c != null).ToList();
+				NwoFriend friend = ClubApi.FriendOf(other);
+				friend.player_rank = other.level;
+				friend.degree_id = other.degree_id;
+				friend.leader_card_uid = cards.Select(c => c.card_id).FirstOrDefault();
+				friend.leader_card_level = cards.Select(c => c.level).FirstOrDefault();
+				list.Add(new NwoFriendTeam { friend_info = friend, team_card_list = cards, team_tank = tank });
+			}
+			call.Put("replace", "friend_team_list", list);
+		}
+
 		[Route("stage/continue")]
 		static void Continue(Call call)
 		{

@@ -229,12 +229,16 @@ namespace Tiger.OutGame.StageSelect
             // Activate talk for story
             if (stage.IsStory)
             {
-                // The talk API is only called for uncleared stories. It uses the story table's
-                // chapter even when the stage comes from the event table.
+                // The talk API is only called for uncleared stories, with the mode and chapter (or
+                // event) shown, as the battle start sends them.
                 if (!stage.IsCleared)
                 {
                     // 既読ではない場合、API実行.
-                    yield return ApiControl.StageTalk(stage.StageId, _stageIconTable.chapter.ChapterId, 0);
+                    uint mode = 0;
+                    uint chapter_id = _stageIconTable.chapter.ChapterId;
+                    int difficulty = 0;
+                    BattleMode.Instance.GetMode(ref mode, ref chapter_id, ref difficulty);
+                    yield return ApiControl.StageTalk(stage.StageId, chapter_id, mode);
                 }
 
                 TalkSDControl.SetStageTalk(TalkSDControl.PlayMode.BeforeBattle);
