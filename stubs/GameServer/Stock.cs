@@ -186,7 +186,8 @@ namespace GameServer
 
 		public NwoCard GrantCard(uint cardId, Call call)
 		{
-			var card = new NwoCard { id = NextId(), card_id = cardId, level = Math.Max(1, (int)MasterData.Number("CardInfo", cardId, "LevelMin")), is_new = true };
+			var card = new NwoCard { id = NextId(), card_id = cardId, level = Math.Max(1, (int)MasterData.Number("CardInfo", cardId, "LevelMin")), is_new = true,
+				extra_attack_level = 1, skill_1_level = 1, skill_2_level = 1, skill_3_level = 1, skill_4_level = 1, skill_5_level = 1 };
 			cards.Add(card);
 			call?.Append("insert", "card_list", card);
 			if (!albums.Any(a => a.card_id == cardId)) albums.Add(new NwoAlbum { card_id = cardId, isNew = true });

@@ -17,7 +17,7 @@ namespace Tiger.InGame
 		// Null for a slot past the teams or left empty.
 		protected Team GetTeam(uint indexInTeam)
 		{
-			return (null == teams || indexInTeam >= teams.Length) ? null : teams[indexInTeam];
+			return (null == teams || indexInTeam >= teams.Length || null == teams[indexInTeam] || teams[indexInTeam].IsEmpty()) ? null : teams[indexInTeam];
 		}
 
 		public int GetMemberCount()
