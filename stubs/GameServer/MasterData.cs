@@ -104,17 +104,20 @@ namespace GameServer
 		}
 
 		// The message files: each resource of ResourceFiles that a MessageGroup record names, put in
-		// its bundle under its file name, holding that group's texts of Data/Messages.txt.
+		// its bundle under its file name, holding that group's texts of Data/Messages.txt. A resource
+		// naming a .prefab file is a blank prefab in its bundle (models and fields).
 		static IEnumerable<(string name, byte[] bytes)> Bundles()
 		{
 			var messages = Rows("Messages");
 			var files = Rows("ResourceFiles").ToDictionary(r => r["uid"]);
-			return Rows("MessageGroup")
+			var prefabs = files.Values.Where(f => f["fileName"].EndsWith(".prefab", StringComparison.Ordinal)).GroupBy(f => f["assetBundleName"])
+				.Select(b => (b.Key, Tables.Bundle(b.Select(f => (f["fileName"], new byte[0])).ToArray())));
+			return prefabs.Concat(Rows("MessageGroup")
 				.Where(g => files.ContainsKey(g["res_id"].Split(',')[0]))
 				.Select(g => (group: g["uid"], file: files[g["res_id"].Split(',')[0]]))
 				.GroupBy(x => x.file["assetBundleName"])
 				.Select(b => (b.Key, Tables.Bundle(b.Select(x => (x.file["fileName"], Tables.MessageFile(ushort.Parse(x.group),
-					messages.Where(m => m["group"] == x.group).Select(m => (uint.Parse(m["id"]), Tables.Text(m["text"].Replace("\\n", "\n")))).ToArray()))).ToArray())));
+					messages.Where(m => m["group"] == x.group).Select(m => (uint.Parse(m["id"]), Tables.Text(m["text"].Replace("\\n", "\n")))).ToArray()))).ToArray()))));
 		}
 	}
 }

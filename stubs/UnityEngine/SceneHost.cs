@@ -90,6 +90,13 @@ namespace UnityEngine
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
 			filled.Add(script);
+			Fill((object)script, owners, elementsOnly, filled, 0);
+		}
+
+		// A field of a plain [Serializable] class is never null after deserialization: it gets an
+		// instance, whose references are filled in turn.
+		static void Fill(object script, List<Component> owners, bool elementsOnly, HashSet<Component> filled, int depth)
+		{
 			for (var t = script.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(Flags))
@@ -101,6 +108,12 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
+						else if (IsPlain(f.FieldType) && depth < MaxDepth)
+						{
+							object plain = Activator.CreateInstance(f.FieldType, true);
+							Fill(plain, owners, false, filled, depth + 1);
+							f.SetValue(script, plain);
+						}
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
@@ -118,6 +131,13 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		static bool IsPlain(Type type)
+		{
+			return type.IsClass && type.IsSerializable && !type.IsAbstract && !type.IsArray && !type.IsGenericType && type != typeof(string)
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
+				&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 		}
 
 		static bool CanMake(Type type)
