@@ -98,6 +98,84 @@ public partial class BattleJobTests : GameTest
 		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
 	}
 
+	// An actor as a builder leaves it: its spec, attribute and place in a team.
+	class Fighter : Actor
+	{
+		public Fighter(int hp, int attack, int defense, int reload, TeamID team = TeamID.Own, int index = 0)
+		{
+			currentSpec = new BattleParameter();
+			currentSpec.Core.MaxHP = hp;
+			currentSpec.Core.HP = hp;
+			currentSpec.Core.Attack = attack;
+			currentSpec.Core.Defense = defense;
+			currentSpec.Core.Reload = reload;
+			attribute = new BattleAttribute(1);
+			JoinTeam = new TeamIndex(team, index);
+		}
+	}
+
+	// The damage formula's parts and the heal with the battle's constants (CommonKeyValue 20000-20010).
+	[Fact]
+	public void DamageAndRecoveryFollowTheBattleConstants()
+	{
+		LoggedIn();
+		var from = new Fighter(1000, 100, 10, 100);
+		var to = new Fighter(1000, 10, 40, 100);
+		var main = new BATTLEACTIONPARAM_MAIN { baseScale = 65536, correctionByRemainingMember2 = 32768, subTargetDefenseScale = 16384 };
+
+		Assert.Equal(100, BattleCalculator.CalculateAttack(from, main).GetInt());
+		Assert.Equal(40, BattleCalculator.CalculateDefense(to).GetInt());
+		// The attack scale adds the correction for the members left; it never goes below zero.
+		Assert.Equal(98304, BattleCalculator.CalculateAttackScale(from, main, 0, 2).Get());
+		Assert.Equal(65536, BattleCalculator.CalculateAttackScale(from, main, 0, 1).Get());
+		main.correctionByRemainingMember1 = -131072;
+		Assert.Equal(0, BattleCalculator.CalculateAttackScale(from, main, 0, 0).Get());
+		Assert.Equal(49152, BattleCalculator.CalculateDefenseScale(to, main).Get());
+		// A critical hit or a block scales the damage, both at once cancel out.
+		Assert.Equal(98304, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, true, false).Get());
+		Assert.Equal(32768, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, false, true).Get());
+		Assert.Equal(65536, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, true, true).Get());
+		// A heal of 33 % of the maximum HP is cut down to tens.
+		Assert.Equal(320, BattleCalculator.CalculateRecovery(from, BattleCalculator.GetConvertedRate(33), 0));
+	}
+
+	// A rival's plan picks its actions by weight (none of weight 0) until its use limit.
+	[Fact]
+	public void RivalPlanPicksByWeightUntilItsLimit()
+	{
+		LoggedIn();
+		var rng = new GameObject("Random").AddComponent<RandomValueGenerator>();
+		rng.Initialize(7);
+		var plan = new Tiger.InGame.AI.Decision.Plan(rng);
+		plan.Initialize(null, DB.Instance.BattleAI[2]);
+		uint chosen = 0;
+
+		Assert.True(plan.MightAction(ref chosen));
+		Assert.Equal(2u, chosen);
+		chosen = 0;
+		Assert.True(plan.MightAction(ref chosen));
+		Assert.Equal(2u, chosen);
+		chosen = 0;
+		Assert.False(plan.MightAction(ref chosen));
+		Assert.Equal(0u, chosen);
+		Assert.True(plan.IsLimit);
+	}
+
+	// Turns go to the higher reload first, then the lower place in the team, then the own team.
+	[Fact]
+	public void TurnsGoByReloadThenPlaceThenTeam()
+	{
+		var slow = new Fighter(100, 10, 10, 50, TeamID.Own, 1);
+		var fast = new Fighter(100, 10, 10, 80, TeamID.Rival, 2);
+		var rival = new Fighter(100, 10, 10, 50, TeamID.Rival, 0);
+		var own = new Fighter(100, 10, 10, 50, TeamID.Own, 0);
+		var turns = new System.Collections.Generic.List<Actor> { slow, fast, rival, own };
+
+		new TurnActorSort().Sort(turns);
+
+		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
+	}
+
 	// The Result scene after a won stage settles it with the server: the first clear's reward and
 	// the clear's experience are in the stock the next user/information brings.
 	[Fact]
