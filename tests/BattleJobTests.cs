@@ -91,6 +91,7 @@ public partial class BattleJobTests : GameTest
 			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
 		});
 		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
+		SceneHost.Hold("Battle", typeof(Sound.SoundManager));
 		SceneHost.Hold("Battle", typeof(BattleCharaTalkManager));
 		SceneHost.Hold("Battle", typeof(BattleRivalTalkManager));
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
@@ -174,6 +175,28 @@ public partial class BattleJobTests : GameTest
 		new TurnActorSort().Sort(turns);
 
 		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
+	}
+
+	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as
+	// a loss: the stage is settled uncleared and the game goes back to the stage select.
+	[Fact]
+	public void RetiredBattleReachesTheServerAsALoss()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
+		Assert.True(Run(ApiControl.BattleStart(102, 1)));
+		HoldBattle();
+		GameControl.GotoScene("Battle");
+		Assert.True(Until(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null), 500));
+
+		Tiger.InGame.UI.BattleFixUI.Instance.SystemUI.DoRetire();
+
+		Assert.True(Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002", 500));
+		var user = server.Users.All().Single();
+		Assert.Equal(0u, user.playing_stage);
+		Assert.False(user.stages[102].is_cleared);
+		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
 	}
 
 	// The Result scene after a won stage settles it with the server: the first clear's reward and

@@ -972,8 +972,8 @@ namespace Tiger.InGame
 			int retireResultCode = DB.Instance.CommonKeyValue.IntValue( 21002 );
 			int battleSecond = 0;
 			int[] challengeList = challangeCount.GetSendData( out battleSecond );
-			// Input is blocked while the result is sent. On success the state moves on. In
-			// multiplayer a failure removes the block before the error dialog is shown.
+			// Input is blocked while the result is sent. On success the state moves on; a
+			// failure removes the block before the error dialog is shown.
 			GameControl.SetBlockObject( this.gameObject );
 
 			if ( GameStatus.IsSingle )
@@ -996,6 +996,7 @@ namespace Tiger.InGame
 					},
 					delegate (ApiStageFinish res)
 					{
+						GameControl.SetBlockObject( null );
 						UI.BattleFixUI.Instance.SystemUI.ShowApiErrorDialog(res.Result, UI.SystemUIControl.ErrorApiType.Retire);
 					}
 				);
