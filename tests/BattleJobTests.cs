@@ -111,8 +111,63 @@ public partial class BattleJobTests : GameTest
 			currentSpec.Core.Defense = defense;
 			currentSpec.Core.Reload = reload;
 			attribute = new BattleAttribute(1);
-			JoinTeam = new TeamIndex(team, index);
+			JoinTeam = new TeamIndex(team, index) { uniqueId = index };
+			var gauge = new Tiger.InGame.Additional.ActionGauge();
+			gauge.Initialize(new brivovio.TBFixedDecimal(1));
+			activeSkillController = new Tiger.InGame.Additional.ActiveSkillController(new Tiger.InGame.Additional.ActionGaugeController(2, gauge));
 		}
+	}
+
+	// A skill button: the place its order holds in the queue (0: none).
+	class SkillButton : ISkillControl
+	{
+		public uint number;
+		public void SetOrderNumber(uint orderNumber) { number = orderNumber; }
+		public void SetStandbySpriteProvider(Tiger.InGame.UI.IStandbySpriteProvider provider) { }
+		public void SetIcon(Sprite iconSprite) { }
+		public void SetSleep(bool isSleep) { }
+		public bool IsSleep() { return false; }
+		public void Standby() { }
+		public void Unstandby() { }
+		public bool IsStandby() { return false; }
+		public void SetBlindProgress(bool isBlind) { }
+		public bool IsBlindProgress() { return false; }
+		public void ApplyProgress(float rate, int count) { }
+		public void SetVisible(bool isVisible) { }
+		public bool IsVisible() { return true; }
+		public void SetPause(bool isPause) { }
+		public bool IsPause() { return false; }
+	}
+
+	// Solo skill orders queue in the order given, at most five: a sixth pushes out the oldest, and
+	// ordering a queued skill again takes it back; a queued skill's slot is locked.
+	[Fact]
+	public void SkillOrdersQueueUpToFiveAndToggle()
+	{
+		// Accepted orders ready their actions in the battle's action processor.
+		LoggedIn();
+		SceneHost.Place(typeof(BattleManager));
+		Assert.True(Until(() => BattleManager.Instance.ActionProcessor != null, 100));
+		var builder = new SkillOrderServiceBuilder();
+		builder.SetThrottle(new SkillRegisterLimit(5)).SetOrderSender(new SendSkillOrderDirectly(builder.Receiver)).SetEventer(new SkillOrderServiceEventForSingle());
+		SkillOrderService service = builder.Create();
+		var actors = Enumerable.Range(0, 6).Select(i => new Fighter(100, 10, 10, 50, TeamID.Own, i)).ToArray();
+		var buttons = actors.Select(a => new SkillButton()).ToArray();
+		for (int i = 0; i < actors.Length; i++)
+		{
+			service.CreateProvider(new SkillProperty { owner = actors[i], slotIndex = 0, actionParamUid = 2 }, buttons[i]);
+		}
+
+		for (int i = 0; i < 5; i++) Assert.True(service.Receive(TeamID.Own, (uint)i, 0, 2, 1));
+		Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 0 }, buttons.Select(b => b.number));
+		Assert.True(actors[0].ActiveSkill.IsLocked(0));
+
+		service.Receive(TeamID.Own, 5, 0, 2, 1);
+		Assert.Equal(new uint[] { 0, 1, 2, 3, 4, 5 }, buttons.Select(b => b.number));
+		Assert.False(actors[0].ActiveSkill.IsLocked(0));
+
+		service.Receive(TeamID.Own, 2, 0, 2, 1);
+		Assert.Equal(new uint[] { 0, 1, 0, 2, 3, 4 }, buttons.Select(b => b.number));
 	}
 
 	// The damage formula's parts and the heal with the battle's constants (CommonKeyValue 20000-20010).
