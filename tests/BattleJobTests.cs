@@ -13,7 +13,7 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public partial class BattleJobTests : GameTest
+public class BattleJobTests : GameTest
 {
 	readonly GameServer.Server server;
 	readonly GameObject global;
@@ -81,8 +81,8 @@ public partial class BattleJobTests : GameTest
 		yield return ApiControl.UserInfo();
 	}
 
-	// What the Battle scene holds: the manager with its views, the fader, the generator, the talk
-	// managers, the direction tool, the reactions and a main camera.
+	// What the Battle scene holds: the manager with its views (two team cameras), the generator, the
+	// sound manager, the talk managers, the direction tool, the reactions and the screen fader.
 	static void HoldBattle()
 	{
 		SceneHost.Hold("Battle", typeof(BattleManager), m =>
