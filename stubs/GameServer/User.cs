@@ -85,5 +85,15 @@ namespace GameServer
 		}
 
 		public void Forget(User user) { loaded.Remove(user.uuid); }
+
+		// The user's record moves to another uuid (an account taken over on another device).
+		public void Move(User user, string uuid)
+		{
+			loaded.Remove(user.uuid);
+			File.Delete(FileOf(user.uuid));
+			user.uuid = uuid;
+			loaded[uuid] = user;
+			Save(user);
+		}
 	}
 }

@@ -123,12 +123,10 @@ namespace Caltenex.WebNetwork
 			return this;
 		}
 
+		// add_item_list is counted into the items by GooutResultControl's callback (clamped to the
+		// item's max), so it is not added here a second time.
 		protected override void Apply()
 		{
-			var add = response.add;
-			if (add != null) {
-				Put(add.add_item_list, NetRefItemList.Add);
-			}
 			var update = response.update;
 			if (update != null) {
 				Put(update.goout_slot, NetRefGooutList.UpdateSingle);
