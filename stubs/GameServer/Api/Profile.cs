@@ -1,0 +1,35 @@
+// Stand-in for the game server's user/setname, user/setcomment and user/setdegree actions.
+using System.Linq;
+
+namespace GameServer
+{
+	static class ProfileApi
+	{
+		// A name of spaces only is refused, as the profile screen refuses it.
+		[Route("user/setname")]
+		static void Setname(Call call)
+		{
+			string name = (call.Get<string>("user_name") ?? string.Empty).Trim();
+			if (name.Length == 0) throw new Refused(1, 0, "empty name");
+			call.User.user_name = name;
+			call.Put("replace", "user_name", name);
+		}
+
+		[Route("user/setcomment")]
+		static void Setcomment(Call call)
+		{
+			call.User.comment = call.Get<string>("comment") ?? string.Empty;
+			call.Put("replace", "comment", call.User.comment);
+		}
+
+		// Only a title the user has earned can be set.
+		[Route("user/setdegree")]
+		static void Setdegree(Call call)
+		{
+			uint degree = call.Get<uint>("degree_id");
+			if (!call.User.degrees.Contains(degree)) throw new Refused(1, 0, "title not earned");
+			call.User.degree_id = degree;
+			call.Put("replace", "degree_id", degree);
+		}
+	}
+}
