@@ -85,6 +85,8 @@ namespace GameServer
 			byte[] archive = Tables.Archive(AssetBundleManager.Decrypt, tables);
 			var files = new List<(string name, byte[] bytes)> { (ArchiveName, archive) };
 			files.AddRange(Bundles());
+			// The sound system's settings file, which the game saves on each data load (SoundManager.ChangeDownloadAssets).
+			files.Add(("sound_system", Tables.Bundle(("Tiger_sound.bytes", new byte[0]))));
 			string version;
 			using (var md5 = MD5.Create())
 			{

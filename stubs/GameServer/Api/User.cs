@@ -134,6 +134,7 @@ namespace GameServer
 			call.Put("replace", "item_list", user.items);
 			call.Put("replace", "deck_list", user.decks);
 			call.Put("replace", "fav_card_id", user.fav_card_id);
+			call.Put("replace", "talk_info_list", user.talk_info);
 		}
 
 		[Route("user/registertime")]

@@ -184,6 +184,7 @@ namespace Caltenex.WebNetwork
 			public List<NwoItem> item_list;
 			public List<NwoDeck> deck_list;
 			public long? fav_card_id;
+			public List<NwoTalkinfo> talk_info_list;
 		}
 
 		public class Respace
@@ -214,6 +215,7 @@ namespace Caltenex.WebNetwork
 				Put(replace.item_list, NetRefItemList.Replace);
 				Put(replace.deck_list, NetRefDeckList.Replace);
 				Put(replace.fav_card_id, NetRefPlayerStatus.FavoriteCard);
+				Put(replace.talk_info_list, NetRefTalkList.Replace);
 			}
 		}
 	}
