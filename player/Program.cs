@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Tiger.Common;
+using Tiger.OutGame;
 using UnityEngine;
 
 // Plays the Unity player's part: sets the data folders and the server address, boots the game
@@ -34,10 +35,63 @@ static class Program
 			NetworkData.base_url = server;
 		}
 		EngineLoop.Configure(data, assets);
+		HoldScenes();
 		EngineLoop.Boot(typeof(NetworkData).Assembly, "Title");
 		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, frames);
 		Console.WriteLine("frames run: " + Time.frameCount);
 		return 0;
+	}
+
+	// What the scenes the start reaches hold: each screen's root script (its references blank
+	// placeholders), closed dialogs with their own fades, the login bonus's two panels of day icons.
+	static void HoldScenes()
+	{
+		SceneHost.Hold("Header", typeof(HeaderControl), Dialogs);
+		SceneHost.Hold("Title", typeof(TitleControl), root =>
+		{
+			((TitleControl)root).logoAnimator = new CompositeAnimator[0];
+			Dialogs(root);
+		});
+		SceneHost.Hold("LoginBonus", typeof(LoginBonusSkipControl), root =>
+		{
+			((LoginBonusSkipControl)root).loginBonusPanel = new[] { Panel(root), Panel(root) };
+			Dialogs(root);
+		});
+		SceneHost.Hold("Home", typeof(HomeControl), Dialogs);
+	}
+
+	static void Dialogs(MonoBehaviour root)
+	{
+		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+		{
+			var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+			fades.fadeInGroup = "in";
+			fades.fadeOutGroup = "out";
+			foreach (string group in new[] { "in", "out" })
+			{
+				var fade = Child<CompositeAnimator>(dialog.transform);
+				fade.group = group;
+				fade.duration = 0.1f;
+			}
+			dialog.gameObject.SetActive(false);
+		}
+	}
+
+	static LoginBonusControl Panel(MonoBehaviour root)
+	{
+		var panel = Child<LoginBonusControl>(root.transform);
+		panel.bonusDialog = Child<DialogControl>(panel.transform);
+		panel.openItemDialog = Child<DialogControl>(panel.transform);
+		panel.bonusContent = Child<RectTransform>(panel.transform);
+		for (int i = 0; i < 7; i++) Child<LoginBonusIconControl>(panel.bonusContent);
+		return panel;
+	}
+
+	static T Child<T>(Transform parent) where T : Component
+	{
+		var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
 	// The Assets folder of the checkout: looked up from the working folder upwards.
