@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using AssetBundles;
 using Caltenex.WebNetwork;
@@ -8,6 +9,8 @@ using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 // The out-game jobs against the game-server stand-in, started in-process on a free port.
@@ -72,6 +75,69 @@ public class OutGameJobTests : GameTest
 		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
 		yield return ApiControl.Login();
 		yield return ApiControl.UserInfo();
+		// The out-game's own loading, its asset-bundle step taken as done: the sound system bundle
+		// it ends with is not served.
+		typeof(GameControl).GetField("ab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameControl.current, AssetBundleManager.Instance);
+		yield return PlayerStatus.current.LoadData();
+	}
+
+	// Frames, in real time, until the condition holds (requests take real time).
+	static void Until(Func<bool> condition)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition() && clock.ElapsedMilliseconds < 10000)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		Assert.True(condition());
+	}
+
+	// What the scene's prefabs carry beyond blank references: each dialog its fade, each table a
+	// scrolled layout, no page control and icons pressed as buttons.
+	static void Scene(MonoBehaviour root)
+	{
+		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true)) dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+		foreach (var table in root.GetComponentsInChildren<MonoBehaviour>(true))
+		{
+			var page = table.GetType().GetField("pageControl");
+			if (page == null) continue;
+			page.SetValue(table, null);
+			table.GetType().GetField("isScroll").SetValue(table, true);
+			((RectTransform)table.GetType().GetField("content").GetValue(table)).gameObject.AddComponent<VerticalLayoutGroup>();
+			((Component)table.GetType().GetField("template").GetValue(table)).gameObject.AddComponent<Button>();
+		}
+	}
+
+	static T Field<T>(object script, string name)
+	{
+		return (T)script.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(script);
+	}
+
+	static void Click(Component target)
+	{
+		ExecuteEvents.Execute<IPointerClickHandler>(target.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+	}
+
+	// The shop lists its categories; an item pressed and its purchase confirmed takes the
+	// category's game money and gives the item, and the list shows one purchase fewer left.
+	[Fact]
+	public void AShopItemBoughtWithGameMoney()
+	{
+		GameServer.User user = Login();
+		int coins = user.Count(GameServer.User.Item, 10000);
+		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), Scene);
+		Until(() => shop.iconList.Count > 0 && shop.iconList[0].gameObject.activeInHierarchy);
+
+		Click(shop.iconList[0].GetComponentInChildren<Button>());
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(shop, "_buyConfirmItem").alertButton.onClick.Invoke();
+		Until(() => Field<DialogControl>(shop, "_buyResult").gameObject.activeSelf);
+
+		Assert.Equal(2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
+		Assert.Equal(coins - 1000, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 1000, PlayerStatus.current.FindItem(10000).count);
+		Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times)));
 	}
 
 	// A draw the user cannot pay for is refused: nothing is spent or given, and the error reaches

@@ -140,13 +140,14 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			var list = new List<T>();
-			CollectInChildren(this, includeInactive, list);
+			CollectInChildren(this, includeInactive, list, true);
 			return list.ToArray();
 		}
 
-		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> list)
+		// The object asked is always searched, as Unity does; includeInactive decides its children.
+		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> list, bool asked = false)
 		{
-			if (!includeInactive && !go.activeInHierarchy) return;
+			if (!includeInactive && !asked && !go.activeInHierarchy) return;
 			foreach (var c in go.components)
 			{
 				if (!c.destroyed && c is T t) list.Add(t);
