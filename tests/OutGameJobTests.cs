@@ -75,6 +75,7 @@ public class OutGameJobTests : GameTest
 		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
 		yield return ApiControl.Login();
 		yield return ApiControl.UserInfo();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
 		// The out-game's own loading, its asset-bundle step taken as done: the sound system bundle
 		// it ends with is not served.
 		typeof(GameControl).GetField("ab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameControl.current, AssetBundleManager.Instance);
@@ -93,17 +94,19 @@ public class OutGameJobTests : GameTest
 		Assert.True(condition());
 	}
 
-	// What the scene's prefabs carry beyond blank references: each dialog its fade, each table a
+	// What the scene's prefabs carry beyond blank references: each dialog its fade, each page mark
+	// its toggle, each table a
 	// scrolled layout, no page control and icons pressed as buttons.
 	static void Scene(MonoBehaviour root)
 	{
 		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true)) dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+		foreach (var page in root.GetComponentsInChildren<PageControl>(true)) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(page.transform, false);
 		foreach (var table in root.GetComponentsInChildren<MonoBehaviour>(true))
 		{
-			var page = table.GetType().GetField("pageControl");
-			if (page == null) continue;
-			page.SetValue(table, null);
-			table.GetType().GetField("isScroll").SetValue(table, true);
+			var scroll = table.GetType().GetField("isScroll");
+			if (scroll == null) continue;
+			scroll.SetValue(table, true);
+			table.GetType().GetField("pageControl").SetValue(table, null);
 			((RectTransform)table.GetType().GetField("content").GetValue(table)).gameObject.AddComponent<VerticalLayoutGroup>();
 			((Component)table.GetType().GetField("template").GetValue(table)).gameObject.AddComponent<Button>();
 		}
@@ -140,25 +143,51 @@ public class OutGameJobTests : GameTest
 		Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times)));
 	}
 
-	// A draw the user cannot pay for is refused: nothing is spent or given, and the error reaches
-	// the shared error handler (HeaderControl's dialog) and not the draw's completion.
+	// The gasha screen with its two draw buttons, its list loaded.
+	GashaControl PlaceGasha()
+	{
+		var gasha = (GashaControl)SceneHost.Place(typeof(GashaControl), root =>
+		{
+			((GashaControl)root).gashaButton = new GashaControl.GashaButton[2];
+			for (int i = 0; i < 2; i++)
+			{
+				var slot = new GameObject("gashaButton" + i);
+				slot.transform.SetParent(root.transform, false);
+				((GashaControl)root).gashaButton[i] = new GashaControl.GashaButton { gashaButton = slot.AddComponent<ButtonAdapter>(), item = slot.AddComponent<ItemIconControl>() };
+			}
+			Scene(root);
+		});
+		Until(() => Field<Gasha>(gasha, "currentGasha") != null);
+		return gasha;
+	}
+
+	void Draw(GashaControl gasha, int button)
+	{
+		gasha.gashaButton[button].gashaButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		gasha.gashaConfirmDialog.alertButton.onClick.Invoke();
+	}
+
+	// A draw the server finds unpaid (the stock spent since the screen loaded) is refused: nothing
+	// is spent or given, and the error reaches the shared error handler, not the draw's scene.
 	[Fact]
 	public void ADrawWithTooLittleToPayIsRefused()
 	{
 		GameServer.User user = Login();
+		var gasha = PlaceGasha();
 		int cards = user.cards.Count;
 		user.cash_point.free_cash_point = 49;
 		server.Users.Save(user);
 		ApiCore failed = null;
-		bool drawn = false;
 		api.onError.AddListener(res => failed = res);
-		var button = new NwoGashabutton { button_id = 1, cost_group = 2, cost_num = 50, button_num = 1 };
+		string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-		Run(ApiControl.GashaPurchase(new Gasha.Button(null, button), res => drawn = true));
+		Draw(gasha, 0);
+		Until(() => failed != null);
 
-		Assert.False(drawn);
 		Assert.Equal(GameServer.User.Short, failed.Result);
 		Assert.Equal(49, server.Users.Find(user.uuid).cash_point.free_cash_point);
 		Assert.Equal(cards, server.Users.Find(user.uuid).cards.Count);
+		Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 }

@@ -101,6 +101,8 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
+						// A serializable plain class is never null after a scene's deserialization.
+						else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.IsClass && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(script, Activator.CreateInstance(f.FieldType));
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
