@@ -94,12 +94,16 @@ public class OutGameJobTests : GameTest
 		Assert.True(condition());
 	}
 
-	// What the scene's prefabs carry beyond blank references: each dialog its fade, each page mark
-	// its toggle, each table a
-	// scrolled layout, no page control and icons pressed as buttons.
+	// What the scene's prefabs carry beyond blank references: each dialog its fade (and hidden),
+	// each page mark its toggle, each table its content laid out in its scroll view, no page
+	// control and icons pressed as buttons.
 	static void Scene(MonoBehaviour root)
 	{
-		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true)) dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+		{
+			dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+			dialog.gameObject.SetActive(false);
+		}
 		foreach (var page in root.GetComponentsInChildren<PageControl>(true)) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(page.transform, false);
 		foreach (var table in root.GetComponentsInChildren<MonoBehaviour>(true))
 		{
@@ -107,7 +111,9 @@ public class OutGameJobTests : GameTest
 			if (scroll == null) continue;
 			scroll.SetValue(table, true);
 			table.GetType().GetField("pageControl").SetValue(table, null);
-			((RectTransform)table.GetType().GetField("content").GetValue(table)).gameObject.AddComponent<VerticalLayoutGroup>();
+			var content = (RectTransform)table.GetType().GetField("content").GetValue(table);
+			content.gameObject.AddComponent<VerticalLayoutGroup>();
+			content.SetParent(((Component)table.GetType().GetField("scrollView").GetValue(table)).transform, false);
 			((Component)table.GetType().GetField("template").GetValue(table)).gameObject.AddComponent<Button>();
 		}
 	}
@@ -141,6 +147,40 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(coins - 1000, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins - 1000, PlayerStatus.current.FindItem(10000).count);
 		Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times)));
+	}
+
+	// Presents put into the user's box are listed; receiving all of them after the confirm dialog
+	// adds them to the stock the screen's player status shows, and the box lists none after.
+	[Fact]
+	public void PresentsReceivedIntoTheStock()
+	{
+		GameServer.User user = Login();
+		int drinks = user.Count(GameServer.User.Item, 30000);
+		int cash = user.cash_point.free_cash_point;
+		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.Item, id = 30000, num = 2 }, get_datetime = GameServer.User.Now });
+		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.CashPoint, id = 0, num = 100 }, get_datetime = GameServer.User.Now });
+		server.Users.Save(user);
+		var box = (PresentBoxControl)SceneHost.Place(typeof(PresentBoxControl), root =>
+		{
+			var control = (PresentBoxControl)root;
+			control.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+			control.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+			Scene(root);
+		});
+		Until(() => box.presentTable.iconList.Count == 2);
+		// What the table's fade-in animation does in the scene.
+		box.presentTable.gameObject.SetActive(true);
+
+		Field<ButtonAdapter>(box.presentTable, "_allOpenButton").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(box.presentTable, "_allOpenConfirmDialog").confirmButton.onClick.Invoke();
+		Until(() => Field<DialogControl>(box.presentTable, "_allOpenResultDialog").gameObject.activeSelf);
+
+		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
+		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
+		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
+		Run(ApiControl.PresentList(0, new uint[0], null));
+		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
 	// The gasha screen with its two draw buttons, its list loaded.

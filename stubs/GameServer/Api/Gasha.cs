@@ -11,6 +11,9 @@ namespace GameServer
 	{
 		// Draws made with each button (button_id → count), against its max_times.
 		public Dictionary<int, int> gasha_draws = new Dictionary<int, int>();
+
+		// A gasha with an end time still to come is a limited (event) one.
+		partial void HasEventGasha(ref bool exists) { exists = MasterData.Rows("Gasha").Any(g => long.Parse(g["end_time"]) > Now); }
 	}
 
 	static class GashaApi

@@ -10,6 +10,8 @@ namespace GameServer
 	{
 		public List<NwoPresentInfo> presents = new List<NwoPresentInfo>();
 		public List<NwoPresentInfo> present_history = new List<NwoPresentInfo>();
+
+		partial void CountPresents(ref int count) { count = presents.Count; }
 	}
 
 	static class PresentApi
