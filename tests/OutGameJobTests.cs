@@ -21,7 +21,6 @@ public class OutGameJobTests : GameTest
 
 	public OutGameJobTests()
 	{
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
 		server.Start();
 		NetworkData.base_url = server.Url.TrimEnd('/');
@@ -29,6 +28,8 @@ public class OutGameJobTests : GameTest
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
 		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
+		// The sound service the start's sound prefab carries.
+		api.gameObject.AddComponent<Sound.SoundManager>();
 	}
 
 	public override void Dispose()
@@ -208,6 +209,46 @@ public class OutGameJobTests : GameTest
 		gasha.gashaConfirmDialog.alertButton.onClick.Invoke();
 	}
 
+	// A draw confirmed on the gasha screen spends its cost and adds its card; the cut, the new
+	// card's scene and the result follow from their skip presses, and the result shows the card
+	// the server added.
+	[Fact]
+	public void AGashaDrawAddsItsCards()
+	{
+		GameServer.User user = Login();
+		// Never had the pickup gasha's card: the drawn card is new and gets its own scene.
+		user.albums.RemoveAll(a => a.card_id == 100102);
+		server.Users.Save(user);
+		var owned = user.cards.Select(c => c.id).ToList();
+		SceneHost.Hold("GashaCut", typeof(GashaSkipControl), Scene);
+		SceneHost.Hold("GashaCard", typeof(GashaCardSkipControl), root => ((GashaCardSkipControl)root).cutsceneControl = root.gameObject.AddComponent<GashaCardControl>());
+		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Scene);
+
+		Draw(PlaceGasha(), 0);
+		Press<GashaSkipControl>("GashaCut", cut => cut.skipButton);
+		var card = Press<GashaCardSkipControl>("GashaCard", skip => skip.skipButton).GetComponent<GashaCardControl>();
+		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GashaResult");
+		var result = UnityEngine.Object.FindObjectOfType<GashaResultControl>();
+		EngineLoop.RunFrames(2);
+
+		var added = server.Users.Find(user.uuid).cards.Where(c => !owned.Contains(c.id)).ToList();
+		Assert.Single(added);
+		Assert.Equal(200, server.Users.Find(user.uuid).cash_point.free_cash_point);
+		Assert.Equal(200, PlayerStatus.current.freeCashPoint);
+		Assert.Equal(added[0].id, card.cardImage.card.id);
+		Assert.Equal(new[] { added[0].id }, result.cardIconStage.GetComponentsInChildren<CardIconControl>().Select(i => i.card.id));
+	}
+
+	// In the scene loaded next, the script's button once it listens (after its Start).
+	T Press<T>(string scene, Func<T, ButtonAdapter> button) where T : MonoBehaviour
+	{
+		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene);
+		var script = UnityEngine.Object.FindObjectOfType<T>();
+		EngineLoop.RunFrames(2);
+		button(script).onClick.Invoke();
+		return script;
+	}
+
 	// A draw the server finds unpaid (the stock spent since the screen loaded) is refused: nothing
 	// is spent or given, and the error reaches the shared error handler, not the draw's scene.
 	[Fact]
@@ -216,7 +257,7 @@ public class OutGameJobTests : GameTest
 		GameServer.User user = Login();
 		var gasha = PlaceGasha();
 		int cards = user.cards.Count;
-		user.cash_point.free_cash_point = 49;
+		user.cash_point.free_cash_point = 99;
 		server.Users.Save(user);
 		ApiCore failed = null;
 		api.onError.AddListener(res => failed = res);
@@ -226,7 +267,7 @@ public class OutGameJobTests : GameTest
 		Until(() => failed != null);
 
 		Assert.Equal(GameServer.User.Short, failed.Result);
-		Assert.Equal(49, server.Users.Find(user.uuid).cash_point.free_cash_point);
+		Assert.Equal(99, server.Users.Find(user.uuid).cash_point.free_cash_point);
 		Assert.Equal(cards, server.Users.Find(user.uuid).cards.Count);
 		Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
