@@ -27,6 +27,20 @@ namespace GameServer
 			return new NwoFriend { friend_id = user.user_profile_id, player_name = user.user_name ?? "" };
 		}
 
+		// A team of the user's deck as others see it: its six cards (null for an empty seat) and its tank.
+		internal static NwoFriendTeamData TeamOf(User user, NwoTeam team)
+		{
+			return new NwoFriendTeamData {
+				team_card_list = team.members.Select(id => user.cards.FirstOrDefault(c => c.id == id)).ToList(),
+				team_tank = user.tanks.FirstOrDefault(t => t.id == team.tank_id) };
+		}
+
+		static NwoFriendTeam FriendTeamOf(User user)
+		{
+			NwoFriendTeamData team = TeamOf(user, user.decks.OrderBy(d => d.deck_id).First().team_list[0]);
+			return new NwoFriendTeam { friend_info = FriendOf(user), team_card_list = team.team_card_list, team_tank = team.team_tank };
+		}
+
 		static User MasterOf(Call call, long clubId)
 		{
 			return clubId == 0 ? null : call.Server.Users.All().FirstOrDefault(u => u.own_club != null && u.own_club.club_id == clubId);
@@ -54,7 +68,7 @@ namespace GameServer
 		static List<NwoClubMember> MemberList(Call call, long clubId, System.Func<User, bool> which)
 		{
 			return call.Server.Users.All().Where(which).Select(u => new NwoClubMember {
-				friend_team = new NwoFriendTeam { friend_info = FriendOf(u), team_card_list = new List<NwoCard>() },
+				friend_team = FriendTeamOf(u),
 				approve_time = u.club_approve_time }).ToList();
 		}
 

@@ -1,5 +1,6 @@
 // Stand-in for the game server's pvp/* actions: the league points a user holds and those a finished
 // match gives (CommonKeyValue 38011 is the ticket a match costs; a win gives points, a win streak more).
+using System.Linq;
 using Caltenex.WebNetwork;
 
 namespace GameServer
@@ -19,6 +20,41 @@ namespace GameServer
 			call.Put("update", "user_league", call.User.league);
 			call.Put("update", "pvp_ticket_num", call.User.league.pvp_ticket_num);
 			call.Put("update", "next_win_bonus_point", WinPoint + StreakPoint * call.User.league.league_battle_win_in_row);
+			// Leagues run a week each, from Monday 00:00 UTC.
+			System.DateTime today = System.DateTime.UtcNow.Date;
+			var start = new System.DateTimeOffset(today.AddDays(-(((int)today.DayOfWeek + 6) % 7)), System.TimeSpan.Zero);
+			call.Put("update", "league_start_time", start.ToUnixTimeSeconds());
+			call.Put("update", "league_end_time", start.AddDays(7).ToUnixTimeSeconds() - 1);
+		}
+
+		// A user's deck as a rival sees it.
+		static NwoFriendDeck DeckOf(User user, int deckId)
+		{
+			NwoDeck deck = user.decks.FirstOrDefault(d => d.deck_id == deckId) ?? user.decks.First();
+			return new NwoFriendDeck { friend_info = ClubApi.FriendOf(user), team_list = deck.team_list.Select(t => ClubApi.TeamOf(user, t)).ToList() };
+		}
+
+		// Every other player, with the deck they last fought with.
+		[Route("pvp/matchinglist")]
+		static void Matchinglist(Call call)
+		{
+			call.Put("replace", "rival_deck_list", call.Server.Users.All().Where(u => u.uuid != call.User.uuid && u.decks.Count > 0)
+				.Select(u => DeckOf(u, u.league.deck_id)).ToList());
+		}
+
+		// A match against the chosen rival costs its tickets; the deck chosen is the one others meet.
+		[Route("pvp/vsinfo")]
+		static void Vsinfo(Call call)
+		{
+			NwoUserleague league = call.User.league;
+			User rival = call.Server.Users.FindByProfileId(call.Get<long>("vs_user_profile_id")) ?? throw new Refused(1, 0, "no such rival");
+			int cost = MasterData.Key(38011);
+			if (league.pvp_ticket_num < cost) throw new Refused(User.Short, 0, "too few tickets");
+			league.pvp_ticket_num -= cost;
+			league.deck_id = call.Get<int>("deck_id");
+			call.Put("replace", "vs_user_info", DeckOf(rival, rival.league.deck_id));
+			call.Put("replace", "vs_user_fav_card_uid", rival.cards.Where(c => c.id == rival.fav_card_id).Select(c => c.card_id).FirstOrDefault());
+			call.Put("update", "pvp_ticket_num", league.pvp_ticket_num);
 		}
 
 		// battle_result 0 is a win.

@@ -62,6 +62,12 @@ namespace GameServer
 			Answer(call, found);
 		}
 
+		// The stage of an open room of that name (0: none).
+		internal static uint StageOf(Call call, string name)
+		{
+			return Rooms(call).TryGetValue(name, out Room room) && !room.started ? room.stage_id : 0;
+		}
+
 		[Route("rpc/randommatch")]
 		static void Randommatch(Call call)
 		{
@@ -99,7 +105,7 @@ namespace GameServer
 			Room room = MemberRoom(call);
 			if (room.stage_id != call.Get<uint>("stage_id")) throw new Refused(1, 0, "another stage");
 			room.started = true;
-			call.Put("replace", "continue_cost", 0);
+			StageApi.Begin(call, room.stage_id);
 		}
 
 		// Each player's finish; the room goes when all have finished. The others are the new acquaintances.

@@ -100,6 +100,7 @@ namespace GameServer
 				user_id = chat ? user.user_profile_id.ToString() : "",
 				token = chat ? user.session_key : "",
 				name = user.user_name ?? "",
+				channel_id = ClubApi.ChannelOf(user),
 			});
 			call.Put("replace", "service_maintenance", new List<uint>());
 			call.Put("respace", "loginbonus_list", bonuses);
