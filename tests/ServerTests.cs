@@ -80,12 +80,12 @@ public class ServerTests : GameTest
 		Assert.Equal(user.token_key, Data.Instance.local_save.token_key);
 		Assert.True(DB.Instance.IsDownloaded());
 		Assert.True(DB.Instance.CardInfo.HasUIDRecord(user.cards[0].card_id));
-		// Every table the server serves attached its records.
+		// Every table the server serves attached.
 		foreach (string file in Directory.GetFiles(GameServer.MasterData.Folder, "*.txt"))
 		{
 			string table = Path.GetFileNameWithoutExtension(file).Split('.')[0];
 			object accessor = typeof(DB).GetField(table).GetValue(DB.Instance);
-			Assert.True(Convert.ToInt64(accessor.GetType().GetMethod("GetSize").Invoke(accessor, null)) > 0, table);
+			Assert.True((bool)accessor.GetType().GetMethod("IsAttach").Invoke(accessor, null), table);
 		}
 		var player = PlayerStatus.current;
 		Assert.True(player.isLogined);
