@@ -57,7 +57,14 @@ static class Program
 			((LoginBonusSkipControl)root).loginBonusPanel = new[] { Panel(root), Panel(root) };
 			Dialogs(root);
 		});
-		SceneHost.Hold("Home", typeof(HomeControl), Dialogs);
+		SceneHost.Hold("Home", typeof(HomeControl), root =>
+		{
+			// The mission note sits in its dialog, each tab's table shown by its tab.
+			var home = (HomeControl)root;
+			home.bokoNote.transform.SetParent(home.bokoDialog.transform, false);
+			foreach (var table in home.bokoNote.GetComponentsInChildren<MissionTableControl>()) table.gameObject.SetActive(false);
+			Dialogs(root);
+		});
 	}
 
 	static void Dialogs(MonoBehaviour root)

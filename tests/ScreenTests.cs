@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using AssetBundles;
 using DBaccessor;
@@ -11,25 +13,8 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The screens as their scenes hold them, from the start against the game-server stand-in.
-public class ScreenTests : GameTest
+public class ScreenTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly string baseUrl = NetworkData.base_url;
-
-	public ScreenTests()
-	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
-	}
-
-	public override void Dispose()
-	{
-		server.Dispose();
-		NetworkData.base_url = baseUrl;
-		base.Dispose();
-	}
-
 	// A scene's dialogs carry their own fade in and out and start closed.
 	static void Dialogs(MonoBehaviour root)
 	{
@@ -66,12 +51,13 @@ public class ScreenTests : GameTest
 		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
-	// The start with the Header, Title, LoginBonus and Home roots placed as their scenes hold them.
-	void Start()
+	// The start with the Header, Title (unless the title's steps are run by hand), LoginBonus and
+	// Home roots placed as their scenes hold them.
+	void Start(bool title = true)
 	{
 		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		SceneHost.Hold("Header", typeof(HeaderControl), Dialogs);
-		SceneHost.Hold("Title", typeof(TitleControl), root =>
+		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
 		{
 			Dialogs(root);
 			((TitleControl)root).logoAnimator = new CompositeAnimator[0];
@@ -81,19 +67,15 @@ public class ScreenTests : GameTest
 			((LoginBonusSkipControl)root).loginBonusPanel = new[] { Panel(root), Panel(root) };
 			Dialogs(root);
 		});
-		SceneHost.Hold("Home", typeof(HomeControl), Dialogs);
+		SceneHost.Hold("Home", typeof(HomeControl), root =>
+		{
+			// The mission note sits in its dialog, each tab's table shown by its tab.
+			var home = (HomeControl)root;
+			home.bokoNote.transform.SetParent(home.bokoDialog.transform, false);
+			foreach (var table in home.bokoNote.GetComponentsInChildren<MissionTableControl>()) table.gameObject.SetActive(false);
+			Dialogs(root);
+		});
 		EngineLoop.Boot(typeof(GameControl).Assembly);
-	}
-
-	static bool Run(Func<bool> condition)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!condition()) {
-			if (clock.ElapsedMilliseconds > 15000) return false;
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return true;
 	}
 
 	// Initialize's steps behind the store key: the master data downloaded and loaded, then the start button.
@@ -120,9 +102,7 @@ public class ScreenTests : GameTest
 		Assert.True(Run(() => (title = UnityEngine.Object.FindObjectOfType<TitleControl>()) != null && Data.Instance.network_data.res_url != null));
 		// Initialize runs on to the store key, where it stops.
 		EngineLoop.RunFrames(60);
-		bool done = false;
-		ApiControl.current.StartCoroutine(Then(BehindStoreKey(title), () => done = true));
-		Assert.True(Run(() => done));
+		Assert.True(Run(BehindStoreKey(title)));
 		return title;
 	}
 
@@ -135,22 +115,17 @@ public class ScreenTests : GameTest
 		return null;
 	}
 
-	static IEnumerator Then(IEnumerator routine, Action end)
+	// Passes the login bonuses the way a user does (each panel's reward dialog, then its bonus
+	// dialog) to Home; gives the bonuses shown.
+	static List<uint> PassLoginBonuses()
 	{
-		yield return routine;
-		end();
-	}
-
-	// Passes the login bonuses the way a user does: each panel's reward dialog, then the bonus dialog.
-	static int PassLoginBonuses()
-	{
-		int shown = 0;
+		var shown = new List<uint>();
 		while (true)
 		{
 			LoginBonusControl panel = null;
 			Assert.True(Run(() => SceneManager.GetActiveScene().name == "Home" || (panel = OpenPanel()) != null));
 			if (panel == null) return shown;
-			shown++;
+			shown.Add(panel.loginBonus.bonusID);
 			EngineLoop.RunFrames(10);
 			panel.openItemDialog.closeButton.onClick.Invoke();
 			Assert.True(Run(() => !panel.openItemDialog.gameObject.activeSelf));
@@ -159,9 +134,17 @@ public class ScreenTests : GameTest
 		}
 	}
 
+	// The start, then the title's steps for a new user past the tutorial.
+	void LoggedIn()
+	{
+		Start(false);
+		Assert.True(Run(() => ApiControl.current != null));
+		Assert.True(Run(LogIn()));
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+	}
+
 	// Job 5: a new user goes through the policy dialog and the register dialog (an empty name is
-	// refused with its alert) to user/create and login, and on to Home through the login bonus;
-	// the next run from the same data folder logs the same user straight in.
+	// refused with its alert) to user/create and login, and on to the login bonus; the next run from the same data folder logs the same user straight in.
 	[Fact]
 	public void NewUserRegistersAndReturningUserLogsStraightIn()
 	{
@@ -191,7 +174,6 @@ public class ScreenTests : GameTest
 		Data.Instance.local_save.tutorial_progress = 10000;
 		title.userNameDialog.confirmButton.onClick.Invoke();
 		Assert.True(Run(() => SceneManager.GetActiveScene().name == "LoginBonus"));
-		Assert.True(PassLoginBonuses() > 0);
 		var user = Assert.Single(server.Users.All());
 		Assert.Equal("Tester", user.user_name);
 
@@ -202,5 +184,74 @@ public class ScreenTests : GameTest
 		Assert.False(title.registerDialog.gameObject.activeSelf);
 		Assert.Single(server.Users.All());
 		Assert.Equal(user.user_profile_id, PlayerStatus.current.playerIdValue);
+	}
+
+	// Job 7: the LoginBonus scene shows each bonus of the login answer in turn, the daily one on
+	// its own panel, and ends at Home.
+	[Fact]
+	public void LoginBonusesShownInTurnThenHome()
+	{
+		LoggedIn();
+		var bonuses = PlayerStatus.current.loginBonus.Select(b => b.bonusID).ToList();
+		Assert.Equal(new uint[] { 1, 2 }, bonuses);
+		GameControl.GotoScene("LoginBonus", false, false, false);
+		Assert.True(Run(() => OpenPanel() != null));
+		var panels = UnityEngine.Object.FindObjectOfType<LoginBonusSkipControl>().loginBonusPanel;
+		Assert.Equal(1u, panels[0].loginBonus.bonusID);
+		Assert.Equal(bonuses, PassLoginBonuses());
+		Assert.Null(PlayerStatus.current.currentBonus);
+	}
+
+	// Job 6: Home after a login shows home/information's banners; a character touched at home
+	// (character/touch) grows closer and counts for the touch missions, which the mission button's
+	// dialog lists from mission/list; an episode seen (character/talk) is no longer new.
+	[Fact]
+	public void HomeShowsBannersMissionsAndATouchedCharacter()
+	{
+		LoggedIn();
+		bool loaded = false;
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
+		Assert.Equal("welcome", banner.Data.ImageName);
+
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		var chara = PlayerStatus.current.characterList[0];
+		int exp = chara.Exp;
+		// The characters' lines, which the home's SD characters load as they set up.
+		Message.MessageManager.Instance.LoadGroup(MESSAGEGROUP.Defs.TalkText);
+		Assert.True(Run(() => Message.MessageManager.Instance.IsReadyGroup(MESSAGEGROUP.Defs.TalkText)));
+		var talk = (Home3DTalkControl)SceneHost.Place(typeof(Home3DTalkControl));
+		EngineLoop.RunFrames(2);
+		talk.Play(chara.info.uid, 1, 1);
+		Assert.True(Run(() => PlayerStatus.current.characterList[0].Exp > exp));
+		Assert.Equal(1, server.Users.Find(user.uuid).characters.First(c => c.character_id == chara.info.uid).touch_count);
+		// The character says its line; the skip button ends the talk.
+		Assert.True(Run(() => talk.talkText.text == "Welcome back!"));
+		talk.skipButton.onClick.Invoke();
+		Assert.True(Run(() => !talk.IsPlaying()));
+
+		home.missionButton.onClick.Invoke();
+		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf && MissionTabControl.current == home.bokoNote));
+		// The daily tab, then the free one.
+		home.bokoNote.dailyMissionTable.gameObject.SetActive(true);
+		var daily = Assert.Single(home.bokoNote.dailyMissionTable.dataList);
+		Assert.Equal(10001u, daily.missionId);
+		Assert.Equal(1, daily.count);
+		home.bokoNote.dailyMissionTable.gameObject.SetActive(false);
+		home.bokoNote.freeMissionTable.gameObject.SetActive(true);
+		Assert.Equal(30001u, Assert.Single(home.bokoNote.freeMissionTable.dataList).missionId);
+
+		// An episode the user has been given, seen.
+		user = server.Users.Find(user.uuid);
+		user.talk_info.Add(new Caltenex.WebNetwork.NwoTalkinfo { talk_id = 7, is_new = true });
+		server.Users.Save(user);
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.True(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 7).is_new);
+		Assert.True(Run(ApiControl.CharacterTalk(7)));
+		Assert.False(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 7).is_new);
 	}
 }

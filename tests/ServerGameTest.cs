@@ -1,0 +1,71 @@
+using System;
+using System.Collections;
+using System.IO;
+using AssetBundles;
+using DBaccessor;
+using Tiger.Common;
+using Tiger.OutGame;
+using UnityEngine;
+
+// Base of the tests that run game code against the game-server stand-in, started in-process on a
+// free port with NetworkData.base_url pointed at it.
+public abstract class ServerGameTest : GameTest
+{
+	protected readonly GameServer.Server server;
+	readonly string baseUrl = NetworkData.base_url;
+
+	protected ServerGameTest()
+	{
+		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
+		server.Start();
+		NetworkData.base_url = server.Url.TrimEnd('/');
+	}
+
+	public override void Dispose()
+	{
+		server.Dispose();
+		NetworkData.base_url = baseUrl;
+		base.Dispose();
+	}
+
+	// Frames, in real time (requests take real time), until the condition holds or 15 s pass.
+	protected static bool Run(Func<bool> condition)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.ElapsedMilliseconds > 15000) return false;
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return true;
+	}
+
+	// Runs a coroutine on ApiControl to its end.
+	protected static bool Run(IEnumerator routine)
+	{
+		bool done = false;
+		ApiControl.current.StartCoroutine(Then(routine, () => done = true));
+		return Run(() => done);
+	}
+
+	protected static IEnumerator Then(IEnumerator routine, Action end)
+	{
+		yield return routine;
+		end();
+	}
+
+	// The title's steps for a new user: init, the account, its session, the master data, login
+	// and the stock.
+	protected static IEnumerator LogIn(string name = "Tester")
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate(name);
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
+	}
+}
