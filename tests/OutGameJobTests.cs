@@ -8,6 +8,7 @@ using Caltenex.WebNetwork;
 using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
+using Tiger.OutGame.CardAndTank;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -30,6 +31,7 @@ public class OutGameJobTests : GameTest
 		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
 		// The sound service the start's sound prefab carries.
 		api.gameObject.AddComponent<Sound.SoundManager>();
+		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 	}
 
 	public override void Dispose()
@@ -77,6 +79,7 @@ public class OutGameJobTests : GameTest
 		yield return ApiControl.Login();
 		yield return ApiControl.UserInfo();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
+		LocalSaveData.Load();
 		// The out-game's own loading, its asset-bundle step taken as done: the sound system bundle
 		// it ends with is not served.
 		typeof(GameControl).GetField("ab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameControl.current, AssetBundleManager.Instance);
@@ -98,25 +101,22 @@ public class OutGameJobTests : GameTest
 	// What the scene's prefabs carry beyond blank references: each dialog its fade (and hidden),
 	// each page mark its toggle, each table its content laid out in its scroll view, no page
 	// control and icons pressed as buttons.
-	static void Scene(MonoBehaviour root)
+	static void Carried(Component script)
 	{
-		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+		if (script is DialogControl)
 		{
-			dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
-			dialog.gameObject.SetActive(false);
+			script.gameObject.AddComponent<CompositeAnimatorGroup>();
+			script.gameObject.SetActive(false);
 		}
-		foreach (var page in root.GetComponentsInChildren<PageControl>(true)) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(page.transform, false);
-		foreach (var table in root.GetComponentsInChildren<MonoBehaviour>(true))
-		{
-			var scroll = table.GetType().GetField("isScroll");
-			if (scroll == null) continue;
-			scroll.SetValue(table, true);
-			table.GetType().GetField("pageControl").SetValue(table, null);
-			var content = (RectTransform)table.GetType().GetField("content").GetValue(table);
-			content.gameObject.AddComponent<VerticalLayoutGroup>();
-			content.SetParent(((Component)table.GetType().GetField("scrollView").GetValue(table)).transform, false);
-			((Component)table.GetType().GetField("template").GetValue(table)).gameObject.AddComponent<Button>();
-		}
+		if (script is PageControl) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(script.transform, false);
+		var scroll = script.GetType().GetField("isScroll");
+		if (scroll == null) return;
+		scroll.SetValue(script, true);
+		script.GetType().GetField("pageControl").SetValue(script, null);
+		var content = (RectTransform)script.GetType().GetField("content").GetValue(script);
+		content.gameObject.AddComponent<VerticalLayoutGroup>();
+		content.SetParent(((Component)script.GetType().GetField("scrollView").GetValue(script)).transform, false);
+		((Component)script.GetType().GetField("template").GetValue(script)).gameObject.AddComponent<Button>();
 	}
 
 	static T Field<T>(object script, string name)
@@ -136,7 +136,7 @@ public class OutGameJobTests : GameTest
 	{
 		GameServer.User user = Login();
 		int coins = user.Count(GameServer.User.Item, 10000);
-		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), Scene);
+		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), Carried);
 		Until(() => shop.iconList.Count > 0 && shop.iconList[0].gameObject.activeInHierarchy);
 
 		Click(shop.iconList[0].GetComponentInChildren<Button>());
@@ -166,7 +166,6 @@ public class OutGameJobTests : GameTest
 			var control = (PresentBoxControl)root;
 			control.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 			control.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
-			Scene(root);
 		});
 		Until(() => box.presentTable.iconList.Count == 2);
 		// What the table's fade-in animation does in the scene.
@@ -184,6 +183,49 @@ public class OutGameJobTests : GameTest
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
+	// A card the user owns besides the starting stock (in no deck), as the next information gives it.
+	NwoCard SpareCard(GameServer.User user)
+	{
+		var card = new NwoCard { id = user.NextId(), card_id = 100101, level = 1 };
+		user.cards.Add(card);
+		server.Users.Save(user);
+		Run(ApiControl.UserInfo());
+		return card;
+	}
+
+	// The card list in sell mode: a card pressed, the sale confirmed in its dialog, and the card
+	// is gone from the stock and the list while its price is added to the coins.
+	[Fact]
+	public void ACardSoldFromTheList()
+	{
+		GameServer.User user = Login();
+		NwoCard spare = SpareCard(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		LocalSaveData.Instance.listMode = ListControl.ListMode.CardSale;
+		var list = (ListControl)SceneHost.Place(typeof(ListControl), root =>
+		{
+			foreach (var state in new[] { typeof(StateCardLevelUp), typeof(StateCardLock), typeof(StateCardSale), typeof(StateCardTeamEdit), typeof(StateCardAlbum), typeof(StateCardFavorite), typeof(StateTankLevelUp), typeof(StateTankLock), typeof(StateTankSale), typeof(StateTankTeamEdit) })
+				root.gameObject.AddComponent(state);
+			var sale = root.GetComponent<StateCardSale>();
+			sale.cardPrice = new CardPriceControl[5];
+			sale.saleResult = new Text[2];
+		});
+		var sell = list.GetComponent<StateCardSale>();
+		Until(() => list.cardTableControl.iconList.Any(i => i.gameObject.activeSelf && i.card?.id == spare.id));
+
+		Click(list.cardTableControl.iconList.First(i => i.card?.id == spare.id).GetComponentInChildren<Button>());
+		sell.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		sell.saleConfirmDialog.confirmButton.onClick.Invoke();
+		Until(() => sell.saleResultDialog.gameObject.activeSelf);
+
+		Assert.DoesNotContain(server.Users.Find(user.uuid).cards, c => c.id == spare.id);
+		Assert.DoesNotContain(PlayerStatus.current.cardList, c => c.id == spare.id);
+		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins + 100, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal("100", sell.saleResult[0].text);
+	}
+
 	// The gasha screen with its two draw buttons, its list loaded.
 	GashaControl PlaceGasha()
 	{
@@ -196,7 +238,6 @@ public class OutGameJobTests : GameTest
 				slot.transform.SetParent(root.transform, false);
 				((GashaControl)root).gashaButton[i] = new GashaControl.GashaButton { gashaButton = slot.AddComponent<ButtonAdapter>(), item = slot.AddComponent<ItemIconControl>() };
 			}
-			Scene(root);
 		});
 		Until(() => Field<Gasha>(gasha, "currentGasha") != null);
 		return gasha;
@@ -220,9 +261,9 @@ public class OutGameJobTests : GameTest
 		user.albums.RemoveAll(a => a.card_id == 100102);
 		server.Users.Save(user);
 		var owned = user.cards.Select(c => c.id).ToList();
-		SceneHost.Hold("GashaCut", typeof(GashaSkipControl), Scene);
+		SceneHost.Hold("GashaCut", typeof(GashaSkipControl));
 		SceneHost.Hold("GashaCard", typeof(GashaCardSkipControl), root => ((GashaCardSkipControl)root).cutsceneControl = root.gameObject.AddComponent<GashaCardControl>());
-		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Scene);
+		SceneHost.Hold("GashaResult", typeof(GashaResultControl));
 
 		Draw(PlaceGasha(), 0);
 		Press<GashaSkipControl>("GashaCut", cut => cut.skipButton);

@@ -17,6 +17,7 @@ namespace UnityEngine
 		const int MaxDepth = 5;
 		static readonly Assembly engine = typeof(Object).Assembly;
 		static readonly List<(string scene, Type script, Action<MonoBehaviour> setup)> held = new List<(string, Type, Action<MonoBehaviour>)>();
+		static readonly List<(Type script, Action<Component> carries)> prefabs = new List<(Type, Action<Component>)>();
 
 		// Every later load of the scene gets a root holding the script. The setup sets what the scene
 		// would (values, array sizes, objects it adds); placeholders fill what it leaves null.
@@ -31,7 +32,14 @@ namespace UnityEngine
 			return Put(SceneManager.ActiveSceneData, script, setup);
 		}
 
-		internal static void Reset() { held.Clear(); }
+		// Every placeholder of the script's type gets what its prefab carries besides blank
+		// references (parts, starting state), once its own references are filled.
+		public static void Prefab(Type script, Action<Component> carries)
+		{
+			prefabs.Add((script, carries));
+		}
+
+		internal static void Reset() { held.Clear(); prefabs.Clear(); }
 
 		internal static void SceneLoaded(SceneData scene)
 		{
@@ -101,8 +109,9 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
-						// A serializable plain class is never null after a scene's deserialization.
-						else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.IsClass && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+						// Arrays, lists and serializable plain classes are never null after a scene's deserialization.
+						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+						else if ((f.FieldType.IsDefined(typeof(SerializableAttribute), false) || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(script, Activator.CreateInstance(f.FieldType));
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
@@ -124,7 +133,7 @@ namespace UnityEngine
 
 		static bool CanMake(Type type)
 		{
-			if (type == typeof(GameObject)) return true;
+			if (type == typeof(GameObject) || type == typeof(UI.Graphic) || type == typeof(UI.MaskableGraphic)) return true;
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 		}
 
@@ -140,10 +149,15 @@ namespace UnityEngine
 			var go = Blank(name, owners[owners.Count - 1].transform);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-			var c = go.AddComponent(type);
+			// A graphic the scene points at is some concrete graphic: a blank image stands for it.
+			var c = go.AddComponent(type.IsAbstract ? typeof(UI.Image) : type);
 			if (c == null || type.Assembly == engine) return c;
 			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
 			else filled.Add(c);
+			foreach (var (script, carries) in prefabs.ToArray())
+			{
+				if (script.IsInstanceOfType(c)) carries(c);
+			}
 			return c;
 		}
 	}
