@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
+using Caltenex.WebNetwork;
 using DBaccessor;
 using Message;
 using Tiger.Common;
@@ -12,33 +13,25 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public class BattleJobTests : GameTest
+public partial class BattleJobTests : GameTest
 {
 	readonly GameServer.Server server;
 	readonly GameObject global;
 
 	public BattleJobTests()
 	{
-		// The save's files folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		string data = Path.Combine(DataPath, "server");
 		Directory.CreateDirectory(data);
 		server = new GameServer.Server(GameServer.Server.FreePort(), data);
 		server.Start();
-		global = new GameObject("GlobalObject");
-		UnityEngine.Object.DontDestroyOnLoad(global);
-		global.AddComponent<AssetBundleManager>();
-		global.AddComponent<DB>();
-		global.AddComponent<MessageManager>();
-		global.AddComponent<Data>();
-		global.AddComponent<GameControl>();
-		global.AddComponent<ApiControl>();
-		global.AddComponent<StoreManager>();
+		NetworkData.base_url = server.Url.TrimEnd('/');
+		// The game's own start: the global services, the Photon manager and the header scene.
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(5);
+		global = GameObject.Find("GlobalObject");
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
-		AssetBundleManager.SetSourceAssetBundleURL(server.Url, "");
-		Data.Instance.network_data.url = server.Url.TrimEnd('/');
 	}
 
 	public override void Dispose()
@@ -70,25 +63,50 @@ public class BattleJobTests : GameTest
 		end();
 	}
 
-	// A new user logged in with the master data loaded, as the title leaves the game.
+	// A new user registered and logged in as the title's steps do it, master data included.
 	void LoggedIn()
 	{
-		Assert.True(Run(ApiControl.UserCreate("tester")));
-		Assert.True(Run(ApiControl.Prelogin()));
-		Assert.True(Until(() => DB.IsReady, 100));
-		Assert.True(Run(DB.Instance.DownloadAll()));
-		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		Assert.True(Until(() => DB.IsReady, 1000));
+		Assert.True(Run(LogIn()));
 	}
 
-	// Job 15: the Result scene after a won stage settles it with the server and shows its answer.
+	static IEnumerator LogIn()
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate("tester");
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
+	}
+
+	// What the Battle scene holds: the manager with its views, the fader, the generator, the talk
+	// managers, the direction tool, the reactions and a main camera.
+	static void HoldBattle()
+	{
+		SceneHost.Hold("Battle", typeof(BattleManager), m =>
+		{
+			var views = m.GetComponentInChildren<BattleView>(true);
+			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
+		});
+		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
+		SceneHost.Hold("Battle", typeof(BattleCharaTalkManager));
+		SceneHost.Hold("Battle", typeof(BattleRivalTalkManager));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
+		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
+	}
+
+	// The Result scene after a won stage settles it with the server: the first clear's reward and
+	// the clear's experience are in the stock the next user/information brings.
 	[Fact]
 	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		Assert.Equal(new[] { 2, 3 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+		Assert.True(Run(ApiControl.BattleStart(101, 1)));
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
 		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
 		ResultData.current.SetResultType();
 		ResultData.current.SetKpiData_Single(2);
@@ -96,10 +114,13 @@ public class BattleJobTests : GameTest
 		new GameObject("Result").AddComponent<ResultControl>();
 		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
 
-		Assert.False(ResultData.current.IsFirstClear);
+		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
-		Assert.True(user.stages[102].is_cleared);
-		Assert.Equal(0u, user.playing_stage);
+		Assert.True(user.stages[101].is_cleared);
+		Assert.Equal(30, user.exp);
+		PlayerStatus.current.itemList = null;
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(1 + 3, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.
