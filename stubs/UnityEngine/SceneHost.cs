@@ -98,6 +98,13 @@ namespace UnityEngine
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
 			filled.Add(script);
+			Fill((object)script, owners, elementsOnly, filled, 0);
+		}
+
+		// A field of a plain [Serializable] class is never null after deserialization: it gets an
+		// instance, whose references are filled in turn.
+		static void Fill(object script, List<Component> owners, bool elementsOnly, HashSet<Component> filled, int depth)
+		{
 			for (var t = script.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(Flags))
@@ -111,7 +118,13 @@ namespace UnityEngine
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
 						// Arrays, lists and serializable plain classes are never null after a scene's deserialization.
 						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-						else if ((f.FieldType.IsDefined(typeof(SerializableAttribute), false) || f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+						else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+						else if (IsPlain(f.FieldType) && depth < MaxDepth)
+						{
+							object plain = Activator.CreateInstance(f.FieldType, true);
+							Fill(plain, owners, false, filled, depth + 1);
+							f.SetValue(script, plain);
+						}
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
@@ -129,6 +142,13 @@ namespace UnityEngine
 					}
 				}
 			}
+		}
+
+		static bool IsPlain(Type type)
+		{
+			return type.IsClass && type.IsSerializable && !type.IsAbstract && !type.IsArray && !type.IsGenericType && type != typeof(string)
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
+				&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
 		}
 
 		static bool CanMake(Type type)
