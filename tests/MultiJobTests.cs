@@ -11,6 +11,7 @@ using Tiger.Common;
 using Tiger.EvdevanJackpot;
 using Tiger.OutGame;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // The multiplayer, PvP, raid and club jobs against the game-server, Photon and chat stand-ins.
@@ -41,6 +42,9 @@ public class MultiJobTests : GameTest
 		global.AddComponent<ApiControl>();
 		global.AddComponent<StoreManager>();
 		global.AddComponent<ChatManager>();
+		var photon = new GameObject("PhotonManager");
+		UnityEngine.Object.DontDestroyOnLoad(photon);
+		photon.AddComponent<Tiger.Photon.PhotonManager>();
 		EngineLoop.RunFrame();
 		NetworkData.base_url = Data.Instance.network_data.url = server.Url.TrimEnd('/');
 	}
@@ -113,6 +117,11 @@ public class MultiJobTests : GameTest
 		EngineLoop.RunFrames(2);
 	}
 
+	static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+	}
+
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
@@ -132,6 +141,103 @@ public class MultiJobTests : GameTest
 		// What the guild screen's load left: no club notifications.
 		PlayerStatus.current.club.clubnotificationList = new System.Collections.Generic.List<Clubnotification>();
 		return guild;
+	}
+
+	// The other player of a room: its own requests to the game server and its own Photon client.
+	sealed class Other
+	{
+		readonly GameServer.Server server;
+		readonly GameServer.User user;
+		public readonly PhotonClient Client;
+		public readonly System.Collections.Generic.List<string> Callbacks = new System.Collections.Generic.List<string>();
+		public readonly System.Collections.Generic.List<System.Collections.Generic.Dictionary<byte, object>> Lobby = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<byte, object>>();
+
+		public Other(GameServer.Server server, GameServer.User user)
+		{
+			this.server = server;
+			this.user = user;
+			user.session_key = "other-session";
+			server.Users.Save(user);
+			Client = new PhotonClient((name, value) => Callbacks.Add(name), (code, content, sender) =>
+			{
+				if (code == 123) Lobby.Add((System.Collections.Generic.Dictionary<byte, object>)content);
+			});
+		}
+
+		public System.Text.Json.Nodes.JsonNode Post(string action, string body)
+		{
+			using var http = new System.Net.Http.HttpClient();
+			var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, server.Url + action) { Content = new System.Net.Http.StringContent(body) };
+			request.Headers.Add("X-Uuid", user.uuid);
+			request.Headers.Add("X-Auth-Key", Utility.GetAuthKey(user.session_key, user.token_key));
+			return System.Text.Json.Nodes.JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+		}
+
+		public bool Wait(Func<bool> condition)
+		{
+			return Until(() => { Client.Service(); return condition(); });
+		}
+
+		public System.Collections.Generic.Dictionary<byte, object> Last(int command)
+		{
+			return Lobby.FindLast(e => (int)e[0] == command);
+		}
+
+		public void Command(params object[] values)
+		{
+			var data = new System.Collections.Generic.Dictionary<byte, object>();
+			for (int i = 0; i < values.Length; i++) data.Add((byte)i, values[i]);
+			Client.RaiseEvent(122, data);
+		}
+
+		// Makes a room on the game server and opens it on the Photon server, taking its first seat.
+		public string Host(uint eventId, uint stageId)
+		{
+			var respace = Post("rpc/multiinfo", "{\"event_id\":" + eventId + ",\"stage_id\":" + stageId + ",\"deck_id\":1,\"team_id\":1}")["response"]["respace"];
+			string address = (string)respace["address"], room = (string)respace["roomname"];
+			var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
+			auth.AddAuthParameter("auth_key", "other-key");
+			Client.Connect(address, auth);
+			Assert.True(Wait(() => Callbacks.Contains("OnConnectedToMaster")));
+			Client.CreateRoom(room, new RoomOptions { MaxPlayers = 10, Plugins = new[] { "CoopRoomPlugin" } });
+			Assert.True(Wait(() => Callbacks.Contains("OnCreatedRoom")));
+			Command(100, "other-key", room, (long)eventId, (long)stageId, address);
+			Assert.True(Wait(() => Last(1030) != null));
+			Command(200, "other-key", room, 1, 1, (long)eventId);
+			Assert.True(Wait(() => Last(1010) != null));
+			return room;
+		}
+	}
+
+	// A player joins the room another made by its number on the multiplayer screen; both get
+	// ready and meet in the room's battle with the same seed.
+	[Fact]
+	public void TwoPlayersMeetInARoomAndItsBattle()
+	{
+		var host = new Other(server, second);
+		As(first, true);
+		string room = host.Host(1, 102);
+		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl));
+		var main = Place<MultiMainControl>(m =>
+		{
+			Set(m, "numberButton", new ButtonAdapter[10]);
+			Set(Get(m, "team"), "card", new CardIconControl[6]);
+		});
+		// The room number button answers once the screen has loaded.
+		var dialog = (DialogControl)Get(main, "roomIdDialog");
+		Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
+		var digits = (ButtonAdapter[])Get(main, "numberButton");
+		foreach (char digit in room) Press(digits[digit - '0']);
+		Press(dialog.confirmButton);
+
+		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && host.Last(1020) != null));
+		var window = UnityEngine.Object.FindObjectOfType<MultiMatchingWindowControl>();
+		host.Command(400, true, false);
+		Press((ButtonAdapter)Get(window, "_readyButton"));
+		Assert.True(host.Wait(() => host.Last(2100) != null && SceneManager.GetActiveScene().name == "Battle"));
+		Assert.Equal((long)host.Last(2100)[1], Tiger.Photon.LobbyData.Instance.BattleSeed);
+		// The room's stage start laid out the stage's battle for the player.
+		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
 	}
 
 	// A club made by one player on the guild screen is joined by another, who reads the first's

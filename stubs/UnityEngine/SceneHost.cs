@@ -85,7 +85,7 @@ namespace UnityEngine
 		}
 
 		// Serialized Component/GameObject fields left null get a placeholder child; so do the null
-		// elements of arrays and lists the script has already sized. A script's reference to the type
+		// elements of arrays and lists the script has already sized; null arrays and lists are empty. A script's reference to the type
 		// of a script it is placed under (its screen's controller) is that script.
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
@@ -101,6 +101,9 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
+						// A scene never leaves a serialized array or list null: it is at least empty.
+						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+						else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
@@ -122,7 +125,7 @@ namespace UnityEngine
 
 		static bool CanMake(Type type)
 		{
-			if (type == typeof(GameObject)) return true;
+			if (type == typeof(GameObject) || type == typeof(UI.Graphic) || type == typeof(UI.MaskableGraphic)) return true;
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 		}
 
@@ -138,6 +141,8 @@ namespace UnityEngine
 			var go = Blank(name, owners[owners.Count - 1].transform);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
+			// A graphic the scene points to is most often an image.
+			if (type.IsAbstract) type = typeof(UI.Image);
 			var c = go.AddComponent(type);
 			if (c == null || type.Assembly == engine) return c;
 			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);

@@ -130,7 +130,7 @@ namespace GameServer
 			uint chance = At(travel, "lotterys", time) * (slot.use_item ? 2u : 1u);
 			if (boss != 0 && new Random().Next(100) < chance)
 			{
-				var found = new NwoRaidDiscovery { raid_id = user.NextId(), raidboss_base_id = boss, level = (uint)Math.Max(1, chara.rank), discovery_rewards = new List<NwoContent>() };
+				var found = RaidApi.Discover(user, boss, (uint)Math.Max(1, chara.rank));
 				user.raid_discoveries.Add(found);
 				call.Put("replace", "raid_discovery", found);
 			}
