@@ -42,6 +42,7 @@ public class MultiJobTests : GameTest
 		global.AddComponent<ApiControl>();
 		global.AddComponent<StoreManager>();
 		global.AddComponent<ChatManager>();
+		global.AddComponent<ImageCache>();
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
@@ -164,12 +165,14 @@ public class MultiJobTests : GameTest
 			});
 		}
 
+		string Auth { get { return Utility.GetAuthKey(user.session_key, user.token_key); } }
+
 		public System.Text.Json.Nodes.JsonNode Post(string action, string body)
 		{
 			using var http = new System.Net.Http.HttpClient();
 			var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, server.Url + action) { Content = new System.Net.Http.StringContent(body) };
 			request.Headers.Add("X-Uuid", user.uuid);
-			request.Headers.Add("X-Auth-Key", Utility.GetAuthKey(user.session_key, user.token_key));
+			request.Headers.Add("X-Auth-Key", Auth);
 			return System.Text.Json.Nodes.JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
 		}
 
@@ -196,14 +199,14 @@ public class MultiJobTests : GameTest
 			var respace = Post("rpc/multiinfo", "{\"event_id\":" + eventId + ",\"stage_id\":" + stageId + ",\"deck_id\":1,\"team_id\":1}")["response"]["respace"];
 			string address = (string)respace["address"], room = (string)respace["roomname"];
 			var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
-			auth.AddAuthParameter("auth_key", "other-key");
+			auth.AddAuthParameter("auth_key", Auth);
 			Client.Connect(address, auth);
 			Assert.True(Wait(() => Callbacks.Contains("OnConnectedToMaster")));
 			Client.CreateRoom(room, new RoomOptions { MaxPlayers = 10, Plugins = new[] { "CoopRoomPlugin" } });
 			Assert.True(Wait(() => Callbacks.Contains("OnCreatedRoom")));
-			Command(100, "other-key", room, (long)eventId, (long)stageId, address);
+			Command(100, Auth, room, (long)eventId, (long)stageId, address);
 			Assert.True(Wait(() => Last(1030) != null));
-			Command(200, "other-key", room, 1, 1, (long)eventId);
+			Command(200, Auth, room, 1, 1, (long)eventId);
 			Assert.True(Wait(() => Last(1010) != null));
 			return room;
 		}
@@ -217,7 +220,8 @@ public class MultiJobTests : GameTest
 		var host = new Other(server, second);
 		As(first, true);
 		string room = host.Host(1, 102);
-		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl));
+		// The matching screen shows the room's five teams.
+		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w => Set(w, "_teamData", new TeamDataControl[5]));
 		var main = Place<MultiMainControl>(m =>
 		{
 			Set(m, "numberButton", new ButtonAdapter[10]);
@@ -236,6 +240,10 @@ public class MultiJobTests : GameTest
 		Press((ButtonAdapter)Get(window, "_readyButton"));
 		Assert.True(host.Wait(() => host.Last(2100) != null && SceneManager.GetActiveScene().name == "Battle"));
 		Assert.Equal((long)host.Last(2100)[1], Tiger.Photon.LobbyData.Instance.BattleSeed);
+		// The other player's team as the game server holds it.
+		var other = Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Single(p => p.IsHost);
+		Assert.Equal("second", other.PlayerName);
+		Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
 		// The room's stage start laid out the stage's battle for the player.
 		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
 	}

@@ -35,8 +35,25 @@ namespace GameServer
 			return new NwoRoom { event_id = room.event_id, stage_id = room.stage_id, room_name = room.name, host_name = host?.user_name ?? "" };
 		}
 
+		// A player in a room as the room plug-in shows it to the others: the team of the deck and team
+		// it checked in with.
+		static object[] Player(Server server, string auth, int deckId, int teamId)
+		{
+			User user = server.Users.All().FirstOrDefault(u => u.session_key != null && Utility.GetAuthKey(u.session_key, u.token_key) == auth);
+			if (user == null) return null;
+			NwoDeck deck = user.decks.FirstOrDefault(d => d.deck_id == deckId) ?? user.decks.First();
+			NwoTeam team = deck.team_list.FirstOrDefault(t => t.team_id == teamId) ?? deck.team_list[0];
+			NwoFriendTeamData data = ClubApi.TeamOf(user, team);
+			return new object[] { user.user_name ?? "", user.level, (int)(data.team_card_list[0]?.card_id ?? 0),
+				UnityEngine.JsonUtility.ToJson(data.team_tank ?? new NwoTank()),
+				data.team_card_list.Select(c => c == null ? "null" : UnityEngine.JsonUtility.ToJson(c)).ToArray(),
+				"{}", user.user_profile_id, user.club_id };
+		}
+
 		static void Answer(Call call, Room room)
 		{
+			Server server = call.Server;
+			CoopRoomPlugin.PlayerLookup = (auth, deckId, teamId) => Player(server, auth, deckId, teamId);
 			if (!room.members.Contains(call.User.uuid)) room.members.Add(call.User.uuid);
 			call.Put("respace", "address", PhotonAddress);
 			call.Put("respace", "roomname", room.name);

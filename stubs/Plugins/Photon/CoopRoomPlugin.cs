@@ -15,8 +15,14 @@ internal class CoopRoomPlugin
 	{
 		public int DeckId, TeamId, State = StateLobby;
 		public bool Ready, Auto;
+		public object[] Profile;
 		public readonly HashSet<int> Signals = new HashSet<int>();
 	}
+
+	// The game server's account of a player, by the auth key, deck and team of its user check: name,
+	// level, icon, tank JSON, six card JSONs ("null" for an empty seat), leader costume JSON, profile
+	// id, club. Set by the game server the room was made on; null leaves the player blank.
+	public static System.Func<string, int, int, object[]> PlayerLookup;
 
 	readonly PhotonRoom room;
 	readonly int[] deck = new int[DeckMax];
@@ -72,7 +78,7 @@ internal class CoopRoomPlugin
 				Send(actor, actor, new Dictionary<byte, object> { { 0, 1040 }, { 2, eventId }, { 3, stageId } });
 				break;
 			case 200:
-				UserCheck(actor, (int)data[3], (int)data[4]);
+				UserCheck(actor, (int)data[3], (int)data[4], data[1] as string);
 				break;
 			case 400:
 				Seat seat;
@@ -114,7 +120,7 @@ internal class CoopRoomPlugin
 		}
 	}
 
-	void UserCheck(int actor, int deckId, int teamId)
+	void UserCheck(int actor, int deckId, int teamId, string auth)
 	{
 		if (!seats.ContainsKey(actor))
 		{
@@ -129,6 +135,7 @@ internal class CoopRoomPlugin
 		}
 		seats[actor].DeckId = deckId;
 		seats[actor].TeamId = teamId;
+		seats[actor].Profile = PlayerLookup == null ? null : PlayerLookup(auth, deckId, teamId);
 		foreach (int other in seats.Keys)
 		{
 			if (other != actor)
@@ -152,6 +159,15 @@ internal class CoopRoomPlugin
 			{ 0, command }, { 1, System.Array.IndexOf(deck, actor) }, { 2, "" }, { 3, 0 }, { 4, 0 },
 			{ 5, "{}" }, { 6, cards }, { 7, "{}" }, { 8, seat.State }, { 9, actor == hostActor },
 			{ 10, 0L }, { 11, 0L }, { 12, deck }, { 13, seat.Ready } };
+		if (seat.Profile != null)
+		{
+			for (int i = 0; i < 6; i++)
+			{
+				data[(byte)(i + 2)] = seat.Profile[i];
+			}
+			data[10] = seat.Profile[6];
+			data[11] = seat.Profile[7];
+		}
 		if (command == 1010)
 		{
 			data.Add(14, fast);
