@@ -17,6 +17,7 @@ namespace UnityEngine
 		const int MaxDepth = 5;
 		static readonly Assembly engine = typeof(Object).Assembly;
 		static readonly List<(string scene, Type script, Action<MonoBehaviour> setup)> held = new List<(string, Type, Action<MonoBehaviour>)>();
+		static readonly List<(Type script, Action<Component> carries)> prefabs = new List<(Type, Action<Component>)>();
 
 		// Every later load of the scene gets a root holding the script. The setup sets what the scene
 		// would (values, array sizes, objects it adds); placeholders fill what it leaves null.
@@ -31,7 +32,14 @@ namespace UnityEngine
 			return Put(SceneManager.ActiveSceneData, script, setup);
 		}
 
-		internal static void Reset() { held.Clear(); }
+		// Every placeholder of the script's type gets what its prefab carries besides blank
+		// references (parts, starting state), once its own references are filled.
+		public static void Prefab(Type script, Action<Component> carries)
+		{
+			prefabs.Add((script, carries));
+		}
+
+		internal static void Reset() { held.Clear(); prefabs.Clear(); }
 
 		internal static void SceneLoaded(SceneData scene)
 		{
@@ -90,6 +98,13 @@ namespace UnityEngine
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
 			filled.Add(script);
+			Fill((object)script, owners, elementsOnly, filled, 0);
+		}
+
+		// A field of a plain [Serializable] class is never null after deserialization: it gets an
+		// instance, whose references are filled in turn.
+		static void Fill(object script, List<Component> owners, bool elementsOnly, HashSet<Component> filled, int depth)
+		{
 			for (var t = script.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(Flags))
@@ -101,8 +116,15 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
-						// A serializable plain class is never null after a scene's deserialization.
-						else if (f.FieldType.IsDefined(typeof(SerializableAttribute), false) && f.FieldType.IsClass && !f.FieldType.IsAbstract && f.FieldType.GetConstructor(Type.EmptyTypes) != null) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+						// Arrays, lists and serializable plain classes are never null after a scene's deserialization.
+						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+						else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+						else if (IsPlain(f.FieldType) && depth < MaxDepth)
+						{
+							object plain = Activator.CreateInstance(f.FieldType, true);
+							Fill(plain, owners, false, filled, depth + 1);
+							f.SetValue(script, plain);
+						}
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
@@ -122,9 +144,16 @@ namespace UnityEngine
 			}
 		}
 
+		static bool IsPlain(Type type)
+		{
+			return type.IsClass && type.IsSerializable && !type.IsAbstract && !type.IsArray && !type.IsGenericType && type != typeof(string)
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
+				&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
 		static bool CanMake(Type type)
 		{
-			if (type == typeof(GameObject)) return true;
+			if (type == typeof(GameObject) || type == typeof(UI.Graphic) || type == typeof(UI.MaskableGraphic)) return true;
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
 		}
 
@@ -140,10 +169,15 @@ namespace UnityEngine
 			var go = Blank(name, owners[owners.Count - 1].transform);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-			var c = go.AddComponent(type);
+			// A graphic the scene points at is some concrete graphic: a blank image stands for it.
+			var c = go.AddComponent(type.IsAbstract ? typeof(UI.Image) : type);
 			if (c == null || type.Assembly == engine) return c;
 			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
 			else filled.Add(c);
+			foreach (var (script, carries) in prefabs.ToArray())
+			{
+				if (script.IsInstanceOfType(c)) carries(c);
+			}
 			return c;
 		}
 	}
