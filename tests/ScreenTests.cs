@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
@@ -144,7 +143,8 @@ public class ScreenTests : ServerGameTest
 	}
 
 	// Job 5: a new user goes through the policy dialog and the register dialog (an empty name is
-	// refused with its alert) to user/create and login, and on to the login bonus; the next run from the same data folder logs the same user straight in.
+	// refused with its alert) to user/create and login, and on to the login bonus; the next run
+	// from the same data folder logs the same user straight in, to Home.
 	[Fact]
 	public void NewUserRegistersAndReturningUserLogsStraightIn()
 	{
