@@ -100,6 +100,7 @@ namespace GameServer
 				user_id = chat ? user.user_profile_id.ToString() : "",
 				token = chat ? user.session_key : "",
 				name = user.user_name ?? "",
+				channel_id = ClubApi.ChannelOf(user),
 			});
 			call.Put("replace", "service_maintenance", new List<uint>());
 			call.Put("respace", "loginbonus_list", bonuses);
@@ -134,6 +135,7 @@ namespace GameServer
 			call.Put("replace", "item_list", user.items);
 			call.Put("replace", "deck_list", user.decks);
 			call.Put("replace", "fav_card_id", user.fav_card_id);
+			call.Put("replace", "talk_info_list", user.talk_info);
 		}
 
 		[Route("user/registertime")]
