@@ -13,72 +13,22 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public class BattleJobTests : GameTest
+public class BattleJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly GameObject global;
-
 	public BattleJobTests()
 	{
-		string data = Path.Combine(DataPath, "server");
-		Directory.CreateDirectory(data);
-		server = new GameServer.Server(GameServer.Server.FreePort(), data);
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services, the Photon manager and the header scene.
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
-		global = GameObject.Find("GlobalObject");
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
 	}
 
-	public override void Dispose()
-	{
-		server.Dispose();
-		base.Dispose();
-	}
-
-	bool Run(IEnumerator routine, int frames = 3000)
-	{
-		bool done = false;
-		global.GetComponent<GameControl>().StartCoroutine(Wrap(routine, () => done = true));
-		return Until(() => done, frames);
-	}
-
-	static bool Until(Func<bool> condition, int frames)
-	{
-		for (int i = 0; i < frames && !condition(); i++)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return condition();
-	}
-
-	static IEnumerator Wrap(IEnumerator routine, Action end)
-	{
-		yield return routine;
-		end();
-	}
-
 	// A new user registered and logged in as the title's steps do it, master data included.
-	void LoggedIn()
+	static void LoggedIn()
 	{
-		Assert.True(Run(LogIn()));
-	}
-
-	static IEnumerator LogIn()
-	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
+		Assert.True(Run(LogIn("tester")));
 	}
 
 	// What the Battle scene holds: the manager with its views (two team cameras), the generator, the
@@ -147,7 +97,7 @@ public class BattleJobTests : GameTest
 		// Accepted orders ready their actions in the battle's action processor.
 		LoggedIn();
 		SceneHost.Place(typeof(BattleManager));
-		Assert.True(Until(() => BattleManager.Instance.ActionProcessor != null, 100));
+		Assert.True(Run(() => BattleManager.Instance.ActionProcessor != null));
 		var builder = new SkillOrderServiceBuilder();
 		builder.SetThrottle(new SkillRegisterLimit(5)).SetOrderSender(new SendSkillOrderDirectly(builder.Receiver)).SetEventer(new SkillOrderServiceEventForSingle());
 		SkillOrderService service = builder.Create();
@@ -243,11 +193,11 @@ public class BattleJobTests : GameTest
 		Assert.True(Run(ApiControl.BattleStart(102, 1)));
 		HoldBattle();
 		GameControl.GotoScene("Battle");
-		Assert.True(Until(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null), 500));
+		Assert.True(Run(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null)));
 
 		Tiger.InGame.UI.BattleFixUI.Instance.SystemUI.DoRetire();
 
-		Assert.True(Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002", 500));
+		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
 		var user = server.Users.All().Single();
 		Assert.Equal(0u, user.playing_stage);
 		Assert.False(user.stages[102].is_cleared);
@@ -268,7 +218,7 @@ public class BattleJobTests : GameTest
 		ResultData.current.SetKpiData_Single(2);
 
 		new GameObject("Result").AddComponent<ResultControl>();
-		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
+		Assert.True(Run(() => ResultData.current.AfterData != null));
 
 		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
@@ -284,13 +234,13 @@ public class BattleJobTests : GameTest
 	public void RelayEndsEachTurnOnceInOrderAndKeepsLaterSignals()
 	{
 		var photon = Tiger.Photon.PhotonManager.Instance;
-		Assert.True(Until(() => photon.Initialized, 10));
+		Assert.True(Run(() => photon.Initialized));
 		PhotonNetwork.offlineMode = true;
 		photon.BattleStart();
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_LOAD_END, true, 1L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 2L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 1L);
-		Assert.True(Until(() => photon.RPCLastSerialNo() >= 3, 3000));
+		Assert.True(Run(() => photon.RPCLastSerialNo() >= 3));
 		System.Threading.Thread.Sleep(200);
 
 		Assert.Equal(3, photon.RPCLastSerialNo());
