@@ -80,9 +80,7 @@ public class OutGameJobTests : GameTest
 		yield return ApiControl.UserInfo();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
 		LocalSaveData.Load();
-		// The out-game's own loading, its asset-bundle step taken as done: the sound system bundle
-		// it ends with is not served.
-		typeof(GameControl).GetField("ab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameControl.current, AssetBundleManager.Instance);
+		// The out-game's own loading.
 		yield return PlayerStatus.current.LoadData();
 	}
 
@@ -99,7 +97,7 @@ public class OutGameJobTests : GameTest
 	}
 
 	// What the scene's prefabs carry beyond blank references: each dialog its fade (and hidden),
-	// each page mark its toggle, each table its content laid out in its scroll view, no page
+	// each button its image, each page mark its toggle, each table its content laid out in its scroll view, no page
 	// control and icons pressed as buttons.
 	static void Carried(Component script)
 	{
@@ -108,6 +106,7 @@ public class OutGameJobTests : GameTest
 			script.gameObject.AddComponent<CompositeAnimatorGroup>();
 			script.gameObject.SetActive(false);
 		}
+		if (script is Button button) button.targetGraphic = button.gameObject.AddComponent<Image>();
 		if (script is PageControl) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(script.transform, false);
 		var scroll = script.GetType().GetField("isScroll");
 		if (scroll == null) return;
@@ -183,13 +182,18 @@ public class OutGameJobTests : GameTest
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
-	// A card the user owns besides the starting stock (in no deck), as the next information gives it.
-	NwoCard SpareCard(GameServer.User user)
+	// The user's record changed on the server's side, as the next information gives it.
+	void Reload(GameServer.User user)
 	{
-		var card = new NwoCard { id = user.NextId(), card_id = 100101, level = 1 };
-		user.cards.Add(card);
 		server.Users.Save(user);
 		Run(ApiControl.UserInfo());
+	}
+
+	// A card the user owns besides the starting stock (in no deck).
+	NwoCard SpareCard(GameServer.User user)
+	{
+		var card = user.GrantCard(100101, null);
+		Reload(user);
 		return card;
 	}
 
@@ -224,6 +228,42 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins + 100, PlayerStatus.current.FindItem(10000).count);
 		Assert.Equal("100", sell.saleResult[0].text);
+	}
+
+	// The card detail of the card the list chose: its level-up button opens the level-up layer,
+	// an item stepped up and the level-up confirmed spends the item and the coins and raises the
+	// card's exp and level as the detail then shows it.
+	[Fact]
+	public void ACardLevelledWithItems()
+	{
+		GameServer.User user = Login();
+		user.items.Add(new NwoItem { item_id = 60001, value = 3 });
+		NwoCard spare = SpareCard(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		PlayerStatus.current.targetCard = PlayerStatus.current.FindCard(spare.id);
+		SceneHost.Hold("CardLevelUp_002", typeof(Tiger.OutGame.CardLevelUp.CardLevelUpControl), root => Field<Tiger.OutGame.CardLevelUp.ItemGroupTable>(root, "_itemTable").template.item = new ItemStepControl[3]);
+		var detail = (Tiger.OutGame.CardDetail.CardDetailControl)SceneHost.Place(typeof(Tiger.OutGame.CardDetail.CardDetailControl), root => ((Tiger.OutGame.CardDetail.CardDetailControl)root)._detailUI._status = new Tiger.OutGame.CardDetail.StatusUI[3]);
+		EngineLoop.RunFrames(2);
+
+		detail._detailUI._level._levelUpButton.onClick.Invoke();
+		Until(() => UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>()?.isOpen.Value == true);
+		var levelUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>();
+		EngineLoop.RunFrames(2);
+		var step = levelUp.GetComponentsInChildren<ItemStepControl>().First(i => i.item?.item_id == 60001);
+		step.stepUp.onClick.Invoke();
+		step.stepUp.onClick.Invoke();
+		Field<ButtonAdapter>(levelUp, "_button").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(levelUp, "_confirmDialog").confirmButton.onClick.Invoke();
+		Until(() => !levelUp.isOpen.Value);
+
+		NwoCard levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == spare.id);
+		Assert.Equal(200, levelled.exp);
+		Assert.True(levelled.level > 1);
+		Assert.Equal(1, server.Users.Find(user.uuid).Count(GameServer.User.Item, 60001));
+		Assert.Equal(coins - 20, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 20, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(levelled.level, detail._detailUI.card.level);
 	}
 
 	// The gasha screen with its two draw buttons, its list loaded.

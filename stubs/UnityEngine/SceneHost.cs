@@ -151,9 +151,9 @@ namespace UnityEngine
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
 			// A graphic the scene points at is some concrete graphic: a blank image stands for it.
 			var c = go.AddComponent(type.IsAbstract ? typeof(UI.Image) : type);
-			if (c == null || type.Assembly == engine) return c;
-			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
-			else filled.Add(c);
+			if (c == null) return c;
+			if (type.Assembly != engine && owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
+			else if (type.Assembly != engine) filled.Add(c);
 			foreach (var (script, carries) in prefabs.ToArray())
 			{
 				if (script.IsInstanceOfType(c)) carries(c);

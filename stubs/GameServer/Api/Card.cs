@@ -18,15 +18,17 @@ namespace GameServer
 			return user.cards.FirstOrDefault(c => c.id == id) ?? throw new Refused(1, 0, "no such card");
 		}
 
-		// Items taken for growth, refused when the user has fewer than asked.
+		// Items taken for growth, and their prices in coins; refused when the user has too few.
 		static int SpendItems(Call call, NwoItem[] items)
 		{
-			int value = 0;
+			int value = 0, price = 0;
 			foreach (NwoItem item in items ?? new NwoItem[0])
 			{
 				call.User.Spend(User.Item, item.item_id, item.value, call);
 				value += Int("ItemInfo", item.item_id, "value") * item.value;
+				price += Int("ItemInfo", item.item_id, "price") * item.value;
 			}
+			call.User.Spend(User.Item, 10000, price, call);
 			return value;
 		}
 
