@@ -248,8 +248,10 @@ public class OutGameJobTests : GameTest
 		detail._detailUI._level._levelUpButton.onClick.Invoke();
 		Until(() => UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>()?.isOpen.Value == true);
 		var levelUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>();
+		Func<ItemStepControl> manual = () => levelUp.GetComponentsInChildren<ItemStepControl>().FirstOrDefault(i => i.item?.item_id == 60001);
+		Until(() => manual() != null);
 		EngineLoop.RunFrames(2);
-		var step = levelUp.GetComponentsInChildren<ItemStepControl>().First(i => i.item?.item_id == 60001);
+		var step = manual();
 		step.stepUp.onClick.Invoke();
 		step.stepUp.onClick.Invoke();
 		Field<ButtonAdapter>(levelUp, "_button").onClick.Invoke();
@@ -264,6 +266,40 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(coins - 20, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins - 20, PlayerStatus.current.FindItem(10000).count);
 		Assert.Equal(levelled.level, detail._detailUI.card.level);
+	}
+
+	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
+	// server keeps the teams the screen shows, and the next information gives them back.
+	[Fact]
+	public void ADeckSavedFromTheUnitEdit()
+	{
+		GameServer.User user = Login();
+		// The unit edit's team panels carry no luck widgets (the multi matching's show the luck).
+		SceneHost.Prefab(typeof(TeamDataControl), team => typeof(TeamDataControl).GetField("_luckImage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(team, null));
+		var unit = (UnitWindowControl)SceneHost.Place(typeof(UnitWindowControl), root => typeof(UnitWindowControl).GetField("_teamData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new TeamDataControl[5]));
+		Func<bool> waiting = () => Field<object>(unit, "_currentState").ToString() == "WaitUserInput";
+		Until(waiting);
+
+		Field<ButtonAdapter>(unit, "_rightArrowButton").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Until(waiting);
+		Field<ButtonAdapter>(unit, "_autoButton").onClick.Invoke();
+		var condition = Field<DialogControl>(Field<object>(unit, "_autoDeckConditionDialog"), "_dialog");
+		Until(() => condition.gameObject.activeSelf);
+		EngineLoop.RunFrames(2);
+		condition.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Until(waiting);
+		Field<ButtonAdapter>(unit, "_confirmButton").onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list[0].tank_id != 0);
+
+		var shown = Field<Deck>(unit, "_arrangedDeck");
+		Assert.Equal(2, shown.number);
+		var saved = server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list;
+		Assert.Equal(shown.team.Select(t => t.tank_id), saved.Select(t => t.tank_id));
+		Assert.Equal(shown.team.SelectMany(t => t.card.Select(c => c?.id ?? 0)), saved.SelectMany(t => t.members));
+		Run(ApiControl.UserInfo());
+		Assert.Equal(shown.team.Select(t => t.tank_id), PlayerStatus.current.deckList[1].team.Select(t => t.tank_id));
 	}
 
 	// The gasha screen with its two draw buttons, its list loaded.
