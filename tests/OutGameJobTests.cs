@@ -26,12 +26,12 @@ public class OutGameJobTests : GameTest
 		server.Start();
 		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services and the header scene.
+		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
 		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
 		// The sound service the start's sound prefab carries.
 		api.gameObject.AddComponent<Sound.SoundManager>();
-		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 	}
 
 	public override void Dispose()
@@ -45,13 +45,7 @@ public class OutGameJobTests : GameTest
 	{
 		bool done = false;
 		api.StartCoroutine(Then(request, () => done = true));
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(done);
+		Until(() => done);
 	}
 
 	static IEnumerator Then(IEnumerator request, Action done)
@@ -78,9 +72,9 @@ public class OutGameJobTests : GameTest
 		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
 		yield return ApiControl.Login();
 		yield return ApiControl.UserInfo();
+		// Past the tutorial, the save read back as a later start reads it, then the out-game's loading.
 		LocalSaveData.Instance.SetTutorialProgress(10000);
 		LocalSaveData.Load();
-		// The out-game's own loading.
 		yield return PlayerStatus.current.LoadData();
 	}
 
@@ -96,9 +90,9 @@ public class OutGameJobTests : GameTest
 		Assert.True(condition());
 	}
 
-	// What the scene's prefabs carry beyond blank references: each dialog its fade (and hidden),
-	// each button its image, each page mark its toggle, each table its content laid out in its scroll view, no page
-	// control and icons pressed as buttons.
+	// What the scenes' prefabs carry beyond blank references: each dialog its fade (and hidden),
+	// each button its image, each page mark its toggle, each table its content laid out in its
+	// scroll view, no page control and icons pressed as buttons.
 	static void Carried(Component script)
 	{
 		if (script is DialogControl)
@@ -367,7 +361,8 @@ public class OutGameJobTests : GameTest
 	}
 
 	// A draw the server finds unpaid (the stock spent since the screen loaded) is refused: nothing
-	// is spent or given, and the error reaches the shared error handler, not the draw's scene.
+	// is spent or given, the refusal goes to the shared error handler (the header's error dialog)
+	// and not to the draw, and the draw's scene never comes.
 	[Fact]
 	public void ADrawWithTooLittleToPayIsRefused()
 	{
@@ -382,6 +377,7 @@ public class OutGameJobTests : GameTest
 
 		Draw(gasha, 0);
 		Until(() => failed != null);
+		EngineLoop.RunFrames(10);
 
 		Assert.Equal(GameServer.User.Short, failed.Result);
 		Assert.Equal(99, server.Users.Find(user.uuid).cash_point.free_cash_point);
