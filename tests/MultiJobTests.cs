@@ -93,8 +93,10 @@ public class MultiJobTests : GameTest
 		Assert.True(Until(() => DB.IsReady));
 		Run(ApiControl.Login());
 		Run(ApiControl.UserInfo());
-		// What the home screen's data load leaves (its sound and bundle steps have no assets here).
+		// What the home screen's data load leaves (its sound and bundle steps have no assets here),
+		// for a player past the tutorial.
 		PlayerStatus.current.isLoadData = true;
+		LocalSaveData.Instance.SetTutorialProgress(10000);
 	}
 
 	// The screen's root as its scene holds it: dialogs hidden, carrying their prefab's animator group.
@@ -246,6 +248,52 @@ public class MultiJobTests : GameTest
 		Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
 		// The room's stage start laid out the stage's battle for the player.
 		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
+	}
+
+	// A PvP match: the other player's deck picked from the rival list on the deck screen, the
+	// matching screen, the battle, and the result screen showing the points the server gave.
+	[Fact]
+	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
+	{
+		As(first, true);
+		// What the PvP main screen (no root script in the game) leaves: the mode and the league.
+		BattleMode.Instance.SetMode((uint)BattleMode.Mode.PVP);
+		Run(ApiControl.PvPInfo());
+		SceneHost.Hold("PvPmatching", typeof(PvPMatchingControl));
+		var deck = Place<DeckSelectControl>(d =>
+		{
+			d.teamCardIcon = new CardIconControl[5];
+			d.teamTankIcon = new TankIconControl[5];
+			d.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			// The rival list scrolls; it has no page dots.
+			d.pvpRivalListControl.pageControl = null;
+		});
+		Assert.True(Until(() => deck.pvpRivalListControl.iconList.Count == 1));
+		var rival = deck.pvpRivalListControl.iconList[0];
+		Assert.True(Until(() => rival.gameObject.activeInHierarchy, 100));
+		EngineLoop.RunFrame();
+		((UnityEngine.UI.Toggle)Get(rival, "_selectToggle")).isOn = true;
+		Assert.Equal(second.user_profile_id, deck.pvpRivalListControl.CurrentRivalData.Player.friendId);
+		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
+		Press(deck.pvpSortieButton);
+		Press(((DialogControl)Get(deck, "_editConfirmDialog")).confirmButton);
+
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
+		Assert.Equal(second.user_profile_id, PvPMatchingControl.rivalDeck.friend_info.friend_id);
+		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
+
+		// The battle is the battle part's; what its PvP end leaves is a won match for the result screen.
+		ResultData.current.SetResultType(ResultData.ResultType.PvP_Win);
+		Place<ResultControl>(r =>
+		{
+			var panel = new GameObject("PvpResult");
+			panel.transform.SetParent(r.transform, false);
+			Set(r, "_pvpResultPanel", panel.AddComponent<PvpResultPanel>());
+		});
+		Assert.True(Until(() => ResultData.current.PvpResult != null));
+		Assert.Equal(10, ResultData.current.PvpResult.GetPoint);
+		Assert.Equal(10, server.Users.Find(first.uuid).league.league_point_sum);
+		Assert.Equal(10, PvPData.CurrentPoint);
 	}
 
 	// A club made by one player on the guild screen is joined by another, who reads the first's

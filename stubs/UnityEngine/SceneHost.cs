@@ -85,11 +85,18 @@ namespace UnityEngine
 		}
 
 		// Serialized Component/GameObject fields left null get a placeholder child; so do the null
-		// elements of arrays and lists the script has already sized; null arrays and lists are empty. A script's reference to the type
-		// of a script it is placed under (its screen's controller) is that script.
+		// elements of arrays and lists the script has already sized. Null arrays and lists are empty,
+		// and a null [Serializable] class is made and filled in turn, as the scene's deserialization
+		// would. A script's reference to the type of a script it is placed under (its screen's
+		// controller) is that script.
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
 			filled.Add(script);
+			Fill((object)script, owners, elementsOnly, filled);
+		}
+
+		static void Fill(object script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
+		{
 			for (var t = script.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
 			{
 				foreach (var f in t.GetFields(Flags))
@@ -104,6 +111,13 @@ namespace UnityEngine
 						// A scene never leaves a serialized array or list null: it is at least empty.
 						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 						else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
+						else if (f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(f.FieldType)
+							&& f.FieldType.Assembly != engine && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
+						{
+							object made = Activator.CreateInstance(f.FieldType);
+							f.SetValue(script, made);
+							Fill(made, owners, false, filled);
+						}
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{

@@ -24,7 +24,7 @@ namespace GameServer
 
 		internal static NwoFriend FriendOf(User user)
 		{
-			return new NwoFriend { friend_id = user.user_profile_id, player_name = user.user_name ?? "" };
+			return new NwoFriend { friend_id = user.user_profile_id, player_name = user.user_name ?? "", player_rank = user.level, degree_id = user.degree_id };
 		}
 
 		// A team of the user's deck as others see it: its six cards (null for an empty seat) and its tank.
