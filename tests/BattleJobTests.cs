@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
+using Caltenex.WebNetwork;
 using DBaccessor;
 using Message;
 using Tiger.Common;
@@ -12,33 +13,25 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public class BattleJobTests : GameTest
+public partial class BattleJobTests : GameTest
 {
 	readonly GameServer.Server server;
 	readonly GameObject global;
 
 	public BattleJobTests()
 	{
-		// The save's files folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		string data = Path.Combine(DataPath, "server");
 		Directory.CreateDirectory(data);
 		server = new GameServer.Server(GameServer.Server.FreePort(), data);
 		server.Start();
-		global = new GameObject("GlobalObject");
-		UnityEngine.Object.DontDestroyOnLoad(global);
-		global.AddComponent<AssetBundleManager>();
-		global.AddComponent<DB>();
-		global.AddComponent<MessageManager>();
-		global.AddComponent<Data>();
-		global.AddComponent<GameControl>();
-		global.AddComponent<ApiControl>();
-		global.AddComponent<StoreManager>();
+		NetworkData.base_url = server.Url.TrimEnd('/');
+		// The game's own start: the global services, the Photon manager and the header scene.
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(5);
+		global = GameObject.Find("GlobalObject");
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
-		AssetBundleManager.SetSourceAssetBundleURL(server.Url, "");
-		Data.Instance.network_data.url = server.Url.TrimEnd('/');
 	}
 
 	public override void Dispose()
@@ -70,25 +63,151 @@ public class BattleJobTests : GameTest
 		end();
 	}
 
-	// A new user logged in with the master data loaded, as the title leaves the game.
+	// A new user registered and logged in as the title's steps do it, master data included.
 	void LoggedIn()
 	{
-		Assert.True(Run(ApiControl.UserCreate("tester")));
-		Assert.True(Run(ApiControl.Prelogin()));
-		Assert.True(Until(() => DB.IsReady, 100));
-		Assert.True(Run(DB.Instance.DownloadAll()));
-		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		Assert.True(Until(() => DB.IsReady, 1000));
+		Assert.True(Run(LogIn()));
 	}
 
-	// Job 15: the Result scene after a won stage settles it with the server and shows its answer.
+	static IEnumerator LogIn()
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate("tester");
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
+	}
+
+	// What the Battle scene holds: the manager with its views, the fader, the generator, the talk
+	// managers, the direction tool, the reactions and a main camera.
+	static void HoldBattle()
+	{
+		SceneHost.Hold("Battle", typeof(BattleManager), m =>
+		{
+			var views = m.GetComponentInChildren<BattleView>(true);
+			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
+		});
+		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
+		SceneHost.Hold("Battle", typeof(Sound.SoundManager));
+		SceneHost.Hold("Battle", typeof(BattleCharaTalkManager));
+		SceneHost.Hold("Battle", typeof(BattleRivalTalkManager));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
+		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
+	}
+
+	// An actor as a builder leaves it: its spec, attribute and place in a team.
+	class Fighter : Actor
+	{
+		public Fighter(int hp, int attack, int defense, int reload, TeamID team = TeamID.Own, int index = 0)
+		{
+			currentSpec = new BattleParameter();
+			currentSpec.Core.MaxHP = hp;
+			currentSpec.Core.HP = hp;
+			currentSpec.Core.Attack = attack;
+			currentSpec.Core.Defense = defense;
+			currentSpec.Core.Reload = reload;
+			attribute = new BattleAttribute(1);
+			JoinTeam = new TeamIndex(team, index);
+		}
+	}
+
+	// The damage formula's parts and the heal with the battle's constants (CommonKeyValue 20000-20010).
+	[Fact]
+	public void DamageAndRecoveryFollowTheBattleConstants()
+	{
+		LoggedIn();
+		var from = new Fighter(1000, 100, 10, 100);
+		var to = new Fighter(1000, 10, 40, 100);
+		var main = new BATTLEACTIONPARAM_MAIN { baseScale = 65536, correctionByRemainingMember2 = 32768, subTargetDefenseScale = 16384 };
+
+		Assert.Equal(100, BattleCalculator.CalculateAttack(from, main).GetInt());
+		Assert.Equal(40, BattleCalculator.CalculateDefense(to).GetInt());
+		// The attack scale adds the correction for the members left; it never goes below zero.
+		Assert.Equal(98304, BattleCalculator.CalculateAttackScale(from, main, 0, 2).Get());
+		Assert.Equal(65536, BattleCalculator.CalculateAttackScale(from, main, 0, 1).Get());
+		main.correctionByRemainingMember1 = -131072;
+		Assert.Equal(0, BattleCalculator.CalculateAttackScale(from, main, 0, 0).Get());
+		Assert.Equal(49152, BattleCalculator.CalculateDefenseScale(to, main).Get());
+		// A critical hit or a block scales the damage, both at once cancel out.
+		Assert.Equal(98304, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, true, false).Get());
+		Assert.Equal(32768, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, false, true).Get());
+		Assert.Equal(65536, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, true, true).Get());
+		// A heal of 33 % of the maximum HP is cut down to tens.
+		Assert.Equal(320, BattleCalculator.CalculateRecovery(from, BattleCalculator.GetConvertedRate(33), 0));
+	}
+
+	// A rival's plan picks its actions by weight (none of weight 0) until its use limit.
+	[Fact]
+	public void RivalPlanPicksByWeightUntilItsLimit()
+	{
+		LoggedIn();
+		var rng = new GameObject("Random").AddComponent<RandomValueGenerator>();
+		rng.Initialize(7);
+		var plan = new Tiger.InGame.AI.Decision.Plan(rng);
+		plan.Initialize(null, DB.Instance.BattleAI[2]);
+		uint chosen = 0;
+
+		Assert.True(plan.MightAction(ref chosen));
+		Assert.Equal(2u, chosen);
+		chosen = 0;
+		Assert.True(plan.MightAction(ref chosen));
+		Assert.Equal(2u, chosen);
+		chosen = 0;
+		Assert.False(plan.MightAction(ref chosen));
+		Assert.Equal(0u, chosen);
+		Assert.True(plan.IsLimit);
+	}
+
+	// Turns go to the higher reload first, then the lower place in the team, then the own team.
+	[Fact]
+	public void TurnsGoByReloadThenPlaceThenTeam()
+	{
+		var slow = new Fighter(100, 10, 10, 50, TeamID.Own, 1);
+		var fast = new Fighter(100, 10, 10, 80, TeamID.Rival, 2);
+		var rival = new Fighter(100, 10, 10, 50, TeamID.Rival, 0);
+		var own = new Fighter(100, 10, 10, 50, TeamID.Own, 0);
+		var turns = new System.Collections.Generic.List<Actor> { slow, fast, rival, own };
+
+		new TurnActorSort().Sort(turns);
+
+		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
+	}
+
+	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as
+	// a loss: the stage is settled uncleared and the game goes back to the stage select.
+	[Fact]
+	public void RetiredBattleReachesTheServerAsALoss()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
+		Assert.True(Run(ApiControl.BattleStart(102, 1)));
+		HoldBattle();
+		GameControl.GotoScene("Battle");
+		Assert.True(Until(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null), 500));
+
+		Tiger.InGame.UI.BattleFixUI.Instance.SystemUI.DoRetire();
+
+		Assert.True(Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002", 500));
+		var user = server.Users.All().Single();
+		Assert.Equal(0u, user.playing_stage);
+		Assert.False(user.stages[102].is_cleared);
+		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
+	}
+
+	// The Result scene after a won stage settles it with the server: the first clear's reward and
+	// the clear's experience are in the stock the next user/information brings.
 	[Fact]
 	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		Assert.Equal(new[] { 2, 3 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+		Assert.True(Run(ApiControl.BattleStart(101, 1)));
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
 		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
 		ResultData.current.SetResultType();
 		ResultData.current.SetKpiData_Single(2);
@@ -96,10 +215,13 @@ public class BattleJobTests : GameTest
 		new GameObject("Result").AddComponent<ResultControl>();
 		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
 
-		Assert.False(ResultData.current.IsFirstClear);
+		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
-		Assert.True(user.stages[102].is_cleared);
-		Assert.Equal(0u, user.playing_stage);
+		Assert.True(user.stages[101].is_cleared);
+		Assert.Equal(30, user.exp);
+		PlayerStatus.current.itemList = null;
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(1 + 3, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.

@@ -17,6 +17,7 @@ namespace UnityEngine
 		const int MaxDepth = 5;
 		static readonly Assembly engine = typeof(Object).Assembly;
 		static readonly List<(string scene, Type script, Action<MonoBehaviour> setup)> held = new List<(string, Type, Action<MonoBehaviour>)>();
+		static readonly List<(Type script, Action<Component> carries)> prefabs = new List<(Type, Action<Component>)>();
 
 		// Every later load of the scene gets a root holding the script. The setup sets what the scene
 		// would (values, array sizes, objects it adds); placeholders fill what it leaves null.
@@ -31,7 +32,14 @@ namespace UnityEngine
 			return Put(SceneManager.ActiveSceneData, script, setup);
 		}
 
-		internal static void Reset() { held.Clear(); }
+		// Every placeholder of the script's type gets what its prefab carries besides blank
+		// references (parts, starting state), once its own references are filled.
+		public static void Prefab(Type script, Action<Component> carries)
+		{
+			prefabs.Add((script, carries));
+		}
+
+		internal static void Reset() { held.Clear(); prefabs.Clear(); }
 
 		internal static void SceneLoaded(SceneData scene)
 		{
@@ -85,17 +93,17 @@ namespace UnityEngine
 		}
 
 		// Serialized Component/GameObject fields left null get a placeholder child; so do the null
-		// elements of arrays and lists the script has already sized. Null arrays and lists are empty,
-		// and a null [Serializable] class is made and filled in turn, as the scene's deserialization
-		// would. A script's reference to the type of a script it is placed under (its screen's
-		// controller) is that script.
+		// elements of arrays and lists the script has already sized. A script's reference to the type
+		// of a script it is placed under (its screen's controller) is that script.
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
 			filled.Add(script);
-			Fill((object)script, owners, elementsOnly, filled);
+			Fill((object)script, owners, elementsOnly, filled, 0);
 		}
 
-		static void Fill(object script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
+		// A field of a plain [Serializable] class is never null after deserialization: it gets an
+		// instance, whose references are filled in turn.
+		static void Fill(object script, List<Component> owners, bool elementsOnly, HashSet<Component> filled, int depth)
 		{
 			for (var t = script.GetType(); t != null && t.Assembly != engine; t = t.BaseType)
 			{
@@ -108,15 +116,14 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
-						// A scene never leaves a serialized array or list null: it is at least empty.
+						// Arrays, lists and serializable plain classes are never null after a scene's deserialization.
 						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 						else if (f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
-						else if (f.FieldType.IsClass && f.FieldType.IsDefined(typeof(SerializableAttribute), false) && !typeof(Object).IsAssignableFrom(f.FieldType)
-							&& f.FieldType.Assembly != engine && f.FieldType.GetConstructor(Type.EmptyTypes) != null)
+						else if (IsPlain(f.FieldType) && depth < MaxDepth)
 						{
-							object made = Activator.CreateInstance(f.FieldType);
-							f.SetValue(script, made);
-							Fill(made, owners, false, filled);
+							object plain = Activator.CreateInstance(f.FieldType, true);
+							Fill(plain, owners, false, filled, depth + 1);
+							f.SetValue(script, plain);
 						}
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
@@ -137,6 +144,13 @@ namespace UnityEngine
 			}
 		}
 
+		static bool IsPlain(Type type)
+		{
+			return type.IsClass && type.IsSerializable && !type.IsAbstract && !type.IsArray && !type.IsGenericType && type != typeof(string)
+				&& !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
+				&& type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+		}
+
 		static bool CanMake(Type type)
 		{
 			if (type == typeof(GameObject) || type == typeof(UI.Graphic) || type == typeof(UI.MaskableGraphic)) return true;
@@ -155,12 +169,15 @@ namespace UnityEngine
 			var go = Blank(name, owners[owners.Count - 1].transform);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-			// A graphic the scene points to is most often an image.
-			if (type.IsAbstract) type = typeof(UI.Image);
-			var c = go.AddComponent(type);
+			// A graphic the scene points at is some concrete graphic: a blank image stands for it.
+			var c = go.AddComponent(type.IsAbstract ? typeof(UI.Image) : type);
 			if (c == null || type.Assembly == engine) return c;
 			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
 			else filled.Add(c);
+			foreach (var (script, carries) in prefabs.ToArray())
+			{
+				if (script.IsInstanceOfType(c)) carries(c);
+			}
 			return c;
 		}
 	}
