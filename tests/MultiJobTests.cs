@@ -52,6 +52,8 @@ public class MultiJobTests : GameTest
 
 	public override void Dispose()
 	{
+		// The room plug-in asks the server that made the last room; this one goes.
+		CoopRoomPlugin.PlayerLookup = null;
 		server.Dispose();
 		base.Dispose();
 	}
