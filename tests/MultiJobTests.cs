@@ -148,6 +148,20 @@ public class MultiJobTests : GameTest
 		return guild;
 	}
 
+	// What the Battle scene holds (as the battle tests hold it).
+	static void HoldBattle()
+	{
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.BattleManager), m =>
+		{
+			var views = m.GetComponentInChildren<Tiger.InGame.BattleView>(true);
+			Set(views, "teamCameras", new Camera[2]);
+		});
+		foreach (var type in new[] { typeof(Tiger.InGame.RandomValueGenerator), typeof(Sound.SoundManager), typeof(Tiger.InGame.BattleCharaTalkManager), typeof(Tiger.InGame.BattleRivalTalkManager),
+			typeof(Tiger.InGame.Directions.DirectionTool), typeof(Tiger.InGame.UI.ReactionResources) })
+			SceneHost.Hold("Battle", type);
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.ScreenFader), s => s.gameObject.name = "ScreenFader");
+	}
+
 	// The other player of a room: its own requests to the game server and its own Photon client.
 	sealed class Other
 	{
@@ -226,6 +240,7 @@ public class MultiJobTests : GameTest
 		string room = host.Host(1, 102);
 		// The matching screen shows the room's five teams.
 		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w => Set(w, "_teamData", new TeamDataControl[5]));
+		HoldBattle();
 		var main = Place<MultiMainControl>(m =>
 		{
 			Set(m, "numberButton", new ButtonAdapter[10]);
@@ -250,6 +265,8 @@ public class MultiJobTests : GameTest
 		Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
 		// The room's stage start laid out the stage's battle for the player.
 		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
+		// The battle holds both players' teams.
+		Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
 	}
 
 	// A PvP match: the other player's deck picked from the rival list on the deck screen, the

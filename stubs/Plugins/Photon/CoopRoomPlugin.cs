@@ -1,7 +1,7 @@
 // Stands in for the server-side room plug-in "CoopRoomPlugin": the lobby commands on event 122
 // (answered on 123, senderId = the actor the data is about) and the lockstep relay of battle
-// commands on 124 (frames on 125). Player profiles live on the game server, which this stand-in
-// does not reach, so the profile fields go out blank.
+// commands on 124 (frames on 125). Player profiles live on the game server, which answers through
+// PlayerLookup; without it the profile fields go out blank.
 using System.Collections.Generic;
 
 internal class CoopRoomPlugin
