@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
@@ -15,15 +14,12 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The multiplayer, PvP, raid and club jobs against the game-server, Photon and chat stand-ins.
-public class MultiJobTests : GameTest
+public class MultiJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
 	readonly GameServer.User first, second;
 
 	public MultiJobTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
 		first = server.Users.Create("uuid-first", "first");
 		second = server.Users.Create("uuid-second", "second");
 		Device();
@@ -47,14 +43,13 @@ public class MultiJobTests : GameTest
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
 		EngineLoop.RunFrame();
-		NetworkData.base_url = Data.Instance.network_data.url = server.Url.TrimEnd('/');
+		Data.Instance.network_data.url = NetworkData.base_url;
 	}
 
 	public override void Dispose()
 	{
 		// The room plug-in asks the server that made the last room; this one goes.
 		CoopRoomPlugin.PlayerLookup = null;
-		server.Dispose();
 		base.Dispose();
 	}
 
@@ -68,33 +63,20 @@ public class MultiJobTests : GameTest
 		return condition();
 	}
 
-	void Run(IEnumerator request)
-	{
-		bool done = false;
-		GameControl.current.StartCoroutine(Wrap(request, () => done = true));
-		Assert.True(Until(() => done));
-	}
-
-	static IEnumerator Wrap(IEnumerator request, Action end)
-	{
-		yield return request;
-		end();
-	}
-
 	// Signs in as the user, as prelogin does for the game; with the master data, also logs in.
 	void As(GameServer.User user, bool login = false)
 	{
 		Data.Instance.local_save.uuid = user.uuid;
 		Data.Instance.local_save.token_key = user.token_key;
-		Run(ApiControl.Prelogin());
+		Assert.True(Run(ApiControl.Prelogin()));
 		if (!login) return;
 		Assert.True(Until(() => DB.IsReady, 100));
 		AssetBundleManager.SetSourceAssetBundleURL(server.Url, server.ResVersion);
-		Run(DB.Instance.DownloadAll());
+		Assert.True(Run(DB.Instance.DownloadAll()));
 		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
 		Assert.True(Until(() => DB.IsReady));
-		Run(ApiControl.Login());
-		Run(ApiControl.UserInfo());
+		Assert.True(Run(ApiControl.Login()));
+		Assert.True(Run(ApiControl.UserInfo()));
 		// What the home screen's data load leaves (its sound and bundle steps have no assets here),
 		// for a player past the tutorial.
 		PlayerStatus.current.isLoadData = true;
@@ -277,7 +259,7 @@ public class MultiJobTests : GameTest
 		As(first, true);
 		// What the PvP main screen (no root script in the game) leaves: the mode and the league.
 		BattleMode.Instance.SetMode((uint)BattleMode.Mode.PVP);
-		Run(ApiControl.PvPInfo());
+		Assert.True(Run(ApiControl.PvPInfo()));
 		SceneHost.Hold("PvPmatching", typeof(PvPMatchingControl));
 		var deck = Place<DeckSelectControl>(d =>
 		{
@@ -338,7 +320,7 @@ public class MultiJobTests : GameTest
 		Assert.NotEqual(0, clubId);
 
 		// Back on the guild screen the login names the club's channel; the talk goes there.
-		Run(ApiControl.Login());
+		Assert.True(Run(ApiControl.Login()));
 		// The chat service is tried once a second.
 		EngineLoop.RunFrames(100);
 		ChatManager.Instance.SendChatMessage(first.user_profile_id, "first", "welcome", 0);
@@ -349,10 +331,10 @@ public class MultiJobTests : GameTest
 		Device();
 		As(second, true);
 		var joining = Guild();
-		Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5));
-		Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null));
+		Assert.True(Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5)));
+		Assert.True(Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null)));
 		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
-		Run(ApiControl.Login());
+		Assert.True(Run(ApiControl.Login()));
 		ChatManager.Instance.LoadLog();
 		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
 		Assert.Equal("welcome", ChatManager.Instance.Dequeue().message);
@@ -376,19 +358,19 @@ public class MultiJobTests : GameTest
 		Assert.NotSame(banner, shown[0]);
 
 		NwoRaidStart start = null;
-		Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start));
+		Assert.True(Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start)));
 		Assert.Equal(2000u, start.current_hp);
 		ApiRaidFinish finish = null;
-		Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res));
+		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.SUCCESS, finish.ResultCode);
 
 		NwoRaidInformation info = null;
-		Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information));
+		Assert.True(Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information)));
 		Assert.Equal(1300u, info.current_hp);
 		Assert.Equal(700u, info.total_damage);
 		Assert.Equal(4u, info.current_lp);
 		// A second finish without a sortie is refused.
-		Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res));
+		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.ERROR_UNKNOWN, finish.ResultCode);
 	}
 }
