@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
@@ -15,15 +14,12 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 // The multiplayer, PvP, raid and club jobs against the game-server, Photon and chat stand-ins.
-public class MultiJobTests : GameTest
+public class MultiJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
 	readonly GameServer.User first, second;
 
 	public MultiJobTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
 		first = server.Users.Create("uuid-first", "first");
 		second = server.Users.Create("uuid-second", "second");
 		Device();
@@ -47,12 +43,13 @@ public class MultiJobTests : GameTest
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
 		EngineLoop.RunFrame();
-		NetworkData.base_url = Data.Instance.network_data.url = server.Url.TrimEnd('/');
+		Data.Instance.network_data.url = NetworkData.base_url;
 	}
 
 	public override void Dispose()
 	{
-		server.Dispose();
+		// The room plug-in asks the server that made the last room; this one goes.
+		CoopRoomPlugin.PlayerLookup = null;
 		base.Dispose();
 	}
 
@@ -66,35 +63,24 @@ public class MultiJobTests : GameTest
 		return condition();
 	}
 
-	void Run(IEnumerator request)
-	{
-		bool done = false;
-		GameControl.current.StartCoroutine(Wrap(request, () => done = true));
-		Assert.True(Until(() => done));
-	}
-
-	static IEnumerator Wrap(IEnumerator request, Action end)
-	{
-		yield return request;
-		end();
-	}
-
 	// Signs in as the user, as prelogin does for the game; with the master data, also logs in.
 	void As(GameServer.User user, bool login = false)
 	{
 		Data.Instance.local_save.uuid = user.uuid;
 		Data.Instance.local_save.token_key = user.token_key;
-		Run(ApiControl.Prelogin());
+		Assert.True(Run(ApiControl.Prelogin()));
 		if (!login) return;
 		Assert.True(Until(() => DB.IsReady, 100));
 		AssetBundleManager.SetSourceAssetBundleURL(server.Url, server.ResVersion);
-		Run(DB.Instance.DownloadAll());
+		Assert.True(Run(DB.Instance.DownloadAll()));
 		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
 		Assert.True(Until(() => DB.IsReady));
-		Run(ApiControl.Login());
-		Run(ApiControl.UserInfo());
-		// What the home screen's data load leaves (its sound and bundle steps have no assets here).
+		Assert.True(Run(ApiControl.Login()));
+		Assert.True(Run(ApiControl.UserInfo()));
+		// What the home screen's data load leaves (its sound and bundle steps have no assets here),
+		// for a player past the tutorial.
 		PlayerStatus.current.isLoadData = true;
+		LocalSaveData.Instance.SetTutorialProgress(10000);
 	}
 
 	// The screen's root as its scene holds it: dialogs hidden, carrying their prefab's animator group.
@@ -142,6 +128,20 @@ public class MultiJobTests : GameTest
 		// What the guild screen's load left: no club notifications.
 		PlayerStatus.current.club.clubnotificationList = new System.Collections.Generic.List<Clubnotification>();
 		return guild;
+	}
+
+	// What the Battle scene holds (as the battle tests hold it).
+	static void HoldBattle()
+	{
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.BattleManager), m =>
+		{
+			var views = m.GetComponentInChildren<Tiger.InGame.BattleView>(true);
+			Set(views, "teamCameras", new Camera[2]);
+		});
+		foreach (var type in new[] { typeof(Tiger.InGame.RandomValueGenerator), typeof(Sound.SoundManager), typeof(Tiger.InGame.BattleCharaTalkManager), typeof(Tiger.InGame.BattleRivalTalkManager),
+			typeof(Tiger.InGame.Directions.DirectionTool), typeof(Tiger.InGame.UI.ReactionResources) })
+			SceneHost.Hold("Battle", type);
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.ScreenFader), s => s.gameObject.name = "ScreenFader");
 	}
 
 	// The other player of a room: its own requests to the game server and its own Photon client.
@@ -222,6 +222,7 @@ public class MultiJobTests : GameTest
 		string room = host.Host(1, 102);
 		// The matching screen shows the room's five teams.
 		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w => Set(w, "_teamData", new TeamDataControl[5]));
+		HoldBattle();
 		var main = Place<MultiMainControl>(m =>
 		{
 			Set(m, "numberButton", new ButtonAdapter[10]);
@@ -246,6 +247,54 @@ public class MultiJobTests : GameTest
 		Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
 		// The room's stage start laid out the stage's battle for the player.
 		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
+		// The battle holds both players' teams.
+		Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
+	}
+
+	// A PvP match: the other player's deck picked from the rival list on the deck screen, the
+	// matching screen, the battle, and the result screen showing the points the server gave.
+	[Fact]
+	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
+	{
+		As(first, true);
+		// What the PvP main screen (no root script in the game) leaves: the mode and the league.
+		BattleMode.Instance.SetMode((uint)BattleMode.Mode.PVP);
+		Assert.True(Run(ApiControl.PvPInfo()));
+		SceneHost.Hold("PvPmatching", typeof(PvPMatchingControl));
+		var deck = Place<DeckSelectControl>(d =>
+		{
+			d.teamCardIcon = new CardIconControl[5];
+			d.teamTankIcon = new TankIconControl[5];
+			d.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			// The rival list scrolls; it has no page dots.
+			d.pvpRivalListControl.pageControl = null;
+		});
+		Assert.True(Until(() => deck.pvpRivalListControl.iconList.Count == 1));
+		var rival = deck.pvpRivalListControl.iconList[0];
+		Assert.True(Until(() => rival.gameObject.activeInHierarchy, 100));
+		EngineLoop.RunFrame();
+		((UnityEngine.UI.Toggle)Get(rival, "_selectToggle")).isOn = true;
+		Assert.Equal(second.user_profile_id, deck.pvpRivalListControl.CurrentRivalData.Player.friendId);
+		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
+		Press(deck.pvpSortieButton);
+		Press(((DialogControl)Get(deck, "_editConfirmDialog")).confirmButton);
+
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
+		Assert.Equal(second.user_profile_id, PvPMatchingControl.rivalDeck.friend_info.friend_id);
+		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
+
+		// The battle is the battle part's; what its PvP end leaves is a won match for the result screen.
+		ResultData.current.SetResultType(ResultData.ResultType.PvP_Win);
+		Place<ResultControl>(r =>
+		{
+			var panel = new GameObject("PvpResult");
+			panel.transform.SetParent(r.transform, false);
+			Set(r, "_pvpResultPanel", panel.AddComponent<PvpResultPanel>());
+		});
+		Assert.True(Until(() => ResultData.current.PvpResult != null));
+		Assert.Equal(10, ResultData.current.PvpResult.GetPoint);
+		Assert.Equal(10, server.Users.Find(first.uuid).league.league_point_sum);
+		Assert.Equal(10, PvPData.CurrentPoint);
 	}
 
 	// A club made by one player on the guild screen is joined by another, who reads the first's
@@ -271,7 +320,7 @@ public class MultiJobTests : GameTest
 		Assert.NotEqual(0, clubId);
 
 		// Back on the guild screen the login names the club's channel; the talk goes there.
-		Run(ApiControl.Login());
+		Assert.True(Run(ApiControl.Login()));
 		// The chat service is tried once a second.
 		EngineLoop.RunFrames(100);
 		ChatManager.Instance.SendChatMessage(first.user_profile_id, "first", "welcome", 0);
@@ -282,10 +331,10 @@ public class MultiJobTests : GameTest
 		Device();
 		As(second, true);
 		var joining = Guild();
-		Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5));
-		Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null));
+		Assert.True(Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5)));
+		Assert.True(Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null)));
 		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
-		Run(ApiControl.Login());
+		Assert.True(Run(ApiControl.Login()));
 		ChatManager.Instance.LoadLog();
 		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
 		Assert.Equal("welcome", ChatManager.Instance.Dequeue().message);
@@ -309,19 +358,19 @@ public class MultiJobTests : GameTest
 		Assert.NotSame(banner, shown[0]);
 
 		NwoRaidStart start = null;
-		Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start));
+		Assert.True(Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start)));
 		Assert.Equal(2000u, start.current_hp);
 		ApiRaidFinish finish = null;
-		Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res));
+		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.SUCCESS, finish.ResultCode);
 
 		NwoRaidInformation info = null;
-		Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information));
+		Assert.True(Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information)));
 		Assert.Equal(1300u, info.current_hp);
 		Assert.Equal(700u, info.total_damage);
 		Assert.Equal(4u, info.current_lp);
 		// A second finish without a sortie is refused.
-		Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res));
+		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.ERROR_UNKNOWN, finish.ResultCode);
 	}
 }
