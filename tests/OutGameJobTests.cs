@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using AssetBundles;
 using Caltenex.WebNetwork;
-using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using Tiger.OutGame.CardAndTank;
@@ -14,80 +11,38 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// The out-game jobs against the game-server stand-in, started in-process on a free port.
-public class OutGameJobTests : GameTest
+// The out-game jobs, each screen placed as its scene holds it, against the game-server stand-in.
+public class OutGameJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly ApiControl api;
-
 	public OutGameJobTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services and the header scene.
 		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
-		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
 		// The sound service the start's sound prefab carries.
-		api.gameObject.AddComponent<Sound.SoundManager>();
+		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 	}
 
-	public override void Dispose()
+	static void Until(Func<bool> condition)
 	{
-		server.Dispose();
-		base.Dispose();
+		Assert.True(Run(condition));
 	}
 
-	// Runs a request coroutine to its end.
-	void Run(IEnumerator request)
-	{
-		bool done = false;
-		api.StartCoroutine(Then(request, () => done = true));
-		Until(() => done);
-	}
-
-	static IEnumerator Then(IEnumerator request, Action done)
-	{
-		yield return request;
-		done();
-	}
-
-	// A new user registered and logged in as the title's steps do it (master data included);
-	// returns the server's record.
+	// A new user logged in by the title's steps, past the tutorial (the save read back as a later
+	// start reads it) and through the out-game's loading; returns the server's record.
 	GameServer.User Login()
 	{
-		Run(LogIn());
+		Assert.True(Run(OutGame()));
 		return server.Users.Find(Data.Instance.local_save.uuid);
 	}
 
-	static IEnumerator LogIn()
+	static IEnumerator OutGame()
 	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("Tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
-		// Past the tutorial, the save read back as a later start reads it, then the out-game's loading.
+		yield return LogIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
 		LocalSaveData.Load();
 		yield return PlayerStatus.current.LoadData();
-	}
-
-	// Frames, in real time, until the condition holds (requests take real time).
-	static void Until(Func<bool> condition)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!condition() && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(condition());
 	}
 
 	// What the scenes' prefabs carry beyond blank references: each dialog its fade (and hidden),
@@ -140,7 +95,7 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
 		Assert.Equal(coins - 1000, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins - 1000, PlayerStatus.current.FindItem(10000).count);
-		Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times)));
+		Assert.True(Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times))));
 	}
 
 	// Presents put into the user's box are listed; receiving all of them after the confirm dialog
@@ -172,7 +127,7 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
 		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
 		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
-		Run(ApiControl.PresentList(0, new uint[0], null));
+		Assert.True(Run(ApiControl.PresentList(0, new uint[0], null)));
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
@@ -180,7 +135,7 @@ public class OutGameJobTests : GameTest
 	void Reload(GameServer.User user)
 	{
 		server.Users.Save(user);
-		Run(ApiControl.UserInfo());
+		Assert.True(Run(ApiControl.UserInfo()));
 	}
 
 	// A card the user owns besides the starting stock (in no deck).
@@ -292,7 +247,7 @@ public class OutGameJobTests : GameTest
 		var saved = server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list;
 		Assert.Equal(shown.team.Select(t => t.tank_id), saved.Select(t => t.tank_id));
 		Assert.Equal(shown.team.SelectMany(t => t.card.Select(c => c?.id ?? 0)), saved.SelectMany(t => t.members));
-		Run(ApiControl.UserInfo());
+		Assert.True(Run(ApiControl.UserInfo()));
 		Assert.Equal(shown.team.Select(t => t.tank_id), PlayerStatus.current.deckList[1].team.Select(t => t.tank_id));
 	}
 
@@ -372,7 +327,7 @@ public class OutGameJobTests : GameTest
 		user.cash_point.free_cash_point = 99;
 		server.Users.Save(user);
 		ApiCore failed = null;
-		api.onError.AddListener(res => failed = res);
+		ApiControl.current.onError.AddListener(res => failed = res);
 		string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 		Draw(gasha, 0);

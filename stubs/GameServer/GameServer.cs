@@ -111,8 +111,6 @@ namespace GameServer
 		public void Dispose()
 		{
 			_listener.Close();
-			// The room plug-in's player lookup reads this server's users: it goes with the server.
-			CoopRoomPlugin.PlayerLookup = null;
 		}
 
 		// dotnet run --project stubs/GameServer -- --port N --data DIR [--photon ADDRESS] [--chat URL]
