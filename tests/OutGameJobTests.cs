@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using AssetBundles;
 using Caltenex.WebNetwork;
-using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using Tiger.OutGame.CardAndTank;
@@ -14,93 +11,43 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// The out-game jobs against the game-server stand-in, started in-process on a free port.
-public class OutGameJobTests : GameTest
+// The out-game jobs, each screen placed as its scene holds it, against the game-server stand-in.
+public class OutGameJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly ApiControl api;
-
 	public OutGameJobTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services and the header scene.
+		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
-		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
 		// The sound service the start's sound prefab carries.
-		api.gameObject.AddComponent<Sound.SoundManager>();
-		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
+		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 	}
 
-	public override void Dispose()
+	static void Until(Func<bool> condition)
 	{
-		server.Dispose();
-		base.Dispose();
+		Assert.True(Run(condition));
 	}
 
-	// Runs a request coroutine to its end.
-	void Run(IEnumerator request)
-	{
-		bool done = false;
-		api.StartCoroutine(Then(request, () => done = true));
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(done);
-	}
-
-	static IEnumerator Then(IEnumerator request, Action done)
-	{
-		yield return request;
-		done();
-	}
-
-	// A new user registered and logged in as the title's steps do it (master data included);
-	// returns the server's record.
+	// A new user logged in by the title's steps, past the tutorial (the save read back as a later
+	// start reads it) and through the out-game's loading; returns the server's record.
 	GameServer.User Login()
 	{
-		Run(LogIn());
+		Assert.True(Run(OutGame()));
 		return server.Users.Find(Data.Instance.local_save.uuid);
 	}
 
-	static IEnumerator LogIn()
+	static IEnumerator OutGame()
 	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("Tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
+		yield return LogIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
 		LocalSaveData.Load();
-		// The out-game's own loading, its asset-bundle step taken as done: the sound system bundle
-		// it ends with is not served.
-		typeof(GameControl).GetField("ab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameControl.current, AssetBundleManager.Instance);
 		yield return PlayerStatus.current.LoadData();
 	}
 
-	// Frames, in real time, until the condition holds (requests take real time).
-	static void Until(Func<bool> condition)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!condition() && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(condition());
-	}
-
-	// What the scene's prefabs carry beyond blank references: each dialog its fade (and hidden),
-	// each page mark its toggle, each table its content laid out in its scroll view, no page
-	// control and icons pressed as buttons.
+	// What the scenes' prefabs carry beyond blank references: each dialog its fade (and hidden),
+	// each button its image, each page mark its toggle, each table its content laid out in its
+	// scroll view, no page control and icons pressed as buttons.
 	static void Carried(Component script)
 	{
 		if (script is DialogControl)
@@ -108,6 +55,7 @@ public class OutGameJobTests : GameTest
 			script.gameObject.AddComponent<CompositeAnimatorGroup>();
 			script.gameObject.SetActive(false);
 		}
+		if (script is Button button) button.targetGraphic = button.gameObject.AddComponent<Image>();
 		if (script is PageControl) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(script.transform, false);
 		var scroll = script.GetType().GetField("isScroll");
 		if (scroll == null) return;
@@ -147,7 +95,7 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
 		Assert.Equal(coins - 1000, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins - 1000, PlayerStatus.current.FindItem(10000).count);
-		Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times)));
+		Assert.True(Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times))));
 	}
 
 	// Presents put into the user's box are listed; receiving all of them after the confirm dialog
@@ -179,17 +127,22 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
 		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
 		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
-		Run(ApiControl.PresentList(0, new uint[0], null));
+		Assert.True(Run(ApiControl.PresentList(0, new uint[0], null)));
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
-	// A card the user owns besides the starting stock (in no deck), as the next information gives it.
+	// The user's record changed on the server's side, as the next information gives it.
+	void Reload(GameServer.User user)
+	{
+		server.Users.Save(user);
+		Assert.True(Run(ApiControl.UserInfo()));
+	}
+
+	// A card the user owns besides the starting stock (in no deck).
 	NwoCard SpareCard(GameServer.User user)
 	{
-		var card = new NwoCard { id = user.NextId(), card_id = 100101, level = 1 };
-		user.cards.Add(card);
-		server.Users.Save(user);
-		Run(ApiControl.UserInfo());
+		var card = user.GrantCard(100101, null);
+		Reload(user);
 		return card;
 	}
 
@@ -224,6 +177,78 @@ public class OutGameJobTests : GameTest
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins + 100, PlayerStatus.current.FindItem(10000).count);
 		Assert.Equal("100", sell.saleResult[0].text);
+	}
+
+	// The card detail of the card the list chose: its level-up button opens the level-up layer,
+	// an item stepped up and the level-up confirmed spends the item and the coins and raises the
+	// card's exp and level as the detail then shows it.
+	[Fact]
+	public void ACardLevelledWithItems()
+	{
+		GameServer.User user = Login();
+		user.items.Add(new NwoItem { item_id = 60001, value = 3 });
+		NwoCard spare = SpareCard(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		PlayerStatus.current.targetCard = PlayerStatus.current.FindCard(spare.id);
+		SceneHost.Hold("CardLevelUp_002", typeof(Tiger.OutGame.CardLevelUp.CardLevelUpControl), root => Field<Tiger.OutGame.CardLevelUp.ItemGroupTable>(root, "_itemTable").template.item = new ItemStepControl[3]);
+		var detail = (Tiger.OutGame.CardDetail.CardDetailControl)SceneHost.Place(typeof(Tiger.OutGame.CardDetail.CardDetailControl), root => ((Tiger.OutGame.CardDetail.CardDetailControl)root)._detailUI._status = new Tiger.OutGame.CardDetail.StatusUI[3]);
+		EngineLoop.RunFrames(2);
+
+		detail._detailUI._level._levelUpButton.onClick.Invoke();
+		Until(() => UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>()?.isOpen.Value == true);
+		var levelUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>();
+		Func<ItemStepControl> manual = () => levelUp.GetComponentsInChildren<ItemStepControl>().FirstOrDefault(i => i.item?.item_id == 60001);
+		Until(() => manual() != null);
+		EngineLoop.RunFrames(2);
+		var step = manual();
+		step.stepUp.onClick.Invoke();
+		step.stepUp.onClick.Invoke();
+		Field<ButtonAdapter>(levelUp, "_button").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(levelUp, "_confirmDialog").confirmButton.onClick.Invoke();
+		Until(() => !levelUp.isOpen.Value);
+
+		NwoCard levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == spare.id);
+		Assert.Equal(200, levelled.exp);
+		Assert.True(levelled.level > 1);
+		Assert.Equal(1, server.Users.Find(user.uuid).Count(GameServer.User.Item, 60001));
+		Assert.Equal(coins - 20, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 20, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(levelled.level, detail._detailUI.card.level);
+	}
+
+	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
+	// server keeps the teams the screen shows, and the next information gives them back.
+	[Fact]
+	public void ADeckSavedFromTheUnitEdit()
+	{
+		GameServer.User user = Login();
+		// The unit edit's team panels carry no luck widgets (the multi matching's show the luck).
+		SceneHost.Prefab(typeof(TeamDataControl), team => typeof(TeamDataControl).GetField("_luckImage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(team, null));
+		var unit = (UnitWindowControl)SceneHost.Place(typeof(UnitWindowControl), root => typeof(UnitWindowControl).GetField("_teamData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new TeamDataControl[5]));
+		Func<bool> waiting = () => Field<object>(unit, "_currentState").ToString() == "WaitUserInput";
+		Until(waiting);
+
+		Field<ButtonAdapter>(unit, "_rightArrowButton").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Until(waiting);
+		Field<ButtonAdapter>(unit, "_autoButton").onClick.Invoke();
+		var condition = Field<DialogControl>(Field<object>(unit, "_autoDeckConditionDialog"), "_dialog");
+		Until(() => condition.gameObject.activeSelf);
+		EngineLoop.RunFrames(2);
+		condition.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Until(waiting);
+		Field<ButtonAdapter>(unit, "_confirmButton").onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list[0].tank_id != 0);
+
+		var shown = Field<Deck>(unit, "_arrangedDeck");
+		Assert.Equal(2, shown.number);
+		var saved = server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list;
+		Assert.Equal(shown.team.Select(t => t.tank_id), saved.Select(t => t.tank_id));
+		Assert.Equal(shown.team.SelectMany(t => t.card.Select(c => c?.id ?? 0)), saved.SelectMany(t => t.members));
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(shown.team.Select(t => t.tank_id), PlayerStatus.current.deckList[1].team.Select(t => t.tank_id));
 	}
 
 	// The gasha screen with its two draw buttons, its list loaded.
@@ -291,7 +316,8 @@ public class OutGameJobTests : GameTest
 	}
 
 	// A draw the server finds unpaid (the stock spent since the screen loaded) is refused: nothing
-	// is spent or given, and the error reaches the shared error handler, not the draw's scene.
+	// is spent or given, the refusal goes to the shared error handler (the header's error dialog)
+	// and not to the draw, and the draw's scene never comes.
 	[Fact]
 	public void ADrawWithTooLittleToPayIsRefused()
 	{
@@ -301,11 +327,12 @@ public class OutGameJobTests : GameTest
 		user.cash_point.free_cash_point = 99;
 		server.Users.Save(user);
 		ApiCore failed = null;
-		api.onError.AddListener(res => failed = res);
+		ApiControl.current.onError.AddListener(res => failed = res);
 		string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
 		Draw(gasha, 0);
 		Until(() => failed != null);
+		EngineLoop.RunFrames(10);
 
 		Assert.Equal(GameServer.User.Short, failed.Result);
 		Assert.Equal(99, server.Users.Find(user.uuid).cash_point.free_cash_point);
