@@ -35,7 +35,9 @@ namespace GameServer
 		{
 			if (!user.stages.TryGetValue(stageId, out NwoStage stage))
 			{
-				stage = new NwoStage { stage_id = stageId, is_new = true };
+				// StageInfo.count limits the plays; 0 there is unlimited, which the game reads as a negative count.
+				int count = int.Parse(Row("StageInfo", stageId)?["count"] ?? "0");
+				stage = new NwoStage { stage_id = stageId, is_new = true, remain_times = count > 0 ? count : -1 };
 				user.stages[stageId] = stage;
 			}
 			return stage;
