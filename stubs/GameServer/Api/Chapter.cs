@@ -16,15 +16,15 @@ namespace GameServer
 
 	static class ChapterApi
 	{
-		// The events held now (Data/EventChapter.txt), each with its stages opened so far.
+		// The events held now (Data/EventChapter.txt), each with its stages (EventChapterInfo) opened so far.
 		internal static IEnumerable<NwoEventchapter> Events(User user)
 		{
-			return HomeApi.Running("EventChapter").Select(row => new NwoEventchapter
+			return HomeApi.Running("EventChapter").Select(held => (held, info: StageApi.Row("EventChapterInfo", uint.Parse(held["uid"])))).Where(e => e.info != null).Select(e => new NwoEventchapter
 			{
-				uid = uint.Parse(row["uid"]),
-				priority = int.Parse(row["priority"]),
-				end_date = long.Parse(row["end"]),
-				stage_list = Open(user, StageApi.Cells(row, "stages")),
+				uid = uint.Parse(e.held["uid"]),
+				priority = int.Parse(e.info["priority"]),
+				end_date = long.Parse(e.held["end"]),
+				stage_list = Open(user, StageApi.Cells(e.info, "stage_list")),
 			}).ToList();
 		}
 
