@@ -50,6 +50,7 @@ public class MultiJobTests : ServerGameTest
 	{
 		// The room plug-in asks the server that made the last room; this one goes.
 		CoopRoomPlugin.PlayerLookup = null;
+		Jackpot.Messaging.MessagingServer.Reset();
 		base.Dispose();
 	}
 
@@ -319,11 +320,15 @@ public class MultiJobTests : ServerGameTest
 		long clubId = server.Users.Find(first.uuid).club_id;
 		Assert.NotEqual(0, clubId);
 
-		// Back on the guild screen the login names the club's channel; the talk goes there.
+		// Back on the guild screen the login names the club's channel; the club chat screen talks there.
 		Assert.True(Run(ApiControl.Login()));
 		// The chat service is tried once a second.
 		EngineLoop.RunFrames(100);
-		ChatManager.Instance.SendChatMessage(first.user_profile_id, "first", "welcome", 0);
+		var chat = Chat(guild);
+		// A talk with a word the server refuses is not sent, and the screen says why.
+		Say(chat, "an ngword here");
+		Assert.True(Until(() => chat.placeHolder.text.Contains("発言できない"), 300));
+		Say(chat, "welcome");
 		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
 
 		// The other player's device.
@@ -335,9 +340,30 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null)));
 		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
 		Assert.True(Run(ApiControl.Login()));
-		ChatManager.Instance.LoadLog();
+		chat = Chat(joining);
 		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
-		Assert.Equal("welcome", ChatManager.Instance.Dequeue().message);
+		Assert.Equal("welcome", Assert.Single(ChatManager.Instance.messageQueue).message);
+
+		// The chat service goes into maintenance: the next talk fails and the chat screen says so.
+		Jackpot.Messaging.MessagingServer.Maintenance = true;
+		Say(chat, "hello");
+		Assert.True(Until(() => chat.placeHolder.text.Contains("メンテナンス中"), 300));
+	}
+
+	// The club chat screen opened from the guild screen.
+	static GuildChatControl Chat(GuildControl guild)
+	{
+		var chat = Place<GuildChatControl>(c => c.guildControl = guild);
+		EngineLoop.RunFrame();
+		chat.Init(guild);
+		return chat;
+	}
+
+	static void Say(GuildChatControl chat, string text)
+	{
+		Assert.True(Until(() => chat.sendButton.targetButton.interactable, 300));
+		chat.inputButton.text = text;
+		Press(chat.sendButton);
 	}
 
 	// A raid found on a go-out is listed on the raid screen, fought and its damage recorded.
