@@ -11,62 +11,17 @@ using UnityEngine;
 using Xunit;
 
 // The start's requests through ApiControl, against the game-server stand-in started in-process.
-public class ServerTests : GameTest
+public class ServerTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly string baseUrl = NetworkData.base_url;
-
 	public ServerTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(2);
-	}
-
-	public override void Dispose()
-	{
-		server.Dispose();
-		NetworkData.base_url = baseUrl;
-		base.Dispose();
-	}
-
-	// Runs a coroutine on ApiControl until it ends; requests and downloads take real time.
-	static bool Run(IEnumerator routine)
-	{
-		bool done = false;
-		ApiControl.current.StartCoroutine(Then(routine, () => done = true));
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done && clock.ElapsedMilliseconds < 10000) {
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return done;
-	}
-
-	static IEnumerator Then(IEnumerator routine, Action end)
-	{
-		yield return routine;
-		end();
 	}
 
 	static IEnumerator Group(MESSAGEGROUP.Defs group)
 	{
 		yield return Message.MessageManager.Instance.LoadGroup(group);
-	}
-
-	// The title's steps: init, a new account, its session, the master data, login and the stock.
-	static IEnumerator LogIn()
-	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("Tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
 	}
 
 	[Fact]
