@@ -6,7 +6,7 @@ using UnityEngine;
 
 // Plays the Unity player's part: sets the data folders and the server address, boots the game
 // assembly (its RuntimeInitializeOnLoadMethod methods around the first scene) and runs frames.
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
@@ -44,10 +44,11 @@ static class Program
 
 	// What the scenes the start reaches hold: each screen's root script (its references blank
 	// placeholders), closed dialogs with their own fades, the login bonus's two panels of day icons.
-	static void HoldScenes()
+	// Without the title, the Title scene stays empty, for a run that does the title's steps itself.
+	public static void HoldScenes(bool title = true)
 	{
 		SceneHost.Hold("Header", typeof(HeaderControl), Dialogs);
-		SceneHost.Hold("Title", typeof(TitleControl), root =>
+		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
 		{
 			((TitleControl)root).logoAnimator = new CompositeAnimator[0];
 			Dialogs(root);
@@ -67,7 +68,8 @@ static class Program
 		});
 	}
 
-	static void Dialogs(MonoBehaviour root)
+	// A scene's dialogs carry their own fade in and out and start closed.
+	public static void Dialogs(MonoBehaviour root)
 	{
 		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
 		{

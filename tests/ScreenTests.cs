@@ -14,66 +14,11 @@ using Xunit;
 // The screens as their scenes hold them, from the start against the game-server stand-in.
 public class ScreenTests : ServerGameTest
 {
-	// A scene's dialogs carry their own fade in and out and start closed.
-	static void Dialogs(MonoBehaviour root)
-	{
-		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
-		{
-			var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
-			fades.fadeInGroup = "in";
-			fades.fadeOutGroup = "out";
-			foreach (string group in new[] { "in", "out" })
-			{
-				var fade = Child<CompositeAnimator>(dialog.transform);
-				fade.group = group;
-				fade.duration = 0.1f;
-			}
-			dialog.gameObject.SetActive(false);
-		}
-	}
-
-	// A login bonus panel: its two dialogs and a week of day icons.
-	static LoginBonusControl Panel(MonoBehaviour root)
-	{
-		var panel = Child<LoginBonusControl>(root.transform);
-		panel.bonusDialog = Child<DialogControl>(panel.transform);
-		panel.openItemDialog = Child<DialogControl>(panel.transform);
-		panel.bonusContent = Child<RectTransform>(panel.transform);
-		for (int i = 0; i < 7; i++) Child<LoginBonusIconControl>(panel.bonusContent);
-		return panel;
-	}
-
-	static T Child<T>(Transform parent) where T : Component
-	{
-		var go = new GameObject(typeof(T).Name, typeof(RectTransform));
-		go.transform.SetParent(parent, false);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
 	// The start with the Header, Title (unless the title's steps are run by hand), LoginBonus and
 	// Home roots placed as their scenes hold them.
 	void Start(bool title = true)
 	{
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		SceneHost.Hold("Header", typeof(HeaderControl), Dialogs);
-		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
-		{
-			Dialogs(root);
-			((TitleControl)root).logoAnimator = new CompositeAnimator[0];
-		});
-		SceneHost.Hold("LoginBonus", typeof(LoginBonusSkipControl), root =>
-		{
-			((LoginBonusSkipControl)root).loginBonusPanel = new[] { Panel(root), Panel(root) };
-			Dialogs(root);
-		});
-		SceneHost.Hold("Home", typeof(HomeControl), root =>
-		{
-			// The mission note sits in its dialog, each tab's table shown by its tab.
-			var home = (HomeControl)root;
-			home.bokoNote.transform.SetParent(home.bokoDialog.transform, false);
-			foreach (var table in home.bokoNote.GetComponentsInChildren<MissionTableControl>()) table.gameObject.SetActive(false);
-			Dialogs(root);
-		});
+		Program.HoldScenes(title);
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 	}
 
