@@ -13,76 +13,26 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public partial class BattleJobTests : GameTest
+public class BattleJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly GameObject global;
-
 	public BattleJobTests()
 	{
-		string data = Path.Combine(DataPath, "server");
-		Directory.CreateDirectory(data);
-		server = new GameServer.Server(GameServer.Server.FreePort(), data);
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services, the Photon manager and the header scene.
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
-		global = GameObject.Find("GlobalObject");
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
 	}
 
-	public override void Dispose()
-	{
-		server.Dispose();
-		base.Dispose();
-	}
-
-	bool Run(IEnumerator routine, int frames = 3000)
-	{
-		bool done = false;
-		global.GetComponent<GameControl>().StartCoroutine(Wrap(routine, () => done = true));
-		return Until(() => done, frames);
-	}
-
-	static bool Until(Func<bool> condition, int frames)
-	{
-		for (int i = 0; i < frames && !condition(); i++)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return condition();
-	}
-
-	static IEnumerator Wrap(IEnumerator routine, Action end)
-	{
-		yield return routine;
-		end();
-	}
-
 	// A new user registered and logged in as the title's steps do it, master data included.
-	void LoggedIn()
+	static void LoggedIn()
 	{
-		Assert.True(Run(LogIn()));
+		Assert.True(Run(LogIn("tester")));
 	}
 
-	static IEnumerator LogIn()
-	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
-	}
-
-	// What the Battle scene holds: the manager with its views, the fader, the generator, the talk
-	// managers, the direction tool, the reactions and a main camera.
+	// What the Battle scene holds: the manager with its views (two team cameras), the generator, the
+	// sound manager, the talk managers, the direction tool, the reactions and the screen fader.
 	static void HoldBattle()
 	{
 		SceneHost.Hold("Battle", typeof(BattleManager), m =>
@@ -111,8 +61,63 @@ public partial class BattleJobTests : GameTest
 			currentSpec.Core.Defense = defense;
 			currentSpec.Core.Reload = reload;
 			attribute = new BattleAttribute(1);
-			JoinTeam = new TeamIndex(team, index);
+			JoinTeam = new TeamIndex(team, index) { uniqueId = index };
+			var gauge = new Tiger.InGame.Additional.ActionGauge();
+			gauge.Initialize(new brivovio.TBFixedDecimal(1));
+			activeSkillController = new Tiger.InGame.Additional.ActiveSkillController(new Tiger.InGame.Additional.ActionGaugeController(2, gauge));
 		}
+	}
+
+	// A skill button: the place its order holds in the queue (0: none).
+	class SkillButton : ISkillControl
+	{
+		public uint number;
+		public void SetOrderNumber(uint orderNumber) { number = orderNumber; }
+		public void SetStandbySpriteProvider(Tiger.InGame.UI.IStandbySpriteProvider provider) { }
+		public void SetIcon(Sprite iconSprite) { }
+		public void SetSleep(bool isSleep) { }
+		public bool IsSleep() { return false; }
+		public void Standby() { }
+		public void Unstandby() { }
+		public bool IsStandby() { return false; }
+		public void SetBlindProgress(bool isBlind) { }
+		public bool IsBlindProgress() { return false; }
+		public void ApplyProgress(float rate, int count) { }
+		public void SetVisible(bool isVisible) { }
+		public bool IsVisible() { return true; }
+		public void SetPause(bool isPause) { }
+		public bool IsPause() { return false; }
+	}
+
+	// Solo skill orders queue in the order given, at most five: a sixth pushes out the oldest, and
+	// ordering a queued skill again takes it back; a queued skill's slot is locked.
+	[Fact]
+	public void SkillOrdersQueueUpToFiveAndToggle()
+	{
+		// Accepted orders ready their actions in the battle's action processor.
+		LoggedIn();
+		SceneHost.Place(typeof(BattleManager));
+		Assert.True(Run(() => BattleManager.Instance.ActionProcessor != null));
+		var builder = new SkillOrderServiceBuilder();
+		builder.SetThrottle(new SkillRegisterLimit(5)).SetOrderSender(new SendSkillOrderDirectly(builder.Receiver)).SetEventer(new SkillOrderServiceEventForSingle());
+		SkillOrderService service = builder.Create();
+		var actors = Enumerable.Range(0, 6).Select(i => new Fighter(100, 10, 10, 50, TeamID.Own, i)).ToArray();
+		var buttons = actors.Select(a => new SkillButton()).ToArray();
+		for (int i = 0; i < actors.Length; i++)
+		{
+			service.CreateProvider(new SkillProperty { owner = actors[i], slotIndex = 0, actionParamUid = 2 }, buttons[i]);
+		}
+
+		for (int i = 0; i < 5; i++) Assert.True(service.Receive(TeamID.Own, (uint)i, 0, 2, 1));
+		Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 0 }, buttons.Select(b => b.number));
+		Assert.True(actors[0].ActiveSkill.IsLocked(0));
+
+		service.Receive(TeamID.Own, 5, 0, 2, 1);
+		Assert.Equal(new uint[] { 0, 1, 2, 3, 4, 5 }, buttons.Select(b => b.number));
+		Assert.False(actors[0].ActiveSkill.IsLocked(0));
+
+		service.Receive(TeamID.Own, 2, 0, 2, 1);
+		Assert.Equal(new uint[] { 0, 1, 0, 2, 3, 4 }, buttons.Select(b => b.number));
 	}
 
 	// The damage formula's parts and the heal with the battle's constants (CommonKeyValue 20000-20010).
@@ -177,6 +182,78 @@ public partial class BattleJobTests : GameTest
 		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
 	}
 
+	// The screens before the battle as their scenes hold them: the deck screen's five team slots,
+	// and its dialogs with their fades, closed.
+	static void HoldStoryScreens()
+	{
+		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl));
+		SceneHost.Hold("StageDetail", typeof(StageDetailControl));
+		SceneHost.Hold("Talk", typeof(TalkSDControl));
+		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
+		{
+			var deck = (DeckSelectControl)root;
+			deck.unitButton = new ButtonAdapter[5];
+			deck.teamCardIcon = new CardIconControl[5];
+			deck.teamTankIcon = new TankIconControl[5];
+			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+			{
+				var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				fades.fadeInGroup = "in";
+				fades.fadeOutGroup = "out";
+				foreach (string group in new[] { "in", "out" })
+				{
+					var fade = new GameObject(group, typeof(RectTransform)).AddComponent<CompositeAnimator>();
+					fade.transform.SetParent(dialog.transform, false);
+					fade.group = group;
+					fade.duration = 0.1f;
+				}
+				dialog.gameObject.SetActive(false);
+			}
+		});
+	}
+
+	static string Active()
+	{
+		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+	}
+
+	// Job 13, as far as it runs: a story chapter's stage pressed on the stage select (chapter/list)
+	// opens its detail, whose sortie goes to the deck screen; the deck confirmed there starts the
+	// stage (stage/start) and goes to its talk. The talk and the battle need tables and models
+	// not yet served (TalkInfo and its scripts, tank animators).
+	[Fact]
+	public void StoryStageIsChosenAndStartedWithTheDeck()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		HoldStoryScreens();
+		GameControl.GotoScene("StageSelect_002");
+		Tiger.OutGame.StageSelect.StageIconTable table = null;
+		Assert.True(Run(() => (table = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.StageSelect.StageIconTable>()) != null && table.chapter != null));
+		var icon = new GameObject("Stage").AddComponent<Tiger.OutGame.StageSelect.StageIconControl>();
+		icon.SetData(table.chapter.GetStageList(0).First(s => s.StageId == 101));
+
+		table.onSelect.Invoke(icon);
+		StageDetailControl detail = null;
+		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<StageDetailControl>()) != null));
+		EngineLoop.RunFrames(30);
+		var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		((ButtonAdapter)typeof(StageDetailControl).GetField("gotoQuestButton", flags).GetValue(detail)).onClick.Invoke();
+		DeckSelectControl deck = null;
+		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
+		EngineLoop.RunFrames(30);
+		deck.operationButton.onClick.Invoke();
+		var confirm = (DialogControl)typeof(DeckSelectControl).GetField("_editConfirmDialog", flags).GetValue(deck);
+		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
+		EngineLoop.RunFrames(30);
+		confirm.confirmButton.onClick.Invoke();
+
+		Assert.True(Run(() => Active() == "Talk"));
+		Assert.Equal(101u, server.Users.All().Single().playing_stage);
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+	}
+
 	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as
 	// a loss: the stage is settled uncleared and the game goes back to the stage select.
 	[Fact]
@@ -188,11 +265,11 @@ public partial class BattleJobTests : GameTest
 		Assert.True(Run(ApiControl.BattleStart(102, 1)));
 		HoldBattle();
 		GameControl.GotoScene("Battle");
-		Assert.True(Until(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null), 500));
+		Assert.True(Run(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null)));
 
 		Tiger.InGame.UI.BattleFixUI.Instance.SystemUI.DoRetire();
 
-		Assert.True(Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002", 500));
+		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
 		var user = server.Users.All().Single();
 		Assert.Equal(0u, user.playing_stage);
 		Assert.False(user.stages[102].is_cleared);
@@ -213,7 +290,7 @@ public partial class BattleJobTests : GameTest
 		ResultData.current.SetKpiData_Single(2);
 
 		new GameObject("Result").AddComponent<ResultControl>();
-		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
+		Assert.True(Run(() => ResultData.current.AfterData != null));
 
 		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
@@ -229,13 +306,13 @@ public partial class BattleJobTests : GameTest
 	public void RelayEndsEachTurnOnceInOrderAndKeepsLaterSignals()
 	{
 		var photon = Tiger.Photon.PhotonManager.Instance;
-		Assert.True(Until(() => photon.Initialized, 10));
+		Assert.True(Run(() => photon.Initialized));
 		PhotonNetwork.offlineMode = true;
 		photon.BattleStart();
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_LOAD_END, true, 1L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 2L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 1L);
-		Assert.True(Until(() => photon.RPCLastSerialNo() >= 3, 3000));
+		Assert.True(Run(() => photon.RPCLastSerialNo() >= 3));
 		System.Threading.Thread.Sleep(200);
 
 		Assert.Equal(3, photon.RPCLastSerialNo());
