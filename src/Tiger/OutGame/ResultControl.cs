@@ -131,6 +131,7 @@ namespace Tiger.OutGame
 		{
 			if (LocalSaveData.Instance.IsTutorial())
 			{
+				TitleControl.tutorialEnd = true;
 				GameControl.GotoScene("Title");
 				return;
 			}

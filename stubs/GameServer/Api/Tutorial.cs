@@ -52,7 +52,7 @@ namespace GameServer
 		{
 			uint card = call.Get<uint>("card_id");
 			if (card == 0 || card != call.User.tutorial_card) throw new Refused(1, 0, "not the drawn card");
-			call.Put("insert", "card_list", new List<NwoCard> { new NwoCard { id = call.User.NextId(), card_id = card, level = 1 } });
+			call.User.GrantCard(card, call);
 		}
 
 		[Route("tutorial/stagestart")]

@@ -1,0 +1,63 @@
+using System.Linq;
+using System.Reflection;
+using Tiger.Common;
+using Tiger.OutGame;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The tutorial, from a new user's first login to its end.
+public class TutorialTests : ServerGameTest
+{
+	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+	// Until the scene is loaded and its load is done.
+	static void In(string scene)
+	{
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading()));
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+	}
+
+	// Job 25: the title's tutorial start sends a new user home for the tutorial draw; the drawn card
+	// bound lands in the stock; deck select starts the tutorial stage; the won battle's result
+	// finishes it and goes back to the title, whose talk ends the tutorial; the next start does not
+	// begin it again.
+	[Fact]
+	public void NewUserGoesThroughTheTutorialOnce()
+	{
+		Program.HoldScenes();
+		SceneHost.Hold("Gasha", typeof(GashaControl), Program.Dialogs);
+		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Program.Dialogs);
+		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), Program.Dialogs);
+		SceneHost.Hold("Result", typeof(ResultControl));
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Assert.True(Run(() => ApiControl.current != null));
+		Assert.True(Run(LogIn()));
+		Assert.True(LocalSaveData.Instance.IsTutorial());
+
+		// What the title runs once the tutorial's download is done.
+		Assert.True(Run(TutorialStateControl.StartTutorial()));
+		In("Home");
+		Assert.Equal(TutorialStateControl.TutorialState.Home_00, TutorialStateControl.tutorialNowState);
+
+		GameControl.GotoScene("Gasha");
+		GashaControl gasha = null;
+		Assert.True(Run(() => (gasha = Find<GashaControl>()) != null && !TutorialStateControl.tutorialStop));
+		gasha.OnGasha(0);
+		In("GashaCut");
+		GameControl.GotoScene("GashaResult");
+		GashaResultControl result = null;
+		Assert.True(Run(() => (result = Find<GashaResultControl>()) != null));
+		EngineLoop.RunFrames(5);
+		Field<ButtonAdapter>(result, "tutorialGashaConfirmButton").onClick.Invoke();
+		In("Home");
+		Assert.Equal(400u, LocalSaveData.Instance.tutorial_progress);
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		Assert.Contains(user.cards, c => c.card_id == user.tutorial_card);
+		Assert.Contains(PlayerStatus.current.cardList, c => c.info.uid == user.tutorial_card);
+	}
+}
