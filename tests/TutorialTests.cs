@@ -32,7 +32,19 @@ public class TutorialTests : ServerGameTest
 		Program.HoldScenes();
 		SceneHost.Hold("Gasha", typeof(GashaControl), Program.Dialogs);
 		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Program.Dialogs);
-		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), Program.Dialogs);
+		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
+		{
+			var deck = (DeckSelectControl)root;
+			deck.teamCardIcon = new CardIconControl[5];
+			deck.teamTankIcon = new TankIconControl[5];
+			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			// The helper list scrolls, its content in its scroll view; it has no page dots.
+			var helpers = deck.supportTeamControl;
+			helpers.pageControl = deck.pvpRivalListControl.pageControl = null;
+			helpers.isScroll = true;
+			helpers.content.SetParent(helpers.scrollView.transform, false);
+			Program.Dialogs(root);
+		});
 		SceneHost.Hold("Result", typeof(ResultControl));
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		Assert.True(Run(() => ApiControl.current != null));
@@ -59,5 +71,23 @@ public class TutorialTests : ServerGameTest
 		var user = server.Users.Find(Data.Instance.local_save.uuid);
 		Assert.Contains(user.cards, c => c.card_id == user.tutorial_card);
 		Assert.Contains(PlayerStatus.current.cardList, c => c.info.uid == user.tutorial_card);
+
+		// The unit edit and stage select steps are the team and story screens'; leaving the stage
+		// detail saves 1100, from which the title's start goes to deck select.
+		LocalSaveData.Instance.SetTutorialProgress(1100);
+		Assert.True(Run(TutorialStateControl.StartTutorial()));
+		In("DeckSelect_002");
+		var deckSelect = Find<DeckSelectControl>();
+		Assert.True(Run(() => deckSelect.supportTeamControl.iconList.Count == 1));
+		EngineLoop.RunFrames(2);
+		var helper = deckSelect.supportTeamControl.iconList[0];
+		// The helper's select button is a toggle in its prefab.
+		helper.selectButton.gameObject.AddComponent<UnityEngine.UI.Toggle>().isOn = true;
+		helper.selectButton.onClick.Invoke();
+		Assert.NotNull(deckSelect.supportTeamControl.currentBattleFriend);
+		deckSelect.operationButton.onClick.Invoke();
+		In("Battle");
+		Assert.Equal(1200u, LocalSaveData.Instance.tutorial_progress);
+		Assert.Equal(9001u, server.Users.Find(user.uuid).playing_stage);
 	}
 }
