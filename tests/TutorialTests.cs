@@ -17,6 +17,11 @@ public class TutorialTests : ServerGameTest
 		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading()));
 	}
 
+	static void Set(object target, string name, object value)
+	{
+		target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+	}
+
 	static T Field<T>(object target, string name)
 	{
 		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
@@ -45,7 +50,22 @@ public class TutorialTests : ServerGameTest
 			helpers.content.SetParent(helpers.scrollView.transform, false);
 			Program.Dialogs(root);
 		});
-		SceneHost.Hold("Result", typeof(ResultControl));
+		SceneHost.Hold("Result", typeof(ResultControl), root =>
+		{
+			var panel = new GameObject("StageResult");
+			panel.transform.SetParent(root.transform, false);
+			root.GetType().GetField("_stageResultPanel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, panel.AddComponent<StageResultPanelControl>());
+		});
+		// The title's talk at the tutorial's end, down to its closing step.
+		SceneHost.Hold("Title", typeof(TutorialStateControl), root =>
+		{
+			var states = System.Array.CreateInstance(typeof(TutorialStateControl).GetNestedType("State", BindingFlags.NonPublic), 1);
+			var state = System.Activator.CreateInstance(states.GetType().GetElementType());
+			state.GetType().GetField("mode").SetValue(state, TutorialStateControl.Setting.EndState);
+			states.SetValue(state, 0);
+			Set(root, "stateArray", states);
+			Set(root, "myState", TutorialStateControl.TutorialState.Title);
+		});
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		Assert.True(Run(() => ApiControl.current != null));
 		Assert.True(Run(LogIn()));
@@ -89,5 +109,29 @@ public class TutorialTests : ServerGameTest
 		In("Battle");
 		Assert.Equal(1200u, LocalSaveData.Instance.tutorial_progress);
 		Assert.Equal(9001u, server.Users.Find(user.uuid).playing_stage);
+
+		// The battle is the battle part's; its end leaves a won tutorial battle for the result.
+		ResultData.current.SetResultType();
+		GameControl.GotoScene("Result", false, false, false);
+		In("Result");
+		var resultScreen = Find<ResultControl>();
+		Assert.True(Run(() => resultScreen.CurrentPanel != null));
+		Assert.Equal(1300u, LocalSaveData.Instance.tutorial_progress);
+		Assert.True(server.Users.Find(user.uuid).tutorial_battle_done);
+		resultScreen.OnNext();
+		In("Title");
+		// The title's login goes on from the talk into the game.
+		Assert.True(Run(() => !LocalSaveData.Instance.IsTutorial()));
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "LoginBonus" || SceneManager.GetActiveScene().name == "Home"));
+		Assert.False(TitleControl.tutorialEnd);
+		Assert.Equal(10000u, LocalSaveData.Instance.tutorial_progress);
+
+		// A second start from the same data folder: the title reads the tutorial as done, so its
+		// login takes the game's way, not the tutorial's.
+		EngineLoop.Reset();
+		Program.HoldScenes();
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Assert.True(Run(() => Find<TitleControl>() != null && !Data.Instance.local_save.IsEmpty));
+		Assert.False(LocalSaveData.Instance.IsTutorial());
 	}
 }
