@@ -11,10 +11,11 @@ public class TutorialTests : ServerGameTest
 {
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-	// Until the scene is loaded and its load is done.
+	// Until the scene is loaded and its load is done, then its first frames.
 	static void In(string scene)
 	{
 		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading()));
+		EngineLoop.RunFrames(2);
 	}
 
 	static void Set(object target, string name, object value)
@@ -35,7 +36,15 @@ public class TutorialTests : ServerGameTest
 	public void NewUserGoesThroughTheTutorialOnce()
 	{
 		Program.HoldScenes();
-		SceneHost.Hold("Gasha", typeof(GashaControl), Program.Dialogs);
+		SceneHost.Hold("Gasha", typeof(GashaControl), root =>
+		{
+			// Its draw button.
+			var slot = new GameObject("gashaButton");
+			slot.transform.SetParent(root.transform, false);
+			((GashaControl)root).gashaButton = new[] { new GashaControl.GashaButton { gashaButton = slot.AddComponent<ButtonAdapter>(), item = slot.AddComponent<ItemIconControl>() } };
+			Program.Dialogs(root);
+		});
+		SceneHost.Hold("GashaCut", typeof(GashaSkipControl));
 		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Program.Dialogs);
 		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
 		{
@@ -68,6 +77,8 @@ public class TutorialTests : ServerGameTest
 		});
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		Assert.True(Run(() => ApiControl.current != null));
+		// The sound manager, which lives beside the game's managers.
+		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 		Assert.True(Run(LogIn()));
 		Assert.True(LocalSaveData.Instance.IsTutorial());
 
@@ -79,12 +90,11 @@ public class TutorialTests : ServerGameTest
 		GameControl.GotoScene("Gasha");
 		GashaControl gasha = null;
 		Assert.True(Run(() => (gasha = Find<GashaControl>()) != null && !TutorialStateControl.tutorialStop));
-		gasha.OnGasha(0);
+		gasha.gashaButton[0].gashaButton.onClick.Invoke();
 		In("GashaCut");
-		GameControl.GotoScene("GashaResult");
-		GashaResultControl result = null;
-		Assert.True(Run(() => (result = Find<GashaResultControl>()) != null));
-		EngineLoop.RunFrames(5);
+		Find<GashaSkipControl>().skipButton.onClick.Invoke();
+		In("GashaResult");
+		var result = Find<GashaResultControl>();
 		Field<ButtonAdapter>(result, "tutorialGashaConfirmButton").onClick.Invoke();
 		In("Home");
 		Assert.Equal(400u, LocalSaveData.Instance.tutorial_progress);
