@@ -48,15 +48,25 @@ namespace Tiger.OutGame
 		IEnumerator Start()
 		{
 			var result = ResultData.current;
-			// A won solo battle is settled here: the server is sent what the battle left in
+			// A won solo or room battle is settled here: the server is sent what the battle left in
 			// ResultData, and its answer fills the panels.
-			if (result.IsSingle)
+			if (result.IsSingle || result.IsMulti)
 			{
 				bool finished = false;
 				if (LocalSaveData.Instance.IsTutorial())
 				{
 					yield return ApiControl.TutorialStageFinish(res => finished = true);
 					LocalSaveData.Instance.SetTutorialProgress(1300);
+				}
+				else if (result.IsMulti)
+				{
+					var challenges = result.ChallengeList == null ? new int[0] : result.ChallengeList.ToArray();
+					yield return ApiControl.MultiBattleFinish(MultiRoomSettings.current.StageId, DB.Instance.CommonKeyValue.IntValue(COMMONKEYVALUE.BATTLE_RESULT_WIN), challenges,
+						result.TakeDownTankIdList.ToArray(), result.IsMultiHost, MultiRoomSettings.current.RoomName, result.MultiKpi_IsAliveSelf, res =>
+						{
+							result.SetFirstClear(result.FirstClearRewardList.Count > 0);
+							finished = true;
+						});
 				}
 				else
 				{

@@ -125,11 +125,13 @@ namespace GameServer
 			StageApi.Begin(call, room.stage_id);
 		}
 
-		// Each player's finish; the room goes when all have finished. The others are the new acquaintances.
+		// Each player's finish settles the room's stage for that player as a solo finish does; the room
+		// goes when all have finished. The others are the new acquaintances.
 		[Route("rpc/stagefinish")]
 		static void Stagefinish(Call call)
 		{
 			Room room = MemberRoom(call);
+			StageApi.Finish(call);
 			room.finished.Add(call.User.uuid);
 			call.Put("insert", "member_list", room.members.Where(m => m != call.User.uuid).Select(m => call.Server.Users.Find(m))
 				.Where(u => u != null).Select(ClubApi.FriendOf).ToList());

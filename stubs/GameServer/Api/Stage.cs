@@ -105,7 +105,7 @@ namespace GameServer
 		// The result of the battle stage/start began: a win (CommonKeyValue 21000) clears the stage and
 		// gives the drops of the rivals taken down, the first clear's and the challenges' rewards.
 		[Route("stage/finish")]
-		static void Finish(Call call)
+		internal static void Finish(Call call)
 		{
 			User user = call.User;
 			uint stageId = user.playing_stage;
