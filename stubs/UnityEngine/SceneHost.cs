@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.SceneManagement;
 
@@ -85,7 +86,8 @@ namespace UnityEngine
 		}
 
 		// Serialized Component/GameObject fields left null get a placeholder child; so do the null
-		// elements of arrays and lists the script has already sized. A script's reference to the type
+		// elements of arrays and lists the script has already sized. Other arrays, lists and
+		// serializable classes left null get an empty one. A script's reference to the type
 		// of a script it is placed under (its screen's controller) is that script.
 		static void Fill(Component script, List<Component> owners, bool elementsOnly, HashSet<Component> filled)
 		{
@@ -101,6 +103,8 @@ namespace UnityEngine
 					{
 						if (elementsOnly) continue;
 						if (CanMake(f.FieldType)) f.SetValue(script, Make(f.FieldType, f.Name, owners, filled));
+						else if (f.FieldType.IsArray) f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+						else if (IsPlain(f.FieldType)) f.SetValue(script, Activator.CreateInstance(f.FieldType));
 					}
 					else if (value is Array array && CanMake(f.FieldType.GetElementType()))
 					{
@@ -120,10 +124,26 @@ namespace UnityEngine
 			}
 		}
 
+		// A serialized list or plain serializable class, which a scene never leaves null.
+		static bool IsPlain(Type type)
+		{
+			if (!type.IsClass || type.IsAbstract || typeof(Object).IsAssignableFrom(type) || typeof(Delegate).IsAssignableFrom(type)) return false;
+			if (type.IsGenericType) return type.GetGenericTypeDefinition() == typeof(List<>);
+			return type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null;
+		}
+
 		static bool CanMake(Type type)
 		{
 			if (type == typeof(GameObject)) return true;
-			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.ContainsGenericParameters;
+			return typeof(Component).IsAssignableFrom(type) && !type.ContainsGenericParameters && Concrete(type) != null;
+		}
+
+		// An abstract engine type (a Graphic, a Selectable) is held as its first concrete kind by name.
+		static Type Concrete(Type type)
+		{
+			if (!type.IsAbstract) return type;
+			if (type.Assembly != engine) return null;
+			return engine.GetTypes().Where(t => !t.IsAbstract && type.IsAssignableFrom(t)).OrderBy(t => t.Name).FirstOrDefault();
 		}
 
 		static Object Make(Type type, string name, List<Component> owners, HashSet<Component> filled)
@@ -138,7 +158,7 @@ namespace UnityEngine
 			var go = Blank(name, owners[owners.Count - 1].transform);
 			if (type == typeof(GameObject)) return go;
 			if (typeof(Transform).IsAssignableFrom(type)) return go.transform;
-			var c = go.AddComponent(type);
+			var c = go.AddComponent(Concrete(type));
 			if (c == null || type.Assembly == engine) return c;
 			if (owners.Count <= MaxDepth) Fill(c, new List<Component>(owners) { c }, false, filled);
 			else filled.Add(c);

@@ -1,0 +1,131 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using AssetBundles;
+using Caltenex.WebNetwork;
+using DBaccessor;
+using Tiger.Common;
+using Tiger.OutGame;
+using UnityEngine;
+using Xunit;
+
+// Jobs 20, 22, 23 and 24: each screen's root script placed as its scene holds it after a login to the
+// game-server stand-in, its buttons pressed as a user would.
+public class SocialJobTests : GameTest
+{
+	readonly GameServer.Server server;
+
+	public SocialJobTests()
+	{
+		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
+		server.Start();
+		NetworkData.base_url = server.Url.TrimEnd('/');
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(2);
+	}
+
+	public override void Dispose()
+	{
+		server.Dispose();
+		base.Dispose();
+	}
+
+	static bool Until(Func<bool> condition, int ms = 10000)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition() && clock.ElapsedMilliseconds < ms)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return condition();
+	}
+
+	static void Run(IEnumerator routine)
+	{
+		bool done = false;
+		ApiControl.current.StartCoroutine(Then(routine, () => done = true));
+		Assert.True(Until(() => done));
+	}
+
+	static IEnumerator Then(IEnumerator routine, Action end)
+	{
+		yield return routine;
+		end();
+	}
+
+	// The title's steps for a new account (init, register, session, master data, login, stock);
+	// returns the server's record of it.
+	GameServer.User Login()
+	{
+		Run(LogIn());
+		return server.Users.Find(Data.Instance.local_save.uuid);
+	}
+
+	static IEnumerator LogIn()
+	{
+		yield return ApiControl.ApiInit(NetworkData.base_url);
+		yield return ApiControl.UserCreate("Tester");
+		yield return ApiControl.Prelogin();
+		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
+		yield return DB.Instance.DownloadAll();
+		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		yield return ApiControl.Login();
+		yield return ApiControl.UserInfo();
+	}
+
+	// The screen's root script in the active scene; its dialogs hidden with the animator group their
+	// prefab carries.
+	static T Place<T>(Action<T> setup = null) where T : MonoBehaviour
+	{
+		var root = (T)SceneHost.Place(typeof(T), s =>
+		{
+			foreach (var dialog in s.GetComponentsInChildren<DialogControl>(true))
+			{
+				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				dialog.gameObject.SetActive(false);
+			}
+			setup?.Invoke((T)s);
+		});
+		EngineLoop.RunFrames(2);
+		return root;
+	}
+
+	static void Press(ButtonAdapter button)
+	{
+		button.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+	}
+
+	// Answers an open dialog with its OK and waits for it to close.
+	static void Confirm(DialogControl dialog)
+	{
+		Assert.True(Until(() => dialog.gameObject.activeSelf && !dialog.IsTween, 2000));
+		Press(dialog.confirmButton);
+		Assert.True(Until(() => !dialog.gameObject.activeSelf, 2000));
+	}
+
+	[Fact]
+	public void AFriendFollowedByIdAppearsInTheFollowList()
+	{
+		GameServer.User me = Login();
+		GameServer.User other = server.Users.Create("uuid-other", "Other");
+		// The page dots' prefab carries the dot it copies.
+		var friends = Place<FriendTableControl>(f => new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(f.pageControl.transform));
+		Assert.True(Until(() => friends.dataList == PlayerStatus.current.friendList));
+
+		Press(Field<ButtonAdapter>(friends, "searchButton"));
+		Field<UnityEngine.UI.InputField>(friends, "searchIdInput").text = other.user_profile_id.ToString();
+		Confirm(Field<DialogControl>(friends, "searchDialog"));
+		Confirm(Field<DialogControl>(friends, "followDialog"));
+
+		Assert.True(Until(() => friends.iconList.Any(i => i.gameObject.activeSelf && i.friend?.friendId == other.user_profile_id)));
+		Assert.Equal(new[] { other.user_profile_id }, server.Users.Find(me.uuid).follows);
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+	}
+}
