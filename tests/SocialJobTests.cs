@@ -111,8 +111,12 @@ public class SocialJobTests : GameTest
 	{
 		GameServer.User me = Login();
 		GameServer.User other = server.Users.Create("uuid-other", "Other");
-		// The page dots' prefab carries the dot it copies.
-		var friends = Place<FriendTableControl>(f => new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(f.pageControl.transform));
+		// A page of ten; the page dots' prefab carries the dot it copies.
+		var friends = Place<FriendTableControl>(f =>
+		{
+			f.pageSize = 10;
+			new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(f.pageControl.transform);
+		});
 		Assert.True(Until(() => friends.dataList == PlayerStatus.current.friendList));
 
 		Press(Field<ButtonAdapter>(friends, "searchButton"));

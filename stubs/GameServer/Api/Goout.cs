@@ -14,9 +14,6 @@ namespace GameServer
 
 		// The time choice (0-4) of each running go-out, by slot id.
 		public Dictionary<int, int> goout_times = new Dictionary<int, int>();
-
-		// Raids found by go-outs, newest last; the raid list reads them.
-		public List<NwoRaidDiscovery> raid_discoveries = new List<NwoRaidDiscovery>();
 	}
 
 	static class GooutApi
@@ -130,9 +127,7 @@ namespace GameServer
 			uint chance = At(travel, "lotterys", time) * (slot.use_item ? 2u : 1u);
 			if (boss != 0 && new Random().Next(100) < chance)
 			{
-				var found = new NwoRaidDiscovery { raid_id = user.NextId(), raidboss_base_id = boss, level = (uint)Math.Max(1, chara.rank), discovery_rewards = new List<NwoContent>() };
-				user.raid_discoveries.Add(found);
-				call.Put("replace", "raid_discovery", found);
+				call.Put("replace", "raid_discovery", RaidApi.Discover(user, boss, (uint)Math.Max(1, chara.rank)));
 			}
 			Clear(user, slot);
 			call.Put("add", "add_item_list", new List<NwoItem> { new NwoItem { item_id = Coin, value = coins } });
