@@ -128,6 +128,25 @@ public class SocialJobTests : GameTest
 		Assert.Equal(new[] { other.user_profile_id }, server.Users.Find(me.uuid).follows);
 	}
 
+	[Fact]
+	public void OptionsSavedAreReadBackByTheNextScreen()
+	{
+		Login();
+		var config = Place<ConfigControl>();
+		config.BGMVolumeSlider.value = 0.25f;
+		config.SEMuteButton.isOn = !config.SEMuteButton.isOn;
+		config.autoBattleToggle.isOn = true;
+		UnityEngine.Object.Destroy(config.gameObject);
+		// What is in memory is forgotten: the next screen reads the saved file.
+		Data.Instance.local_save = new LocalSaveData();
+
+		var again = Place<ConfigControl>();
+		Assert.Equal(0.25f, again.BGMVolumeSlider.value);
+		Assert.False(again.SEMuteButton.isOn);
+		Assert.True(again.autoBattleToggle.isOn);
+		Assert.True(LocalSaveData.Instance.se_mute);
+	}
+
 	static T Field<T>(object target, string name)
 	{
 		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
