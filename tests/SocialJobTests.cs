@@ -147,6 +147,55 @@ public class SocialJobTests : GameTest
 		Assert.True(LocalSaveData.Instance.se_mute);
 	}
 
+	// The option screen's transfer: an id issued and a password set; on a second device (another data
+	// folder) the title's transfer takes them, and the next login is the same user's.
+	[Fact]
+	public void AnAccountTakenOverInASecondDataFolderLogsInAsTheSameUser()
+	{
+		GameServer.User user = Login();
+		var send = Place<DataLinkageSendControl>(d =>
+		{
+			d.linkageSelectControl.dialogControl = d.linkageSelectDialog;
+			d.idRegistrationControl.idRegistrationDialog = d.idRegistrationDialog;
+		});
+		send.Open();
+		Assert.True(Until(() => send.linkageSelectDialog.gameObject.activeSelf && !send.linkageSelectDialog.IsTween, 2000));
+		Press(send.linkageSelectControl.buttonIdRegistration);
+		Assert.True(Until(() => send.idRegistrationDialog.gameObject.activeSelf));
+		string id = send.idRegistrationControl.idSstring;
+		send.idRegistrationControl.passwordString = "pass1234";
+		Confirm(send.idRegistrationDialog);
+		Assert.True(Until(() => send.successDialog.gameObject.activeSelf));
+
+		// The second device: its own data folder, nothing saved yet, the title screen.
+		EngineLoop.Reset();
+		EngineLoop.Configure(Path.Combine(DataPath, "second"), AssetsPath);
+		typeof(LocalSaveData).GetField("_persistentDataPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(2);
+		Run(ApiControl.ApiInit(NetworkData.base_url));
+		var receive = Place<DataLinkageReceiveControl>(d =>
+		{
+			d.linkageSelectControl.dialogControl = d.linkageSelectDialog;
+			d.titleControl.gameObject.SetActive(false);
+		});
+		receive.Open();
+		Assert.True(Until(() => receive.linkageSelectDialog.gameObject.activeSelf && !receive.linkageSelectDialog.IsTween, 2000));
+		Press(receive.linkageSelectControl.buttonIdRegistration);
+		receive.idRegistrationControl.idSstring = id;
+		receive.idRegistrationControl.passwordString = "pass1234";
+		Confirm(receive.idRegistrationDialog);
+		Confirm(receive.differentPlatformDialog);
+		Assert.True(Until(() => receive.successDialog.gameObject.activeSelf));
+
+		LocalSaveData.Load();
+		Run(ApiControl.Prelogin());
+		Run(ApiControl.Login());
+		Assert.True(PlayerStatus.current.isLogined);
+		Assert.Equal(user.user_profile_id, server.Users.Find(Data.Instance.local_save.uuid).user_profile_id);
+		Assert.Equal("Tester", PlayerStatus.current.playerName.Value);
+	}
+
 	static T Field<T>(object target, string name)
 	{
 		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
