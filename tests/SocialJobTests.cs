@@ -101,6 +101,7 @@ public class SocialJobTests : GameTest
 	// Answers an open dialog with its OK and waits for it to close.
 	static void Confirm(DialogControl dialog)
 	{
+		EngineLoop.RunFrames(2);
 		Assert.True(Until(() => dialog.gameObject.activeSelf && !dialog.IsTween, 2000));
 		Press(dialog.confirmButton);
 		Assert.True(Until(() => !dialog.gameObject.activeSelf, 2000));
@@ -194,6 +195,56 @@ public class SocialJobTests : GameTest
 		Assert.True(PlayerStatus.current.isLogined);
 		Assert.Equal(user.user_profile_id, server.Users.Find(Data.Instance.local_save.uuid).user_profile_id);
 		Assert.Equal("Tester", PlayerStatus.current.playerName.Value);
+	}
+
+	// The walk screen: a character sent to a destination; once its time has passed, the result brings
+	// the destination's coins.
+	[Fact]
+	public void AGoOutDepartsAndItsResultAddsItsItems()
+	{
+		GameServer.User user = Login();
+		uint chara = user.characters[0].character_id;
+		int coins = PlayerStatus.current.coin.Value;
+		var walk = Walk();
+		var slot = walk.GetComponentInChildren<GooutListData>();
+		Assert.True(Until(() => slot.nowState == GooutListData.State.GetReady));
+		Field<UnityEngine.UI.Button>(slot, "getReadyButton").onClick.Invoke();
+		var select = walk.gooutListControl.destinationSelect;
+		Assert.True(Until(() => select.IsOpen()));
+		EngineLoop.RunFrames(2);
+		var entry = select.GetComponentsInChildren<DestinationSelectData>().First(d => d.charaUid == chara);
+		Field<UnityEngine.UI.Button>(entry, "button").onClick.Invoke();
+		Confirm(select.dialogControl);
+		Assert.True(Until(() => slot.nowState == GooutListData.State.Goout && !walk.gooutListControl.gooutResult.isPlaying));
+		Assert.Equal(chara, server.Users.Find(user.uuid).goout_slots[0].character_id);
+
+		// The go-out's time passes; the user comes back to the screen.
+		server.Users.Find(user.uuid).goout_slots[0].endtime_at = GameServer.User.Now - 1;
+		UnityEngine.Object.Destroy(walk.gameObject);
+		walk = Walk();
+		slot = walk.GetComponentInChildren<GooutListData>();
+		Assert.True(Until(() => slot.nowState == GooutListData.State.Result));
+		Field<UnityEngine.UI.Button>(slot, "resultButton").onClick.Invoke();
+		var more = walk.gooutListControl.gooutDialogControl.resultDialog;
+		Assert.True(Until(() => more.gameObject.activeSelf && !more.IsTween));
+		Press(more.cancelButton);
+
+		Assert.Equal(coins + 100, PlayerStatus.current.coin.Value);
+		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(0u, server.Users.Find(user.uuid).goout_slots[0].character_id);
+	}
+
+	// One destination on the list and the character list's entry, as the walk scene holds them.
+	static WalkControl Walk()
+	{
+		return Place<WalkControl>(w =>
+		{
+			new GameObject("Slot").AddComponent<GooutListData>().transform.SetParent(w.gooutListControl.controlTargetObj.transform);
+			w.gooutListControl.destinationSelect.dataBase.AddComponent<DestinationSelectData>();
+			// The model's runtime parts are loaded, not held.
+			var model = w.gooutListControl.gooutResult.charaModel;
+			model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+		});
 	}
 
 	static T Field<T>(object target, string name)
