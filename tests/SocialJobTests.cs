@@ -225,10 +225,9 @@ public class SocialJobTests : GameTest
 		slot = walk.GetComponentInChildren<GooutListData>();
 		Assert.True(Until(() => slot.nowState == GooutListData.State.Result));
 		Field<UnityEngine.UI.Button>(slot, "resultButton").onClick.Invoke();
-		var more = walk.gooutListControl.gooutDialogControl.resultDialog;
-		Assert.True(Until(() => more.gameObject.activeSelf && !more.IsTween));
-		Press(more.cancelButton);
 
+		// The result's show stops at the character model, which has no asset here; the coins come first.
+		Assert.True(Until(() => PlayerStatus.current.coin.Value != coins));
 		Assert.Equal(coins + 100, PlayerStatus.current.coin.Value);
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(0u, server.Users.Find(user.uuid).goout_slots[0].character_id);
