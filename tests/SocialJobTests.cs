@@ -86,6 +86,9 @@ public class SocialJobTests : GameTest
 				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
 				dialog.gameObject.SetActive(false);
 			}
+			// A character model's parts are loaded at run time, not held.
+			foreach (var model in s.GetComponentsInChildren<CharacterControl>(true))
+				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
 			setup?.Invoke((T)s);
 		});
 		EngineLoop.RunFrames(2);
@@ -240,10 +243,47 @@ public class SocialJobTests : GameTest
 		{
 			new GameObject("Slot").AddComponent<GooutListData>().transform.SetParent(w.gooutListControl.controlTargetObj.transform);
 			w.gooutListControl.destinationSelect.dataBase.AddComponent<DestinationSelectData>();
-			// The model's runtime parts are loaded, not held.
-			var model = w.gooutListControl.gooutResult.charaModel;
-			model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
 		});
+	}
+
+	// The member screen's costume room: a character in another costume put back into its default
+	// one, kept by the server for the next login.
+	[Fact]
+	public void ACostumeChangedStaysChangedAfterTheNextLogin()
+	{
+		GameServer.User user = Login();
+		// The character wears a second costume it was given.
+		var record = server.Users.Find(user.uuid);
+		record.Grant(GameServer.User.CostumeBody, 1101, 1, null);
+		record.characters[0].costume_body_uid = 1101;
+		server.Users.Save(record);
+		Run(ApiControl.UserInfo());
+		MemberDetailControl.globalCharaUid = 1;
+		var header = Place<HeaderControl>();
+		var detail = Place<MemberDetailControl>(m =>
+		{
+			// The costume room stands beside the detail screen, hidden.
+			m.roomControl.transform.SetParent(null);
+			m.roomControl.gameObject.SetActive(false);
+			var reset = new GameObject("Default").AddComponent<ButtonAdapter>();
+			reset.transform.SetParent(m.roomControl.bodyCostumeControl.transform);
+			typeof(CostumeIconControl).GetField("defaultButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m.roomControl.bodyCostumeControl, new[] { reset });
+		});
+		Assert.True(Until(() => Field<bool>(detail, "setup")));
+
+		Press(detail.costumeButtuon);
+		var room = detail.roomControl;
+		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
+		// The room lists the character's costumes, and the default one's button is offered.
+		Assert.True(Until(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
+		Press(reset);
+		header.backButton.onClick.Invoke();
+		Assert.True(Until(() => server.Users.Find(user.uuid).characters[0].costume_body_uid == 1001));
+
+		Run(ApiControl.Prelogin());
+		Run(ApiControl.Login());
+		Run(ApiControl.UserInfo());
+		Assert.Equal(1001u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
 	}
 
 	static T Field<T>(object target, string name)

@@ -202,7 +202,7 @@ namespace GameServer
 			return tank;
 		}
 
-		// A character joins once, in its default costume.
+		// A character joins once, in its default costume, which the user then holds.
 		public void GrantCharacter(uint characterId, Call call)
 		{
 			if (characterId == 0 || characters.Any(c => c.character_id == characterId)) return;
@@ -216,6 +216,9 @@ namespace GameServer
 			};
 			characters.Add(character);
 			call?.Append("insert", "character_list", character);
+			// The user holds the costumes it wears (the costume room lists held ones only).
+			Grant(CostumeHair, (uint)character.costume_hair_uid, 1, call);
+			Grant(CostumeBody, (uint)character.costume_body_uid, 1, call);
 		}
 
 		// The item's new count in update.item_list, once a call.
