@@ -286,6 +286,25 @@ public class SocialJobTests : GameTest
 		Assert.Equal(1001u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
 	}
 
+	// The profile's name and comment, each typed into its dialog and kept by the server.
+	[Fact]
+	public void ProfileNameAndCommentAreKeptByTheServer()
+	{
+		GameServer.User user = Login();
+		var profile = Place<ProfileControl>();
+		profile.nameEditButton.onClick.Invoke();
+		profile.inputUserName.text = " Renamed ";
+		Confirm(profile.nameEditDialog);
+		profile.introEditButton.onClick.Invoke();
+		profile.inputIntroText.text = "Hello";
+		Confirm(profile.introEditDialog);
+
+		Assert.True(Until(() => PlayerStatus.current.playerIntro.Value == "Hello"));
+		Assert.Equal("Renamed", profile.userName.text);
+		Assert.Equal("Renamed", server.Users.Find(user.uuid).user_name);
+		Assert.Equal("Hello", server.Users.Find(user.uuid).comment);
+	}
+
 	static T Field<T>(object target, string name)
 	{
 		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
