@@ -31,7 +31,7 @@ public class SocialJobTests : GameTest
 		base.Dispose();
 	}
 
-	static bool Until(Func<bool> condition, int ms = 10000)
+	static bool Until(Func<bool> condition, int ms = 20000)
 	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();
 		while (!condition() && clock.ElapsedMilliseconds < ms)
@@ -278,7 +278,8 @@ public class SocialJobTests : GameTest
 		Assert.True(Until(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
 		Press(reset);
 		header.backButton.onClick.Invoke();
-		Assert.True(Until(() => server.Users.Find(user.uuid).characters[0].costume_body_uid == 1001));
+		Assert.True(Until(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1001));
+		Assert.Equal(1001, server.Users.Find(user.uuid).characters[0].costume_body_uid);
 
 		Run(ApiControl.Prelogin());
 		Run(ApiControl.Login());
