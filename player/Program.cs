@@ -1,11 +1,12 @@
 using System;
 using System.IO;
 using Tiger.Common;
+using Tiger.OutGame;
 using UnityEngine;
 
 // Plays the Unity player's part: sets the data folders and the server address, boots the game
 // assembly (its RuntimeInitializeOnLoadMethod methods around the first scene) and runs frames.
-static class Program
+public static class Program
 {
 	static int Main(string[] args)
 	{
@@ -34,10 +35,72 @@ static class Program
 			NetworkData.base_url = server;
 		}
 		EngineLoop.Configure(data, assets);
+		HoldScenes();
 		EngineLoop.Boot(typeof(NetworkData).Assembly, "Title");
 		EngineLoop.RunUntil(() => EngineLoop.QuitRequested, frames);
 		Console.WriteLine("frames run: " + Time.frameCount);
 		return 0;
+	}
+
+	// What the scenes the start reaches hold: each screen's root script (its references blank
+	// placeholders), closed dialogs with their own fades, the login bonus's two panels of day icons.
+	// Without the title, the Title scene stays empty, for a run that does the title's steps itself.
+	public static void HoldScenes(bool title = true)
+	{
+		SceneHost.Hold("Header", typeof(HeaderControl), Dialogs);
+		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
+		{
+			((TitleControl)root).logoAnimator = new CompositeAnimator[0];
+			Dialogs(root);
+		});
+		SceneHost.Hold("LoginBonus", typeof(LoginBonusSkipControl), root =>
+		{
+			((LoginBonusSkipControl)root).loginBonusPanel = new[] { Panel(root), Panel(root) };
+			Dialogs(root);
+		});
+		SceneHost.Hold("Home", typeof(HomeControl), root =>
+		{
+			// The mission note sits in its dialog, each tab's table shown by its tab.
+			var home = (HomeControl)root;
+			home.bokoNote.transform.SetParent(home.bokoDialog.transform, false);
+			foreach (var table in home.bokoNote.GetComponentsInChildren<MissionTableControl>()) table.gameObject.SetActive(false);
+			Dialogs(root);
+		});
+	}
+
+	// A scene's dialogs carry their own fade in and out and start closed.
+	public static void Dialogs(MonoBehaviour root)
+	{
+		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+		{
+			var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+			fades.fadeInGroup = "in";
+			fades.fadeOutGroup = "out";
+			foreach (string group in new[] { "in", "out" })
+			{
+				var fade = Child<CompositeAnimator>(dialog.transform);
+				fade.group = group;
+				fade.duration = 0.1f;
+			}
+			dialog.gameObject.SetActive(false);
+		}
+	}
+
+	static LoginBonusControl Panel(MonoBehaviour root)
+	{
+		var panel = Child<LoginBonusControl>(root.transform);
+		panel.bonusDialog = Child<DialogControl>(panel.transform);
+		panel.openItemDialog = Child<DialogControl>(panel.transform);
+		panel.bonusContent = Child<RectTransform>(panel.transform);
+		for (int i = 0; i < 7; i++) Child<LoginBonusIconControl>(panel.bonusContent);
+		return panel;
+	}
+
+	static T Child<T>(Transform parent) where T : Component
+	{
+		var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+		go.transform.SetParent(parent, false);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
 	}
 
 	// The Assets folder of the checkout: looked up from the working folder upwards.

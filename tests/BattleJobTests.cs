@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
+using Caltenex.WebNetwork;
 using DBaccessor;
 using Message;
 using Tiger.Common;
@@ -12,94 +13,292 @@ using Tiger.OutGame;
 using UnityEngine;
 using Xunit;
 
-public class BattleJobTests : GameTest
+public class BattleJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly GameObject global;
-
 	public BattleJobTests()
 	{
-		// The save's files folder is looked up once per process; each test has its own data folder.
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		string data = Path.Combine(DataPath, "server");
-		Directory.CreateDirectory(data);
-		server = new GameServer.Server(GameServer.Server.FreePort(), data);
-		server.Start();
-		global = new GameObject("GlobalObject");
-		UnityEngine.Object.DontDestroyOnLoad(global);
-		global.AddComponent<AssetBundleManager>();
-		global.AddComponent<DB>();
-		global.AddComponent<MessageManager>();
-		global.AddComponent<Data>();
-		global.AddComponent<GameControl>();
-		global.AddComponent<ApiControl>();
-		global.AddComponent<StoreManager>();
+		// The game's own start: the global services, the Photon manager and the header scene.
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(5);
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
-		AssetBundleManager.SetSourceAssetBundleURL(server.Url, "");
-		Data.Instance.network_data.url = server.Url.TrimEnd('/');
 	}
 
-	public override void Dispose()
+	// A new user registered and logged in as the title's steps do it, master data included.
+	static void LoggedIn()
 	{
-		server.Dispose();
-		base.Dispose();
+		Assert.True(Run(LogIn("tester")));
 	}
 
-	bool Run(IEnumerator routine, int frames = 3000)
+	// What the Battle scene holds: the manager with its views (two team cameras), the generator, the
+	// sound manager, the talk managers, the direction tool, the reactions and the screen fader.
+	static void HoldBattle()
 	{
-		bool done = false;
-		global.GetComponent<GameControl>().StartCoroutine(Wrap(routine, () => done = true));
-		return Until(() => done, frames);
-	}
-
-	static bool Until(Func<bool> condition, int frames)
-	{
-		for (int i = 0; i < frames && !condition(); i++)
+		SceneHost.Hold("Battle", typeof(BattleManager), m =>
 		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
+			var views = m.GetComponentInChildren<BattleView>(true);
+			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
+		});
+		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
+		SceneHost.Hold("Battle", typeof(Sound.SoundManager));
+		SceneHost.Hold("Battle", typeof(BattleCharaTalkManager));
+		SceneHost.Hold("Battle", typeof(BattleRivalTalkManager));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
+		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
+	}
+
+	// An actor as a builder leaves it: its spec, attribute and place in a team.
+	class Fighter : Actor
+	{
+		public Fighter(int hp, int attack, int defense, int reload, TeamID team = TeamID.Own, int index = 0)
+		{
+			currentSpec = new BattleParameter();
+			currentSpec.Core.MaxHP = hp;
+			currentSpec.Core.HP = hp;
+			currentSpec.Core.Attack = attack;
+			currentSpec.Core.Defense = defense;
+			currentSpec.Core.Reload = reload;
+			attribute = new BattleAttribute(1);
+			JoinTeam = new TeamIndex(team, index) { uniqueId = index };
+			var gauge = new Tiger.InGame.Additional.ActionGauge();
+			gauge.Initialize(new brivovio.TBFixedDecimal(1));
+			activeSkillController = new Tiger.InGame.Additional.ActiveSkillController(new Tiger.InGame.Additional.ActionGaugeController(2, gauge));
 		}
-		return condition();
 	}
 
-	static IEnumerator Wrap(IEnumerator routine, Action end)
+	// A skill button: the place its order holds in the queue (0: none).
+	class SkillButton : ISkillControl
 	{
-		yield return routine;
-		end();
+		public uint number;
+		public void SetOrderNumber(uint orderNumber) { number = orderNumber; }
+		public void SetStandbySpriteProvider(Tiger.InGame.UI.IStandbySpriteProvider provider) { }
+		public void SetIcon(Sprite iconSprite) { }
+		public void SetSleep(bool isSleep) { }
+		public bool IsSleep() { return false; }
+		public void Standby() { }
+		public void Unstandby() { }
+		public bool IsStandby() { return false; }
+		public void SetBlindProgress(bool isBlind) { }
+		public bool IsBlindProgress() { return false; }
+		public void ApplyProgress(float rate, int count) { }
+		public void SetVisible(bool isVisible) { }
+		public bool IsVisible() { return true; }
+		public void SetPause(bool isPause) { }
+		public bool IsPause() { return false; }
 	}
 
-	// A new user logged in with the master data loaded, as the title leaves the game.
-	void LoggedIn()
+	// Solo skill orders queue in the order given, at most five: a sixth pushes out the oldest, and
+	// ordering a queued skill again takes it back; a queued skill's slot is locked.
+	[Fact]
+	public void SkillOrdersQueueUpToFiveAndToggle()
 	{
-		Assert.True(Run(ApiControl.UserCreate("tester")));
-		Assert.True(Run(ApiControl.Prelogin()));
-		Assert.True(Until(() => DB.IsReady, 100));
-		Assert.True(Run(DB.Instance.DownloadAll()));
-		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		Assert.True(Until(() => DB.IsReady, 1000));
+		// Accepted orders ready their actions in the battle's action processor.
+		LoggedIn();
+		SceneHost.Place(typeof(BattleManager));
+		Assert.True(Run(() => BattleManager.Instance.ActionProcessor != null));
+		var builder = new SkillOrderServiceBuilder();
+		builder.SetThrottle(new SkillRegisterLimit(5)).SetOrderSender(new SendSkillOrderDirectly(builder.Receiver)).SetEventer(new SkillOrderServiceEventForSingle());
+		SkillOrderService service = builder.Create();
+		var actors = Enumerable.Range(0, 6).Select(i => new Fighter(100, 10, 10, 50, TeamID.Own, i)).ToArray();
+		var buttons = actors.Select(a => new SkillButton()).ToArray();
+		for (int i = 0; i < actors.Length; i++)
+		{
+			service.CreateProvider(new SkillProperty { owner = actors[i], slotIndex = 0, actionParamUid = 2 }, buttons[i]);
+		}
+
+		for (int i = 0; i < 5; i++) Assert.True(service.Receive(TeamID.Own, (uint)i, 0, 2, 1));
+		Assert.Equal(new uint[] { 1, 2, 3, 4, 5, 0 }, buttons.Select(b => b.number));
+		Assert.True(actors[0].ActiveSkill.IsLocked(0));
+
+		service.Receive(TeamID.Own, 5, 0, 2, 1);
+		Assert.Equal(new uint[] { 0, 1, 2, 3, 4, 5 }, buttons.Select(b => b.number));
+		Assert.False(actors[0].ActiveSkill.IsLocked(0));
+
+		service.Receive(TeamID.Own, 2, 0, 2, 1);
+		Assert.Equal(new uint[] { 0, 1, 0, 2, 3, 4 }, buttons.Select(b => b.number));
 	}
 
-	// Job 15: the Result scene after a won stage settles it with the server and shows its answer.
+	// The damage formula's parts and the heal with the battle's constants (CommonKeyValue 20000-20010).
+	[Fact]
+	public void DamageAndRecoveryFollowTheBattleConstants()
+	{
+		LoggedIn();
+		var from = new Fighter(1000, 100, 10, 100);
+		var to = new Fighter(1000, 10, 40, 100);
+		var main = new BATTLEACTIONPARAM_MAIN { baseScale = 65536, correctionByRemainingMember2 = 32768, subTargetDefenseScale = 16384 };
+
+		Assert.Equal(100, BattleCalculator.CalculateAttack(from, main).GetInt());
+		Assert.Equal(40, BattleCalculator.CalculateDefense(to).GetInt());
+		// The attack scale adds the correction for the members left; it never goes below zero.
+		Assert.Equal(98304, BattleCalculator.CalculateAttackScale(from, main, 0, 2).Get());
+		Assert.Equal(65536, BattleCalculator.CalculateAttackScale(from, main, 0, 1).Get());
+		main.correctionByRemainingMember1 = -131072;
+		Assert.Equal(0, BattleCalculator.CalculateAttackScale(from, main, 0, 0).Get());
+		Assert.Equal(49152, BattleCalculator.CalculateDefenseScale(to, main).Get());
+		// A critical hit or a block scales the damage, both at once cancel out.
+		Assert.Equal(98304, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, true, false).Get());
+		Assert.Equal(32768, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, false, true).Get());
+		Assert.Equal(65536, BattleCalculator.CalculateDamageScaleByEffectivity(from, to, true, true).Get());
+		// A heal of 33 % of the maximum HP is cut down to tens.
+		Assert.Equal(320, BattleCalculator.CalculateRecovery(from, BattleCalculator.GetConvertedRate(33), 0));
+	}
+
+	// A rival's plan picks its actions by weight (none of weight 0) until its use limit.
+	[Fact]
+	public void RivalPlanPicksByWeightUntilItsLimit()
+	{
+		LoggedIn();
+		var rng = new GameObject("Random").AddComponent<RandomValueGenerator>();
+		rng.Initialize(7);
+		var plan = new Tiger.InGame.AI.Decision.Plan(rng);
+		plan.Initialize(null, DB.Instance.BattleAI[2]);
+		uint chosen = 0;
+
+		Assert.True(plan.MightAction(ref chosen));
+		Assert.Equal(2u, chosen);
+		chosen = 0;
+		Assert.True(plan.MightAction(ref chosen));
+		Assert.Equal(2u, chosen);
+		chosen = 0;
+		Assert.False(plan.MightAction(ref chosen));
+		Assert.Equal(0u, chosen);
+		Assert.True(plan.IsLimit);
+	}
+
+	// Turns go to the higher reload first, then the lower place in the team, then the own team.
+	[Fact]
+	public void TurnsGoByReloadThenPlaceThenTeam()
+	{
+		var slow = new Fighter(100, 10, 10, 50, TeamID.Own, 1);
+		var fast = new Fighter(100, 10, 10, 80, TeamID.Rival, 2);
+		var rival = new Fighter(100, 10, 10, 50, TeamID.Rival, 0);
+		var own = new Fighter(100, 10, 10, 50, TeamID.Own, 0);
+		var turns = new System.Collections.Generic.List<Actor> { slow, fast, rival, own };
+
+		new TurnActorSort().Sort(turns);
+
+		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
+	}
+
+	// The screens before the battle as their scenes hold them: the deck screen's five team slots,
+	// and its dialogs with their fades, closed.
+	static void HoldStoryScreens()
+	{
+		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl));
+		SceneHost.Hold("StageDetail", typeof(StageDetailControl));
+		SceneHost.Hold("Talk", typeof(TalkSDControl));
+		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
+		{
+			var deck = (DeckSelectControl)root;
+			deck.unitButton = new ButtonAdapter[5];
+			deck.teamCardIcon = new CardIconControl[5];
+			deck.teamTankIcon = new TankIconControl[5];
+			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+			{
+				var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				fades.fadeInGroup = "in";
+				fades.fadeOutGroup = "out";
+				foreach (string group in new[] { "in", "out" })
+				{
+					var fade = new GameObject(group, typeof(RectTransform)).AddComponent<CompositeAnimator>();
+					fade.transform.SetParent(dialog.transform, false);
+					fade.group = group;
+					fade.duration = 0.1f;
+				}
+				dialog.gameObject.SetActive(false);
+			}
+		});
+	}
+
+	static string Active()
+	{
+		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+	}
+
+	// Job 13, as far as it runs: a story chapter's stage pressed on the stage select (chapter/list)
+	// opens its detail, whose sortie goes to the deck screen; the deck confirmed there starts the
+	// stage (stage/start) and goes to its talk. The talk and the battle need tables and models
+	// not yet served (TalkInfo and its scripts, tank animators).
+	[Fact]
+	public void StoryStageIsChosenAndStartedWithTheDeck()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		HoldStoryScreens();
+		GameControl.GotoScene("StageSelect_002");
+		Tiger.OutGame.StageSelect.StageIconTable table = null;
+		Assert.True(Run(() => (table = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.StageSelect.StageIconTable>()) != null && table.chapter != null));
+		var icon = new GameObject("Stage").AddComponent<Tiger.OutGame.StageSelect.StageIconControl>();
+		icon.SetData(table.chapter.GetStageList(0).First(s => s.StageId == 101));
+
+		table.onSelect.Invoke(icon);
+		StageDetailControl detail = null;
+		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<StageDetailControl>()) != null));
+		EngineLoop.RunFrames(30);
+		var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		((ButtonAdapter)typeof(StageDetailControl).GetField("gotoQuestButton", flags).GetValue(detail)).onClick.Invoke();
+		DeckSelectControl deck = null;
+		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
+		EngineLoop.RunFrames(30);
+		deck.operationButton.onClick.Invoke();
+		var confirm = (DialogControl)typeof(DeckSelectControl).GetField("_editConfirmDialog", flags).GetValue(deck);
+		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
+		EngineLoop.RunFrames(30);
+		confirm.confirmButton.onClick.Invoke();
+
+		Assert.True(Run(() => Active() == "Talk"));
+		Assert.Equal(101u, server.Users.All().Single().playing_stage);
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+	}
+
+	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as
+	// a loss: the stage is settled uncleared and the game goes back to the stage select.
+	[Fact]
+	public void RetiredBattleReachesTheServerAsALoss()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
+		Assert.True(Run(ApiControl.BattleStart(102, 1)));
+		HoldBattle();
+		GameControl.GotoScene("Battle");
+		Assert.True(Run(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null)));
+
+		Tiger.InGame.UI.BattleFixUI.Instance.SystemUI.DoRetire();
+
+		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
+		var user = server.Users.All().Single();
+		Assert.Equal(0u, user.playing_stage);
+		Assert.False(user.stages[102].is_cleared);
+		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
+	}
+
+	// The Result scene after a won stage settles it with the server: the first clear's reward and
+	// the clear's experience are in the stock the next user/information brings.
 	[Fact]
 	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		Assert.Equal(new[] { 2, 3 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+		Assert.True(Run(ApiControl.BattleStart(101, 1)));
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
 		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
 		ResultData.current.SetResultType();
 		ResultData.current.SetKpiData_Single(2);
 
 		new GameObject("Result").AddComponent<ResultControl>();
-		Assert.True(Until(() => ResultData.current.AfterData != null, 2000));
+		Assert.True(Run(() => ResultData.current.AfterData != null));
 
-		Assert.False(ResultData.current.IsFirstClear);
+		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
-		Assert.True(user.stages[102].is_cleared);
-		Assert.Equal(0u, user.playing_stage);
+		Assert.True(user.stages[101].is_cleared);
+		Assert.Equal(30, user.exp);
+		PlayerStatus.current.itemList = null;
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(1 + 3, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.
@@ -107,13 +306,13 @@ public class BattleJobTests : GameTest
 	public void RelayEndsEachTurnOnceInOrderAndKeepsLaterSignals()
 	{
 		var photon = Tiger.Photon.PhotonManager.Instance;
-		Assert.True(Until(() => photon.Initialized, 10));
+		Assert.True(Run(() => photon.Initialized));
 		PhotonNetwork.offlineMode = true;
 		photon.BattleStart();
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_LOAD_END, true, 1L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 2L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 1L);
-		Assert.True(Until(() => photon.RPCLastSerialNo() >= 3, 3000));
+		Assert.True(Run(() => photon.RPCLastSerialNo() >= 3));
 		System.Threading.Thread.Sleep(200);
 
 		Assert.Equal(3, photon.RPCLastSerialNo());

@@ -1,61 +1,369 @@
+using System;
+using System.Collections;
+using System.Linq;
 using System.Reflection;
+using AssetBundles;
 using Caltenex.WebNetwork;
+using DBaccessor;
+using Message;
 using Tiger.Common;
+using Tiger.EvdevanJackpot;
 using Tiger.OutGame;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
-// The raid job against the game-server stand-in.
-public class MultiJobTests : GameTest
+// The multiplayer, PvP, raid and club jobs against the game-server, Photon and chat stand-ins.
+public class MultiJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly GameServer.User first;
+	readonly GameServer.User first, second;
 
 	public MultiJobTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), DataPath);
-		server.Start();
 		first = server.Users.Create("uuid-first", "first");
+		second = server.Users.Create("uuid-second", "second");
+		Device();
+	}
+
+	// The global objects of a device, as the title leaves them.
+	void Device()
+	{
 		var global = new GameObject("GlobalObject");
-		global.AddComponent<DBaccessor.DB>();
+		UnityEngine.Object.DontDestroyOnLoad(global);
+		global.AddComponent<AssetBundleManager>();
+		global.AddComponent<DB>();
+		global.AddComponent<MessageManager>();
 		global.AddComponent<Data>();
 		global.AddComponent<GameControl>();
 		global.AddComponent<ApiControl>();
 		global.AddComponent<StoreManager>();
+		global.AddComponent<ChatManager>();
+		global.AddComponent<ImageCache>();
+		var photon = new GameObject("PhotonManager");
+		UnityEngine.Object.DontDestroyOnLoad(photon);
+		photon.AddComponent<Tiger.Photon.PhotonManager>();
 		EngineLoop.RunFrame();
-		Data.Instance.network_data.url = server.Url.TrimEnd('/');
+		Data.Instance.network_data.url = NetworkData.base_url;
 	}
 
 	public override void Dispose()
 	{
-		server.Dispose();
+		// The room plug-in asks the server that made the last room; this one goes.
+		CoopRoomPlugin.PlayerLookup = null;
+		Jackpot.Messaging.MessagingServer.Reset();
 		base.Dispose();
 	}
 
-	void Run(System.Collections.IEnumerator request)
+	static bool Until(Func<bool> condition, int frames = 3000)
 	{
-		bool done = false;
-		GameControl.current.StartCoroutine(Wrap(request, () => done = true));
-		Assert.True(EngineLoop.RunUntil(() => done, 2000));
+		for (int i = 0; i < frames && !condition(); i++)
+		{
+			EngineLoop.RunFrame();
+			System.Threading.Thread.Sleep(1);
+		}
+		return condition();
 	}
 
-	static System.Collections.IEnumerator Wrap(System.Collections.IEnumerator request, System.Action end)
-	{
-		yield return request;
-		end();
-	}
-
-	// Signs in as the user, as prelogin does for the game.
-	void As(GameServer.User user)
+	// Signs in as the user, as prelogin does for the game; with the master data, also logs in.
+	void As(GameServer.User user, bool login = false)
 	{
 		Data.Instance.local_save.uuid = user.uuid;
 		Data.Instance.local_save.token_key = user.token_key;
-		Run(ApiControl.Prelogin());
+		Assert.True(Run(ApiControl.Prelogin()));
+		if (!login) return;
+		Assert.True(Until(() => DB.IsReady, 100));
+		AssetBundleManager.SetSourceAssetBundleURL(server.Url, server.ResVersion);
+		Assert.True(Run(DB.Instance.DownloadAll()));
+		DB.Instance.Load(DB.ReadMode.DOWNLOAD);
+		Assert.True(Until(() => DB.IsReady));
+		Assert.True(Run(ApiControl.Login()));
+		Assert.True(Run(ApiControl.UserInfo()));
+		// What the home screen's data load leaves (its sound and bundle steps have no assets here),
+		// for a player past the tutorial.
+		PlayerStatus.current.isLoadData = true;
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+	}
+
+	// The screen's root as its scene holds it: dialogs hidden, carrying their prefab's animator group.
+	static T Place<T>(Action<T> setup = null, bool active = true) where T : MonoBehaviour
+	{
+		return (T)SceneHost.Place(typeof(T), s =>
+		{
+			foreach (var dialog in s.GetComponentsInChildren<DialogControl>(true))
+			{
+				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				dialog.gameObject.SetActive(false);
+			}
+			setup?.Invoke((T)s);
+			s.gameObject.SetActive(active);
+		});
+	}
+
+	static void Press(ButtonAdapter button)
+	{
+		button.targetButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+	}
+
+	static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
 	}
 
 	static void Set(object target, string field, object value)
 	{
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+	}
+
+	// The guild screen behind its dialogs, held unstarted (its own start loads every club list).
+	static GuildControl Guild()
+	{
+		var guild = Place<GuildControl>(g =>
+		{
+			var footer = g.footerMenuControl;
+			foreach (var item in new[] { footer.MyClub, footer.MakeClub, footer.SearchClub, footer.InvitationInfoDialog, footer.GuildChat })
+				item.AddComponent<UnityEngine.UI.Button>();
+			g.clubSdCharaList = new ClubSDChara[0];
+			g.clubMemberList = new System.Collections.Generic.List<ClubMember>();
+		}, false);
+		// What the guild screen's load left: no club notifications.
+		PlayerStatus.current.club.clubnotificationList = new System.Collections.Generic.List<Clubnotification>();
+		return guild;
+	}
+
+	// What the Battle scene holds (as the battle tests hold it).
+	static void HoldBattle()
+	{
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.BattleManager), m =>
+		{
+			var views = m.GetComponentInChildren<Tiger.InGame.BattleView>(true);
+			Set(views, "teamCameras", new Camera[2]);
+		});
+		foreach (var type in new[] { typeof(Tiger.InGame.RandomValueGenerator), typeof(Sound.SoundManager), typeof(Tiger.InGame.BattleCharaTalkManager), typeof(Tiger.InGame.BattleRivalTalkManager),
+			typeof(Tiger.InGame.Directions.DirectionTool), typeof(Tiger.InGame.UI.ReactionResources) })
+			SceneHost.Hold("Battle", type);
+		SceneHost.Hold("Battle", typeof(Tiger.InGame.ScreenFader), s => s.gameObject.name = "ScreenFader");
+	}
+
+	// The other player of a room: its own requests to the game server and its own Photon client.
+	sealed class Other
+	{
+		readonly GameServer.Server server;
+		readonly GameServer.User user;
+		public readonly PhotonClient Client;
+		public readonly System.Collections.Generic.List<string> Callbacks = new System.Collections.Generic.List<string>();
+		public readonly System.Collections.Generic.List<System.Collections.Generic.Dictionary<byte, object>> Lobby = new System.Collections.Generic.List<System.Collections.Generic.Dictionary<byte, object>>();
+
+		public Other(GameServer.Server server, GameServer.User user)
+		{
+			this.server = server;
+			this.user = user;
+			user.session_key = "other-session";
+			server.Users.Save(user);
+			Client = new PhotonClient((name, value) => Callbacks.Add(name), (code, content, sender) =>
+			{
+				if (code == 123) Lobby.Add((System.Collections.Generic.Dictionary<byte, object>)content);
+			});
+		}
+
+		string Auth { get { return Utility.GetAuthKey(user.session_key, user.token_key); } }
+
+		public System.Text.Json.Nodes.JsonNode Post(string action, string body)
+		{
+			using var http = new System.Net.Http.HttpClient();
+			var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, server.Url + action) { Content = new System.Net.Http.StringContent(body) };
+			request.Headers.Add("X-Uuid", user.uuid);
+			request.Headers.Add("X-Auth-Key", Auth);
+			return System.Text.Json.Nodes.JsonNode.Parse(http.Send(request).Content.ReadAsStringAsync().Result);
+		}
+
+		public bool Wait(Func<bool> condition)
+		{
+			return Until(() => { Client.Service(); return condition(); });
+		}
+
+		public System.Collections.Generic.Dictionary<byte, object> Last(int command)
+		{
+			return Lobby.FindLast(e => (int)e[0] == command);
+		}
+
+		public void Command(params object[] values)
+		{
+			var data = new System.Collections.Generic.Dictionary<byte, object>();
+			for (int i = 0; i < values.Length; i++) data.Add((byte)i, values[i]);
+			Client.RaiseEvent(122, data);
+		}
+
+		// Makes a room on the game server and opens it on the Photon server, taking its first seat.
+		public string Host(uint eventId, uint stageId)
+		{
+			var respace = Post("rpc/multiinfo", "{\"event_id\":" + eventId + ",\"stage_id\":" + stageId + ",\"deck_id\":1,\"team_id\":1}")["response"]["respace"];
+			string address = (string)respace["address"], room = (string)respace["roomname"];
+			var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
+			auth.AddAuthParameter("auth_key", Auth);
+			Client.Connect(address, auth);
+			Assert.True(Wait(() => Callbacks.Contains("OnConnectedToMaster")));
+			Client.CreateRoom(room, new RoomOptions { MaxPlayers = 10, Plugins = new[] { "CoopRoomPlugin" } });
+			Assert.True(Wait(() => Callbacks.Contains("OnCreatedRoom")));
+			Command(100, Auth, room, (long)eventId, (long)stageId, address);
+			Assert.True(Wait(() => Last(1030) != null));
+			Command(200, Auth, room, 1, 1, (long)eventId);
+			Assert.True(Wait(() => Last(1010) != null));
+			return room;
+		}
+	}
+
+	// A player joins the room another made by its number on the multiplayer screen; both get
+	// ready and meet in the room's battle with the same seed.
+	[Fact]
+	public void TwoPlayersMeetInARoomAndItsBattle()
+	{
+		var host = new Other(server, second);
+		As(first, true);
+		string room = host.Host(1, 102);
+		// The matching screen shows the room's five teams.
+		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w => Set(w, "_teamData", new TeamDataControl[5]));
+		HoldBattle();
+		var main = Place<MultiMainControl>(m =>
+		{
+			Set(m, "numberButton", new ButtonAdapter[10]);
+			Set(Get(m, "team"), "card", new CardIconControl[6]);
+		});
+		// The room number button answers once the screen has loaded.
+		var dialog = (DialogControl)Get(main, "roomIdDialog");
+		Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
+		var digits = (ButtonAdapter[])Get(main, "numberButton");
+		foreach (char digit in room) Press(digits[digit - '0']);
+		Press(dialog.confirmButton);
+
+		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && host.Last(1020) != null));
+		var window = UnityEngine.Object.FindObjectOfType<MultiMatchingWindowControl>();
+		host.Command(400, true, false);
+		Press((ButtonAdapter)Get(window, "_readyButton"));
+		Assert.True(host.Wait(() => host.Last(2100) != null && SceneManager.GetActiveScene().name == "Battle"));
+		Assert.Equal((long)host.Last(2100)[1], Tiger.Photon.LobbyData.Instance.BattleSeed);
+		// The other player's team as the game server holds it.
+		var other = Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Single(p => p.IsHost);
+		Assert.Equal("second", other.PlayerName);
+		Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
+		// The room's stage start laid out the stage's battle for the player.
+		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
+		// The battle holds both players' teams.
+		Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
+	}
+
+	// A PvP match: the other player's deck picked from the rival list on the deck screen, the
+	// matching screen, the battle, and the result screen showing the points the server gave.
+	[Fact]
+	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
+	{
+		As(first, true);
+		// What the PvP main screen (no root script in the game) leaves: the mode and the league.
+		BattleMode.Instance.SetMode((uint)BattleMode.Mode.PVP);
+		Assert.True(Run(ApiControl.PvPInfo()));
+		SceneHost.Hold("PvPmatching", typeof(PvPMatchingControl));
+		var deck = Place<DeckSelectControl>(d =>
+		{
+			d.teamCardIcon = new CardIconControl[5];
+			d.teamTankIcon = new TankIconControl[5];
+			d.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			// The rival list scrolls; it has no page dots.
+			d.pvpRivalListControl.pageControl = null;
+		});
+		Assert.True(Until(() => deck.pvpRivalListControl.iconList.Count == 1));
+		var rival = deck.pvpRivalListControl.iconList[0];
+		Assert.True(Until(() => rival.gameObject.activeInHierarchy, 100));
+		EngineLoop.RunFrame();
+		((UnityEngine.UI.Toggle)Get(rival, "_selectToggle")).isOn = true;
+		Assert.Equal(second.user_profile_id, deck.pvpRivalListControl.CurrentRivalData.Player.friendId);
+		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
+		Press(deck.pvpSortieButton);
+		Press(((DialogControl)Get(deck, "_editConfirmDialog")).confirmButton);
+
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
+		Assert.Equal(second.user_profile_id, PvPMatchingControl.rivalDeck.friend_info.friend_id);
+		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
+
+		// The battle is the battle part's; what its PvP end leaves is a won match for the result screen.
+		ResultData.current.SetResultType(ResultData.ResultType.PvP_Win);
+		Place<ResultControl>(r =>
+		{
+			var panel = new GameObject("PvpResult");
+			panel.transform.SetParent(r.transform, false);
+			Set(r, "_pvpResultPanel", panel.AddComponent<PvpResultPanel>());
+		});
+		Assert.True(Until(() => ResultData.current.PvpResult != null));
+		Assert.Equal(10, ResultData.current.PvpResult.GetPoint);
+		Assert.Equal(10, server.Users.Find(first.uuid).league.league_point_sum);
+		Assert.Equal(10, PvPData.CurrentPoint);
+	}
+
+	// A club made by one player on the guild screen is joined by another, who reads the first's
+	// talk in the club's chat channel.
+	[Fact]
+	public void AClubMadeByOneIsJoinedByAnotherWhoReadsItsChat()
+	{
+		As(first, true);
+		var guild = Guild();
+		var make = Place<MakeClubControl>(m =>
+		{
+			m.guildControl = guild;
+			m.toggleListPolicy = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
+			m.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
+		});
+		EngineLoop.RunFrame();
+		make.clubName.text = "Tigers";
+		EngineLoop.RunFrame();
+		Press(make.makeClubButton);
+		Press(make.createConfirmationDialog.confirmButton);
+		Assert.True(Until(() => make.createSuccessDialog.gameObject.activeSelf));
+		long clubId = server.Users.Find(first.uuid).club_id;
+		Assert.NotEqual(0, clubId);
+
+		// Back on the guild screen the login names the club's channel; the club chat screen talks there.
+		Assert.True(Run(ApiControl.Login()));
+		// The chat service is tried once a second.
+		EngineLoop.RunFrames(100);
+		var chat = Chat(guild);
+		// A talk with a word the server refuses is not sent, and the screen says why.
+		Say(chat, "an ngword here");
+		Assert.True(Until(() => chat.placeHolder.text.Contains("発言できない"), 300));
+		Say(chat, "welcome");
+		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
+
+		// The other player's device.
+		EngineLoop.Reset();
+		Device();
+		As(second, true);
+		var joining = Guild();
+		Assert.True(Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5)));
+		Assert.True(Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null)));
+		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
+		Assert.True(Run(ApiControl.Login()));
+		chat = Chat(joining);
+		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
+		Assert.Equal("welcome", Assert.Single(ChatManager.Instance.messageQueue).message);
+
+		// The chat service goes into maintenance: the next talk fails and the chat screen says so.
+		Jackpot.Messaging.MessagingServer.Maintenance = true;
+		Say(chat, "hello");
+		Assert.True(Until(() => chat.placeHolder.text.Contains("メンテナンス中"), 300));
+	}
+
+	// The club chat screen opened from the guild screen.
+	static GuildChatControl Chat(GuildControl guild)
+	{
+		var chat = Place<GuildChatControl>(c => c.guildControl = guild);
+		EngineLoop.RunFrame();
+		chat.Init(guild);
+		return chat;
+	}
+
+	static void Say(GuildChatControl chat, string text)
+	{
+		Assert.True(Until(() => chat.sendButton.targetButton.interactable, 300));
+		chat.inputButton.text = text;
+		Press(chat.sendButton);
 	}
 
 	// A raid found on a go-out is listed on the raid screen, fought and its damage recorded.
@@ -70,25 +378,25 @@ public class MultiJobTests : GameTest
 		var banner = new GameObject("Banner").AddComponent<RaidListBanner>();
 		Set(banner, "_hpText", new GameObject("Hp").AddComponent<UnityEngine.UI.Text>());
 		Set(list, "bannerBase", banner);
-		Assert.True(EngineLoop.RunUntil(() => list.GetNowBp() == 5, 2000));
-		var shown = Object.FindObjectsOfType<RaidListBanner>();
+		Assert.True(Until(() => list.GetNowBp() == 5, 2000));
+		var shown = UnityEngine.Object.FindObjectsOfType<RaidListBanner>();
 		Assert.Single(shown);
 		Assert.NotSame(banner, shown[0]);
 
 		NwoRaidStart start = null;
-		Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start));
+		Assert.True(Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start)));
 		Assert.Equal(2000u, start.current_hp);
 		ApiRaidFinish finish = null;
-		Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res));
+		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.SUCCESS, finish.ResultCode);
 
 		NwoRaidInformation info = null;
-		Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information));
+		Assert.True(Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information)));
 		Assert.Equal(1300u, info.current_hp);
 		Assert.Equal(700u, info.total_damage);
 		Assert.Equal(4u, info.current_lp);
 		// A second finish without a sortie is refused.
-		Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res));
+		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.ERROR_UNKNOWN, finish.ResultCode);
 	}
 }

@@ -1,98 +1,342 @@
 using System;
 using System.Collections;
-using System.IO;
+using System.Linq;
 using System.Reflection;
-using AssetBundles;
 using Caltenex.WebNetwork;
-using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
+using Tiger.OutGame.CardAndTank;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
-// The out-game jobs against the game-server stand-in, started in-process on a free port.
-public class OutGameJobTests : GameTest
+// The out-game jobs, each screen placed as its scene holds it, against the game-server stand-in.
+public class OutGameJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-	readonly ApiControl api;
-
 	public OutGameJobTests()
 	{
-		typeof(LocalSaveData).GetField("_persistentDataPath", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		// The game's own start: the global services and the header scene.
+		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(5);
-		api = GameObject.Find("GlobalObject").GetComponent<ApiControl>();
+		// The sound service the start's sound prefab carries.
+		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 	}
 
-	public override void Dispose()
+	static void Until(Func<bool> condition)
 	{
-		server.Dispose();
-		base.Dispose();
+		Assert.True(Run(condition));
 	}
 
-	// Runs a request coroutine to its end.
-	void Run(IEnumerator request)
-	{
-		bool done = false;
-		api.StartCoroutine(Then(request, () => done = true));
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!done && clock.ElapsedMilliseconds < 10000)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		Assert.True(done);
-	}
-
-	static IEnumerator Then(IEnumerator request, Action done)
-	{
-		yield return request;
-		done();
-	}
-
-	// A new user registered and logged in as the title's steps do it (master data included);
-	// returns the server's record.
+	// A new user logged in by the title's steps, past the tutorial (the save read back as a later
+	// start reads it) and through the out-game's loading; returns the server's record.
 	GameServer.User Login()
 	{
-		Run(LogIn());
+		Assert.True(Run(OutGame()));
 		return server.Users.Find(Data.Instance.local_save.uuid);
 	}
 
-	static IEnumerator LogIn()
+	static IEnumerator OutGame()
 	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("Tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
+		yield return LogIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		LocalSaveData.Load();
+		yield return PlayerStatus.current.LoadData();
 	}
 
-	// A draw the user cannot pay for is refused: nothing is spent or given, and the error reaches
-	// the shared error handler (HeaderControl's dialog) and not the draw's completion.
+	// What the scenes' prefabs carry beyond blank references: each dialog its fade (and hidden),
+	// each button its image, each page mark its toggle, each table its content laid out in its
+	// scroll view, no page control and icons pressed as buttons.
+	static void Carried(Component script)
+	{
+		if (script is DialogControl)
+		{
+			script.gameObject.AddComponent<CompositeAnimatorGroup>();
+			script.gameObject.SetActive(false);
+		}
+		if (script is Button button) button.targetGraphic = button.gameObject.AddComponent<Image>();
+		if (script is PageControl) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(script.transform, false);
+		var scroll = script.GetType().GetField("isScroll");
+		if (scroll == null) return;
+		scroll.SetValue(script, true);
+		script.GetType().GetField("pageControl").SetValue(script, null);
+		var content = (RectTransform)script.GetType().GetField("content").GetValue(script);
+		content.gameObject.AddComponent<VerticalLayoutGroup>();
+		content.SetParent(((Component)script.GetType().GetField("scrollView").GetValue(script)).transform, false);
+		((Component)script.GetType().GetField("template").GetValue(script)).gameObject.AddComponent<Button>();
+	}
+
+	static T Field<T>(object script, string name)
+	{
+		return (T)script.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(script);
+	}
+
+	static void Click(Component target)
+	{
+		ExecuteEvents.Execute<IPointerClickHandler>(target.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+	}
+
+	// The shop lists its categories; an item pressed and its purchase confirmed takes the
+	// category's game money and gives the item, and the list shows one purchase fewer left.
+	[Fact]
+	public void AShopItemBoughtWithGameMoney()
+	{
+		GameServer.User user = Login();
+		int coins = user.Count(GameServer.User.Item, 10000);
+		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), Carried);
+		Until(() => shop.iconList.Count > 0 && shop.iconList[0].gameObject.activeInHierarchy);
+
+		Click(shop.iconList[0].GetComponentInChildren<Button>());
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(shop, "_buyConfirmItem").alertButton.onClick.Invoke();
+		Until(() => Field<DialogControl>(shop, "_buyResult").gameObject.activeSelf);
+
+		Assert.Equal(2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
+		Assert.Equal(coins - 1000, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 1000, PlayerStatus.current.FindItem(10000).count);
+		Assert.True(Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times))));
+	}
+
+	// Presents put into the user's box are listed; receiving all of them after the confirm dialog
+	// adds them to the stock the screen's player status shows, and the box lists none after.
+	[Fact]
+	public void PresentsReceivedIntoTheStock()
+	{
+		GameServer.User user = Login();
+		int drinks = user.Count(GameServer.User.Item, 30000);
+		int cash = user.cash_point.free_cash_point;
+		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.Item, id = 30000, num = 2 }, get_datetime = GameServer.User.Now });
+		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.CashPoint, id = 0, num = 100 }, get_datetime = GameServer.User.Now });
+		server.Users.Save(user);
+		var box = (PresentBoxControl)SceneHost.Place(typeof(PresentBoxControl), root =>
+		{
+			var control = (PresentBoxControl)root;
+			control.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+			control.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+		});
+		Until(() => box.presentTable.iconList.Count == 2);
+		// What the table's fade-in animation does in the scene.
+		box.presentTable.gameObject.SetActive(true);
+
+		Field<ButtonAdapter>(box.presentTable, "_allOpenButton").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(box.presentTable, "_allOpenConfirmDialog").confirmButton.onClick.Invoke();
+		Until(() => Field<DialogControl>(box.presentTable, "_allOpenResultDialog").gameObject.activeSelf);
+
+		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
+		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
+		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
+		Assert.True(Run(ApiControl.PresentList(0, new uint[0], null)));
+		Assert.Empty(PlayerStatus.current.presentList);
+	}
+
+	// The user's record changed on the server's side, as the next information gives it.
+	void Reload(GameServer.User user)
+	{
+		server.Users.Save(user);
+		Assert.True(Run(ApiControl.UserInfo()));
+	}
+
+	// A card the user owns besides the starting stock (in no deck).
+	NwoCard SpareCard(GameServer.User user)
+	{
+		var card = user.GrantCard(100101, null);
+		Reload(user);
+		return card;
+	}
+
+	// The card list in sell mode: a card pressed, the sale confirmed in its dialog, and the card
+	// is gone from the stock and the list while its price is added to the coins.
+	[Fact]
+	public void ACardSoldFromTheList()
+	{
+		GameServer.User user = Login();
+		NwoCard spare = SpareCard(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		LocalSaveData.Instance.listMode = ListControl.ListMode.CardSale;
+		var list = (ListControl)SceneHost.Place(typeof(ListControl), root =>
+		{
+			foreach (var state in new[] { typeof(StateCardLevelUp), typeof(StateCardLock), typeof(StateCardSale), typeof(StateCardTeamEdit), typeof(StateCardAlbum), typeof(StateCardFavorite), typeof(StateTankLevelUp), typeof(StateTankLock), typeof(StateTankSale), typeof(StateTankTeamEdit) })
+				root.gameObject.AddComponent(state);
+			var sale = root.GetComponent<StateCardSale>();
+			sale.cardPrice = new CardPriceControl[5];
+			sale.saleResult = new Text[2];
+		});
+		var sell = list.GetComponent<StateCardSale>();
+		Until(() => list.cardTableControl.iconList.Any(i => i.gameObject.activeSelf && i.card?.id == spare.id));
+
+		Click(list.cardTableControl.iconList.First(i => i.card?.id == spare.id).GetComponentInChildren<Button>());
+		sell.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		sell.saleConfirmDialog.confirmButton.onClick.Invoke();
+		Until(() => sell.saleResultDialog.gameObject.activeSelf);
+
+		Assert.DoesNotContain(server.Users.Find(user.uuid).cards, c => c.id == spare.id);
+		Assert.DoesNotContain(PlayerStatus.current.cardList, c => c.id == spare.id);
+		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins + 100, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal("100", sell.saleResult[0].text);
+	}
+
+	// The card detail of the card the list chose: its level-up button opens the level-up layer,
+	// an item stepped up and the level-up confirmed spends the item and the coins and raises the
+	// card's exp and level as the detail then shows it.
+	[Fact]
+	public void ACardLevelledWithItems()
+	{
+		GameServer.User user = Login();
+		user.items.Add(new NwoItem { item_id = 60001, value = 3 });
+		NwoCard spare = SpareCard(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		PlayerStatus.current.targetCard = PlayerStatus.current.FindCard(spare.id);
+		SceneHost.Hold("CardLevelUp_002", typeof(Tiger.OutGame.CardLevelUp.CardLevelUpControl), root => Field<Tiger.OutGame.CardLevelUp.ItemGroupTable>(root, "_itemTable").template.item = new ItemStepControl[3]);
+		var detail = (Tiger.OutGame.CardDetail.CardDetailControl)SceneHost.Place(typeof(Tiger.OutGame.CardDetail.CardDetailControl), root => ((Tiger.OutGame.CardDetail.CardDetailControl)root)._detailUI._status = new Tiger.OutGame.CardDetail.StatusUI[3]);
+		EngineLoop.RunFrames(2);
+
+		detail._detailUI._level._levelUpButton.onClick.Invoke();
+		Until(() => UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>()?.isOpen.Value == true);
+		var levelUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>();
+		Func<ItemStepControl> manual = () => levelUp.GetComponentsInChildren<ItemStepControl>().FirstOrDefault(i => i.item?.item_id == 60001);
+		Until(() => manual() != null);
+		EngineLoop.RunFrames(2);
+		var step = manual();
+		step.stepUp.onClick.Invoke();
+		step.stepUp.onClick.Invoke();
+		Field<ButtonAdapter>(levelUp, "_button").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(levelUp, "_confirmDialog").confirmButton.onClick.Invoke();
+		Until(() => !levelUp.isOpen.Value);
+
+		NwoCard levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == spare.id);
+		Assert.Equal(200, levelled.exp);
+		Assert.True(levelled.level > 1);
+		Assert.Equal(1, server.Users.Find(user.uuid).Count(GameServer.User.Item, 60001));
+		Assert.Equal(coins - 20, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 20, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(levelled.level, detail._detailUI.card.level);
+	}
+
+	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
+	// server keeps the teams the screen shows, and the next information gives them back.
+	[Fact]
+	public void ADeckSavedFromTheUnitEdit()
+	{
+		GameServer.User user = Login();
+		// The unit edit's team panels carry no luck widgets (the multi matching's show the luck).
+		SceneHost.Prefab(typeof(TeamDataControl), team => typeof(TeamDataControl).GetField("_luckImage", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(team, null));
+		var unit = (UnitWindowControl)SceneHost.Place(typeof(UnitWindowControl), root => typeof(UnitWindowControl).GetField("_teamData", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new TeamDataControl[5]));
+		Func<bool> waiting = () => Field<object>(unit, "_currentState").ToString() == "WaitUserInput";
+		Until(waiting);
+
+		Field<ButtonAdapter>(unit, "_rightArrowButton").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Until(waiting);
+		Field<ButtonAdapter>(unit, "_autoButton").onClick.Invoke();
+		var condition = Field<DialogControl>(Field<object>(unit, "_autoDeckConditionDialog"), "_dialog");
+		Until(() => condition.gameObject.activeSelf);
+		EngineLoop.RunFrames(2);
+		condition.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Until(waiting);
+		Field<ButtonAdapter>(unit, "_confirmButton").onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list[0].tank_id != 0);
+
+		var shown = Field<Deck>(unit, "_arrangedDeck");
+		Assert.Equal(2, shown.number);
+		var saved = server.Users.Find(user.uuid).decks.Single(d => d.deck_id == 2).team_list;
+		Assert.Equal(shown.team.Select(t => t.tank_id), saved.Select(t => t.tank_id));
+		Assert.Equal(shown.team.SelectMany(t => t.card.Select(c => c?.id ?? 0)), saved.SelectMany(t => t.members));
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(shown.team.Select(t => t.tank_id), PlayerStatus.current.deckList[1].team.Select(t => t.tank_id));
+	}
+
+	// The gasha screen with its two draw buttons, its list loaded.
+	GashaControl PlaceGasha()
+	{
+		var gasha = (GashaControl)SceneHost.Place(typeof(GashaControl), root =>
+		{
+			((GashaControl)root).gashaButton = new GashaControl.GashaButton[2];
+			for (int i = 0; i < 2; i++)
+			{
+				var slot = new GameObject("gashaButton" + i);
+				slot.transform.SetParent(root.transform, false);
+				((GashaControl)root).gashaButton[i] = new GashaControl.GashaButton { gashaButton = slot.AddComponent<ButtonAdapter>(), item = slot.AddComponent<ItemIconControl>() };
+			}
+		});
+		Until(() => Field<Gasha>(gasha, "currentGasha") != null);
+		return gasha;
+	}
+
+	void Draw(GashaControl gasha, int button)
+	{
+		gasha.gashaButton[button].gashaButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		gasha.gashaConfirmDialog.alertButton.onClick.Invoke();
+	}
+
+	// A draw confirmed on the gasha screen spends its cost and adds its card; the cut, the new
+	// card's scene and the result follow from their skip presses, and the result shows the card
+	// the server added.
+	[Fact]
+	public void AGashaDrawAddsItsCards()
+	{
+		GameServer.User user = Login();
+		// Never had the pickup gasha's card: the drawn card is new and gets its own scene.
+		user.albums.RemoveAll(a => a.card_id == 100102);
+		server.Users.Save(user);
+		var owned = user.cards.Select(c => c.id).ToList();
+		SceneHost.Hold("GashaCut", typeof(GashaSkipControl));
+		SceneHost.Hold("GashaCard", typeof(GashaCardSkipControl), root => ((GashaCardSkipControl)root).cutsceneControl = root.gameObject.AddComponent<GashaCardControl>());
+		SceneHost.Hold("GashaResult", typeof(GashaResultControl));
+
+		Draw(PlaceGasha(), 0);
+		Press<GashaSkipControl>("GashaCut", cut => cut.skipButton);
+		var card = Press<GashaCardSkipControl>("GashaCard", skip => skip.skipButton).GetComponent<GashaCardControl>();
+		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "GashaResult");
+		var result = UnityEngine.Object.FindObjectOfType<GashaResultControl>();
+		EngineLoop.RunFrames(2);
+
+		var added = server.Users.Find(user.uuid).cards.Where(c => !owned.Contains(c.id)).ToList();
+		Assert.Single(added);
+		Assert.Equal(200, server.Users.Find(user.uuid).cash_point.free_cash_point);
+		Assert.Equal(200, PlayerStatus.current.freeCashPoint);
+		Assert.Equal(added[0].id, card.cardImage.card.id);
+		Assert.Equal(new[] { added[0].id }, result.cardIconStage.GetComponentsInChildren<CardIconControl>().Select(i => i.card.id));
+	}
+
+	// In the scene loaded next, the script's button once it listens (after its Start).
+	T Press<T>(string scene, Func<T, ButtonAdapter> button) where T : MonoBehaviour
+	{
+		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == scene);
+		var script = UnityEngine.Object.FindObjectOfType<T>();
+		EngineLoop.RunFrames(2);
+		button(script).onClick.Invoke();
+		return script;
+	}
+
+	// A draw the server finds unpaid (the stock spent since the screen loaded) is refused: nothing
+	// is spent or given, the refusal goes to the shared error handler (the header's error dialog)
+	// and not to the draw, and the draw's scene never comes.
 	[Fact]
 	public void ADrawWithTooLittleToPayIsRefused()
 	{
 		GameServer.User user = Login();
+		var gasha = PlaceGasha();
 		int cards = user.cards.Count;
-		user.cash_point.free_cash_point = 49;
+		user.cash_point.free_cash_point = 99;
 		server.Users.Save(user);
 		ApiCore failed = null;
-		bool drawn = false;
-		api.onError.AddListener(res => failed = res);
-		var button = new NwoGashabutton { button_id = 1, cost_group = 2, cost_num = 50, button_num = 1 };
+		ApiControl.current.onError.AddListener(res => failed = res);
+		string scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 
-		Run(ApiControl.GashaPurchase(new Gasha.Button(null, button), res => drawn = true));
+		Draw(gasha, 0);
+		Until(() => failed != null);
+		EngineLoop.RunFrames(10);
 
-		Assert.False(drawn);
 		Assert.Equal(GameServer.User.Short, failed.Result);
-		Assert.Equal(49, server.Users.Find(user.uuid).cash_point.free_cash_point);
+		Assert.Equal(99, server.Users.Find(user.uuid).cash_point.free_cash_point);
 		Assert.Equal(cards, server.Users.Find(user.uuid).cards.Count);
+		Assert.Equal(scene, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 	}
 }

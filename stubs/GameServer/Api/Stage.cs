@@ -12,6 +12,7 @@ namespace GameServer
 		// The stage being played (0: none), its rivals' drops by rival uid, and each stage's record.
 		public uint playing_stage;
 		public uint playing_chapter;
+		public int playing_deck;
 		public Dictionary<int, List<NwoContent>> playing_drops = new Dictionary<int, List<NwoContent>>();
 		public Dictionary<uint, NwoStage> stages = new Dictionary<uint, NwoStage>();
 	}
@@ -34,7 +35,9 @@ namespace GameServer
 		{
 			if (!user.stages.TryGetValue(stageId, out NwoStage stage))
 			{
-				stage = new NwoStage { stage_id = stageId, is_new = true };
+				// StageInfo.count limits the plays; 0 there is unlimited, which the game reads as a negative count.
+				int count = int.Parse(Row("StageInfo", stageId)?["count"] ?? "0");
+				stage = new NwoStage { stage_id = stageId, is_new = true, remain_times = count > 0 ? count : -1 };
 				user.stages[stageId] = stage;
 			}
 			return stage;
@@ -46,6 +49,7 @@ namespace GameServer
 		{
 			Begin(call, call.Get<uint>("stage_id"));
 			call.User.playing_chapter = call.Get<uint>("chapter_id");
+			call.User.playing_deck = call.Get<int>("deck_id");
 		}
 
 		internal static void Begin(Call call, uint stageId)
@@ -138,10 +142,32 @@ namespace GameServer
 				challengeClear.AddRange(Rewards(pairs[i + 1]));
 			}
 			user.playing_drops.Clear();
+			foreach (var content in ordered.Select(o => o.content).Concat(firstClear).Concat(challengeClear)) user.Grant(content, call);
+			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"]));
+			GainExp(call, int.Parse(param["clearPlayerExp"]), int.Parse(param["clearCardExp"]));
 			call.Put("replace", "stage_info", record);
 			call.Put("replace", "ordered_list", ordered);
 			call.Put("replace", "first_clear_list", firstClear);
 			call.Put("replace", "challenge_clear_list", challengeClear);
+		}
+
+		// The clear's experience: the player's (PlayerExpTable: the last level whose SumExp it reaches)
+		// and that of each card of the deck played (CardExpTable, as card/enhance counts it).
+		static void GainExp(Call call, int playerExp, int cardExp)
+		{
+			User user = call.User;
+			user.exp += playerExp;
+			user.level = MasterData.Rows("PlayerExpTable").Where(r => int.Parse(r["SumExp"]) <= user.exp).Select(r => int.Parse(r["uid"])).DefaultIfEmpty(user.level).Max();
+			call.Put("replace", "level", user.level);
+			call.Put("replace", "exp", user.exp);
+			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list).SelectMany(t => t.members).Where(id => id != 0).ToList();
+			var cards = user.cards.Where(c => members.Contains(c.id)).ToList();
+			foreach (NwoCard card in cards)
+			{
+				card.exp += cardExp;
+				card.level = CardApi.LevelOf(card.exp);
+			}
+			if (cards.Count > 0) call.Put("update", "card_list", cards);
 		}
 
 		static IEnumerable<NwoContent> Rewards(uint rewardUid)
@@ -181,6 +207,27 @@ namespace GameServer
 			}
 			call.Put("replace", "speedticket_drop_list", drops);
 			call.Put("replace", "stage_info", record);
+		}
+
+		// Other players' first teams (a tank and its cards) to take along as support.
+		[Route("stage/friendteamlist")]
+		static void FriendTeamList(Call call)
+		{
+			var list = new List<NwoFriendTeam>();
+			foreach (User other in call.Server.Users.All().Where(u => u.uuid != call.User.uuid))
+			{
+				NwoTeam team = other.Teams().FirstOrDefault();
+				NwoTank tank = team == null ? null : other.tanks.FirstOrDefault(t => t.id == team.tank_id);
+				if (tank == null) continue;
+				var cards = team.members.Where(id => id != 0).Select(id => other.cards.FirstOrDefault(c => c.id == id)).Where(c => c != null).ToList();
+				NwoFriend friend = ClubApi.FriendOf(other);
+				friend.player_rank = other.level;
+				friend.degree_id = other.degree_id;
+				friend.leader_card_uid = cards.Select(c => c.card_id).FirstOrDefault();
+				friend.leader_card_level = cards.Select(c => c.level).FirstOrDefault();
+				list.Add(new NwoFriendTeam { friend_info = friend, team_card_list = cards, team_tank = tank });
+			}
+			call.Put("replace", "friend_team_list", list);
 		}
 
 		[Route("stage/continue")]

@@ -1,0 +1,202 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using AssetBundles;
+using DBaccessor;
+using Tiger.Common;
+using Tiger.OutGame;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The screens as their scenes hold them, from the start against the game-server stand-in.
+public class ScreenTests : ServerGameTest
+{
+	// The start with the Header, Title (unless the title's steps are run by hand), LoginBonus and
+	// Home roots placed as their scenes hold them.
+	void Start(bool title = true)
+	{
+		Program.HoldScenes(title);
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+	}
+
+	// Initialize's steps behind the store key: the master data downloaded and loaded, then the start button.
+	static IEnumerator BehindStoreKey(TitleControl title)
+	{
+		var network = Data.Instance.network_data;
+		AssetBundleManager.SetSourceAssetBundleURL(network.res_url, network.res_version);
+		yield return AssetBundleManager.Initialize(AssetBundleManager.ManifestType.Web);
+		yield return new WaitUntil(() => DB.IsReady);
+		LocalSaveData.Load();
+		yield return DB.Instance.DownloadAll();
+		LocalSaveData.Instance.res_version = network.res_version;
+		LocalSaveData.Save();
+		yield return DB.Instance.Load(2);
+		yield return SystemIdentifer.GetIdentifer();
+		title.startButton.gameObject.SetActive(true);
+		GameControl.SetBlockObject(null);
+	}
+
+	TitleControl Title()
+	{
+		Start();
+		TitleControl title = null;
+		Assert.True(Run(() => (title = UnityEngine.Object.FindObjectOfType<TitleControl>()) != null && Data.Instance.network_data.res_url != null));
+		// Initialize runs on to the store key, where it stops.
+		EngineLoop.RunFrames(60);
+		Assert.True(Run(BehindStoreKey(title)));
+		return title;
+	}
+
+	static LoginBonusControl OpenPanel()
+	{
+		foreach (var panel in UnityEngine.Object.FindObjectsOfType<LoginBonusControl>())
+		{
+			if (panel.openItemDialog.gameObject.activeInHierarchy) return panel;
+		}
+		return null;
+	}
+
+	// Passes the login bonuses the way a user does (each panel's reward dialog, then its bonus
+	// dialog) to Home; gives the bonuses shown.
+	static List<uint> PassLoginBonuses()
+	{
+		var shown = new List<uint>();
+		while (true)
+		{
+			LoginBonusControl panel = null;
+			Assert.True(Run(() => SceneManager.GetActiveScene().name == "Home" || (panel = OpenPanel()) != null));
+			if (panel == null) return shown;
+			shown.Add(panel.loginBonus.bonusID);
+			EngineLoop.RunFrames(10);
+			panel.openItemDialog.closeButton.onClick.Invoke();
+			Assert.True(Run(() => !panel.openItemDialog.gameObject.activeSelf));
+			panel.bonusDialog.closeButton.onClick.Invoke();
+			Assert.True(Run(() => !panel));
+		}
+	}
+
+	// The start, then the title's steps for a new user past the tutorial.
+	void LoggedIn()
+	{
+		Start(false);
+		Assert.True(Run(() => ApiControl.current != null));
+		Assert.True(Run(LogIn()));
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+	}
+
+	// Job 5: a new user goes through the policy dialog and the register dialog (an empty name is
+	// refused with its alert) to user/create and login, and on to the login bonus; the next run
+	// from the same data folder logs the same user straight in, to Home.
+	[Fact]
+	public void NewUserRegistersAndReturningUserLogsStraightIn()
+	{
+		var title = Title();
+		title.startButton.onClick.Invoke();
+		Assert.True(Run(() => title.userPolicyConfirmDialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		title.userPolicyConfirmDialog.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => title.registerDialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		title.registerInput.text = " ";
+		title.registerDialog.confirmButton.onClick.Invoke();
+		var alert = HeaderControl.GetCurrent().confirmDialog;
+		Assert.True(Run(() => alert.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		Assert.False(title.userNameDialog.gameObject.activeSelf);
+		alert.alertButton.onClick.Invoke();
+		Assert.True(Run(() => !alert.gameObject.activeSelf));
+		title.registerDialog.Show();
+		Assert.True(Run(() => title.registerDialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		title.registerInput.text = "Tester";
+		title.registerDialog.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => title.userNameDialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		// The tutorial is another part's path: this player has been through it.
+		Data.Instance.local_save.tutorial_progress = 10000;
+		title.userNameDialog.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "LoginBonus"));
+		var user = Assert.Single(server.Users.All());
+		Assert.Equal("Tester", user.user_name);
+
+		EngineLoop.Reset();
+		title = Title();
+		title.startButton.onClick.Invoke();
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Home"));
+		Assert.False(title.registerDialog.gameObject.activeSelf);
+		Assert.Single(server.Users.All());
+		Assert.Equal(user.user_profile_id, PlayerStatus.current.playerIdValue);
+	}
+
+	// Job 7: the LoginBonus scene shows each bonus of the login answer in turn, the daily one on
+	// its own panel, and ends at Home.
+	[Fact]
+	public void LoginBonusesShownInTurnThenHome()
+	{
+		LoggedIn();
+		var bonuses = PlayerStatus.current.loginBonus.Select(b => b.bonusID).ToList();
+		Assert.Equal(new uint[] { 1, 2 }, bonuses);
+		GameControl.GotoScene("LoginBonus", false, false, false);
+		Assert.True(Run(() => OpenPanel() != null));
+		var panels = UnityEngine.Object.FindObjectOfType<LoginBonusSkipControl>().loginBonusPanel;
+		Assert.Equal(1u, panels[0].loginBonus.bonusID);
+		Assert.Equal(bonuses, PassLoginBonuses());
+		Assert.Null(PlayerStatus.current.currentBonus);
+	}
+
+	// Job 6: Home after a login shows home/information's banners; a character touched at home
+	// (character/touch) grows closer and counts for the touch missions, which the mission button's
+	// dialog lists from mission/list; an episode seen (character/talk) is no longer new.
+	[Fact]
+	public void HomeShowsBannersMissionsAndATouchedCharacter()
+	{
+		LoggedIn();
+		bool loaded = false;
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
+		Assert.Equal("welcome", banner.Data.ImageName);
+
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		var chara = PlayerStatus.current.characterList[0];
+		int exp = chara.Exp;
+		// The characters' lines, which the home's SD characters load as they set up.
+		Message.MessageManager.Instance.LoadGroup(MESSAGEGROUP.Defs.TalkText);
+		Assert.True(Run(() => Message.MessageManager.Instance.IsReadyGroup(MESSAGEGROUP.Defs.TalkText)));
+		var talk = (Home3DTalkControl)SceneHost.Place(typeof(Home3DTalkControl));
+		EngineLoop.RunFrames(2);
+		talk.Play(chara.info.uid, 1, 1);
+		Assert.True(Run(() => PlayerStatus.current.characterList[0].Exp > exp));
+		Assert.Equal(1, server.Users.Find(user.uuid).characters.First(c => c.character_id == chara.info.uid).touch_count);
+		// The character says its line; the skip button ends the talk.
+		Assert.True(Run(() => talk.talkText.text == "Welcome back!"));
+		talk.skipButton.onClick.Invoke();
+		Assert.True(Run(() => !talk.IsPlaying()));
+
+		home.missionButton.onClick.Invoke();
+		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf && MissionTabControl.current == home.bokoNote));
+		// The daily tab, then the free one.
+		home.bokoNote.dailyMissionTable.gameObject.SetActive(true);
+		var daily = Assert.Single(home.bokoNote.dailyMissionTable.dataList);
+		Assert.Equal(10001u, daily.missionId);
+		Assert.Equal(1, daily.count);
+		home.bokoNote.dailyMissionTable.gameObject.SetActive(false);
+		home.bokoNote.freeMissionTable.gameObject.SetActive(true);
+		Assert.Equal(30001u, Assert.Single(home.bokoNote.freeMissionTable.dataList).missionId);
+
+		// An episode the user has been given, seen.
+		user = server.Users.Find(user.uuid);
+		user.talk_info.Add(new Caltenex.WebNetwork.NwoTalkinfo { talk_id = 7, is_new = true });
+		server.Users.Save(user);
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.True(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 7).is_new);
+		Assert.True(Run(ApiControl.CharacterTalk(7)));
+		Assert.False(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 7).is_new);
+	}
+}
