@@ -1,10 +1,6 @@
 using System;
-using System.Collections;
 using System.IO;
 using System.Linq;
-using AssetBundles;
-using Caltenex.WebNetwork;
-using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using UnityEngine;
@@ -12,67 +8,19 @@ using Xunit;
 
 // Jobs 20, 22, 23 and 24: each screen's root script placed as its scene holds it after a login to the
 // game-server stand-in, its buttons pressed as a user would.
-public class SocialJobTests : GameTest
+public class SocialJobTests : ServerGameTest
 {
-	readonly GameServer.Server server;
-
 	public SocialJobTests()
 	{
-		server = new GameServer.Server(GameServer.Server.FreePort(), Path.Combine(DataPath, "server"));
-		server.Start();
-		NetworkData.base_url = server.Url.TrimEnd('/');
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(2);
 	}
 
-	public override void Dispose()
-	{
-		server.Dispose();
-		base.Dispose();
-	}
-
-	static bool Until(Func<bool> condition, int ms = 20000)
-	{
-		var clock = System.Diagnostics.Stopwatch.StartNew();
-		while (!condition() && clock.ElapsedMilliseconds < ms)
-		{
-			EngineLoop.RunFrame();
-			System.Threading.Thread.Sleep(1);
-		}
-		return condition();
-	}
-
-	static void Run(IEnumerator routine)
-	{
-		bool done = false;
-		ApiControl.current.StartCoroutine(Then(routine, () => done = true));
-		Assert.True(Until(() => done));
-	}
-
-	static IEnumerator Then(IEnumerator routine, Action end)
-	{
-		yield return routine;
-		end();
-	}
-
-	// The title's steps for a new account (init, register, session, master data, login, stock);
-	// returns the server's record of it.
+	// A new user after the title's login steps; returns the server's record of it.
 	GameServer.User Login()
 	{
-		Run(LogIn());
+		Assert.True(Run(LogIn()));
 		return server.Users.Find(Data.Instance.local_save.uuid);
-	}
-
-	static IEnumerator LogIn()
-	{
-		yield return ApiControl.ApiInit(NetworkData.base_url);
-		yield return ApiControl.UserCreate("Tester");
-		yield return ApiControl.Prelogin();
-		AssetBundleManager.SetSourceAssetBundleURL(Data.Instance.network_data.res_url, Data.Instance.network_data.res_version);
-		yield return DB.Instance.DownloadAll();
-		yield return DB.Instance.Load(DB.ReadMode.DOWNLOAD);
-		yield return ApiControl.Login();
-		yield return ApiControl.UserInfo();
 	}
 
 	// The screen's root script in the active scene; its dialogs hidden with the animator group their
@@ -105,9 +53,9 @@ public class SocialJobTests : GameTest
 	static void Confirm(DialogControl dialog)
 	{
 		EngineLoop.RunFrames(2);
-		Assert.True(Until(() => dialog.gameObject.activeSelf && !dialog.IsTween, 2000));
+		Assert.True(Run(() => dialog.gameObject.activeSelf && !dialog.IsTween));
 		Press(dialog.confirmButton);
-		Assert.True(Until(() => !dialog.gameObject.activeSelf, 2000));
+		Assert.True(Run(() => !dialog.gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -121,14 +69,14 @@ public class SocialJobTests : GameTest
 			f.pageSize = 10;
 			new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(f.pageControl.transform);
 		});
-		Assert.True(Until(() => friends.dataList == PlayerStatus.current.friendList));
+		Assert.True(Run(() => friends.dataList == PlayerStatus.current.friendList));
 
 		Press(Field<ButtonAdapter>(friends, "searchButton"));
 		Field<UnityEngine.UI.InputField>(friends, "searchIdInput").text = other.user_profile_id.ToString();
 		Confirm(Field<DialogControl>(friends, "searchDialog"));
 		Confirm(Field<DialogControl>(friends, "followDialog"));
 
-		Assert.True(Until(() => friends.iconList.Any(i => i.gameObject.activeSelf && i.friend?.friendId == other.user_profile_id)));
+		Assert.True(Run(() => friends.iconList.Any(i => i.gameObject.activeSelf && i.friend?.friendId == other.user_profile_id)));
 		Assert.Equal(new[] { other.user_profile_id }, server.Users.Find(me.uuid).follows);
 	}
 
@@ -163,13 +111,13 @@ public class SocialJobTests : GameTest
 			d.idRegistrationControl.idRegistrationDialog = d.idRegistrationDialog;
 		});
 		send.Open();
-		Assert.True(Until(() => send.linkageSelectDialog.gameObject.activeSelf && !send.linkageSelectDialog.IsTween, 2000));
+		Assert.True(Run(() => send.linkageSelectDialog.gameObject.activeSelf && !send.linkageSelectDialog.IsTween));
 		Press(send.linkageSelectControl.buttonIdRegistration);
-		Assert.True(Until(() => send.idRegistrationDialog.gameObject.activeSelf));
+		Assert.True(Run(() => send.idRegistrationDialog.gameObject.activeSelf));
 		string id = send.idRegistrationControl.idSstring;
 		send.idRegistrationControl.passwordString = "pass1234";
 		Confirm(send.idRegistrationDialog);
-		Assert.True(Until(() => send.successDialog.gameObject.activeSelf));
+		Assert.True(Run(() => send.successDialog.gameObject.activeSelf));
 
 		// The second device: its own data folder, nothing saved yet, the title screen.
 		EngineLoop.Reset();
@@ -177,24 +125,24 @@ public class SocialJobTests : GameTest
 		typeof(LocalSaveData).GetField("_persistentDataPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		EngineLoop.RunFrames(2);
-		Run(ApiControl.ApiInit(NetworkData.base_url));
+		Assert.True(Run(ApiControl.ApiInit(NetworkData.base_url)));
 		var receive = Place<DataLinkageReceiveControl>(d =>
 		{
 			d.linkageSelectControl.dialogControl = d.linkageSelectDialog;
 			d.titleControl.gameObject.SetActive(false);
 		});
 		receive.Open();
-		Assert.True(Until(() => receive.linkageSelectDialog.gameObject.activeSelf && !receive.linkageSelectDialog.IsTween, 2000));
+		Assert.True(Run(() => receive.linkageSelectDialog.gameObject.activeSelf && !receive.linkageSelectDialog.IsTween));
 		Press(receive.linkageSelectControl.buttonIdRegistration);
 		receive.idRegistrationControl.idSstring = id;
 		receive.idRegistrationControl.passwordString = "pass1234";
 		Confirm(receive.idRegistrationDialog);
 		Confirm(receive.differentPlatformDialog);
-		Assert.True(Until(() => receive.successDialog.gameObject.activeSelf));
+		Assert.True(Run(() => receive.successDialog.gameObject.activeSelf));
 
 		LocalSaveData.Load();
-		Run(ApiControl.Prelogin());
-		Run(ApiControl.Login());
+		Assert.True(Run(ApiControl.Prelogin()));
+		Assert.True(Run(ApiControl.Login()));
 		Assert.True(PlayerStatus.current.isLogined);
 		Assert.Equal(user.user_profile_id, server.Users.Find(Data.Instance.local_save.uuid).user_profile_id);
 		Assert.Equal("Tester", PlayerStatus.current.playerName.Value);
@@ -210,15 +158,15 @@ public class SocialJobTests : GameTest
 		int coins = PlayerStatus.current.coin.Value;
 		var walk = Walk();
 		var slot = walk.GetComponentInChildren<GooutListData>();
-		Assert.True(Until(() => slot.nowState == GooutListData.State.GetReady));
+		Assert.True(Run(() => slot.nowState == GooutListData.State.GetReady));
 		Field<UnityEngine.UI.Button>(slot, "getReadyButton").onClick.Invoke();
 		var select = walk.gooutListControl.destinationSelect;
-		Assert.True(Until(() => select.IsOpen()));
+		Assert.True(Run(() => select.IsOpen()));
 		EngineLoop.RunFrames(2);
 		var entry = select.GetComponentsInChildren<DestinationSelectData>().First(d => d.charaUid == chara);
 		Field<UnityEngine.UI.Button>(entry, "button").onClick.Invoke();
 		Confirm(select.dialogControl);
-		Assert.True(Until(() => slot.nowState == GooutListData.State.Goout && !walk.gooutListControl.gooutResult.isPlaying));
+		Assert.True(Run(() => slot.nowState == GooutListData.State.Goout && !walk.gooutListControl.gooutResult.isPlaying));
 		Assert.Equal(chara, server.Users.Find(user.uuid).goout_slots[0].character_id);
 
 		// The go-out's time passes; the user comes back to the screen.
@@ -226,11 +174,11 @@ public class SocialJobTests : GameTest
 		UnityEngine.Object.Destroy(walk.gameObject);
 		walk = Walk();
 		slot = walk.GetComponentInChildren<GooutListData>();
-		Assert.True(Until(() => slot.nowState == GooutListData.State.Result));
+		Assert.True(Run(() => slot.nowState == GooutListData.State.Result));
 		Field<UnityEngine.UI.Button>(slot, "resultButton").onClick.Invoke();
 
 		// The result's show stops at the character model, which has no asset here; the coins come first.
-		Assert.True(Until(() => PlayerStatus.current.coin.Value != coins));
+		Assert.True(Run(() => PlayerStatus.current.coin.Value != coins));
 		Assert.Equal(coins + 100, PlayerStatus.current.coin.Value);
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(0u, server.Users.Find(user.uuid).goout_slots[0].character_id);
@@ -257,7 +205,7 @@ public class SocialJobTests : GameTest
 		record.Grant(GameServer.User.CostumeBody, 1101, 1, null);
 		record.characters[0].costume_body_uid = 1101;
 		server.Users.Save(record);
-		Run(ApiControl.UserInfo());
+		Assert.True(Run(ApiControl.UserInfo()));
 		MemberDetailControl.globalCharaUid = 1;
 		var header = Place<HeaderControl>();
 		var detail = Place<MemberDetailControl>(m =>
@@ -269,21 +217,21 @@ public class SocialJobTests : GameTest
 			reset.transform.SetParent(m.roomControl.bodyCostumeControl.transform);
 			typeof(CostumeIconControl).GetField("defaultButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m.roomControl.bodyCostumeControl, new[] { reset });
 		});
-		Assert.True(Until(() => Field<bool>(detail, "setup")));
+		Assert.True(Run(() => Field<bool>(detail, "setup")));
 
 		Press(detail.costumeButtuon);
 		var room = detail.roomControl;
 		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
 		// The room lists the character's costumes, and the default one's button is offered.
-		Assert.True(Until(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
+		Assert.True(Run(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
 		Press(reset);
 		header.backButton.onClick.Invoke();
-		Assert.True(Until(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1001));
+		Assert.True(Run(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1001));
 		Assert.Equal(1001, server.Users.Find(user.uuid).characters[0].costume_body_uid);
 
-		Run(ApiControl.Prelogin());
-		Run(ApiControl.Login());
-		Run(ApiControl.UserInfo());
+		Assert.True(Run(ApiControl.Prelogin()));
+		Assert.True(Run(ApiControl.Login()));
+		Assert.True(Run(ApiControl.UserInfo()));
 		Assert.Equal(1001u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
 	}
 
@@ -300,7 +248,7 @@ public class SocialJobTests : GameTest
 		profile.inputIntroText.text = "Hello";
 		Confirm(profile.introEditDialog);
 
-		Assert.True(Until(() => PlayerStatus.current.playerIntro.Value == "Hello"));
+		Assert.True(Run(() => PlayerStatus.current.playerIntro.Value == "Hello"));
 		Assert.Equal("Renamed", profile.userName.text);
 		Assert.Equal("Renamed", server.Users.Find(user.uuid).user_name);
 		Assert.Equal("Hello", server.Users.Find(user.uuid).comment);
