@@ -339,6 +339,8 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5)));
 		Assert.True(Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null)));
 		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
+		// The guild screen's reload reads the joined club; the login names its channel.
+		Assert.True(Run(ApiControl.ClubInfo()));
 		Assert.True(Run(ApiControl.Login()));
 		chat = Chat(joining);
 		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
