@@ -250,6 +250,13 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
 		// The battle holds both players' teams.
 		Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
+
+		// The battle is the battle part's; what its end leaves is a won room battle, which the result
+		// screen settles with the server as the room's stage cleared.
+		ResultData.current.SetResultType(ResultData.ResultType.MultiGuest_Win);
+		Place<ResultControl>();
+		Assert.True(Until(() => ResultData.current.AfterData != null));
+		Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
 	}
 
 	// A PvP match: the other player's deck picked from the rival list on the deck screen, the
