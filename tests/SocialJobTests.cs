@@ -224,7 +224,10 @@ public class SocialJobTests : ServerGameTest
 		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
 		// The room lists the character's costumes, and the default one's button is offered.
 		Assert.True(Run(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
+		// A press while the room still dresses the character is dropped, as the room drops it.
+		Assert.True(Run(() => Field<Coroutine>(room, "changeCostumeFunc") == null));
 		Press(reset);
+		Assert.Equal(1001u, Field<uint>(room, "selectBodyId"));
 		header.backButton.onClick.Invoke();
 		Assert.True(Run(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1001));
 		Assert.Equal(1001, server.Users.Find(user.uuid).characters[0].costume_body_uid);
