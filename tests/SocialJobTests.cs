@@ -1,0 +1,264 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tiger.Common;
+using Tiger.OutGame;
+using UnityEngine;
+using Xunit;
+
+// Jobs 20, 22, 23 and 24: each screen's root script placed as its scene holds it after a login to the
+// game-server stand-in, its buttons pressed as a user would.
+public class SocialJobTests : ServerGameTest
+{
+	public SocialJobTests()
+	{
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(2);
+	}
+
+	// A new user after the title's login steps; returns the server's record of it.
+	GameServer.User Login()
+	{
+		Assert.True(Run(LogIn()));
+		return server.Users.Find(Data.Instance.local_save.uuid);
+	}
+
+	// The screen's root script in the active scene; its dialogs hidden with the animator group their
+	// prefab carries.
+	static T Place<T>(Action<T> setup = null) where T : MonoBehaviour
+	{
+		var root = (T)SceneHost.Place(typeof(T), s =>
+		{
+			foreach (var dialog in s.GetComponentsInChildren<DialogControl>(true))
+			{
+				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				dialog.gameObject.SetActive(false);
+			}
+			// A character model's parts are loaded at run time, not held.
+			foreach (var model in s.GetComponentsInChildren<CharacterControl>(true))
+				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			setup?.Invoke((T)s);
+		});
+		EngineLoop.RunFrames(2);
+		return root;
+	}
+
+	static void Press(ButtonAdapter button)
+	{
+		button.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+	}
+
+	// Answers an open dialog with its OK and waits for it to close.
+	static void Confirm(DialogControl dialog)
+	{
+		EngineLoop.RunFrames(2);
+		Assert.True(Run(() => dialog.gameObject.activeSelf && !dialog.IsTween));
+		Press(dialog.confirmButton);
+		Assert.True(Run(() => !dialog.gameObject.activeSelf));
+	}
+
+	[Fact]
+	public void AFriendFollowedByIdAppearsInTheFollowList()
+	{
+		GameServer.User me = Login();
+		GameServer.User other = server.Users.Create("uuid-other", "Other");
+		// A page of ten; the page dots' prefab carries the dot it copies.
+		var friends = Place<FriendTableControl>(f =>
+		{
+			f.pageSize = 10;
+			new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(f.pageControl.transform);
+		});
+		Assert.True(Run(() => friends.dataList == PlayerStatus.current.friendList));
+
+		Press(Field<ButtonAdapter>(friends, "searchButton"));
+		Field<UnityEngine.UI.InputField>(friends, "searchIdInput").text = other.user_profile_id.ToString();
+		Confirm(Field<DialogControl>(friends, "searchDialog"));
+		Confirm(Field<DialogControl>(friends, "followDialog"));
+
+		Assert.True(Run(() => friends.iconList.Any(i => i.gameObject.activeSelf && i.friend?.friendId == other.user_profile_id)));
+		Assert.Equal(new[] { other.user_profile_id }, server.Users.Find(me.uuid).follows);
+	}
+
+	[Fact]
+	public void OptionsSavedAreReadBackByTheNextScreen()
+	{
+		Login();
+		var config = Place<ConfigControl>();
+		config.BGMVolumeSlider.value = 0.25f;
+		config.SEMuteButton.isOn = !config.SEMuteButton.isOn;
+		config.autoBattleToggle.isOn = true;
+		UnityEngine.Object.Destroy(config.gameObject);
+		// What is in memory is forgotten: the next screen reads the saved file.
+		Data.Instance.local_save = new LocalSaveData();
+
+		var again = Place<ConfigControl>();
+		Assert.Equal(0.25f, again.BGMVolumeSlider.value);
+		Assert.False(again.SEMuteButton.isOn);
+		Assert.True(again.autoBattleToggle.isOn);
+		Assert.True(LocalSaveData.Instance.se_mute);
+	}
+
+	// The option screen's transfer: an id issued and a password set; on a second device (another data
+	// folder) the title's transfer takes them, and the next login is the same user's.
+	[Fact]
+	public void AnAccountTakenOverInASecondDataFolderLogsInAsTheSameUser()
+	{
+		GameServer.User user = Login();
+		var send = Place<DataLinkageSendControl>(d =>
+		{
+			d.linkageSelectControl.dialogControl = d.linkageSelectDialog;
+			d.idRegistrationControl.idRegistrationDialog = d.idRegistrationDialog;
+		});
+		send.Open();
+		Assert.True(Run(() => send.linkageSelectDialog.gameObject.activeSelf && !send.linkageSelectDialog.IsTween));
+		Press(send.linkageSelectControl.buttonIdRegistration);
+		Assert.True(Run(() => send.idRegistrationDialog.gameObject.activeSelf));
+		string id = send.idRegistrationControl.idSstring;
+		send.idRegistrationControl.passwordString = "pass1234";
+		Confirm(send.idRegistrationDialog);
+		Assert.True(Run(() => send.successDialog.gameObject.activeSelf));
+
+		// The second device: its own data folder, nothing saved yet, the title screen.
+		EngineLoop.Reset();
+		EngineLoop.Configure(Path.Combine(DataPath, "second"), AssetsPath);
+		typeof(LocalSaveData).GetField("_persistentDataPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		EngineLoop.RunFrames(2);
+		Assert.True(Run(ApiControl.ApiInit(NetworkData.base_url)));
+		var receive = Place<DataLinkageReceiveControl>(d =>
+		{
+			d.linkageSelectControl.dialogControl = d.linkageSelectDialog;
+			d.titleControl.gameObject.SetActive(false);
+		});
+		receive.Open();
+		Assert.True(Run(() => receive.linkageSelectDialog.gameObject.activeSelf && !receive.linkageSelectDialog.IsTween));
+		Press(receive.linkageSelectControl.buttonIdRegistration);
+		receive.idRegistrationControl.idSstring = id;
+		receive.idRegistrationControl.passwordString = "pass1234";
+		Confirm(receive.idRegistrationDialog);
+		Confirm(receive.differentPlatformDialog);
+		Assert.True(Run(() => receive.successDialog.gameObject.activeSelf));
+
+		LocalSaveData.Load();
+		Assert.True(Run(ApiControl.Prelogin()));
+		Assert.True(Run(ApiControl.Login()));
+		Assert.True(PlayerStatus.current.isLogined);
+		Assert.Equal(user.user_profile_id, server.Users.Find(Data.Instance.local_save.uuid).user_profile_id);
+		Assert.Equal("Tester", PlayerStatus.current.playerName.Value);
+	}
+
+	// The walk screen: a character sent to a destination; once its time has passed, the result brings
+	// the destination's coins.
+	[Fact]
+	public void AGoOutDepartsAndItsResultAddsItsItems()
+	{
+		GameServer.User user = Login();
+		uint chara = user.characters[0].character_id;
+		int coins = PlayerStatus.current.coin.Value;
+		var walk = Walk();
+		var slot = walk.GetComponentInChildren<GooutListData>();
+		Assert.True(Run(() => slot.nowState == GooutListData.State.GetReady));
+		Field<UnityEngine.UI.Button>(slot, "getReadyButton").onClick.Invoke();
+		var select = walk.gooutListControl.destinationSelect;
+		Assert.True(Run(() => select.IsOpen()));
+		EngineLoop.RunFrames(2);
+		var entry = select.GetComponentsInChildren<DestinationSelectData>().First(d => d.charaUid == chara);
+		Field<UnityEngine.UI.Button>(entry, "button").onClick.Invoke();
+		Confirm(select.dialogControl);
+		Assert.True(Run(() => slot.nowState == GooutListData.State.Goout && !walk.gooutListControl.gooutResult.isPlaying));
+		Assert.Equal(chara, server.Users.Find(user.uuid).goout_slots[0].character_id);
+
+		// The go-out's time passes; the user comes back to the screen.
+		server.Users.Find(user.uuid).goout_slots[0].endtime_at = GameServer.User.Now - 1;
+		UnityEngine.Object.Destroy(walk.gameObject);
+		walk = Walk();
+		slot = walk.GetComponentInChildren<GooutListData>();
+		Assert.True(Run(() => slot.nowState == GooutListData.State.Result));
+		Field<UnityEngine.UI.Button>(slot, "resultButton").onClick.Invoke();
+
+		// The result's show stops at the character model, which has no asset here; the coins come first.
+		Assert.True(Run(() => PlayerStatus.current.coin.Value != coins));
+		Assert.Equal(coins + 100, PlayerStatus.current.coin.Value);
+		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(0u, server.Users.Find(user.uuid).goout_slots[0].character_id);
+	}
+
+	// One destination on the list and the character list's entry, as the walk scene holds them.
+	static WalkControl Walk()
+	{
+		return Place<WalkControl>(w =>
+		{
+			new GameObject("Slot").AddComponent<GooutListData>().transform.SetParent(w.gooutListControl.controlTargetObj.transform);
+			w.gooutListControl.destinationSelect.dataBase.AddComponent<DestinationSelectData>();
+		});
+	}
+
+	// The member screen's costume room: a character in another costume put back into its default
+	// one, kept by the server for the next login.
+	[Fact]
+	public void ACostumeChangedStaysChangedAfterTheNextLogin()
+	{
+		GameServer.User user = Login();
+		// The character wears a second costume it was given.
+		var record = server.Users.Find(user.uuid);
+		record.Grant(GameServer.User.CostumeBody, 1101, 1, null);
+		record.characters[0].costume_body_uid = 1101;
+		server.Users.Save(record);
+		Assert.True(Run(ApiControl.UserInfo()));
+		MemberDetailControl.globalCharaUid = 1;
+		var header = Place<HeaderControl>();
+		var detail = Place<MemberDetailControl>(m =>
+		{
+			// The costume room stands beside the detail screen, hidden.
+			m.roomControl.transform.SetParent(null);
+			m.roomControl.gameObject.SetActive(false);
+			var reset = new GameObject("Default").AddComponent<ButtonAdapter>();
+			reset.transform.SetParent(m.roomControl.bodyCostumeControl.transform);
+			typeof(CostumeIconControl).GetField("defaultButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m.roomControl.bodyCostumeControl, new[] { reset });
+		});
+		Assert.True(Run(() => Field<bool>(detail, "setup")));
+
+		Press(detail.costumeButtuon);
+		var room = detail.roomControl;
+		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
+		// The room lists the character's costumes, and the default one's button is offered.
+		Assert.True(Run(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
+		// A press while the room still dresses the character is dropped, as the room drops it.
+		Assert.True(Run(() => Field<Coroutine>(room, "changeCostumeFunc") == null));
+		Press(reset);
+		Assert.Equal(1001u, Field<uint>(room, "selectBodyId"));
+		header.backButton.onClick.Invoke();
+		Assert.True(Run(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1001));
+		Assert.Equal(1001, server.Users.Find(user.uuid).characters[0].costume_body_uid);
+
+		Assert.True(Run(ApiControl.Prelogin()));
+		Assert.True(Run(ApiControl.Login()));
+		Assert.True(Run(ApiControl.UserInfo()));
+		Assert.Equal(1001u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
+	}
+
+	// The profile's name and comment, each typed into its dialog and kept by the server.
+	[Fact]
+	public void ProfileNameAndCommentAreKeptByTheServer()
+	{
+		GameServer.User user = Login();
+		var profile = Place<ProfileControl>();
+		profile.nameEditButton.onClick.Invoke();
+		profile.inputUserName.text = " Renamed ";
+		Confirm(profile.nameEditDialog);
+		profile.introEditButton.onClick.Invoke();
+		profile.inputIntroText.text = "Hello";
+		Confirm(profile.introEditDialog);
+
+		Assert.True(Run(() => PlayerStatus.current.playerIntro.Value == "Hello"));
+		Assert.Equal("Renamed", profile.userName.text);
+		Assert.Equal("Renamed", server.Users.Find(user.uuid).user_name);
+		Assert.Equal("Hello", server.Users.Find(user.uuid).comment);
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+	}
+}
