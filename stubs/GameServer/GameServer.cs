@@ -21,7 +21,7 @@ namespace GameServer
 		public string ResVersion { get; private set; }
 
 		// The Photon master server the rooms are made on (rpc/multiinfo, rpc/randommatch answer it).
-		public string PhotonAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS") ?? "";
+		public string PhotonAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS") ?? "localhost:5055";
 
 		// The chat service login answers (chat_info.evdevan_url): the setting, else a chat path of this
 		// server's own address, which the in-process chat stand-in takes as the service's name. An

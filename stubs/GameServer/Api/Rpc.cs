@@ -10,8 +10,6 @@ namespace GameServer
 {
 	public static class RpcApi
 	{
-		// The Photon server the rooms live on: PHOTON_SERVER_ADDRESS, or the Photon stand-in's port here.
-		public static string PhotonAddress = Environment.GetEnvironmentVariable("PHOTON_SERVER_ADDRESS") ?? "localhost:5055";
 
 		sealed class Room
 		{
@@ -55,7 +53,7 @@ namespace GameServer
 			Server server = call.Server;
 			CoopRoomPlugin.PlayerLookup = (auth, deckId, teamId) => Player(server, auth, deckId, teamId);
 			if (!room.members.Contains(call.User.uuid)) room.members.Add(call.User.uuid);
-			call.Put("respace", "address", PhotonAddress);
+			call.Put("respace", "address", server.PhotonAddress);
 			call.Put("respace", "roomname", room.name);
 		}
 
