@@ -47,6 +47,8 @@ public class BattleJobTests : ServerGameTest
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
 		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
+		// The tanks' animators carry a controller (with no clips).
+		SceneHost.Prefab(typeof(Animator), a => ((Animator)a).runtimeAnimatorController = new RuntimeAnimatorController());
 	}
 
 	// An actor as a builder leaves it: its spec, attribute and place in a team.

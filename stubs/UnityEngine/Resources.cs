@@ -74,7 +74,7 @@ namespace UnityEngine
 					{
 						Type type = assembly.GetType(line.Trim());
 						if (type == null) continue;
-						go.AddComponent(type);
+						SceneHost.Carry(go.AddComponent(type));
 						break;
 					}
 				}

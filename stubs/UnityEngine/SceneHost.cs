@@ -41,6 +41,15 @@ namespace UnityEngine
 
 		internal static void Reset() { held.Clear(); prefabs.Clear(); }
 
+		// What a prefab file's part carries besides its type (an animator's controller).
+		internal static void Carry(Component c)
+		{
+			foreach (var (script, carries) in prefabs.ToArray())
+			{
+				if (c != null && script.IsInstanceOfType(c)) carries(c);
+			}
+		}
+
 		internal static void SceneLoaded(SceneData scene)
 		{
 			foreach (var (name, script, setup) in held.ToArray())

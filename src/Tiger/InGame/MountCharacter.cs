@@ -41,9 +41,16 @@ namespace Tiger.InGame
 			character.SetVisible(isVisible);
 		}
 
+		// The crew animates through its body's animator, which takes the crew controller
+		// (BattleCharacter.SetRuntimeAnimatorController); a body without one has none.
 		public TankAnimator CreateAnimationController()
 		{
-			return new TankAnimator(character.gameObject, TankAnimatorExtensions.AnimatorMode.Stop.GetTankAnimationParameter());
+			GameObject body = character.bodyObject;
+			if (null == body || null == body.GetComponent<Animator>())
+			{
+				return null;
+			}
+			return new TankAnimator(body, TankAnimatorExtensions.AnimatorMode.Stop.GetTankAnimationParameter());
 		}
 	}
 

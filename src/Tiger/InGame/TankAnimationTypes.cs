@@ -1,6 +1,7 @@
 namespace Tiger.InGame
 {
-	// Indexes the state-name tables of the TankAnimatorParameter subclasses; Nil stays last.
+	// Indexes the eight-entry state-name tables of the TankAnimatorParameter subclasses (6 is the
+	// battle start, which nothing plays); the shots play the fire states. Nil stays last, at 8.
 	public enum TankAnimationID
 	{
 		FrameIn,
@@ -9,9 +10,9 @@ namespace Tiger.InGame
 		Crash,
 		FireA,
 		FireB,
-		Stop,
-		Shoot_C,
-		Shoot_D,
+		Shoot_C = FireA,
+		Shoot_D = FireB,
+		Stop = 7,
 		Nil,
 	}
 
