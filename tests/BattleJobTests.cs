@@ -39,6 +39,12 @@ public class BattleJobTests : ServerGameTest
 		{
 			var views = m.GetComponentInChildren<BattleView>(true);
 			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
+			// A damage reaction shows a base and an overlay caption and number.
+			foreach (var reaction in m.GetComponentsInChildren<Tiger.InGame.UI.Reaction>(true))
+			{
+				typeof(Tiger.InGame.UI.Reaction).GetField("captions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reaction, new Tiger.InGame.UI.CaptionView[2]);
+				typeof(Tiger.InGame.UI.Reaction).GetField("numbers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reaction, new Tiger.InGame.UI.NumbersView[2]);
+			}
 		});
 		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
 		SceneHost.Hold("Battle", typeof(Sound.SoundManager));
@@ -47,8 +53,11 @@ public class BattleJobTests : ServerGameTest
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
 		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
-		// The tanks' animators carry a controller (with no clips).
+		// The tanks' animators carry a controller (with no clips), the field's tank locator a place
+		// for each of the five tanks of a side.
 		SceneHost.Prefab(typeof(Animator), a => ((Animator)a).runtimeAnimatorController = new RuntimeAnimatorController());
+		SceneHost.Prefab(typeof(AssignLocator), l => typeof(AssignLocator).GetField("positions", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(l, Enumerable.Range(0, 5).Select(i => new GameObject("position" + i).transform).ToArray()));
 	}
 
 	// An actor as a builder leaves it: its spec, attribute and place in a team.
