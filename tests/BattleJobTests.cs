@@ -215,29 +215,32 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
 	}
 
-	// The Result scene after a won stage settles it with the server: the first clear's reward and
-	// the clear's experience are in the stock the next user/information brings.
+	// Job 14: a stage started as the deck select's sortie does it runs by itself (auto) to the Result
+	// scene, which settles it with the server: the rivals' drops, the first clear's and the met
+	// challenge's rewards and the clear's experience are in the stock the next user/information brings.
 	[Fact]
-	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
+	public void AutoBattleRunsToTheResultAndTakesItsRewards()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 101 });
 		Assert.True(Run(ApiControl.BattleStart(101, 1)));
-		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
-		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
-		ResultData.current.SetResultType();
-		ResultData.current.SetKpiData_Single(2);
+		HoldBattle();
+		SceneHost.Hold("Result", typeof(ResultControl));
+		GameControl.GotoScene("Battle");
 
-		new GameObject("Result").AddComponent<ResultControl>();
 		Assert.True(Run(() => ResultData.current.AfterData != null));
-
+		Assert.Equal("Result", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
 		Assert.True(user.stages[101].is_cleared);
 		Assert.Equal(30, user.exp);
 		PlayerStatus.current.itemList = null;
 		Assert.True(Run(ApiControl.UserInfo()));
-		Assert.Equal(1 + 3, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
+		// The stage's one challenge (its reward: 3) is met or not as the battle's draws fell.
+		Assert.Equal(1 + 3 + 3 * user.stages[101].challenge_state, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
+		Assert.Equal(2, PlayerStatus.current.itemList.Single(i => i.item_id == 60001).count);
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.
