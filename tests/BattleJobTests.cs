@@ -39,6 +39,12 @@ public class BattleJobTests : ServerGameTest
 		{
 			var views = m.GetComponentInChildren<BattleView>(true);
 			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
+			// A damage reaction shows a base and an overlay caption and number.
+			foreach (var reaction in m.GetComponentsInChildren<Tiger.InGame.UI.Reaction>(true))
+			{
+				typeof(Tiger.InGame.UI.Reaction).GetField("captions", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reaction, new Tiger.InGame.UI.CaptionView[2]);
+				typeof(Tiger.InGame.UI.Reaction).GetField("numbers", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(reaction, new Tiger.InGame.UI.NumbersView[2]);
+			}
 		});
 		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
 		SceneHost.Hold("Battle", typeof(Sound.SoundManager));
@@ -47,6 +53,11 @@ public class BattleJobTests : ServerGameTest
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.UI.ReactionResources));
 		SceneHost.Hold("Battle", typeof(ScreenFader), s => s.gameObject.name = "ScreenFader");
+		// The tanks' animators carry a controller (with no clips), the field's tank locator a place
+		// for each of the five tanks of a side.
+		SceneHost.Prefab(typeof(Animator), a => ((Animator)a).runtimeAnimatorController = new RuntimeAnimatorController());
+		SceneHost.Prefab(typeof(AssignLocator), l => typeof(AssignLocator).GetField("positions", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(l, Enumerable.Range(0, 5).Select(i => new GameObject("position" + i).transform).ToArray()));
 	}
 
 	// An actor as a builder leaves it: its spec, attribute and place in a team.
@@ -204,29 +215,32 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
 	}
 
-	// The Result scene after a won stage settles it with the server: the first clear's reward and
-	// the clear's experience are in the stock the next user/information brings.
+	// Job 14: a stage started as the deck select's sortie does it runs by itself (auto) to the Result
+	// scene, which settles it with the server: the rivals' drops, the first clear's and the met
+	// challenge's rewards and the clear's experience are in the stock the next user/information brings.
 	[Fact]
-	public void ResultSendsTheWonBattlesFinishAndTakesItsRewards()
+	public void AutoBattleRunsToTheResultAndTakesItsRewards()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 101 });
 		Assert.True(Run(ApiControl.BattleStart(101, 1)));
-		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
-		// What the battle's end leaves in ResultData (SingleExit, DropInfo): no rival's drop taken.
-		ResultData.current.SetResultType();
-		ResultData.current.SetKpiData_Single(2);
+		HoldBattle();
+		SceneHost.Hold("Result", typeof(ResultControl));
+		GameControl.GotoScene("Battle");
 
-		new GameObject("Result").AddComponent<ResultControl>();
 		Assert.True(Run(() => ResultData.current.AfterData != null));
-
+		Assert.Equal("Result", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+		Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 		Assert.True(ResultData.current.IsFirstClear);
 		var user = server.Users.All().Single();
 		Assert.True(user.stages[101].is_cleared);
 		Assert.Equal(30, user.exp);
 		PlayerStatus.current.itemList = null;
 		Assert.True(Run(ApiControl.UserInfo()));
-		Assert.Equal(1 + 3, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
+		// The stage's one challenge (its reward: 3) is met or not as the battle's draws fell.
+		Assert.Equal(1 + 3 + 3 * user.stages[101].challenge_state, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
+		Assert.Equal(2, PlayerStatus.current.itemList.Single(i => i.item_id == 60001).count);
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.
