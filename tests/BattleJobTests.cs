@@ -254,19 +254,24 @@ public class BattleJobTests : ServerGameTest
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_LOAD_END, true, 1L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 2L);
 		photon.Send_RpcCommand(Tiger.Photon.RPCCommandCode.CLIENT_TURN_END, true, 1L);
-		Assert.True(Run(() => photon.RPCLastSerialNo() >= 3));
-		System.Threading.Thread.Sleep(200);
-
-		Assert.Equal(3, photon.RPCLastSerialNo());
+		// The relay may carry several signals in one frame: its frames are read in order.
 		var rpc = (Tiger.Photon.InGame.RPCCommandManager)typeof(Tiger.Photon.PhotonManager).GetField("_rpc", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(photon);
-		var frames = Enumerable.Range(1, 3).Select(serial =>
+		var frames = new System.Collections.Generic.List<string>();
+		int read = 0;
+		System.Func<bool> readAll = () =>
 		{
-			var queue = new System.Collections.Generic.Queue<Tiger.Photon.InGame.RPCCommandData>();
-			rpc.GetRPCCommandQueue(serial, ref queue);
-			var command = queue.Single();
-			return command.CommandCode + ":" + command.Parameters[0];
-		}).ToArray();
+			for (; read < photon.RPCLastSerialNo(); read++)
+			{
+				var queue = new System.Collections.Generic.Queue<Tiger.Photon.InGame.RPCCommandData>();
+				rpc.GetRPCCommandQueue(read + 1, ref queue);
+				frames.AddRange(queue.Select(command => command.CommandCode + ":" + command.Parameters[0]));
+			}
+			return frames.Count >= 3;
+		};
+		Assert.True(Run(readAll));
+		System.Threading.Thread.Sleep(200);
+		readAll();
 		photon.EndRPCBattle();
-		Assert.Equal(new[] { Tiger.Photon.RPCCommandCode.LOAD_END + ":1", Tiger.Photon.RPCCommandCode.TURN_END + ":1", Tiger.Photon.RPCCommandCode.TURN_END + ":2" }, frames);
+		Assert.Equal(new[] { Tiger.Photon.RPCCommandCode.LOAD_END + ":1", Tiger.Photon.RPCCommandCode.TURN_END + ":1", Tiger.Photon.RPCCommandCode.TURN_END + ":2" }, frames.ToArray());
 	}
 }
