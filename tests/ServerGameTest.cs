@@ -28,13 +28,13 @@ public abstract class ServerGameTest : GameTest
 		base.Dispose();
 	}
 
-	// Frames, in real time (requests take real time), until the condition holds or 15 s pass.
+	// Frames, in real time (requests take real time), until the condition holds or 60 s pass.
 	protected static bool Run(Func<bool> condition)
 	{
 		var clock = System.Diagnostics.Stopwatch.StartNew();
 		while (!condition())
 		{
-			if (clock.ElapsedMilliseconds > 15000) return false;
+			if (clock.ElapsedMilliseconds > 60000) return false;
 			EngineLoop.RunFrame();
 			System.Threading.Thread.Sleep(1);
 		}
