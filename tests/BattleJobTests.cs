@@ -193,6 +193,78 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
 	}
 
+	// The screens before the battle as their scenes hold them: the deck screen's five team slots,
+	// and its dialogs with their fades, closed.
+	static void HoldStoryScreens()
+	{
+		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl));
+		SceneHost.Hold("StageDetail", typeof(StageDetailControl));
+		SceneHost.Hold("Talk", typeof(TalkSDControl));
+		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
+		{
+			var deck = (DeckSelectControl)root;
+			deck.unitButton = new ButtonAdapter[5];
+			deck.teamCardIcon = new CardIconControl[5];
+			deck.teamTankIcon = new TankIconControl[5];
+			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+			{
+				var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				fades.fadeInGroup = "in";
+				fades.fadeOutGroup = "out";
+				foreach (string group in new[] { "in", "out" })
+				{
+					var fade = new GameObject(group, typeof(RectTransform)).AddComponent<CompositeAnimator>();
+					fade.transform.SetParent(dialog.transform, false);
+					fade.group = group;
+					fade.duration = 0.1f;
+				}
+				dialog.gameObject.SetActive(false);
+			}
+		});
+	}
+
+	static string Active()
+	{
+		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+	}
+
+	// Job 13, as far as it runs: a story chapter's stage pressed on the stage select (chapter/list)
+	// opens its detail, whose sortie goes to the deck screen; the deck confirmed there starts the
+	// stage (stage/start) and goes to its talk. The talk and the battle need tables and models
+	// not yet served (TalkInfo and its scripts, tank animators).
+	[Fact]
+	public void StoryStageIsChosenAndStartedWithTheDeck()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		HoldStoryScreens();
+		GameControl.GotoScene("StageSelect_002");
+		Tiger.OutGame.StageSelect.StageIconTable table = null;
+		Assert.True(Run(() => (table = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.StageSelect.StageIconTable>()) != null && table.chapter != null));
+		var icon = new GameObject("Stage").AddComponent<Tiger.OutGame.StageSelect.StageIconControl>();
+		icon.SetData(table.chapter.GetStageList(0).First(s => s.StageId == 101));
+
+		table.onSelect.Invoke(icon);
+		StageDetailControl detail = null;
+		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<StageDetailControl>()) != null));
+		EngineLoop.RunFrames(30);
+		var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+		((ButtonAdapter)typeof(StageDetailControl).GetField("gotoQuestButton", flags).GetValue(detail)).onClick.Invoke();
+		DeckSelectControl deck = null;
+		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
+		EngineLoop.RunFrames(30);
+		deck.operationButton.onClick.Invoke();
+		var confirm = (DialogControl)typeof(DeckSelectControl).GetField("_editConfirmDialog", flags).GetValue(deck);
+		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
+		EngineLoop.RunFrames(30);
+		confirm.confirmButton.onClick.Invoke();
+
+		Assert.True(Run(() => Active() == "Talk"));
+		Assert.Equal(101u, server.Users.All().Single().playing_stage);
+		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+	}
+
 	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as
 	// a loss: the stage is settled uncleared and the game goes back to the stage select.
 	[Fact]

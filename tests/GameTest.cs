@@ -27,6 +27,9 @@ public abstract class GameTest : IDisposable
 	public virtual void Dispose()
 	{
 		EngineLoop.Reset();
+		// The open dialogs' list is static: a dialog destroyed without its Hide stays listed and
+		// reads as open (DialogControl.exist) in the next test.
+		((System.Collections.IList)typeof(Tiger.OutGame.DialogControl).GetField("dialogList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}
 
