@@ -30,6 +30,9 @@ public abstract class GameTest : IDisposable
 		// The open dialogs' list is static: a dialog destroyed without its Hide stays listed and
 		// reads as open (DialogControl.exist) in the next test.
 		((System.Collections.IList)typeof(Tiger.OutGame.DialogControl).GetField("dialogList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+		// So are the header's back and home handlers: a screen destroyed without leaving keeps its own.
+		foreach (string stack in new[] { "backAction", "homeAction" })
+			((System.Collections.Generic.Stack<Action>)typeof(Tiger.OutGame.HeaderControl).GetField(stack, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}
 
