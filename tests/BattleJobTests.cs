@@ -33,7 +33,7 @@ public class BattleJobTests : ServerGameTest
 
 	// What the Battle scene holds: the manager with its views (two team cameras), the generator, the
 	// sound manager, the talk managers, the direction tool, the reactions and the screen fader.
-	static void HoldBattle()
+	internal static void HoldBattle()
 	{
 		SceneHost.Hold("Battle", typeof(BattleManager), m =>
 		{

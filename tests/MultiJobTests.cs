@@ -131,20 +131,6 @@ public class MultiJobTests : ServerGameTest
 		return guild;
 	}
 
-	// What the Battle scene holds (as the battle tests hold it).
-	static void HoldBattle()
-	{
-		SceneHost.Hold("Battle", typeof(Tiger.InGame.BattleManager), m =>
-		{
-			var views = m.GetComponentInChildren<Tiger.InGame.BattleView>(true);
-			Set(views, "teamCameras", new Camera[2]);
-		});
-		foreach (var type in new[] { typeof(Tiger.InGame.RandomValueGenerator), typeof(Sound.SoundManager), typeof(Tiger.InGame.BattleCharaTalkManager), typeof(Tiger.InGame.BattleRivalTalkManager),
-			typeof(Tiger.InGame.Directions.DirectionTool), typeof(Tiger.InGame.UI.ReactionResources) })
-			SceneHost.Hold("Battle", type);
-		SceneHost.Hold("Battle", typeof(Tiger.InGame.ScreenFader), s => s.gameObject.name = "ScreenFader");
-	}
-
 	// The other player of a room: its own requests to the game server and its own Photon client.
 	sealed class Other
 	{
@@ -163,7 +149,29 @@ public class MultiJobTests : ServerGameTest
 			Client = new PhotonClient((name, value) => Callbacks.Add(name), (code, content, sender) =>
 			{
 				if (code == 123) Lobby.Add((System.Collections.Generic.Dictionary<byte, object>)content);
+				if (code == 125) Frames.Add((object[])content);
 			});
+		}
+
+		readonly System.Collections.Generic.List<object[]> Frames = new System.Collections.Generic.List<object[]>();
+		int played;
+
+		// Its part of the battle relay: its load ends at once, and after each frame it is ready for
+		// the wave start, turn end and battle end of the turn the relay is on.
+		public void Play()
+		{
+			if (played == 0)
+			{
+				Client.RaiseEvent(124, new System.Collections.Generic.Dictionary<byte, object> { { 0, 1016 } });
+				played = 1;
+			}
+			for (; played <= Frames.Count; played++)
+			{
+				var frame = Frames[played - 1];
+				long turn = (long)frame[1] + ((object[])frame[2]).Count(c => (int)((object[])c)[0] == 3);
+				foreach (int signal in new[] { 1002, 1001, 1003 })
+					Client.RaiseEvent(124, new System.Collections.Generic.Dictionary<byte, object> { { 0, signal }, { 2, new object[] { turn } } });
+			}
 		}
 
 		string Auth { get { return Utility.GetAuthKey(user.session_key, user.token_key); } }
@@ -223,7 +231,7 @@ public class MultiJobTests : ServerGameTest
 		string room = host.Host(1, 102);
 		// The matching screen shows the room's five teams.
 		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w => Set(w, "_teamData", new TeamDataControl[5]));
-		HoldBattle();
+		BattleJobTests.HoldBattle();
 		var main = Place<MultiMainControl>(m =>
 		{
 			Set(m, "numberButton", new ButtonAdapter[10]);
@@ -251,11 +259,11 @@ public class MultiJobTests : ServerGameTest
 		// The battle holds both players' teams.
 		Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
 
-		// The battle is the battle part's; what its end leaves is a won room battle, which the result
-		// screen settles with the server as the room's stage cleared.
-		ResultData.current.SetResultType(ResultData.ResultType.MultiGuest_Win);
-		Place<ResultControl>();
-		Assert.True(Until(() => ResultData.current.AfterData != null));
+		// The battle runs on the room's relay to the result screen, which settles the won room battle
+		// with the server as the room's stage cleared.
+		SceneHost.Hold("Result", typeof(ResultControl));
+		Assert.True(host.Wait(() => { host.Play(); return ResultData.current.AfterData != null; }));
+		Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 		Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
 	}
 
