@@ -89,11 +89,7 @@ public class MultiJobTests : ServerGameTest
 	{
 		return (T)SceneHost.Place(typeof(T), s =>
 		{
-			foreach (var dialog in s.GetComponentsInChildren<DialogControl>(true))
-			{
-				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
-				dialog.gameObject.SetActive(false);
-			}
+			CloseDialogs(s);
 			setup?.Invoke((T)s);
 			s.gameObject.SetActive(active);
 		});

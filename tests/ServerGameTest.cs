@@ -41,6 +41,16 @@ public abstract class ServerGameTest : GameTest
 		return true;
 	}
 
+	// A screen's dialogs as its scene holds them: closed, each with the animator group its prefab carries.
+	protected static void CloseDialogs(Component root)
+	{
+		foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
+		{
+			dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+			dialog.gameObject.SetActive(false);
+		}
+	}
+
 	// Runs a coroutine on ApiControl to its end.
 	protected static bool Run(IEnumerator routine)
 	{

@@ -29,11 +29,7 @@ public class SocialJobTests : ServerGameTest
 	{
 		var root = (T)SceneHost.Place(typeof(T), s =>
 		{
-			foreach (var dialog in s.GetComponentsInChildren<DialogControl>(true))
-			{
-				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
-				dialog.gameObject.SetActive(false);
-			}
+			CloseDialogs(s);
 			// A character model's parts are loaded at run time, not held.
 			foreach (var model in s.GetComponentsInChildren<CharacterControl>(true))
 				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
