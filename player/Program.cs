@@ -47,7 +47,14 @@ public static class Program
 	// Without the title, the Title scene stays empty, for a run that does the title's steps itself.
 	public static void HoldScenes(bool title = true)
 	{
-		SceneHost.Hold("Header", typeof(HeaderControl), Dialogs);
+		SceneHost.Hold("Header", typeof(HeaderControl), root =>
+		{
+			// The back and home buttons each sit in a group of their own, which SetEnable toggles.
+			var header = (HeaderControl)root;
+			header.backButton.transform.SetParent(Child<RectTransform>(root.transform), false);
+			header.homeButton.transform.SetParent(Child<RectTransform>(root.transform), false);
+			Dialogs(root);
+		});
 		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
 		{
 			((TitleControl)root).logoAnimator = new CompositeAnimator[0];

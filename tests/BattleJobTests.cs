@@ -18,7 +18,7 @@ public class BattleJobTests : ServerGameTest
 	public BattleJobTests()
 	{
 		// The game's own start: the global services, the Photon manager and the header scene.
-		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Boot();
 		EngineLoop.RunFrames(5);
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);

@@ -18,7 +18,7 @@ public class OutGameJobTests : ServerGameTest
 	{
 		// The game's own start: the global services and the header scene.
 		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
-		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Boot();
 		EngineLoop.RunFrames(5);
 		// The sound service the start's sound prefab carries.
 		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();

@@ -18,8 +18,7 @@ public class ScreenTests : ServerGameTest
 	// Home roots placed as their scenes hold them.
 	void Start(bool title = true)
 	{
-		Program.HoldScenes(title);
-		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Boot(title);
 	}
 
 	// Initialize's steps behind the store key: the master data downloaded and loaded, then the start button.

@@ -28,6 +28,14 @@ public abstract class ServerGameTest : GameTest
 		base.Dispose();
 	}
 
+	// The game's start with the scenes held as the player holds them (the Header always; the Title
+	// unless the title's steps are run by hand).
+	protected static void Boot(bool title = false)
+	{
+		Program.HoldScenes(title);
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+	}
+
 	// Frames, in real time (requests take real time), until the condition holds or 60 s pass.
 	protected static bool Run(Func<bool> condition)
 	{

@@ -15,7 +15,7 @@ public class ServerTests : ServerGameTest
 {
 	public ServerTests()
 	{
-		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Boot();
 		EngineLoop.RunFrames(2);
 	}
 

@@ -12,7 +12,7 @@ public class SocialJobTests : ServerGameTest
 {
 	public SocialJobTests()
 	{
-		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Boot();
 		EngineLoop.RunFrames(2);
 	}
 
@@ -119,7 +119,7 @@ public class SocialJobTests : ServerGameTest
 		EngineLoop.Reset();
 		EngineLoop.Configure(Path.Combine(DataPath, "second"), AssetsPath);
 		typeof(LocalSaveData).GetField("_persistentDataPath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-		EngineLoop.Boot(typeof(GameControl).Assembly);
+		Boot();
 		EngineLoop.RunFrames(2);
 		Assert.True(Run(ApiControl.ApiInit(NetworkData.base_url)));
 		var receive = Place<DataLinkageReceiveControl>(d =>
@@ -203,7 +203,7 @@ public class SocialJobTests : ServerGameTest
 		server.Users.Save(record);
 		Assert.True(Run(ApiControl.UserInfo()));
 		MemberDetailControl.globalCharaUid = 1;
-		var header = Place<HeaderControl>();
+		var header = HeaderControl.GetCurrent();
 		var detail = Place<MemberDetailControl>(m =>
 		{
 			// The costume room stands beside the detail screen, hidden.
