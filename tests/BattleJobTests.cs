@@ -31,12 +31,14 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(LogIn("tester")));
 	}
 
-	// What the Battle scene holds: the manager with its views (two team cameras), the generator, the
-	// sound manager, the talk managers, the direction tool, the reactions and the screen fader.
+	// What the Battle scene holds: the manager with its views (two team cameras) and closed dialogs
+	// with their fades, the generator, the sound manager, the talk managers, the direction tool, the
+	// reactions and the screen fader.
 	internal static void HoldBattle()
 	{
 		SceneHost.Hold("Battle", typeof(BattleManager), m =>
 		{
+			Program.Dialogs(m);
 			var views = m.GetComponentInChildren<BattleView>(true);
 			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
 			// A damage reaction shows a base and an overlay caption and number.
