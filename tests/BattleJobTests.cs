@@ -62,6 +62,45 @@ public class BattleJobTests : ServerGameTest
 			.SetValue(l, Enumerable.Range(0, 5).Select(i => new GameObject("position" + i).transform).ToArray()));
 	}
 
+	// What the Result scene holds: the result screen with its panels (a stage's, a PvP match's, the
+	// first clear's with three reward icons, the items'), and a next and a finish button in their
+	// groups, which call the screen's next and finish.
+	internal static void HoldResult()
+	{
+		SceneHost.Hold("Result", typeof(ResultControl), root =>
+		{
+			var result = (ResultControl)root;
+			Panel<StageResultPanelControl>(result, "_stageResultPanel");
+			Panel<PvpResultPanel>(result, "_pvpResultPanel");
+			typeof(FirstClearPanelControl).GetField("_rewardIcons", BindingFlags.Instance | BindingFlags.NonPublic)
+				.SetValue(Panel<FirstClearPanelControl>(result, "_firstClearPanel"), new RewardIconControl[3]);
+			Panel<ItemResultPanelControl>(result, "_itemResultPanel");
+			Button(result.NextGroup, result.OnNext);
+			Button(result.RetryFinishGroup, result.OnFinish);
+		});
+	}
+
+	static void Button(CompositeAnimatorGroup group, UnityEngine.Events.UnityAction press)
+	{
+		var button = new GameObject("Button", typeof(RectTransform)).AddComponent<UnityEngine.UI.Button>();
+		button.transform.SetParent(group.transform, false);
+		button.onClick.AddListener(press);
+	}
+
+	static T Panel<T>(ResultControl result, string field) where T : ResultPanelBase
+	{
+		var panel = new GameObject(typeof(T).Name, typeof(RectTransform)).AddComponent<T>();
+		panel.transform.SetParent(result.transform, false);
+		typeof(ResultControl).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(result, panel);
+		return panel;
+	}
+
+	// The button a result screen's group holds.
+	internal static void PressResult(CompositeAnimatorGroup group)
+	{
+		group.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+	}
+
 	// An actor as a builder leaves it: its spec, attribute and place in a team.
 	class Fighter : Actor
 	{
@@ -289,9 +328,15 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
 	}
 
+	static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
 	// Job 14: a stage started as the deck select's sortie does it runs by itself (auto) to the Result
 	// scene, which settles it with the server: the rivals' drops, the first clear's and the met
 	// challenge's rewards and the clear's experience are in the stock the next user/information brings.
+	// The screen's panels show the answer: the experience, then the first clear's reward, then the drops.
 	[Fact]
 	public void AutoBattleRunsToTheResultAndTakesItsRewards()
 	{
@@ -300,7 +345,7 @@ public class BattleJobTests : ServerGameTest
 		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 101 });
 		Assert.True(Run(ApiControl.BattleStart(101, 1)));
 		HoldBattle();
-		SceneHost.Hold("Result", typeof(ResultControl));
+		HoldResult();
 		GameControl.GotoScene("Battle");
 
 		Assert.True(Run(() => ResultData.current.AfterData != null));
@@ -315,6 +360,44 @@ public class BattleJobTests : ServerGameTest
 		// The stage's one challenge (its reward: 3) is met or not as the battle's draws fell.
 		Assert.Equal(1 + 3 + 3 * user.stages[101].challenge_state, PlayerStatus.current.itemList.Single(i => i.item_id == 30000).count);
 		Assert.Equal(2, PlayerStatus.current.itemList.Single(i => i.item_id == 60001).count);
+
+		// The clear's 30 experience fills the bar to 30 of the 100 to the next rank.
+		var result = UnityEngine.Object.FindObjectOfType<ResultControl>();
+		Assert.True(Run(() => result.CurrentPanel is StageResultPanelControl panel && panel.IsFinishedUpdate));
+		Assert.Equal(0.3f, ((UnityEngine.UI.Image)Get(Get(result.CurrentPanel, "_playerExp"), "_afterExpBar")).fillAmount, 3);
+		PressResult(result.NextGroup);
+		Assert.True(Run(() => result.CurrentPanel == result.FirstClearPanel));
+		var rewards = (RewardIconControl[])Get(result.FirstClearPanel, "_rewardIcons");
+		Assert.Equal(new[] { true, false, false }, rewards.Select(i => i.gameObject.activeSelf));
+		Assert.Equal((30000u, 3), (rewards[0].Reward.Value, rewards[0].Reward.Num));
+		PressResult(result.NextGroup);
+		var items = (ItemResultPanelControl)result.ItemResultPanel;
+		Assert.True(Run(() => result.CurrentPanel == items && items.IsFinishedUpdate));
+		var drops = ((ResultItemContent)Get(items, "_drop")).GetContents();
+		Assert.Equal(new[] { 60001u, 60001u }, drops.Select(d => ((RewardIconControl)Get(d, "_rewardIcon")).Reward.Value));
+		PressResult(result.RetryFinishGroup);
+		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
+	}
+
+	// A first clear is a win the answer records as the clear of a stage not cleared before, whether
+	// or not the stage gives a reward for it (stage 102 gives none): the first clear's panel shows
+	// no reward.
+	[Fact]
+	public void AStageWithNoFirstClearRewardIsClearedFirst()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
+		Assert.True(Run(ApiControl.BattleStart(102, 1)));
+		HoldBattle();
+		HoldResult();
+		GameControl.GotoScene("Battle");
+
+		Assert.True(Run(() => ResultData.current.AfterData != null));
+		Assert.True(server.Users.All().Single().stages[102].is_cleared);
+		Assert.True(ResultData.current.IsFirstClear);
+		var result = UnityEngine.Object.FindObjectOfType<ResultControl>();
+		Assert.True(((RewardIconControl[])Get(result.FirstClearPanel, "_rewardIcons")).All(i => !i.gameObject.activeSelf));
 	}
 
 	// Job 14's relay: a turn's end sent before the relay reaches that turn waits for it.

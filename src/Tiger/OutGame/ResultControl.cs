@@ -53,6 +53,9 @@ namespace Tiger.OutGame
 			if (result.IsSingle || result.IsMulti)
 			{
 				bool finished = false;
+				var stage = StageSelectRecord.current.Stage;
+				bool wasCleared = stage != null && stage.IsCleared;
+				result.SetupBeforeData(stage);
 				if (LocalSaveData.Instance.IsTutorial())
 				{
 					yield return ApiControl.TutorialStageFinish(res => finished = true);
@@ -64,7 +67,7 @@ namespace Tiger.OutGame
 					yield return ApiControl.MultiBattleFinish(MultiRoomSettings.current.StageId, DB.Instance.CommonKeyValue.IntValue(COMMONKEYVALUE.BATTLE_RESULT_WIN), challenges,
 						result.TakeDownTankIdList.ToArray(), result.IsMultiHost, MultiRoomSettings.current.RoomName, result.MultiKpi_IsAliveSelf, res =>
 						{
-							result.SetFirstClear(result.FirstClearRewardList.Count > 0);
+							result.SetFirstClear(IsFirstClear(wasCleared, res.response.replace));
 							finished = true;
 						});
 				}
@@ -75,7 +78,7 @@ namespace Tiger.OutGame
 					yield return ApiControl.BattleFinish(stageId, DB.Instance.CommonKeyValue.IntValue(COMMONKEYVALUE.BATTLE_RESULT_WIN), challenges,
 						result.TakeDownTankIdList.ToArray(), result.SingleKpi_AliveTeamCount, res =>
 						{
-							result.SetFirstClear(result.FirstClearRewardList.Count > 0);
+							result.SetFirstClear(IsFirstClear(wasCleared, res.response.replace));
 							finished = true;
 						});
 				}
@@ -84,6 +87,7 @@ namespace Tiger.OutGame
 					yield break;
 				}
 				result.SetupAfterData();
+				SetPanels(result, stage);
 			}
 			if (result.IsPvp)
 			{
@@ -93,6 +97,34 @@ namespace Tiger.OutGame
 			if (first != null)
 			{
 				yield return ShowPanel(first);
+			}
+		}
+
+		// A stage not cleared before is cleared first by a win the answer records as cleared, whether or
+		// not the stage gives a first clear's reward.
+		static bool IsFirstClear(bool wasCleared, ApiStageFinish.Replace answer)
+		{
+			return !wasCleared && answer != null && answer.stage_info != null && answer.stage_info.is_cleared;
+		}
+
+		// The finish's answer on the panels: the experience and clear time, the first clear's rewards,
+		// the bonuses and drops.
+		void SetPanels(ResultData result, Stage stage)
+		{
+			var stagePanel = _stageResultPanel as StageResultPanelControl;
+			if (stagePanel != null && stage != null)
+			{
+				stagePanel.SetInfo(stage, result.BeforeData, result.AfterData, result.BattleTime);
+			}
+			var firstClearPanel = _firstClearPanel as FirstClearPanelControl;
+			if (firstClearPanel != null)
+			{
+				firstClearPanel.SetInfo(result.FirstClearRewardList.ToArray());
+			}
+			var itemPanel = _itemResultPanel as ItemResultPanelControl;
+			if (itemPanel != null)
+			{
+				itemPanel.SetInfo(result.HostBonus.ToArray(), result.LuckBonusList.ToArray(), result.DropList.ToArray(), null);
 			}
 		}
 
