@@ -25,20 +25,10 @@ public class MultiJobTests : ServerGameTest
 		Device();
 	}
 
-	// The global objects of a device, as the title leaves them.
+	// A device as the game starts it (its global objects and the Header), with the Photon manager.
 	void Device()
 	{
-		var global = new GameObject("GlobalObject");
-		UnityEngine.Object.DontDestroyOnLoad(global);
-		global.AddComponent<AssetBundleManager>();
-		global.AddComponent<DB>();
-		global.AddComponent<MessageManager>();
-		global.AddComponent<Data>();
-		global.AddComponent<GameControl>();
-		global.AddComponent<ApiControl>();
-		global.AddComponent<StoreManager>();
-		global.AddComponent<ChatManager>();
-		global.AddComponent<ImageCache>();
+		Boot();
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
@@ -263,50 +253,104 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
 	}
 
-	// A PvP match: the other player's deck picked from the rival list on the deck screen, the
-	// matching screen, the battle, and the result screen showing the points the server gave.
+	// A table as its scene holds it when it scrolls: a vertical scroll view, its icons laid out in a
+	// column, no page dots.
+	static void Scrolling(Component table)
+	{
+		Set(table, "isScroll", true);
+		Set(table, "pageControl", null);
+		var content = (RectTransform)Get(table, "content");
+		content.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+		var view = (UnityEngine.UI.ScrollRect)Get(table, "scrollView");
+		view.viewport = (RectTransform)view.transform;
+		view.content = content;
+		content.SetParent(view.viewport, false);
+	}
+
+	// PvP: Home's match button leads to the PvP screen, which shows the player's league and, by its
+	// ranking button, the league's ranking; its battle button leads to the deck screen, whose rival
+	// list scrolls. The rival chosen there by a press is fought in a battle that runs by itself to
+	// the result screen, which settles the match with the server and shows the points it gave.
 	[Fact]
 	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
 	{
+		server.Users.Create("uuid-third", "third");
 		As(first, true);
-		// What the PvP main screen (no root script in the game) leaves: the mode and the league.
-		BattleMode.Instance.SetMode((uint)BattleMode.Mode.PVP);
-		Assert.True(Run(ApiControl.PvPInfo()));
-		SceneHost.Hold("PvPmatching", typeof(PvPMatchingControl));
-		var deck = Place<DeckSelectControl>(d =>
+		SceneHost.Hold("PvPmain_002", typeof(PvPMainControl), root =>
 		{
+			// The ranking shows five rows at a time.
+			var table = (PvPRankingTableControl)Get(Get(root, "_rankingDialog"), "_rankingTable");
+			Scrolling(table);
+			table.pageSize = 5;
+			Program.Dialogs(root);
+		});
+		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
+		{
+			var d = (DeckSelectControl)root;
 			d.teamCardIcon = new CardIconControl[5];
 			d.teamTankIcon = new TankIconControl[5];
 			d.teamUnknownIcon = new UnityEngine.UI.Image[5];
-			// The rival list scrolls; it has no page dots.
-			d.pvpRivalListControl.pageControl = null;
+			Scrolling(d.pvpRivalListControl);
+			Program.Dialogs(root);
 		});
-		Assert.True(Until(() => deck.pvpRivalListControl.iconList.Count == 1));
-		var rival = deck.pvpRivalListControl.iconList[0];
-		Assert.True(Until(() => rival.gameObject.activeInHierarchy, 100));
-		EngineLoop.RunFrame();
+		SceneHost.Hold("PvPmatching", typeof(PvPMatchingControl));
+		BattleJobTests.HoldBattle();
+		BattleJobTests.HoldResult();
+
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		bool loaded = false;
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Until(() => loaded));
+		Press(home.matchButton);
+		PvPMainControl main = null;
+		Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<PvPMainControl>()) != null));
+		// The league's title shows once pvp/info has named the league.
+		var title = (PvPLeagueTitle)Get(main, "_leagueTitle");
+		Assert.True(Until(() => ((UnityEngine.UI.Image)Get(title, "iconImage")).gameObject.activeSelf));
+		Assert.Equal(1u, PvPData.CurrentLeague);
+		// The ranking: the three players of the league, none with points yet, in the order they joined.
+		Press((ButtonAdapter)Get(main, "_rankingButton"));
+		var ranking = (PvPRankingTableControl)Get(Get(main, "_rankingDialog"), "_rankingTable");
+		Assert.True(Until(() => ranking.iconList.Count(i => i.gameObject.activeSelf) == 3));
+		Assert.Equal(new[] { "first", "second", "third" }, ranking.iconList.Select(i => ((UnityEngine.UI.Text)Get(i, "_nameText")).text));
+		var rankingDialog = (DialogControl)Get(Get(main, "_rankingDialog"), "_dialog");
+		Assert.True(rankingDialog.gameObject.activeSelf);
+		Press(rankingDialog.closeButton);
+		Assert.True(Until(() => !rankingDialog.gameObject.activeSelf));
+		Press((ButtonAdapter)Get(main, "_battleButton"));
+
+		DeckSelectControl deck = null;
+		Assert.True(Until(() => (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
+		// The other two players' decks; the second icon is made a frame after the first.
+		var rivals = deck.pvpRivalListControl;
+		Assert.True(Until(() => rivals.iconList.Count == 2 && rivals.iconList.All(i => i.gameObject.activeInHierarchy)));
+		EngineLoop.RunFrames(10);
+		var rival = rivals.iconList[1];
 		((UnityEngine.UI.Toggle)Get(rival, "_selectToggle")).isOn = true;
-		Assert.Equal(second.user_profile_id, deck.pvpRivalListControl.CurrentRivalData.Player.friendId);
+		long rivalId = rival.Data.Player.friendId;
+		Assert.Equal(rivalId, rivals.CurrentRivalData.Player.friendId);
 		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
 		Press(deck.pvpSortieButton);
 		Press(((DialogControl)Get(deck, "_editConfirmDialog")).confirmButton);
 
 		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
-		Assert.Equal(second.user_profile_id, PvPMatchingControl.rivalDeck.friend_info.friend_id);
+		Assert.Equal(rivalId, PvPMatchingControl.rivalDeck.friend_info.friend_id);
 		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
+		// The match is fought on the PvP stage drawn from its table.
+		Assert.Equal(8001u, StageSelectRecord.current.Stage.StageId);
 
-		// The battle is the battle part's; what its PvP end leaves is a won match for the result screen.
-		ResultData.current.SetResultType(ResultData.ResultType.PvP_Win);
-		Place<ResultControl>(r =>
-		{
-			var panel = new GameObject("PvpResult");
-			panel.transform.SetParent(r.transform, false);
-			Set(r, "_pvpResultPanel", panel.AddComponent<PvpResultPanel>());
-		});
-		Assert.True(Until(() => ResultData.current.PvpResult != null));
-		Assert.Equal(10, ResultData.current.PvpResult.GetPoint);
-		Assert.Equal(10, server.Users.Find(first.uuid).league.league_point_sum);
-		Assert.Equal(10, PvPData.CurrentPoint);
+		// The battle runs by itself to the result screen, which shows the points the server gave:
+		// a first win 10, a loss with no points none.
+		Assert.True(Run(() => ResultData.current.PvpResult != null));
+		Assert.Equal(GameStatus.IsWin ? ResultData.ResultType.PvP_Win : ResultData.ResultType.PvP_Lose, ResultData.current.Type);
+		int points = ResultData.current.IsWin ? 10 : 0;
+		Assert.Equal(points, ResultData.current.PvpResult.GetPoint);
+		Assert.Equal(points, server.Users.Find(first.uuid).league.league_point_sum);
+		Assert.Equal(points, PvPData.CurrentPoint);
+		var panel = UnityEngine.Object.FindObjectOfType<PvpResultPanel>();
+		Assert.Equal((points, points), (((CountUpText)Get(panel, "_getPoint")).ResultValue, ((CountUpText)Get(panel, "_totalPoint")).ResultValue));
 	}
 
 	// A club made by one player on the guild screen is joined by another, who reads the first's

@@ -1,12 +1,13 @@
 using System.Collections;
 using UnityEngine;
 using Caltenex.WebNetwork;
+using DBaccessor;
 
 namespace Tiger.OutGame
 {
 	/// <summary>
-	/// Root of the PvPmatching scene: shows the rival picked on the deck screen for a while, then
-	/// starts the battle, which reads the rival from here.
+	/// Root of the PvPmatching scene: draws the match's stage, shows the rival picked on the deck
+	/// screen for a while, then starts the battle, which reads the rival from here.
 	/// </summary>
 	public class PvPMatchingControl : MonoBehaviour
 	{
@@ -18,6 +19,7 @@ namespace Tiger.OutGame
 
 		IEnumerator Start()
 		{
+			StageSelectRecord.current.Stage = DB.Instance.PvPBattleStageLottery.GetRandomStage();
 			yield return new WaitForSeconds(_showSeconds);
 			GameControl.GotoScene("Battle", false, false, false);
 		}

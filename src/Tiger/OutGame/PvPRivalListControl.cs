@@ -8,14 +8,17 @@ namespace Tiger.OutGame {
         private PvPRivalIconControl _currentIcon;
         public PvPRivalData CurrentRivalData { get; private set; }
         /// <summary>
-        /// The reset runs as a coroutine while the callbacks are attached at once, so only icons
-        /// already in the list receive them here.
+        /// The callbacks are attached once the reset has made every icon: a scrolling list makes
+        /// them over several frames.
         /// </summary>
         public void SetData(List<PvPRivalData> data) {
-            StartCoroutine(ResetList(data));
             if(_currentIcon != null) {
                 _currentIcon.SetToggleValue(false);
             }
+            StartCoroutine(ResetAndHook(data));
+        }
+        IEnumerator ResetAndHook(List<PvPRivalData> data) {
+            yield return ResetList(data);
             iconList.ForEach(icon => icon.SetToggleOnEvent(OnIconToggle));
         }
         private void OnIconToggle(PvPRivalIconControl icon, bool isOn) {

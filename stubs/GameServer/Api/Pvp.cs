@@ -1,5 +1,6 @@
 // Stand-in for the game server's pvp/* actions: the league points a user holds and those a finished
-// match gives (CommonKeyValue 38011 is the ticket a match costs; a win gives points, a win streak more).
+// match gives (CommonKeyValue 38011 is the ticket a match costs; a win gives points, a win streak more),
+// and the league's ranking by those points.
 using System.Linq;
 using Caltenex.WebNetwork;
 
@@ -13,6 +14,8 @@ namespace GameServer
 	static class PvpApi
 	{
 		const int WinPoint = 10, StreakPoint = 2, LosePoint = 3;
+		// The ranking's top places, and the places either side of the user's own.
+		const int TopCount = 100, AroundCount = 5;
 
 		[Route("pvp/info")]
 		static void Info(Call call)
@@ -25,6 +28,19 @@ namespace GameServer
 			var start = new System.DateTimeOffset(today.AddDays(-(((int)today.DayOfWeek + 6) % 7)), System.TimeSpan.Zero);
 			call.Put("update", "league_start_time", start.ToUnixTimeSeconds());
 			call.Put("update", "league_end_time", start.AddDays(7).ToUnixTimeSeconds() - 1);
+		}
+
+		// The players of the user's league by their points (ties by who joined first).
+		[Route("pvp/ranking")]
+		static void Ranking(Call call)
+		{
+			var ranks = call.Server.Users.All().Where(u => u.league.league_class == call.User.league.league_class)
+				.OrderByDescending(u => u.league.league_point_sum).ThenBy(u => u.user_profile_id)
+				.Select((u, i) => new NwoLeaguerank { rank = i + 1, point = u.league.league_point_sum, friend_info = ClubApi.FriendOf(u) }).ToList();
+			int own = ranks.FindIndex(r => r.friend_info.friend_id == call.User.user_profile_id);
+			call.Put("replace", "top_ranking", ranks.Take(TopCount).ToList());
+			call.Put("replace", "user_ranking", ranks.Skip(System.Math.Max(0, own - AroundCount)).Take(2 * AroundCount + 1).ToList());
+			call.Put("replace", "update_time", System.DateTimeOffset.UtcNow.ToUnixTimeSeconds());
 		}
 
 		// A user's deck as a rival sees it.
