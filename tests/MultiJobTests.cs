@@ -423,35 +423,51 @@ public class MultiJobTests : ServerGameTest
 		Press(chat.sendButton);
 	}
 
-	// A raid found on a go-out is listed on the raid screen, fought and its damage recorded.
+	// A raid found on a go-out is listed on the raid screen; its details' sortie, with the BP it
+	// costs confirmed, starts it (raid/start), and its battle runs by itself. The raid's result
+	// dialog, closed, sends the damage dealt (raid/finish), and the game goes back to the raid list.
 	[Fact]
-	public void ARaidFoundIsListedAndItsDamageRecorded()
+	public void ARaidFoundIsSortiedFoughtAndItsDamageRecorded()
 	{
 		long raidId = GameServer.RaidApi.Discover(first, 1, 2).raid_id;
 		server.Users.Save(first);
-		As(first);
+		As(first, true);
+		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
+		BattleJobTests.HoldBattle();
+		// Home's raid button.
+		RaidListControl.GoRaid(null, null);
 
-		var list = new GameObject("Raid_002").AddComponent<RaidListControl>();
-		var banner = new GameObject("Banner").AddComponent<RaidListBanner>();
-		Set(banner, "_hpText", new GameObject("Hp").AddComponent<UnityEngine.UI.Text>());
-		Set(list, "bannerBase", banner);
-		Assert.True(Until(() => list.GetNowBp() == 5, 2000));
-		var shown = UnityEngine.Object.FindObjectsOfType<RaidListBanner>();
-		Assert.Single(shown);
-		Assert.NotSame(banner, shown[0]);
+		// The list shows the raid, and the raid BP.
+		RaidListControl list = null;
+		Assert.True(Until(() => (list = UnityEngine.Object.FindObjectOfType<RaidListControl>()) != null && list.GetNowBp() == 5));
+		var banner = Assert.Single(((RectTransform)Get(list, "bannerStage")).GetComponentsInChildren<RaidListBanner>());
+		Press((ButtonAdapter)Get(banner, "_button"));
+		var detail = UnityEngine.Object.FindObjectOfType<RaidDetailControl>();
+		Assert.True(Until(detail.IsOpen));
+		EngineLoop.RunFrames(30);
+		Press((ButtonAdapter)Get(detail, "sortieButton"));
+		var cost = (DialogControl)Get(detail, "bpCostDialog");
+		Assert.True(Until(() => cost.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		Press(cost.confirmButton);
 
-		NwoRaidStart start = null;
-		Assert.True(Run(ApiControl.RaidStart(raidId, 1, res => start = res.response.replace.raid_start)));
-		Assert.Equal(2000u, start.current_hp);
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
+		Assert.Equal(4u, server.Users.Find(first.uuid).raid_lp);
+		// The battle's end shows the raid's result; its OK sends the damage.
+		var result = (DialogControl)Get(Tiger.InGame.UI.BattleFixUI.Instance.SystemUI, "_raidResultDialog");
+		Assert.True(Run(() => result.gameObject.activeInHierarchy));
+		EngineLoop.RunFrames(30);
+		int damage = Tiger.InGame.BattleManager.Instance.Info.Raid.TotalDamage;
+		Assert.True(damage > 0);
+		Press((ButtonAdapter)Get(result, "_buttonRed"));
+		// The raid list again, its raid's HP less the damage.
+		string hp = (2000 - damage).ToString();
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Raid_002" && (list = UnityEngine.Object.FindObjectOfType<RaidListControl>()) != null
+			&& ((RectTransform)Get(list, "bannerStage")).GetComponentsInChildren<RaidListBanner>().Any(b => ((UnityEngine.UI.Text)Get(b, "_hpText")).text == hp)));
+		Assert.Equal(2000u - (uint)damage, server.Users.Find(first.uuid).raids.Single().current_hp);
+		Assert.Equal((uint)damage, Assert.Single(server.Users.Find(first.uuid).raid_join_users[raidId]).total_damage);
+
 		ApiRaidFinish finish = null;
-		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res)));
-		Assert.Equal(ApiRaidFinish.RESULT_CODE.SUCCESS, finish.ResultCode);
-
-		NwoRaidInformation info = null;
-		Assert.True(Run(ApiControl.RaidInformation(raidId, res => info = res.response.replace.raid_information)));
-		Assert.Equal(1300u, info.current_hp);
-		Assert.Equal(700u, info.total_damage);
-		Assert.Equal(4u, info.current_lp);
 		// A second finish without a sortie is refused.
 		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.ERROR_UNKNOWN, finish.ResultCode);
