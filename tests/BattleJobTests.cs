@@ -31,14 +31,25 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(LogIn("tester")));
 	}
 
-	// What the Battle scene holds: the manager with its views (two team cameras) and closed dialogs
-	// with their fades, the generator, the sound manager, the talk managers, the direction tool, the
-	// reactions and the screen fader.
+	// What the Battle scene holds: the manager with its views (two team cameras, five player panels
+	// with two skill buttons each) and closed dialogs with their fades, the generator, the sound
+	// manager, the talk managers, the direction tool, the reactions and the screen fader.
 	internal static void HoldBattle()
 	{
 		SceneHost.Hold("Battle", typeof(BattleManager), m =>
 		{
 			Program.Dialogs(m);
+			var players = m.GetComponentInChildren<Tiger.InGame.UI.PlayerTeamStatus>(true);
+			var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+			for (int i = 0; i < 5; i++)
+			{
+				var panel = new GameObject("Player" + i, typeof(RectTransform)).AddComponent<Tiger.InGame.UI.PlayerStatus>();
+				panel.transform.SetParent(players.transform, false);
+				var skills = new GameObject("Skills", typeof(RectTransform)).AddComponent<Tiger.InGame.UI.SkillControlBundle>();
+				skills.transform.SetParent(panel.transform, false);
+				typeof(Tiger.InGame.UI.SkillControlBundle).GetField("_controllers", flags).SetValue(skills, new Tiger.InGame.UI.SkillControl[2]);
+				typeof(Tiger.InGame.UI.PlayerStatus).GetField("_skillControlBundle", flags).SetValue(panel, skills);
+			}
 			var views = m.GetComponentInChildren<BattleView>(true);
 			typeof(BattleView).GetField("teamCameras", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(views, new Camera[2]);
 			// A damage reaction shows a base and an overlay caption and number.
@@ -377,6 +388,31 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(new[] { 60001u, 60001u }, drops.Select(d => ((RewardIconControl)Get(d, "_rewardIcon")).Reward.Value));
 		PressResult(result.RetryFinishGroup);
 		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
+	}
+
+	// The player skills: a team leader's active skill gives its panel a skill button, which the user
+	// presses once its gauge is full; the skill fires on the tank's turn (the battle counts it).
+	[Fact]
+	public void ASkillChosenByTheUserFires()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
+		Assert.True(Run(ApiControl.BattleStart(102, 1)));
+		HoldBattle();
+		HoldResult();
+		GameControl.GotoScene("Battle");
+
+		Actor leader = null;
+		Assert.True(Run(() => BattleManager.Instance != null && (leader = BattleManager.Instance.Info.Team.GetMember(TeamID.Own, 0)) != null));
+		Assert.Equal(1, leader.ActiveSkill.GetSlotNum);
+		Assert.Equal(3u, leader.ActiveSkill.GetActionUid(0));
+		var panel = Tiger.InGame.UI.BattleFixUI.Instance.Players.FindTarget(leader);
+		var buttons = ((Tiger.InGame.UI.SkillControl[])Get(Get(panel, "_skillControlBundle"), "_controllers"));
+		Assert.Equal(new[] { true, false }, buttons.Select(b => b.gameObject.activeSelf));
+		Assert.True(Run(() => leader.ActiveSkill.IsExecutable(0)));
+		buttons[0].GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+		Assert.True(Run(() => ((int[])Get(BattleManager.Instance.Challange, "Skill_member"))[0] == 1));
 	}
 
 	// A first clear is a win the answer records as the clear of a stage not cleared before, whether
