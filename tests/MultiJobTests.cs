@@ -303,6 +303,7 @@ public class MultiJobTests : ServerGameTest
 		bool loaded = false;
 		home.onLoaded.AddListener(() => loaded = true);
 		Assert.True(Until(() => loaded));
+		Assert.True(HeaderControl.IsAlive());
 		Press(home.matchButton);
 		PvPMainControl main = null;
 		Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<PvPMainControl>()) != null));
