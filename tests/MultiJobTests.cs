@@ -5,7 +5,6 @@ using System.Reflection;
 using AssetBundles;
 using Caltenex.WebNetwork;
 using DBaccessor;
-using Message;
 using Tiger.Common;
 using Tiger.EvdevanJackpot;
 using Tiger.OutGame;
