@@ -328,7 +328,8 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Until(() => rivals.iconList.Count == 2 && rivals.iconList.All(i => i.gameObject.activeInHierarchy)));
 		EngineLoop.RunFrames(10);
 		var rival = rivals.iconList[1];
-		((UnityEngine.UI.Toggle)Get(rival, "_selectToggle")).isOn = true;
+		var toggle = (UnityEngine.UI.Toggle)Get(rival, "_selectToggle");
+		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(toggle.gameObject, new UnityEngine.EventSystems.PointerEventData(null), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
 		long rivalId = rival.Data.Player.friendId;
 		Assert.Equal(rivalId, rivals.CurrentRivalData.Player.friendId);
 		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
