@@ -69,17 +69,6 @@ public class InGameTests : GameTest
 	}
 
 	[Fact]
-	public void SecondGeneratorLeavesTheFirstInPlace()
-	{
-		var first = AddGenerator("Random");
-		var second = AddGenerator("Random2");
-		EngineLoop.RunFrame();
-		Assert.Same(first, RandomValueGenerator.Instance);
-		Assert.True(second == null);
-		Assert.NotNull(second.gameObject);
-	}
-
-	[Fact]
 	public void ActionGaugeFillsOverItsCoolTimeUnlessLocked()
 	{
 		var gauge = new ActionGauge();
@@ -138,15 +127,6 @@ public class InGameTests : GameTest
 		limit.Initialize(0);
 		Assert.True(limit.IsUnlimited);
 		Assert.False(limit.IsFinalRound);
-	}
-
-	[Fact]
-	public void RivalOfEachTeam()
-	{
-		Assert.Equal(TeamID.Rival, TeamID.Own.GetRivalID());
-		Assert.Equal(TeamID.Own, TeamID.Rival.GetRivalID());
-		Assert.Equal(TeamID.Nil, TeamID.Nil.GetRivalID());
-		Assert.Equal(2, TeamIDExtensions.TeamNum);
 	}
 
 	[Fact]

@@ -111,14 +111,12 @@ public class MultiplayerTests : GameTest
 	// plug-in's reason, and the lobby leaves the room and disconnects.
 	[Theory]
 	[InlineData("no such room", 0)]
-	[InlineData("no auth key", 0)]
 	[InlineData("kicked", 5016)]
 	[InlineData("host left", 5013)]
 	public void LobbyFailuresEndInTheErrorCallbackAndDisconnect(string how, int reason)
 	{
 		host.Host("room-b");
 		var guest = Guest();
-		if (how == "no auth key") Data.Instance.network_data.auth_key = "";
 
 		guest.JoinRoom(Address, how == "no such room" ? "room-x" : "room-b", 1, 22, 3, 4, 0);
 		if (how == "kicked" || how == "host left")

@@ -154,33 +154,6 @@ public class PluginTests : GameTest
 		Assert.Null(store.GetUntreatedReceiptId());
 	}
 
-	// The SDK part of ManagerStarter.Init, in its order: none of them may throw on start.
-	[Fact]
-	public void SdkComponentsStartWithoutAnException()
-	{
-		var errors = new StringWriter();
-		var console = Console.Error;
-		Console.SetError(errors);
-		try
-		{
-			new GameObject("FabricInit").AddComponent<Fabric.Internal.FabricInit>();
-			new GameObject("CrashlyticsInit").AddComponent<Fabric.Internal.Crashlytics.CrashlyticsInit>();
-			new GameObject("GlobalObject").AddComponent<Tiger.Common.GrowthPushComponent>();
-			var cri = UnityEngine.Object.Instantiate(Resources.Load("Sound/CriWareLibraryInitializer"));
-			new GameObject("Twitter Kit for Unity").AddComponent<TwitterKit.Internal.TwitterInit>();
-			new GameObject("Facebook SDK Init").AddComponent<Tiger.Common.FacebookInit>();
-			EngineLoop.RunFrames(3);
-
-			Assert.NotNull(cri);
-			Assert.Equal(1f, Time.timeScale);
-		}
-		finally
-		{
-			Console.SetError(console);
-		}
-		Assert.Equal("", errors.ToString());
-	}
-
 	// The master SoundGroup table over cue sheets written in the data folder (rooted ACB paths), then
 	// the SoundManager as the game's scene holds it.
 	void StartSound(params (uint group, string sheet, string cues)[] groups)

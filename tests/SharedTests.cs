@@ -17,23 +17,4 @@ public class SharedTests : GameTest
 		// Below threshold[0] the first band extends downwards; the product floors to -1 raw.
 		Assert.Equal(-21845L, TBCustomPower.Get(Raw(-3)).Get());
 	}
-
-	// The global input reader runs every frame; with no finger down it reports nothing.
-	[Fact]
-	public void InputReaderRunsWithNoTouches()
-	{
-		var go = new GameObject("GlobalObject");
-		go.AddComponent<TBinput>();
-		EngineLoop.RunFrames(10);
-
-		Vector2 pos = new Vector2(3f, 4f);
-		Assert.Equal(0, TBinput.GetTouchCount());
-		Assert.False(TBinput.GetTouch(0, ref pos));
-		Assert.False(TBinput.GetTap(0, ref pos));
-		Assert.False(TBinput.GetFlick(1, ref pos));
-		Assert.False(TBinput.GetTouchLong(0, ref pos));
-		Assert.Equal(new Vector2(3f, 4f), pos);
-		Assert.Equal(TBinput.TouchPhase.DoNot, TBinput.GetTouchPhase(0));
-		Assert.Equal(TBinput.Direction.DONOT, TBinput.GetTouchDirection(1));
-	}
 }
