@@ -92,19 +92,31 @@ namespace GameServer
 			Answer(call, room);
 		}
 
+		// The open rooms (of that name, if one is given): all of them, by event, those whose host is in
+		// the user's club, and those whose host the user follows.
 		[Route("rpc/search")]
 		static void Search(Call call)
 		{
 			string name = call.Get<string>("room_name");
-			call.Put("respace", "room_list", Rooms(call).Values.Where(r => !r.started && (string.IsNullOrEmpty(name) || r.name == name)).Select(r => Listed(call, r)).ToList());
+			User user = call.User;
+			var open = Rooms(call).Values.Where(r => !r.started && (string.IsNullOrEmpty(name) || r.name == name))
+				.Select(r => (room: Listed(call, r), host: call.Server.Users.Find(r.host))).ToList();
+			call.Put("respace", "room_list", open.Select(r => r.room).ToList());
+			call.Put("respace", "event_room_list", open.GroupBy(r => r.room.event_id).ToDictionary(g => g.Key.ToString(),
+				g => new NwoMultieventsearch { room_list = g.Select(r => r.room).ToList() }));
+			call.Put("respace", "club_room_list", open.Where(r => user.club_id != 0 && r.host?.club_id == user.club_id).Select(r => r.room).ToList());
+			call.Put("respace", "follow_room_list", open.Where(r => r.host != null && user.follows.Contains(r.host.user_profile_id)).Select(r => r.room).ToList());
 		}
 
-		// The events whose stages have rooms open now.
+		// The multiplayer events held now (Data/EventMulti.txt), each with its stages (EventMultiInfo)
+		// as the user has played them.
 		[Route("rpc/stagelist")]
 		static void Stagelist(Call call)
 		{
-			call.Put("replace", "multi_event_list", Rooms(call).Values.GroupBy(r => r.event_id).Select(g => new NwoMultievent {
-				multi_event_id = g.Key, stage_list = g.Select(r => r.stage_id).Distinct().Select(s => new NwoStage { stage_id = s }).ToList() }).ToList());
+			call.Put("replace", "multi_event_list", HomeApi.Running("EventMulti").Select(held => (held, info: StageApi.Row("EventMultiInfo", uint.Parse(held["uid"]))))
+				.Where(e => e.info != null).Select(e => new NwoMultievent {
+				multi_event_id = uint.Parse(e.held["uid"]), end_date = uint.Parse(e.held["end"]),
+				stage_list = StageApi.Cells(e.info, "stage").Where(s => s != 0).Select(s => StageApi.Record(call.User, s)).ToList() }).ToList());
 		}
 
 		static Room MemberRoom(Call call)
