@@ -25,20 +25,12 @@ public class MultiJobTests : ServerGameTest
 		Device();
 	}
 
-	// The global objects of a device, as the title leaves them.
+	// A device's start: the game's global services and the Header held as the player holds them,
+	// and the Photon manager the title makes.
 	void Device()
 	{
-		var global = new GameObject("GlobalObject");
-		UnityEngine.Object.DontDestroyOnLoad(global);
-		global.AddComponent<AssetBundleManager>();
-		global.AddComponent<DB>();
-		global.AddComponent<MessageManager>();
-		global.AddComponent<Data>();
-		global.AddComponent<GameControl>();
-		global.AddComponent<ApiControl>();
-		global.AddComponent<StoreManager>();
-		global.AddComponent<ChatManager>();
-		global.AddComponent<ImageCache>();
+		Boot();
+		EngineLoop.RunFrames(5);
 		var photon = new GameObject("PhotonManager");
 		UnityEngine.Object.DontDestroyOnLoad(photon);
 		photon.AddComponent<Tiger.Photon.PhotonManager>();
@@ -198,15 +190,33 @@ public class MultiJobTests : ServerGameTest
 			Client.RaiseEvent(122, data);
 		}
 
+		// Joins a room on the game server and on the Photon server, taking a seat.
+		public void Join(string room)
+		{
+			var address = (string)Post("rpc/multiinfo", "{\"room_name\":\"" + room + "\",\"deck_id\":1,\"team_id\":1}")["response"]["respace"]["address"];
+			Connect(address);
+			Client.JoinRoom(room);
+			Assert.True(Wait(() => Callbacks.Contains("OnJoinedRoom")));
+			Command(300, Auth, room);
+			Assert.True(Wait(() => Last(1040) != null));
+			Command(200, Auth, room, 1, 1, (long)Last(1040)[2]);
+			Assert.True(Wait(() => Last(1010) != null));
+		}
+
+		void Connect(string address)
+		{
+			var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
+			auth.AddAuthParameter("auth_key", Auth);
+			Client.Connect(address, auth);
+			Assert.True(Wait(() => Callbacks.Contains("OnConnectedToMaster")));
+		}
+
 		// Makes a room on the game server and opens it on the Photon server, taking its first seat.
 		public string Host(uint eventId, uint stageId)
 		{
 			var respace = Post("rpc/multiinfo", "{\"event_id\":" + eventId + ",\"stage_id\":" + stageId + ",\"deck_id\":1,\"team_id\":1}")["response"]["respace"];
 			string address = (string)respace["address"], room = (string)respace["roomname"];
-			var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
-			auth.AddAuthParameter("auth_key", Auth);
-			Client.Connect(address, auth);
-			Assert.True(Wait(() => Callbacks.Contains("OnConnectedToMaster")));
+			Connect(address);
 			Client.CreateRoom(room, new RoomOptions { MaxPlayers = 10, Plugins = new[] { "CoopRoomPlugin" } });
 			Assert.True(Wait(() => Callbacks.Contains("OnCreatedRoom")));
 			Command(100, Auth, room, (long)eventId, (long)stageId, address);
@@ -217,6 +227,63 @@ public class MultiJobTests : ServerGameTest
 		}
 	}
 
+	// What the multiplayer screen holds: ten number buttons, a team of six cards and its leader's
+	// model, whose parts are loaded at run time.
+	static void MultiMain(MultiMainControl main)
+	{
+		Set(main, "numberButton", new ButtonAdapter[10]);
+		Set(Get(main, "team"), "card", new CardIconControl[6]);
+		var model = (CharacterControl)Get(Get(main, "team"), "charaModel");
+		model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+	}
+
+	// The matching screen shows the room's five teams.
+	static void HoldMatching()
+	{
+		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w =>
+		{
+			CloseDialogs(w);
+			Set(w, "_teamData", new TeamDataControl[5]);
+		});
+	}
+
+	// The first room of an event is made from the multiplayer screen, reached by Home's button, and
+	// the room list shows it to another player, who joins it.
+	[Fact]
+	public void AFirstRoomMadeFromTheEventListIsListedToAnother()
+	{
+		var guest = new Other(server, second);
+		As(first, true);
+		SceneHost.Hold("MultiMain", typeof(MultiMainControl), m => { CloseDialogs(m); MultiMain((MultiMainControl)m); });
+		HoldMatching();
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		bool loaded = false;
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Until(() => loaded));
+		home.multiButton.onClick.Invoke();
+
+		// The event's banner, opened, shows its stage; the stage's room dialog makes the room.
+		MultiMainBanner banner = null;
+		Assert.True(Until(() => (banner = UnityEngine.Object.FindObjectsOfType<MultiMainBanner>().FirstOrDefault(b => b.eventId == 1)) != null));
+		EngineLoop.RunFrame();
+		Press((ButtonAdapter)Get(Get(banner, "titleBanner"), "titleButton"));
+		MultiMainStageBanner stage = null;
+		Assert.True(Until(() => (stage = banner.GetComponentsInChildren<MultiMainStageBanner>().FirstOrDefault(s => s.stageId == 102)) != null, 300));
+		Press((ButtonAdapter)Get(stage, "stageButton"));
+		var main = UnityEngine.Object.FindObjectOfType<MultiMainControl>();
+		Press((ButtonAdapter)Get(main, "roomCreateButton"));
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == "MultiMatching" && Tiger.Photon.LobbyData.Instance.PlayerDataList().Count == 1));
+
+		var found = guest.Post("rpc/search", "{}")["response"]["respace"];
+		string room = (string)found["event_room_list"]["1"]["room_list"][0]["room_name"];
+		Assert.Equal(102u, (uint)found["event_room_list"]["1"]["room_list"][0]["stage_id"]);
+		Assert.Equal("first", (string)found["room_list"].AsArray().Single()["host_name"]);
+		guest.Join(room);
+		Assert.True(guest.Wait(() => Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Any(p => p.PlayerName == "second")));
+	}
+
 	// A player joins the room another made by its number on the multiplayer screen; both get
 	// ready and meet in the room's battle with the same seed.
 	[Fact]
@@ -225,18 +292,26 @@ public class MultiJobTests : ServerGameTest
 		var host = new Other(server, second);
 		As(first, true);
 		string room = host.Host(1, 102);
-		// The matching screen shows the room's five teams.
-		SceneHost.Hold("MultiMatching", typeof(MultiMatchingWindowControl), w => Set(w, "_teamData", new TeamDataControl[5]));
+		HoldMatching();
 		BattleJobTests.HoldBattle();
-		var main = Place<MultiMainControl>(m =>
-		{
-			Set(m, "numberButton", new ButtonAdapter[10]);
-			Set(Get(m, "team"), "card", new CardIconControl[6]);
-		});
+		var main = Place<MultiMainControl>(MultiMain);
 		// The room number button answers once the screen has loaded.
 		var dialog = (DialogControl)Get(main, "roomIdDialog");
 		Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
 		var digits = (ButtonAdapter[])Get(main, "numberButton");
+		// A number no room has: the search-failed dialog says so.
+		Press(digits[9]);
+		Press(dialog.confirmButton);
+		var failed = (DialogControl)Get(main, "searchFailedDialog");
+		Assert.True(Until(() => failed.gameObject.activeSelf));
+		Assert.Equal("No room was found with the number 9", ((UnityEngine.UI.Text)Get(main, "searchFailedText")).text);
+		// Its buttons answer from its first frame.
+		EngineLoop.RunFrame();
+		Press(failed.cancelButton);
+		Assert.True(Until(() => !failed.gameObject.activeSelf));
+
+		Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
+		Press((ButtonAdapter)Get(main, "clearButton"));
 		foreach (char digit in room) Press(digits[digit - '0']);
 		Press(dialog.confirmButton);
 
