@@ -54,7 +54,8 @@ namespace UnityEngine
 		readonly Dictionary<int, object> values = new Dictionary<int, object>();
 		int stateHash;
 		float stateTime;
-		float stateClock;
+		// A state runs from when the animator is made, as a default state plays from its enabling.
+		float stateClock = Time.time;
 		float m_Speed = 1f;
 
 		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
