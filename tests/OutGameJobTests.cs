@@ -179,42 +179,143 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Equal("100", sell.saleResult[0].text);
 	}
 
-	// The card detail of the card the list chose: its level-up button opens the level-up layer,
-	// an item stepped up and the level-up confirmed spends the item and the coins and raises the
-	// card's exp and level as the detail then shows it.
-	[Fact]
-	public void ACardLevelledWithItems()
+	// The detail of a card (the list's choice), with the growth layers its buttons open held for
+	// their scenes.
+	static Tiger.OutGame.CardDetail.CardDetailControl PlaceDetail(NwoCard card)
 	{
-		GameServer.User user = Login();
-		user.items.Add(new NwoItem { item_id = 60001, value = 3 });
-		NwoCard spare = SpareCard(user);
-		int coins = user.Count(GameServer.User.Item, 10000);
-		PlayerStatus.current.targetCard = PlayerStatus.current.FindCard(spare.id);
+		PlayerStatus.current.targetCard = PlayerStatus.current.FindCard(card.id);
 		SceneHost.Hold("CardLevelUp_002", typeof(Tiger.OutGame.CardLevelUp.CardLevelUpControl), root => Field<Tiger.OutGame.CardLevelUp.ItemGroupTable>(root, "_itemTable").template.item = new ItemStepControl[3]);
+		SceneHost.Hold("CardLimitUp_002", typeof(Tiger.OutGame.CardLimitUp.CardLimitUpControl), root => typeof(Tiger.OutGame.CardLimitUp.CardLimitUpControl).GetField("_materialItem", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new ItemIconControl[6]));
 		var detail = (Tiger.OutGame.CardDetail.CardDetailControl)SceneHost.Place(typeof(Tiger.OutGame.CardDetail.CardDetailControl), root => ((Tiger.OutGame.CardDetail.CardDetailControl)root)._detailUI._status = new Tiger.OutGame.CardDetail.StatusUI[3]);
 		EngineLoop.RunFrames(2);
+		return detail;
+	}
 
+	// The detail's level-up layer: each item stepped up as often as given, the level-up confirmed.
+	static void LevelUp(Tiger.OutGame.CardDetail.CardDetailControl detail, params (uint item, int steps)[] items)
+	{
 		detail._detailUI._level._levelUpButton.onClick.Invoke();
-		Until(() => UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>()?.isOpen.Value == true);
-		var levelUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>();
-		Func<ItemStepControl> manual = () => levelUp.GetComponentsInChildren<ItemStepControl>().FirstOrDefault(i => i.item?.item_id == 60001);
-		Until(() => manual() != null);
+		Tiger.OutGame.CardLevelUp.CardLevelUpControl levelUp = null;
+		Until(() => (levelUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardLevelUpControl>())?.isOpen.Value == true);
+		Until(() => levelUp.GetComponentsInChildren<ItemStepControl>().Any(i => i.item?.item_id == items[0].item));
 		EngineLoop.RunFrames(2);
-		var step = manual();
-		step.stepUp.onClick.Invoke();
-		step.stepUp.onClick.Invoke();
+		foreach (var (item, steps) in items)
+			for (int i = 0; i < steps; i++) levelUp.GetComponentsInChildren<ItemStepControl>().First(c => c.item?.item_id == item).stepUp.onClick.Invoke();
 		Field<ButtonAdapter>(levelUp, "_button").onClick.Invoke();
 		EngineLoop.RunFrames(2);
 		Field<DialogControl>(levelUp, "_confirmDialog").confirmButton.onClick.Invoke();
 		Until(() => !levelUp.isOpen.Value);
+	}
 
-		NwoCard levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == spare.id);
-		Assert.Equal(200, levelled.exp);
-		Assert.True(levelled.level > 1);
-		Assert.Equal(1, server.Users.Find(user.uuid).Count(GameServer.User.Item, 60001));
-		Assert.Equal(coins - 20, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
-		Assert.Equal(coins - 20, PlayerStatus.current.FindItem(10000).count);
-		Assert.Equal(levelled.level, detail._detailUI.card.level);
+	// The detail's limit-break (or evolution) button and the limit-up layer's confirm; the layer
+	// once it has closed, or the layer while still open when the scene changes.
+	static Tiger.OutGame.CardLimitUp.CardLimitUpControl LimitUp(ButtonAdapter button)
+	{
+		Assert.True(button.gameObject.activeInHierarchy);
+		button.onClick.Invoke();
+		Tiger.OutGame.CardLimitUp.CardLimitUpControl limitUp = null;
+		Until(() => (limitUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLimitUp.CardLimitUpControl>())?.isOpen.Value == true);
+		EngineLoop.RunFrames(2);
+		Field<ButtonAdapter>(limitUp, "_confirm").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(limitUp, "_confirmDialog").confirmButton.onClick.Invoke();
+		return limitUp;
+	}
+
+	// The card detail of the card the list chose (at its fourth limit level, two levels under its
+	// cap): its level-up layer with an item stepped up past the cap raises it to the cap only
+	// (CardRarityDef limit_level), spending the item and its coins; its limit break then pays
+	// CardEvolution's material and coins and raises the cap. Levelled to its last cap, it evolves
+	// (the rarity-up's cost paid) into its next card, through the rarity-up effect to its detail.
+	[Fact]
+	public void ACardLevelledToItsCapLimitBrokenAndEvolved()
+	{
+		GameServer.User user = Login();
+		user.items.Add(new NwoItem { item_id = 60003, value = 3 });
+		user.items.Add(new NwoItem { item_id = 80001, value = 1 });
+		user.items.Add(new NwoItem { item_id = 80002, value = 1 });
+		NwoCard card = user.GrantCard(100103, null);
+		card.level = 38;
+		card.limit_break_level = 3;
+		Reload(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		var detail = PlaceDetail(card);
+
+		// 2500 exp from level 38 would reach level 44; the cap at limit level 3 is 40.
+		LevelUp(detail, (60003, 1));
+		NwoCard levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == card.id);
+		Assert.Equal(40, levelled.level);
+		Assert.Equal(7030 + 2500 - 7800, levelled.exp);
+		Assert.Equal(coins - 250, PlayerStatus.current.FindItem(10000).count);
+		Assert.True(detail._detailUI.card.isLevelMax);
+
+		var limitUp = LimitUp(detail._detailUI._limitBreakButton);
+		Until(() => !limitUp.isOpen.Value);
+		Assert.Equal(4, server.Users.Find(user.uuid).cards.Single(c => c.id == card.id).limit_break_level);
+		Assert.Equal(0, server.Users.Find(user.uuid).Count(GameServer.User.Item, 80001));
+		Assert.Equal(coins - 350, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(50, detail._detailUI.card.LevelMax);
+
+		LevelUp(detail, (60003, 2));
+		Assert.Equal(50, server.Users.Find(user.uuid).cards.Single(c => c.id == card.id).level);
+		SceneHost.Hold("CardRarityUpEffect", typeof(Tiger.OutGame.CardLimitUp.CardRarityUpEffectControl));
+		SceneHost.Hold("CardDetail_002", typeof(Tiger.OutGame.CardDetail.CardDetailControl), root => ((Tiger.OutGame.CardDetail.CardDetailControl)root)._detailUI._status = new Tiger.OutGame.CardDetail.StatusUI[3]);
+		LimitUp(detail._detailUI._evolutionButton);
+		var effect = Press<Tiger.OutGame.CardLimitUp.CardRarityUpEffectControl>("CardRarityUpEffect", e => e.skipButton);
+		Until(() => effect.resultDialog.gameObject.activeSelf);
+		EngineLoop.RunFrames(2);
+		effect.resultDialog.closeButton.onClick.Invoke();
+		Until(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "CardDetail_002");
+		var evolved = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardDetail.CardDetailControl>();
+		Until(() => evolved._detailUI.card?.card_id == 100104);
+
+		levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == card.id);
+		Assert.Equal(100104u, levelled.card_id);
+		Assert.Equal(1, levelled.level);
+		Assert.Equal(0, server.Users.Find(user.uuid).Count(GameServer.User.Item, 80002));
+		Assert.Equal(coins - 1850, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(1, evolved._detailUI.card.level);
+	}
+
+	// A card's active skill pressed on its detail opens the skill-up layer; skill books stepped up
+	// and confirmed after the server's stock has fallen short of them (spent since the layer loaded)
+	// are refused: nothing is spent, the skill stays at its level and the refusal goes to the shared
+	// error handler, while the layer stays open.
+	[Fact]
+	public void ASkillUpShortOfItsBooksIsRefused()
+	{
+		GameServer.User user = Login();
+		user.items.Add(new NwoItem { item_id = 71002, value = 2 });
+		NwoCard card = user.GrantCard(100103, null);
+		Reload(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		SceneHost.Hold("CardSkillUp_002", typeof(Tiger.OutGame.CardLevelUp.CardSkillUpControl), root => Field<Tiger.OutGame.CardLevelUp.ItemGroupControl>(root, "_itemGroup").item = new ItemStepControl[3]);
+		var detail = PlaceDetail(card);
+
+		detail._detailUI.GetComponentsInChildren<SkillIconControl>().Single(i => i.skill.index == 1).button.onClick.Invoke();
+		Tiger.OutGame.CardLevelUp.CardSkillUpControl skillUp = null;
+		Until(() => (skillUp = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.CardLevelUp.CardSkillUpControl>())?.IsOpen == true);
+		EngineLoop.RunFrames(2);
+		var books = skillUp.GetComponentsInChildren<ItemStepControl>().Single(i => i.item?.item_id == 71002);
+		books.stepUp.onClick.Invoke();
+		books.stepUp.onClick.Invoke();
+		user = server.Users.Find(user.uuid);
+		user.items.Single(i => i.item_id == 71002).value = 1;
+		server.Users.Save(user);
+		ApiCore failed = null;
+		ApiControl.current.onError.AddListener(res => failed = res);
+		Field<ButtonAdapter>(skillUp, "_button").onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Field<DialogControl>(skillUp, "_confirmDialog").confirmButton.onClick.Invoke();
+		Until(() => failed != null);
+		EngineLoop.RunFrames(10);
+
+		Assert.Equal(GameServer.User.Short, failed.Result);
+		Assert.Equal(1, server.Users.Find(user.uuid).Count(GameServer.User.Item, 71002));
+		Assert.Equal(coins, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(1, server.Users.Find(user.uuid).cards.Single(c => c.id == card.id).skill_1_level);
+		Assert.Equal(1, PlayerStatus.current.FindCard(card.id).skill[1].skillLevel);
+		Assert.True(skillUp.IsOpen);
 	}
 
 	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the

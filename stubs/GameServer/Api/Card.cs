@@ -33,11 +33,58 @@ namespace GameServer
 		}
 
 		// The level that exp reaches (CardExpTable: the first row past it, as the game reads it).
-		internal static int LevelOf(int exp)
+		static int LevelOf(int exp)
 		{
 			var rows = MasterData.Rows("CardExpTable");
 			var row = rows.FirstOrDefault(r => int.Parse(r["SumExp"]) > exp) ?? rows.Last();
 			return int.Parse(row["Level"]);
+		}
+
+		// The exp a level starts at (SumExp less NextExp of its row).
+		static int ExpMin(int level)
+		{
+			var row = MasterData.Rows("CardExpTable").First(r => int.Parse(r["Level"]) == level);
+			return int.Parse(row["SumExp"]) - int.Parse(row["NextExp"]);
+		}
+
+		// Element i of an array cell (empty values are 0).
+		static int At(string cell, int i)
+		{
+			string[] values = cell.Split(',');
+			return i < values.Length && values[i].Trim().Length > 0 ? int.Parse(values[i]) : 0;
+		}
+
+		static Dictionary<string, string> Rarity(NwoCard card)
+		{
+			return MasterData.Rows("CardRarityDef")[Int("CardInfo", card.card_id, "Rarity")];
+		}
+
+		// The level a card's limit break allows (CardRarityDef limit_level of its rarity).
+		static int LevelCap(NwoCard card)
+		{
+			return At(Rarity(card)["limit_level"], card.limit_break_level);
+		}
+
+		// Adds exp and raises the level to what it reaches, up to the cap. The card's exp is counted
+		// from its level's start, as the game reads it (Card.data: ExpMin + exp).
+		internal static void GainExp(NwoCard card, int exp)
+		{
+			int total = ExpMin(card.level) + card.exp + exp;
+			card.level = System.Math.Min(LevelCap(card), System.Math.Max(card.level, LevelOf(total)));
+			card.exp = total - ExpMin(card.level);
+		}
+
+		// Pays a limit break's or a rarity-up's cost: the CardEvolution record that CardInfo's
+		// evolutionItem names for the limit level (the last one a rarity-up's).
+		static void PayEvolution(Call call, NwoCard card, int limit)
+		{
+			var cost = MasterData.Rows("CardEvolution")[At(MasterData.Row("CardInfo", card.card_id)["evolutionItem"], limit)];
+			for (int i = 0; i < 6; i++)
+			{
+				uint material = (uint)At(cost["MaterialList" + i + "_Material"], 0);
+				if (material != 0) call.User.Spend(User.Item, material, At(cost["MaterialList" + i + "_Count"], 0), call);
+			}
+			call.User.Spend(User.Item, 10000, At(cost["Coin"], 0), call);
 		}
 
 		static void Updated(Call call, NwoCard card)
@@ -80,47 +127,65 @@ namespace GameServer
 		static void Enhance(Call call)
 		{
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
-			card.exp += SpendItems(call, call.Get<NwoItem[]>("item_list"));
+			if (card.level >= LevelCap(card)) throw new Refused(2, 0, "level max");
 			int level = card.level;
-			card.level = System.Math.Max(card.level, LevelOf(card.exp));
+			GainExp(card, SpendItems(call, call.Get<NwoItem[]>("item_list")));
 			call.Put("replace", "enhance_result", card.level > level ? 1 : 0);
 			Updated(call, card);
 		}
 
-		// Each item set raises the skill one level.
+		// The items' values (ItemInfo value) times the rate of the card's rarity at the skill's level
+		// (CardRarityDef skillUp, none past its fourth) give the chance in percent, as the screen shows
+		// it; item 110000 always succeeds. result_code 1 is a success (the skill one level up), 0 a
+		// failure (the items spent all the same).
 		[Route("card/skillenhance")]
 		static void SkillEnhance(Call call)
 		{
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
-			SpendItems(call, call.Get<NwoItem[]>("item_list"));
-			switch (call.Get<int>("skill_index"))
+			int index = call.Get<int>("skill_index");
+			var info = MasterData.Row("CardInfo", card.card_id);
+			uint skillSet = (uint)(index >= 0 && index < 3 ? At(info["skillDef"], index) : 0);
+			if (skillSet == 0 || MasterData.Row("CardSkillDef", skillSet) == null) throw new Refused(2, 0, "no such skill");
+			int[] levels = { card.extra_attack_level, card.skill_1_level, card.skill_2_level };
+			int level = levels[index];
+			if (level >= MasterData.Key(index == 0 ? 24002u : 24001u)) throw new Refused(2, 0, "skill level max");
+			var items = call.Get<NwoItem[]>("item_list") ?? new NwoItem[0];
+			float rate = level - 1 < 4 ? float.Parse(Rarity(card)["skillUp"].Split(',')[level - 1], System.Globalization.CultureInfo.InvariantCulture) : 0f;
+			int value = SpendItems(call, items);
+			float chance = items.Any(i => i.item_id == 110000) ? 100f : value * rate / 100f;
+			bool success = System.Random.Shared.NextDouble() * 100 < chance;
+			if (success)
 			{
-				case 0: card.skill_1_level++; break;
-				case 1: card.skill_2_level++; break;
-				case 2: card.skill_3_level++; break;
-				case 3: card.skill_4_level++; break;
-				default: card.skill_5_level++; break;
+				if (index == 0) card.extra_attack_level++;
+				else if (index == 1) card.skill_1_level++;
+				else card.skill_2_level++;
 			}
-			call.Put("insert", "result_code", 0);
+			call.Put("insert", "result_code", success ? 1 : 0);
 			Updated(call, card);
 		}
 
+		// A card at its level cap breaks its limit once, paying the table's cost.
 		[Route("card/breakthroughlimit")]
 		static void BreakthroughLimit(Call call)
 		{
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
+			if (card.limit_break_level >= int.Parse(Rarity(card)["limit_max"]) || card.level < LevelCap(card)) throw new Refused(2, 0, "no limit break");
+			PayEvolution(call, card, card.limit_break_level);
 			card.limit_break_level++;
 			Updated(call, card);
 		}
 
-		// The card becomes its next card (CardInfo.NextCardID) at level 1, with the costumes it wears.
+		// A card at its last limit break and its level cap becomes its next card (CardInfo.NextCardID)
+		// at level 1, paying the table's cost, with the costumes it wears.
 		[Route("card/evolve")]
 		static void Evolve(Call call)
 		{
 			User user = call.User;
 			NwoCard card = Owned(user, call.Get<long>("card_id"));
 			uint next = (uint)Int("CardInfo", card.card_id, "NextCardID");
-			if (next == 0) throw new Refused(2, 0, "no next card");
+			int limitMax = int.Parse(Rarity(card)["limit_max"]);
+			if (next == 0 || card.limit_break_level < limitMax || card.level < LevelCap(card)) throw new Refused(2, 0, "no rarity-up");
+			PayEvolution(call, card, limitMax);
 			card.card_id = next;
 			card.level = 1;
 			card.exp = 0;

@@ -164,8 +164,7 @@ namespace GameServer
 			var cards = user.cards.Where(c => members.Contains(c.id)).ToList();
 			foreach (NwoCard card in cards)
 			{
-				card.exp += cardExp;
-				card.level = CardApi.LevelOf(card.exp);
+				CardApi.GainExp(card, cardExp);
 			}
 			if (cards.Count > 0) call.Put("update", "card_list", cards);
 		}
