@@ -318,6 +318,43 @@ public class OutGameJobTests : ServerGameTest
 		Assert.True(skillUp.IsOpen);
 	}
 
+	// The tank detail's reinforce view shows its level's part material (TankPart) and coins
+	// (TankUpgrade); the reinforce pressed spends them, and the tank goes up a level as the detail
+	// shows it after the result dialog.
+	[Fact]
+	public void ATankReinforcedPaysWhatItsTablesAsk()
+	{
+		GameServer.User user = Login();
+		user.items.Add(new NwoItem { item_id = 90001, value = 3 });
+		Reload(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		long id = user.tanks[0].id;
+		PlayerStatus.current.targetTank = PlayerStatus.current.tankList.Single(t => t.id == id);
+		var status = (TankStatusControl)SceneHost.Place(typeof(TankStatusControl), root =>
+		{
+			typeof(TankStatusControl).GetField("gradeObj", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new GameObject[5]);
+			typeof(TankStatusControl).GetField("gradeUpCost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new TankGradeUpCost[3]);
+		});
+		EngineLoop.RunFrames(5);
+
+		Field<ButtonAdapter>(status, "switchGradeUpButton").onClick.Invoke();
+		Until(() => Field<GameObject>(status, "gradeUpObj").activeSelf);
+		var cost = Field<TankGradeUpCost[]>(status, "gradeUpCost");
+		Assert.Equal(new uint[] { 90001 }, cost.Where(c => c.gameObject.activeSelf).Select(c => c.costItem.item_id));
+		Field<ButtonAdapter>(status, "gradeUpButton").onClick.Invoke();
+		var result = Field<TankLevelUpResultControl>(status, "tankLevelUpResult");
+		Until(() => result.IsShow());
+		EngineLoop.RunFrames(2);
+		result.dialog.closeButton.onClick.Invoke();
+		Until(() => !result.IsShow());
+
+		Assert.Equal(2, server.Users.Find(user.uuid).tanks.Single(t => t.id == id).level);
+		Assert.Equal(2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 90001));
+		Assert.Equal(coins - 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 100, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(2, PlayerStatus.current.targetTank.level);
+	}
+
 	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
 	// server keeps the teams the screen shows, and the next information gives them back.
 	[Fact]

@@ -41,18 +41,26 @@ namespace GameServer
 			call.Put("delete", "tank_ids", ids);
 		}
 
-		// The items asked are taken and the tank goes up one level, to CommonKeyValue 9004 at most.
+		// A tank below CommonKeyValue 9004 goes up one level, paying what its level's records ask: the
+		// parts' materials (TankPart of the tank and level), which are the items sent, and the coins
+		// (TankUpgrade, read by level).
 		[Route("tank/reinforcement")]
 		static void Reinforcement(Call call)
 		{
 			User user = call.User;
 			NwoTank tank = Owned(user, call.Get<long>("tank_id"));
-			int max = MasterData.Key(9004);
-			if (max > 0 && tank.level >= max) throw new Refused(2, 0, "level max");
-			foreach (NwoItem item in call.Get<NwoItem[]>("item_list") ?? new NwoItem[0])
+			var part = MasterData.Rows("TankPart").FirstOrDefault(r => r["TankId"] == tank.tank_id.ToString() && r["TankLevel"] == tank.level.ToString());
+			if (tank.level >= MasterData.Key(9004) || part == null) throw new Refused(2, 0, "level max");
+			var materials = part.Keys.Where(k => k.EndsWith("_EnhancementMaterial1") && part[k] != "0" && part[k].Length > 0)
+				.Select(k => new NwoItem { item_id = uint.Parse(part[k]), value = int.Parse(part[k.Replace("Material1", "MaterialCount")]) }).ToList();
+			var sent = call.Get<NwoItem[]>("item_list") ?? new NwoItem[0];
+			if (sent.Length != materials.Count || materials.Any(m => !sent.Any(i => i.item_id == m.item_id && i.value == m.value))) throw new Refused(2, 0, "not the parts' materials");
+			foreach (NwoItem item in materials)
 			{
 				user.Spend(User.Item, item.item_id, item.value, call);
 			}
+			var upgrade = MasterData.Rows("TankUpgrade")[tank.level];
+			user.Spend(User.Item, uint.Parse(upgrade["UpgradeMaterial"]), int.Parse(upgrade["UpgradeCoin"]), call);
 			tank.level++;
 			call.Put("update", "tank_list", new List<NwoTank> { tank });
 		}
