@@ -193,13 +193,40 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
 	}
 
-	// The screens before the battle as their scenes hold them: the deck screen's five team slots,
-	// and its dialogs with their fades, closed.
+	// The screens before the battle as their scenes hold them: the stage list and the detail's drops
+	// scroll (each stage's banner its button), the deck screen has five team slots; every dialog
+	// has its fades and starts closed.
 	static void HoldStoryScreens()
 	{
-		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl));
-		SceneHost.Hold("StageDetail", typeof(StageDetailControl));
-		SceneHost.Hold("Talk", typeof(TalkSDControl));
+		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl), root =>
+		{
+			var table = root.GetComponentInChildren<Tiger.OutGame.StageSelect.StageIconTable>(true);
+			Scrolls(table, table.content, table.scrollView, table.template);
+			Program.Dialogs(root);
+		});
+		SceneHost.Hold("EpisodeSelect", typeof(Tiger.OutGame.StageSelect.ChapterIconTable), root =>
+		{
+			var table = (Tiger.OutGame.StageSelect.ChapterIconTable)root;
+			Scrolls(table, table.content, table.scrollView, table.template);
+		});
+		SceneHost.Hold("StageDetail", typeof(StageDetailControl), root =>
+		{
+			var items = root.GetComponentInChildren<StageDetailItemTable>(true);
+			Scrolls(items, items.content, items.scrollView, null);
+			Program.Dialogs(root);
+		});
+		SceneHost.Hold("Talk", typeof(TalkSDControl), root =>
+		{
+			// The whole talk fades in from black and out to it; the back log starts closed, each of its
+			// blocks naming its speaker above the lines.
+			var talk = (TalkSDControl)root;
+			talk.overallFade.gameObject.AddComponent<UnityEngine.UI.RawImage>();
+			talk.overallFadeTime = 0.5f;
+			var log = Field<TalkLog>(talk, "talkLog").talkBackLog;
+			foreach (string part in new[] { "Name", "Serif" }) new GameObject(part, typeof(UnityEngine.UI.Text)).transform.SetParent(log.logTempBase.transform, false);
+			log.gameObject.SetActive(false);
+			Program.Dialogs(root);
+		});
 		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
 		{
 			var deck = (DeckSelectControl)root;
@@ -207,21 +234,28 @@ public class BattleJobTests : ServerGameTest
 			deck.teamCardIcon = new CardIconControl[5];
 			deck.teamTankIcon = new TankIconControl[5];
 			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
-			foreach (var dialog in root.GetComponentsInChildren<DialogControl>(true))
-			{
-				var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
-				fades.fadeInGroup = "in";
-				fades.fadeOutGroup = "out";
-				foreach (string group in new[] { "in", "out" })
-				{
-					var fade = new GameObject(group, typeof(RectTransform)).AddComponent<CompositeAnimator>();
-					fade.transform.SetParent(dialog.transform, false);
-					fade.group = group;
-					fade.duration = 0.1f;
-				}
-				dialog.gameObject.SetActive(false);
-			}
+			Program.Dialogs(root);
 		});
+	}
+
+	// A list that scrolls, five icons in view: its content laid out in its scroll view, no page dots;
+	// each icon (banner) is its own button.
+	static void Scrolls(MonoBehaviour table, RectTransform content, UnityEngine.UI.ScrollRect view, MonoBehaviour banner)
+	{
+		table.GetType().GetField("pageControl").SetValue(table, null);
+		table.GetType().GetField("isScroll").SetValue(table, true);
+		table.GetType().GetField("pageSize").SetValue(table, 5);
+		content.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+		content.SetParent(view.transform, false);
+		if (banner == null) return;
+		banner.gameObject.AddComponent<UnityEngine.UI.Button>();
+		banner.GetType().GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(banner, banner.gameObject.AddComponent<ButtonAdapter>());
+	}
+
+	static void Click(Component banner)
+	{
+		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(banner.gameObject,
+			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
 	}
 
 	static string Active()
@@ -229,40 +263,123 @@ public class BattleJobTests : ServerGameTest
 		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 	}
 
-	// Job 13, as far as it runs: a story chapter's stage pressed on the stage select (chapter/list)
-	// opens its detail, whose sortie goes to the deck screen; the deck confirmed there starts the
-	// stage (stage/start) and goes to its talk. The talk and the battle need tables and models
-	// not yet served (TalkInfo and its scripts, tank animators).
+	static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	static T Field<T>(object target, string name)
+	{
+		for (var type = target.GetType(); type != null; type = type.BaseType)
+		{
+			var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+			if (field != null) return (T)field.GetValue(target);
+		}
+		throw new MissingFieldException(name);
+	}
+
+	// A stage's banner pressed on the stage select's list.
+	static void PressStage(uint stageId)
+	{
+		Tiger.OutGame.StageSelect.StageIconControl icon = null;
+		Assert.True(Run(() => (icon = Find<Tiger.OutGame.StageSelect.StageIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Data?.StageId == stageId)) != null));
+		EngineLoop.RunFrames(10);
+		Click(icon);
+	}
+
+	// A talk shown in auto mode to its last line: the lines it showed.
+	static System.Collections.Generic.List<string> PlayTalk(string next)
+	{
+		Assert.True(Run(() => Active() == "Talk" && Find<TalkSDControl>() != null));
+		var talk = Find<TalkSDControl>();
+		var text = Field<TalkLog>(talk, "talkLog").mainText;
+		Assert.True(Run(() => !string.IsNullOrEmpty(text.text)));
+		talk.autoOnButton.onClick.Invoke();
+		// A line is shown whole when its mark to go on shows.
+		var mark = Field<TalkLog>(talk, "talkLog").standByMark;
+		var lines = new System.Collections.Generic.List<string>();
+		Assert.True(Run(() =>
+		{
+			if (mark != null && mark.activeSelf && !lines.Contains(text.text)) lines.Add(text.text);
+			return Active() == next && !GameControl.IsLoading();
+		}));
+		return lines;
+	}
+
+	// Job 13: a story chapter's stage pressed on the stage select opens its detail with its drops; its
+	// sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk plays to
+	// its end and on to the battle, which runs by itself to the result (its no-continue challenge
+	// met). The talk-only stage it opens is read (stage/talk). Back on the complete stage, a skip is
+	// refused with no speed ticket; with one it takes the ticket and stamina and gives drops and exp.
 	[Fact]
-	public void StoryStageIsChosenAndStartedWithTheDeck()
+	public void StoryStageIsPlayedFromTheStageSelectAndSkipped()
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
 		HoldStoryScreens();
+		HoldBattle();
+		SceneHost.Hold("Result", typeof(ResultControl));
+		GameServer.User User() => server.Users.All().Single();
+		int stamina = User().stamina;
 		GameControl.GotoScene("StageSelect_002");
-		Tiger.OutGame.StageSelect.StageIconTable table = null;
-		Assert.True(Run(() => (table = UnityEngine.Object.FindObjectOfType<Tiger.OutGame.StageSelect.StageIconTable>()) != null && table.chapter != null));
-		var icon = new GameObject("Stage").AddComponent<Tiger.OutGame.StageSelect.StageIconControl>();
-		icon.SetData(table.chapter.GetStageList(0).First(s => s.StageId == 101));
+		// The first visit opens the chapters, where the first chapter's opening plays; it is chosen.
+		Tiger.OutGame.StageSelect.ChapterIconControl chapter = null;
+		Assert.True(Run(() => (chapter = Find<Tiger.OutGame.StageSelect.ChapterIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null
+			&& Field<ButtonAdapter>(chapter, "_button").interactable));
+		Click(chapter);
 
-		table.onSelect.Invoke(icon);
+		PressStage(101);
 		StageDetailControl detail = null;
-		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<StageDetailControl>()) != null));
+		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
+		Assert.Equal(new uint[] { 60001 }, Field<StageDetailItemTable>(detail, "itemTalbe").dataList.Select(i => i.item_id));
+		Assert.False(Field<ButtonAdapter>(detail, "speedButton").interactable);
 		EngineLoop.RunFrames(30);
-		var flags = BindingFlags.Instance | BindingFlags.NonPublic;
-		((ButtonAdapter)typeof(StageDetailControl).GetField("gotoQuestButton", flags).GetValue(detail)).onClick.Invoke();
+		Field<ButtonAdapter>(detail, "gotoQuestButton").onClick.Invoke();
 		DeckSelectControl deck = null;
-		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
+		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = Find<DeckSelectControl>()) != null));
 		EngineLoop.RunFrames(30);
 		deck.operationButton.onClick.Invoke();
-		var confirm = (DialogControl)typeof(DeckSelectControl).GetField("_editConfirmDialog", flags).GetValue(deck);
+		var confirm = Field<DialogControl>(deck, "_editConfirmDialog");
 		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
 		EngineLoop.RunFrames(30);
 		confirm.confirmButton.onClick.Invoke();
 
-		Assert.True(Run(() => Active() == "Talk"));
-		Assert.Equal(101u, server.Users.All().Single().playing_stage);
-		Assert.Equal(new[] { 1 }, Data.Instance.BattleData.Waves.Select(w => w.wave_id));
+		Assert.Equal(new[] { "The practice match starts today.", "Then let's warm up the tanks.", "Forward!" }, PlayTalk("Battle"));
+		Assert.Equal(stamina - 5, User().stamina);
+		Assert.True(Run(() => Active() == "Result" && ResultData.current.AfterData != null));
+		Assert.Equal(1, User().stages[101].challenge_state);
+		Find<ResultControl>().OnFinish();
+
+		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
+		PressStage(103);
+		Assert.Equal(2, PlayTalk("StageSelect_002").Count);
+		Assert.True(User().stages[103].is_cleared);
+
+		PressStage(101);
+		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
+		var speed = Field<ButtonAdapter>(detail, "speedButton");
+		Assert.True(speed.interactable);
+		speed.onClick.Invoke();
+		var shop = Field<DialogControl>(detail, "shopConfirm");
+		Assert.True(Run(() => shop.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		shop.closeButton.onClick.Invoke();
+		Assert.True(Run(() => !shop.gameObject.activeSelf));
+
+		User().Grant(GameServer.User.Item, DBaccessor.ITEMINFO.SpeedTicket, 1, null);
+		server.Users.Save(User());
+		Assert.True(Run(ApiControl.UserInfo()));
+		int exp = User().exp, levelItems = User().Count(GameServer.User.Item, 60001);
+		speed.onClick.Invoke();
+		var skip = Field<DialogControl>(detail, "skipConfirm");
+		Assert.True(Run(() => skip.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		skip.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => Field<SpeedResultDialog>(detail, "skipResultDialog").Dialog.gameObject.activeSelf));
+		Assert.Equal(0, User().Count(GameServer.User.Item, DBaccessor.ITEMINFO.SpeedTicket));
+		Assert.Equal(stamina - 10, User().stamina);
+		Assert.Equal(exp + 30, User().exp);
+		Assert.Equal(levelItems + 2, User().Count(GameServer.User.Item, 60001));
 	}
 
 	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caltenex.WebNetwork;
+using DBaccessor;
 
 namespace GameServer
 {
@@ -43,29 +44,51 @@ namespace GameServer
 			return stage;
 		}
 
-		// The waves from the stage's first one along nextTo, each rival with the drops of its table row.
+		// The stage's stamina is taken; its waves follow from its first one along nextTo.
 		[Route("stage/start")]
 		static void Start(Call call)
 		{
-			Begin(call, call.Get<uint>("stage_id"));
+			uint stageId = call.Get<uint>("stage_id");
+			Pay(call, Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage"));
+			Begin(call, stageId);
 			call.User.playing_chapter = call.Get<uint>("chapter_id");
 			call.User.playing_deck = call.Get<int>("deck_id");
 		}
 
+		// A play's stamina (StageInfo costStamina); refused when short.
+		static void Pay(Call call, Dictionary<string, string> stage)
+		{
+			User user = call.User;
+			int stamina = user.StaminaNow();
+			int cost = int.Parse(stage["costStamina"]);
+			if (stamina < cost) throw new Refused(User.Short, 0, "not enough stamina");
+			user.SetStamina(stamina - cost);
+			call.Put("replace", "stamina", user.stamina);
+			call.Put("replace", "last_update_at", user.last_update_at);
+		}
+
 		internal static void Begin(Call call, uint stageId)
 		{
-			var stage = Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage");
-			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"])) ?? throw new Refused(1, 0, "no battle for the stage");
-			User user = call.User;
+			var (waves, rivals, drops) = Layout(call.User, stageId, true);
+			call.User.playing_stage = stageId;
+			call.Put("replace", "stage_wave_list", waves);
+			call.Put("replace", "stage_rival_list", rivals);
+			call.Put("replace", "stage_drop_list", drops);
+			call.Put("replace", "continue_cost", MasterData.Key(COMMONKEYVALUE.STAGE_CONTINUE_COST));
+		}
+
+		// The battle of a stage: its waves, each rival with the drops rolled from its table (none where
+		// drops is false), which the user keeps for the finish.
+		internal static (List<NwoStagewave>, List<NwoStagerival>, List<NwoStagedrop>) Layout(User user, uint stageId, bool drops)
+		{
 			var waves = new List<NwoStagewave>();
 			var rivals = new List<NwoStagerival>();
-			var drops = new List<NwoStagedrop>();
+			var dropList = new List<NwoStagedrop>();
 			user.playing_drops.Clear();
-			for (uint waveId = uint.Parse(param["beginWave"]); waveId != 0 && waves.All(w => w.wave_id != waveId);)
+			foreach (var (waveId, next, tanks) in Waves(stageId))
 			{
-				var wave = Row("BattleWaveParam", waveId) ?? throw new Refused(1, 0, "no such wave");
 				var rivalUids = new List<int>();
-				foreach (uint tank in Cells(wave, "tanks"))
+				foreach (uint tank in tanks)
 				{
 					if (tank == 0)
 					{
@@ -74,32 +97,51 @@ namespace GameServer
 					}
 					int uid = rivals.Count + 1;
 					var rival = new NwoStagerival { uid = uid, table_id = (int)tank, drop = new int[0] };
-					var rivalRow = Row("BattleRivalParam", tank);
-					var dropRow = rivalRow == null ? null : Row("BattleDropRivalParam", uint.Parse(rivalRow["dropSettings"]));
 					var contents = new List<NwoContent>();
-					for (int i = 0; dropRow != null && i < int.Parse(dropRow["tryCount"]); i++)
+					foreach (var (type, content) in drops ? RivalDrops(tank) : new (int, NwoContent)[0])
 					{
-						// A try gives nothing at blankRate %, else the first of the four drops its rate hits.
-						if (random.Next(100) < int.Parse(dropRow["blankRate"])) continue;
-						int slot = Enumerable.Range(0, 4).FirstOrDefault(s => dropRow["item" + s] != "0" && random.Next(100) < int.Parse(dropRow["rate" + s]), -1);
-						if (slot < 0) continue;
-						drops.Add(new NwoStagedrop { uid = drops.Count + 1, reality = int.Parse(dropRow["type" + slot]) });
-						rival.drop = rival.drop.Append(drops.Count).ToArray();
-						contents.Add(new NwoContent { group = (int)DBaccessor.ITEMGROUP.Item, id = uint.Parse(dropRow["item" + slot]), num = 1 });
+						dropList.Add(new NwoStagedrop { uid = dropList.Count + 1, reality = type });
+						rival.drop = rival.drop.Append(dropList.Count).ToArray();
+						contents.Add(content);
 					}
 					user.playing_drops[uid] = contents;
 					rivals.Add(rival);
 					rivalUids.Add(uid);
 				}
-				uint[] next = Cells(wave, "nextTo");
 				waves.Add(new NwoStagewave { wave_id = (int)waveId, next_wave = next.Select(n => (int)n).ToArray(), rival_list = rivalUids.ToArray() });
+			}
+			return (waves, rivals, dropList);
+		}
+
+		// A stage's waves from its first one along nextTo, each with its places' rivals (BattleRivalParam, 0: none).
+		static IEnumerable<(uint wave, uint[] next, uint[] tanks)> Waves(uint stageId)
+		{
+			var stage = Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage");
+			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"])) ?? throw new Refused(1, 0, "no battle for the stage");
+			var seen = new List<uint>();
+			for (uint waveId = uint.Parse(param["beginWave"]); waveId != 0 && !seen.Contains(waveId);)
+			{
+				var wave = Row("BattleWaveParam", waveId) ?? throw new Refused(1, 0, "no such wave");
+				uint[] next = Cells(wave, "nextTo");
+				seen.Add(waveId);
+				yield return (waveId, next, Cells(wave, "tanks"));
 				waveId = next.Length > 0 ? next[0] : 0;
 			}
-			user.playing_stage = stageId;
-			call.Put("replace", "stage_wave_list", waves);
-			call.Put("replace", "stage_rival_list", rivals);
-			call.Put("replace", "stage_drop_list", drops);
-			call.Put("replace", "continue_cost", 0);
+		}
+
+		// A rival's drops (BattleDropRivalParam): each try gives nothing at blankRate %, else the first of the
+		// four drops (RewardInfo uids) its rate hits, with its type.
+		static IEnumerable<(int type, NwoContent content)> RivalDrops(uint tank)
+		{
+			var rivalRow = Row("BattleRivalParam", tank);
+			var dropRow = rivalRow == null ? null : Row("BattleDropRivalParam", uint.Parse(rivalRow["dropSettings"]));
+			for (int i = 0; dropRow != null && i < int.Parse(dropRow["tryCount"]); i++)
+			{
+				if (random.Next(100) < int.Parse(dropRow["blankRate"])) continue;
+				int slot = Enumerable.Range(0, 4).FirstOrDefault(s => dropRow["item" + s] != "0" && random.Next(100) < int.Parse(dropRow["rate" + s]), -1);
+				if (slot < 0) continue;
+				foreach (NwoContent content in Rewards(uint.Parse(dropRow["item" + slot]))) yield return (int.Parse(dropRow["type" + slot]), content);
+			}
 		}
 
 		// The result of the battle stage/start began: a win (CommonKeyValue 21000) clears the stage and
@@ -133,11 +175,11 @@ namespace GameServer
 			}
 			var challengeClear = new List<NwoContent>();
 			uint[] pairs = Cells(stage, "challenge_list");
-			int[] done = call.Get<int[]>("challenge_list") ?? new int[0];
+			int[] counts = call.Get<int[]>("challenge_list") ?? new int[0];
 			for (int i = 0; i + 1 < pairs.Length; i += 2)
 			{
 				int bit = 1 << (i / 2);
-				if (pairs[i] == 0 || (record.challenge_state & bit) != 0 || !done.Contains((int)pairs[i])) continue;
+				if (pairs[i] == 0 || (record.challenge_state & bit) != 0 || !Met(pairs[i], counts)) continue;
 				record.challenge_state |= bit;
 				challengeClear.AddRange(Rewards(pairs[i + 1]));
 			}
@@ -151,8 +193,29 @@ namespace GameServer
 			call.Put("replace", "challenge_clear_list", challengeClear);
 		}
 
+		// A challenge (ChallengeInfo) is met when each of its conditions holds for the count the battle sent
+		// at its type's place (ChallengeType): at least param0, or at most that for the counts of continues,
+		// defeats, damage taken, time and bad statuses.
+		static bool Met(uint challenge, int[] counts)
+		{
+			var info = Row("ChallengeInfo", challenge);
+			for (int c = 0; info != null && c < 5; c++)
+			{
+				uint type = Cells(info, "type" + c).FirstOrDefault();
+				if (type == 0) continue;
+				var typeRow = Row("ChallengeType", type);
+				int at = typeRow == null ? -1 : int.Parse(typeRow["battle_challenge_id"]);
+				if (at < 0 || at >= counts.Length) return false;
+				long limit = Cells(info, "param" + c).FirstOrDefault();
+				bool atMost = type == CHALLENGETYPE.CONTINUE_COUNT || type == CHALLENGETYPE.DEFEATED_COUNT || type == CHALLENGETYPE.DAMAGED_NUM
+					|| type == CHALLENGETYPE.FINISH_TIME || type == CHALLENGETYPE.BAD_STATUS_COUNT;
+				if (atMost ? counts[at] > limit : counts[at] < limit) return false;
+			}
+			return info != null;
+		}
+
 		// The clear's experience: the player's (PlayerExpTable: the last level whose SumExp it reaches)
-		// and that of each card of the deck played (CardExpTable, as card/enhance counts it).
+		// and that of each card of the deck played (CardExpTable, as card/enhance counts it), if any.
 		static void GainExp(Call call, int playerExp, int cardExp)
 		{
 			User user = call.User;
@@ -161,7 +224,7 @@ namespace GameServer
 			call.Put("replace", "level", user.level);
 			call.Put("replace", "exp", user.exp);
 			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list).SelectMany(t => t.members).Where(id => id != 0).ToList();
-			var cards = user.cards.Where(c => members.Contains(c.id)).ToList();
+			var cards = user.cards.Where(c => cardExp > 0 && members.Contains(c.id)).ToList();
 			foreach (NwoCard card in cards)
 			{
 				card.exp += cardExp;
@@ -176,15 +239,20 @@ namespace GameServer
 			if (row != null) yield return new NwoContent { group = int.Parse(row["Group"]), id = uint.Parse(row["Value"]), num = int.Parse(row["Num"]) };
 		}
 
+		// A talk-only stage (no battle) is cleared by reading its talk, which opens the stages it unlocks.
 		[Route("stage/talk")]
 		static void Talk(Call call)
 		{
 			uint stageId = call.Get<uint>("stage_id");
-			if (Row("StageInfo", stageId) == null) throw new Refused(1, 0, "no such stage");
-			call.Put("replace", "stage_info", Record(call.User, stageId));
+			var stage = Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage");
+			NwoStage record = Record(call.User, stageId);
+			record.is_new = false;
+			if (stage["battleStage"] == "0") record.is_cleared = true;
+			call.Put("replace", "stage_info", record);
 		}
 
-		// A cleared stage played by speed ticket: the drops of its rivals and the clear's experience.
+		// A cleared stage played by speed ticket (CommonKeyValue 12000 of them) and its stamina: the drops
+		// rolled for its rivals and the clear's experience.
 		[Route("stage/skip")]
 		static void Skip(Call call)
 		{
@@ -192,19 +260,15 @@ namespace GameServer
 			var stage = Row("StageInfo", stageId) ?? throw new Refused(1, 0, "no such stage");
 			NwoStage record = Record(call.User, stageId);
 			if (!record.is_cleared || stage["enableSpeedTicket"] == "0") throw new Refused(1, 0, "stage not skippable");
-			var drops = new List<NwoContent>();
+			User user = call.User;
+			user.Spend(User.Item, ITEMINFO.SpeedTicket, MasterData.Key(COMMONKEYVALUE.STAGE_SPEED_TICKET_COST), call);
+			Pay(call, stage);
+			var drops = Waves(stageId).SelectMany(w => w.tanks).Where(t => t != 0).SelectMany(RivalDrops).Select(d => d.content).ToList();
+			// The skip's result lists the cards among them, none or more.
+			call.Put("insert", "card_list", new NwoCard[0]);
+			foreach (NwoContent content in drops) user.Grant(content, call);
 			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"]));
-			for (uint waveId = uint.Parse(param["beginWave"]); waveId != 0;)
-			{
-				var wave = Row("BattleWaveParam", waveId);
-				foreach (uint tank in Cells(wave, "tanks").Where(v => v != 0))
-				{
-					var dropRow = Row("BattleDropRivalParam", uint.Parse(Row("BattleRivalParam", tank)?["dropSettings"] ?? "0"));
-					if (dropRow != null && dropRow["item0"] != "0") drops.Add(new NwoContent { group = (int)DBaccessor.ITEMGROUP.Item, id = uint.Parse(dropRow["item0"]), num = 1 });
-				}
-				uint[] next = Cells(wave, "nextTo");
-				waveId = next.Length > 0 && next[0] != waveId ? next[0] : 0;
-			}
+			GainExp(call, int.Parse(param["clearPlayerExp"]), 0);
 			call.Put("replace", "speedticket_drop_list", drops);
 			call.Put("replace", "stage_info", record);
 		}
@@ -234,6 +298,7 @@ namespace GameServer
 		static void Continue(Call call)
 		{
 			if (call.User.playing_stage == 0) throw new Refused(1, 0, "no battle started");
+			call.User.Spend(User.CashPoint, 0, MasterData.Key(COMMONKEYVALUE.STAGE_CONTINUE_COST), call);
 		}
 	}
 }
