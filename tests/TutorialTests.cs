@@ -28,9 +28,9 @@ public class TutorialTests : ServerGameTest
 	}
 
 	// Job 25: the title's tutorial start sends a new user home for the tutorial draw; the drawn card
-	// bound lands in the stock; deck select starts the tutorial stage; the won battle's result
-	// finishes it and goes back to the title, whose talk ends the tutorial; the next start does not
-	// begin it again.
+	// bound lands in the stock; deck select starts the tutorial stage once a helper is chosen; its
+	// battle runs by itself to the result, which finishes it and goes back to the title, whose talk
+	// ends the tutorial; the next start does not begin it again.
 	[Fact]
 	public void NewUserGoesThroughTheTutorialOnce()
 	{
@@ -109,22 +109,26 @@ public class TutorialTests : ServerGameTest
 		var deckSelect = Find<DeckSelectControl>();
 		Assert.True(Run(() => deckSelect.supportTeamControl.iconList.Count == 1));
 		EngineLoop.RunFrames(2);
+		// A sortie with no helper chosen starts nothing; the next, with the helper, starts the stage.
+		deckSelect.operationButton.onClick.Invoke();
+		EngineLoop.RunFrames(10);
+		Assert.Equal("DeckSelect_002", SceneManager.GetActiveScene().name);
+		Assert.Equal(0u, server.Users.Find(user.uuid).playing_stage);
 		var helper = deckSelect.supportTeamControl.iconList[0];
 		// The helper's select button is a toggle in its prefab.
 		helper.selectButton.gameObject.AddComponent<UnityEngine.UI.Toggle>().isOn = true;
 		helper.selectButton.onClick.Invoke();
 		Assert.NotNull(deckSelect.supportTeamControl.currentBattleFriend);
+		BattleJobTests.HoldBattle();
 		deckSelect.operationButton.onClick.Invoke();
 		In("Battle");
 		Assert.Equal(1200u, LocalSaveData.Instance.tutorial_progress);
 		Assert.Equal(9001u, server.Users.Find(user.uuid).playing_stage);
 
-		// The battle is the battle part's; its end leaves a won tutorial battle for the result.
-		ResultData.current.SetResultType();
-		GameControl.GotoScene("Result", false, false, false);
-		In("Result");
+		// The tutorial battle runs by itself to the result, which finishes it.
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Result" && Find<ResultControl>()?.CurrentPanel != null));
 		var resultScreen = Find<ResultControl>();
-		Assert.True(Run(() => resultScreen.CurrentPanel != null));
+		Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 		Assert.Equal(1300u, LocalSaveData.Instance.tutorial_progress);
 		Assert.True(server.Users.Find(user.uuid).tutorial_battle_done);
 		resultScreen.OnNext();

@@ -600,10 +600,13 @@ namespace Tiger.OutGame
 		// チュートリアル対戦開始
 		void OnTutorial()
 		{
-			// Tutorial cannot start without a helper team chosen; the press is ignored silently.
+			// Tutorial cannot start without a helper team chosen; the press only releases the block.
 			FriendTeam supportTeam = supportTeamControl.currentBattleFriend;
 			if (supportTeam == null)
+			{
+				GameControl.SetBlockObject(null);
 				return;
+			}
 			SoundManager.PlaySE (SOUNDSE.Defs.SE_1010);
 			PlayerStatus.current.currentBattleFriend = supportTeam;
 			StartCoroutine(ApiControl.TutorialStageStart(res => {

@@ -30,7 +30,10 @@ namespace GameServer
 			call.Put("replace", "gasha_info", Gasha());
 			call.Put("replace", "stage_info", StageApi.Record(call.User, Stage));
 			call.Put("replace", "function_list", call.User.tutorial_functions);
-			StageApi.Begin(call, Stage);
+			// The tutorial battle's waves and rivals, with no drops: its client empties the drop list.
+			var (waves, rivals, _) = StageApi.Layout(call.User, Stage, false);
+			call.Put("replace", "stage_wave_list", waves);
+			call.Put("replace", "stage_rival_list", rivals);
 		}
 
 		[Route("tutorial/gashalist")]
@@ -55,10 +58,12 @@ namespace GameServer
 			call.User.GrantCard(card, call);
 		}
 
+		// The battle tutorial/information laid out begins; the client reads nothing of the answer.
 		[Route("tutorial/stagestart")]
 		static void StageStart(Call call)
 		{
-			StageApi.Begin(call, Stage);
+			StageApi.Layout(call.User, Stage, false);
+			call.User.playing_stage = Stage;
 		}
 
 		[Route("tutorial/stagefinish")]
