@@ -309,8 +309,9 @@ public class BattleJobTests : ServerGameTest
 	// Job 13: a story chapter's stage pressed on the stage select opens its detail with its drops; its
 	// sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk plays to
 	// its end and on to the battle, which runs by itself to the result (its no-continue challenge
-	// met). The talk-only stage it opens is read (stage/talk). Back on the complete stage, a skip is
-	// refused with no speed ticket; with one it takes the ticket and stamina and gives drops and exp.
+	// met). The talk-only stage it opens is read (stage/talk), its talk skipped. Back on the complete
+	// stage, a skip is refused with no speed ticket; with one it takes the ticket and stamina and
+	// gives drops and exp.
 	[Fact]
 	public void StoryStageIsPlayedFromTheStageSelectAndSkipped()
 	{
@@ -351,8 +352,17 @@ public class BattleJobTests : ServerGameTest
 		Find<ResultControl>().OnFinish();
 
 		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
+		// The talk-only stage's talk, skipped and the skip confirmed, goes back to the stage select.
 		PressStage(103);
-		Assert.Equal(2, PlayTalk("StageSelect_002").Count);
+		Assert.True(Run(() => Active() == "Talk" && Find<TalkSDControl>() != null));
+		var talk = Find<TalkSDControl>();
+		Assert.True(Run(() => !string.IsNullOrEmpty(Field<TalkLog>(talk, "talkLog").mainText.text)));
+		talk.skipButton.onClick.Invoke();
+		var skipTalk = Field<DialogControl>(talk, "confirmDialog");
+		Assert.True(Run(() => skipTalk.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		skipTalk.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
 		Assert.True(User().stages[103].is_cleared);
 
 		PressStage(101);

@@ -58,11 +58,11 @@ namespace GameServer
 			call.User.GrantCard(card, call);
 		}
 
-		// The battle tutorial/information laid out begins; the client reads nothing of the answer.
+		// The battle tutorial/information laid out, with no drops, begins; the client reads nothing of the answer.
 		[Route("tutorial/stagestart")]
 		static void StageStart(Call call)
 		{
-			StageApi.Layout(call.User, Stage, false);
+			call.User.playing_drops.Clear();
 			call.User.playing_stage = Stage;
 		}
 
