@@ -104,6 +104,9 @@ public class ScreenTests : ServerGameTest
 		var alert = HeaderControl.GetCurrent().confirmDialog;
 		Assert.True(Run(() => alert.gameObject.activeSelf));
 		EngineLoop.RunFrames(5);
+		// The title's system messages, built into the app, are there before any download.
+		Assert.Equal("Enter a user name.", alert.messageText.text);
+		Assert.Equal("User name", alert.titleText.text);
 		Assert.False(title.userNameDialog.gameObject.activeSelf);
 		alert.alertButton.onClick.Invoke();
 		Assert.True(Run(() => !alert.gameObject.activeSelf));
