@@ -145,6 +145,11 @@ public class ScreenTests : ServerGameTest
 		Assert.True(Run(() => OpenPanel() != null));
 		var panels = UnityEngine.Object.FindObjectOfType<LoginBonusSkipControl>().loginBonusPanel;
 		Assert.Equal(1u, panels[0].loginBonus.bonusID);
+		// Today is day 1 of 5; the daily bonus previews its next special day, day 5 (50 cash points).
+		var shown = panels[0].nextItem.transform.parent.GetComponentsInChildren<LoginBonusIconControl>().Where(i => i.transform.parent == panels[0].nextItem.transform.parent && i.gameObject.activeSelf);
+		Assert.Contains(shown, i => i.targetItem.item.item_group == 2 && i.targetItem.item.count == 50);
+		Assert.Equal("Log in every day to receive it.", panels[0].nextItemText3.text);
+		Assert.Equal("You received today's login bonus.", panels[0].openItemDialog.messageText.text);
 		Assert.Equal(bonuses, PassLoginBonuses());
 		Assert.Null(PlayerStatus.current.currentBonus);
 	}

@@ -249,9 +249,8 @@ namespace Tiger.OutGame
                 return;
             }
 
-            // next is used as a raw index into itemControl without the startIndex offset, so it
-            // lines up with the day only when every icon is visible.
-            var itemCtrl = itemControl[next];
+            // Day next is shown by the icon after the hidden leading ones, as in the setter.
+            var itemCtrl = itemControl[itemControl.Length - loginBonus.items.Length + next - 1];
             var bonusItem = itemCtrl.targetItem.item;
 
             Debug.Log("nextBonus: " + bonusItem);
