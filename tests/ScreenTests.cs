@@ -154,6 +154,37 @@ public class ScreenTests : ServerGameTest
 		Assert.Null(PlayerStatus.current.currentBonus);
 	}
 
+	// Job 19: the header's shop button opens the cash shop layer; a product pressed opens its detail
+	// with the store's price for it, and its purchase stays behind the store key: nothing is paid
+	// or granted.
+	[Fact]
+	public void ACashShopProductOpensItsDetailAndItsPurchaseIsRefusedUnpaid()
+	{
+		LoggedIn();
+		SceneHost.Hold("CashShop", typeof(CashShopControl), root =>
+		{
+			((CashShopControl)root).productButtons = new ButtonAdapter[2];
+			Program.Dialogs(root);
+		});
+		int cash = PlayerStatus.current.totalCashPoint;
+		HeaderControl.GetCurrent().shopButton.onClick.Invoke();
+		CashShopControl shop = null;
+		Assert.True(Run(() => (shop = UnityEngine.Object.FindObjectOfType<CashShopControl>()) != null && shop.itemText.text.Length > 0));
+		Assert.Equal("100 cash point\n500 cash point", shop.itemText.text);
+
+		shop.productButtons[0].onClick.Invoke();
+		var detail = shop.giftDetail.Dialog;
+		Assert.True(Run(() => detail.gameObject.activeSelf && !detail.IsTween));
+		Assert.Equal("cash_point_100", ((CashShopItem)typeof(GiftDetailControl).GetField("_item", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop.giftDetail)).ProductId);
+		// No store price is known behind the key, so the store's cost is the plain 0.
+		Assert.Equal("0", ((UnityEngine.UI.Text)typeof(GiftDetailControl).GetField("_price", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop.giftDetail)).text);
+		detail.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => !detail.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		Assert.Equal(cash, PlayerStatus.current.totalCashPoint);
+		Assert.Equal(0, server.Users.Find(Data.Instance.local_save.uuid).cash_point.paid_cash_point);
+	}
+
 	// Job 6: Home after a login shows home/information's banners; a character touched at home
 	// (character/touch) grows closer and counts for the touch missions, which the mission button's
 	// dialog lists from mission/list; an episode seen (character/talk) is no longer new.

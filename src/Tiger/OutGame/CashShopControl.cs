@@ -14,6 +14,8 @@ namespace Tiger.OutGame
 		public Text categoryText;
 		public Text itemText;
 		public GiftDetailControl giftDetail;
+		// One button a product of the chosen category, in the category's order.
+		public ButtonAdapter[] productButtons;
 
 		List<CashShop> shops = new List<CashShop>();
 		CashShop current;
@@ -48,6 +50,15 @@ namespace Tiger.OutGame
 			current = shop;
 			if (categoryText != null) categoryText.text = shop.ToString();
 			if (itemText != null) itemText.text = string.Join("\n", shop.ItemList.Select(a => a.data.product_name).ToArray());
+			var ids = shop.GetProductId();
+			for (int i = 0; i < productButtons.Length; i++)
+			{
+				productButtons[i].gameObject.SetActive(i < ids.Count);
+				productButtons[i].onClick.RemoveAllListeners();
+				if (i >= ids.Count) continue;
+				string id = ids[i];
+				productButtons[i].onClick.AddListener(() => OnProduct(current.FindProduct(id)));
+			}
 		}
 	}
 }
