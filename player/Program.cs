@@ -58,6 +58,9 @@ public static class Program
 		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
 		{
 			((TitleControl)root).logoAnimator = new CompositeAnimator[0];
+			// The scene's canvas and its main camera, which the web views measure their margins by.
+			root.gameObject.AddComponent<Canvas>();
+			Child<Camera>(root.transform);
 			Dialogs(root);
 		});
 		SceneHost.Hold("LoginBonus", typeof(LoginBonusSkipControl), root =>
