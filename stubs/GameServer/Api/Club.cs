@@ -35,7 +35,7 @@ namespace GameServer
 				team_tank = user.tanks.FirstOrDefault(t => t.id == team.tank_id) };
 		}
 
-		static NwoFriendTeam FriendTeamOf(User user)
+		internal static NwoFriendTeam FriendTeamOf(User user)
 		{
 			NwoFriendTeamData team = TeamOf(user, user.decks.OrderBy(d => d.deck_id).First().team_list[0]);
 			return new NwoFriendTeam { friend_info = FriendOf(user), team_card_list = team.team_card_list, team_tank = team.team_tank };

@@ -56,6 +56,14 @@ namespace GameServer
 			call.Put("respace", "follow_list", list);
 		}
 
+		// The follow list with each one's first team, which the club screens offer to invite.
+		[Route("friend/expandfollowlist")]
+		static void ExpandFollowlist(Call call)
+		{
+			var list = call.User.follows.Select(id => call.Server.Users.FindByProfileId(id)).Where(u => u != null).Select(ClubApi.FriendTeamOf).ToList();
+			call.Put("replace", "follow_list", list);
+		}
+
 		[Route("friend/followerlist")]
 		static void Followerlist(Call call)
 		{
