@@ -10,6 +10,7 @@ using Tiger.Common;
 using Tiger.EvdevanJackpot;
 using Tiger.OutGame;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -103,17 +104,24 @@ public class MultiJobTests : ServerGameTest
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
-	// The guild screen behind its dialogs, held unstarted (its own start loads every club list).
-	static GuildControl Guild()
+	// The guild screen behind its dialogs, held unstarted (its own start loads every club list) unless
+	// asked; the club search sits on its dialog, and the page dots' prefab carries the dot it copies.
+	static GuildControl Guild(bool started = false)
 	{
+		SceneHost.Prefab(typeof(PageControl), dots => new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(dots.transform));
 		var guild = Place<GuildControl>(g =>
 		{
+			g.searchClubDialog = g.searchClubControl.gameObject.AddComponent<DialogControl>();
+			CloseDialogs(g.searchClubControl);
+			// The club list's content sits in its scroll view; a club's icon is its button.
+			g.searchClubControl.content.SetParent(g.searchClubControl.scrollView.transform, false);
+			g.searchClubControl.template.gameObject.AddComponent<UnityEngine.UI.Button>();
 			var footer = g.footerMenuControl;
 			foreach (var item in new[] { footer.MyClub, footer.MakeClub, footer.SearchClub, footer.InvitationInfoDialog, footer.GuildChat })
 				item.AddComponent<UnityEngine.UI.Button>();
 			g.clubSdCharaList = new ClubSDChara[0];
 			g.clubMemberList = new System.Collections.Generic.List<ClubMember>();
-		}, false);
+		}, started);
 		// What the guild screen's load left: no club notifications.
 		PlayerStatus.current.club.clubnotificationList = new System.Collections.Generic.List<Clubnotification>();
 		return guild;
@@ -417,14 +425,24 @@ public class MultiJobTests : ServerGameTest
 		Say(chat, "welcome");
 		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
 
-		// The other player's device.
+		// The other player's device: the guild screen's club search lists the club, which is chosen
+		// from the list and joined.
 		EngineLoop.Reset();
 		Device();
 		As(second, true);
-		var joining = Guild();
-		Assert.True(Run(ApiControl.ClubSearch(0, 0, 0, 0, null, 5)));
-		Assert.True(Run(joining.JoinClub(PlayerStatus.current.club.clubList.Single(), null)));
-		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
+		var joining = Guild(true);
+		bool loaded = false;
+		joining.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Until(() => loaded));
+		Press(joining.searchClubButton);
+		ClubIconControl found = null;
+		Assert.True(Until(() => (found = joining.searchClubControl.iconList.Find(i => i.gameObject.activeInHierarchy && i.id == clubId)) != null));
+		EngineLoop.RunFrames(5);
+		ExecuteEvents.Execute<IPointerClickHandler>(found.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+		EngineLoop.RunFrames(2);
+		Assert.True(Until(() => joining.confirmDialog.gameObject.activeSelf && !joining.confirmDialog.IsTween));
+		Press(joining.confirmDialog.confirmButton);
+		Assert.True(Until(() => server.Users.Find(second.uuid).club_id == clubId));
 		// The guild screen's reload reads the joined club; the login names its channel.
 		Assert.True(Run(ApiControl.ClubInfo()));
 		Assert.True(Run(ApiControl.Login()));
