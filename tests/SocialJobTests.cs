@@ -70,7 +70,10 @@ public class SocialJobTests : ServerGameTest
 		Press(Field<ButtonAdapter>(friends, "searchButton"));
 		Field<UnityEngine.UI.InputField>(friends, "searchIdInput").text = other.user_profile_id.ToString();
 		Confirm(Field<DialogControl>(friends, "searchDialog"));
-		Confirm(Field<DialogControl>(friends, "followDialog"));
+		var follow = Field<DialogControl>(friends, "followDialog");
+		Assert.True(Run(() => follow.gameObject.activeSelf));
+		Assert.Equal("Follow this player?", follow.messageText.text);
+		Confirm(follow);
 
 		Assert.True(Run(() => friends.iconList.Any(i => i.gameObject.activeSelf && i.friend?.friendId == other.user_profile_id)));
 		Assert.Equal(new[] { other.user_profile_id }, server.Users.Find(me.uuid).follows);
