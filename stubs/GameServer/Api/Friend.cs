@@ -49,19 +49,23 @@ namespace GameServer
 			return call.Server.Users.All().Where(u => u.follows.Contains(user.user_profile_id)).ToList();
 		}
 
+		// The users the user follows who are still on this server, in the order followed.
+		static IEnumerable<User> Followed(Call call)
+		{
+			return call.User.follows.Select(id => call.Server.Users.FindByProfileId(id)).Where(u => u != null);
+		}
+
 		[Route("friend/followlist")]
 		static void Followlist(Call call)
 		{
-			var list = call.User.follows.Select(id => call.Server.Users.FindByProfileId(id)).Where(u => u != null).Select(u => View(u, call.User)).ToList();
-			call.Put("respace", "follow_list", list);
+			call.Put("respace", "follow_list", Followed(call).Select(u => View(u, call.User)).ToList());
 		}
 
 		// The follow list with each one's first team, which the club screens offer to invite.
 		[Route("friend/expandfollowlist")]
 		static void ExpandFollowlist(Call call)
 		{
-			var list = call.User.follows.Select(id => call.Server.Users.FindByProfileId(id)).Where(u => u != null).Select(ClubApi.FriendTeamOf).ToList();
-			call.Put("replace", "follow_list", list);
+			call.Put("replace", "follow_list", Followed(call).Select(ClubApi.FriendTeamOf).ToList());
 		}
 
 		[Route("friend/followerlist")]
