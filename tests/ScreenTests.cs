@@ -104,6 +104,9 @@ public class ScreenTests : ServerGameTest
 		var alert = HeaderControl.GetCurrent().confirmDialog;
 		Assert.True(Run(() => alert.gameObject.activeSelf));
 		EngineLoop.RunFrames(5);
+		// The title's system messages, built into the app, are there before any download.
+		Assert.Equal("Enter a user name.", alert.messageText.text);
+		Assert.Equal("User name", alert.titleText.text);
 		Assert.False(title.userNameDialog.gameObject.activeSelf);
 		alert.alertButton.onClick.Invoke();
 		Assert.True(Run(() => !alert.gameObject.activeSelf));
@@ -142,8 +145,44 @@ public class ScreenTests : ServerGameTest
 		Assert.True(Run(() => OpenPanel() != null));
 		var panels = UnityEngine.Object.FindObjectOfType<LoginBonusSkipControl>().loginBonusPanel;
 		Assert.Equal(1u, panels[0].loginBonus.bonusID);
+		// Today is day 1 of 5; the daily bonus previews its next special day, day 5 (50 cash points).
+		var shown = panels[0].nextItem.transform.parent.GetComponentsInChildren<LoginBonusIconControl>().Where(i => i.transform.parent == panels[0].nextItem.transform.parent && i.gameObject.activeSelf);
+		Assert.Contains(shown, i => i.targetItem.item.item_group == 2 && i.targetItem.item.count == 50);
+		Assert.Equal("Log in every day to receive it.", panels[0].nextItemText3.text);
+		Assert.Equal("You received today's login bonus.", panels[0].openItemDialog.messageText.text);
 		Assert.Equal(bonuses, PassLoginBonuses());
 		Assert.Null(PlayerStatus.current.currentBonus);
+	}
+
+	// Job 19: the header's shop button opens the cash shop layer; a product pressed opens its detail
+	// with the store's price for it, and its purchase stays behind the store key: nothing is paid
+	// or granted.
+	[Fact]
+	public void ACashShopProductOpensItsDetailAndItsPurchaseIsRefusedUnpaid()
+	{
+		LoggedIn();
+		SceneHost.Hold("CashShop", typeof(CashShopControl), root =>
+		{
+			((CashShopControl)root).productButtons = new ButtonAdapter[2];
+			Program.Dialogs(root);
+		});
+		int cash = PlayerStatus.current.totalCashPoint;
+		HeaderControl.GetCurrent().shopButton.onClick.Invoke();
+		CashShopControl shop = null;
+		Assert.True(Run(() => (shop = UnityEngine.Object.FindObjectOfType<CashShopControl>()) != null && shop.itemText.text.Length > 0));
+		Assert.Equal("100 cash point\n500 cash point", shop.itemText.text);
+
+		shop.productButtons[0].onClick.Invoke();
+		var detail = shop.giftDetail.Dialog;
+		Assert.True(Run(() => detail.gameObject.activeSelf && !detail.IsTween));
+		Assert.Equal("cash_point_100", ((CashShopItem)typeof(GiftDetailControl).GetField("_item", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop.giftDetail)).ProductId);
+		// No store price is known behind the key, so the store's cost is the plain 0.
+		Assert.Equal("0", ((UnityEngine.UI.Text)typeof(GiftDetailControl).GetField("_price", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(shop.giftDetail)).text);
+		detail.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => !detail.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		Assert.Equal(cash, PlayerStatus.current.totalCashPoint);
+		Assert.Equal(0, server.Users.Find(Data.Instance.local_save.uuid).cash_point.paid_cash_point);
 	}
 
 	// Job 6: Home after a login shows home/information's banners; a character touched at home
