@@ -132,9 +132,20 @@ namespace Tiger.OutGame
 			return this;
 		}
 
+		// Only this group's own animators: those under a nested group (a dialog inside a dialog) are that group's fades.
 		CompositeAnimator[] GetAnimators(string groupName)
 		{
-			return GetComponentsInChildren<CompositeAnimator>(true).Where(a => groupName == null || a.group == groupName).ToArray();
+			return GetComponentsInChildren<CompositeAnimator>(true).Where(a => (groupName == null || a.group == groupName) && Owner(a.transform) == this).ToArray();
+		}
+
+		static CompositeAnimatorGroup Owner(Transform t)
+		{
+			for (; t != null; t = t.parent)
+			{
+				var group = t.GetComponent<CompositeAnimatorGroup>();
+				if (group != null) return group;
+			}
+			return null;
 		}
 
 		void UpdatePlaying()
