@@ -135,7 +135,7 @@ namespace GameServer
 		// Adds num of a content to the stock: items and cash points (free) add up and go to
 		// update.item_list / update.cash_point, each card, tank and costume is a new thing in
 		// insert.card_list / tank_list / costume_list (a card's character comes with it), and a
-		// scenario is a talk. call may be null where no answer carries the change.
+		// scenario is a talk (insert.talk_info_list). call may be null where no answer carries the change.
 		public void Grant(int group, uint id, int num, Call call)
 		{
 			switch (group)
@@ -171,7 +171,12 @@ namespace GameServer
 					}
 					break;
 				case Scenario:
-					if (!talk_info.Any(t => t.talk_id == id)) talk_info.Add(new NwoTalkinfo { talk_id = id, is_new = true });
+					if (!talk_info.Any(t => t.talk_id == id))
+					{
+						var talk = new NwoTalkinfo { talk_id = id, is_new = true };
+						talk_info.Add(talk);
+						call?.Append("insert", "talk_info_list", talk);
+					}
 					break;
 				case CardSpace:
 					max_card_available += num;
@@ -220,6 +225,14 @@ namespace GameServer
 			// The user holds the costumes it wears (the costume room lists held ones only).
 			Grant(CostumeHair, (uint)character.costume_hair_uid, 1, call);
 			Grant(CostumeBody, (uint)character.costume_body_uid, 1, call);
+		}
+
+		// A title won: kept once, and told in insert.degree_list.
+		public void GrantTitle(uint id, Call call)
+		{
+			if (degrees.Contains(id)) return;
+			degrees.Add(id);
+			call?.Append("insert", "degree_list", id);
 		}
 
 		// The item's new count in update.item_list, once a call.

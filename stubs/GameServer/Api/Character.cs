@@ -12,7 +12,8 @@ namespace GameServer
 		const int TouchExp = 10;
 
 		// The character touched at home: counted, and closer by TouchExp, ranking up along
-		// CharacterExpTable (NextExp by rank) where the table has the rank.
+		// CharacterExpTable (NextExp by rank) where the table has the rank; the missions and titles
+		// the count reaches are settled.
 		[Route("character/touch")]
 		static void Touch(Call call)
 		{
@@ -29,6 +30,7 @@ namespace GameServer
 				{
 					chara.exp -= next;
 					chara.rank++;
+					RankReward(user, id, chara.rank);
 				}
 			}
 			chara.last_touch_at = now;
@@ -40,7 +42,22 @@ namespace GameServer
 			}
 			user.touches_today++;
 			user.character_touches++;
+			user.Missions();
+			user.WinTitles(call);
 			call.Put("update", "character", chara);
+		}
+
+		// The present title (a PresentMessage text) of a rank's reward.
+		const uint RankRewardTitle = 80002;
+
+		// The reward a character's rank unlocks (CharacterInfo.UnlockReward by rank, a RewardInfo
+		// record) goes into the present box.
+		static void RankReward(User user, uint id, int rank)
+		{
+			string[] rewards = (MasterData.Row("CharacterInfo", id)?["UnlockReward"] ?? "").Split(',');
+			if (rank >= rewards.Length || !uint.TryParse(rewards[rank].Trim(), out uint reward) || reward == 0) return;
+			var row = MasterData.Row("RewardInfo", reward);
+			if (row != null) user.Give(int.Parse(row["Group"]), uint.Parse(row["Value"]), int.Parse(row["Num"]), RankRewardTitle);
 		}
 
 		// An episode seen: no longer new.

@@ -14,19 +14,26 @@ namespace GameServer
 		public int touches_today;
 		public long touch_day;
 
-		// Mission steps already answered as cleared ("mission:step", daily ones with their day).
+		// Mission steps already cleared ("mission:step", daily ones with their day).
 		public List<string> reported_missions = new List<string>();
+
+		// Cleared steps not yet answered in mission/list's cleared_mission_list.
+		public List<NwoMission> cleared_missions = new List<NwoMission>();
 
 		public static long Today { get { return Now / 86400; } }
 
+		// The present title (a PresentMessage text) of a mission step's reward.
+		const uint MissionReward = 80001;
+
 		partial void ListMissions(ref List<NwoMission> missions)
 		{
-			missions = Missions(null);
+			missions = Missions();
 		}
 
-		// Each mission of MissionInfo at the step the user's count reaches; steps reached and not yet
-		// answered go to cleared.
-		public List<NwoMission> Missions(List<NwoMission> cleared)
+		// Each mission of MissionInfo at the step the user's count reaches. A step reached for the
+		// first time is cleared: its reward (group, id, num beside the step's count) goes into the
+		// present box, and the step waits in cleared_missions.
+		public List<NwoMission> Missions()
 		{
 			var clearTypes = MasterData.Rows("MissionClearType").ToDictionary(r => r["uid"], r => r["search_key"]);
 			var missions = new List<NwoMission>();
@@ -34,29 +41,31 @@ namespace GameServer
 			{
 				uint id = uint.Parse(row["uid"], CultureInfo.InvariantCulture);
 				int[] cells = row["progress_list"].Split(',').Select(v => v.Trim().Length == 0 ? 0 : int.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-				var needs = new List<int>();
+				var steps = new List<int>();
 				for (int i = 0; i < cells.Length; i += 4)
 				{
-					if (cells[i] > 0) needs.Add(cells[i]);
+					if (cells[i] > 0) steps.Add(i);
 				}
-				if (needs.Count == 0) continue;
+				if (steps.Count == 0) continue;
 				clearTypes.TryGetValue(row["clear_type"], out string key);
 				bool daily = row["tab_type"] == "1";
 				int done = MissionCount(key);
-				int progress = Math.Min(needs.Count(n => n <= done), needs.Count - 1);
+				int progress = Math.Min(steps.Count(s => cells[s] <= done), steps.Count - 1);
 				missions.Add(new NwoMission
 				{
 					mission_id = id,
-					count = Math.Min(done, needs[progress]),
+					count = Math.Min(done, cells[steps[progress]]),
 					progress = progress,
 					end_time = daily ? (Today + 1) * 86400 : 0,
 				});
-				for (int step = 0; cleared != null && step < needs.Count && needs[step] <= done; step++)
+				for (int step = 0; step < steps.Count && cells[steps[step]] <= done; step++)
 				{
 					string mark = id + ":" + step + (daily ? ":" + Today : "");
 					if (reported_missions.Contains(mark)) continue;
 					reported_missions.Add(mark);
-					cleared.Add(new NwoMission { mission_id = id, count = needs[step], progress = step });
+					cleared_missions.Add(new NwoMission { mission_id = id, count = cells[steps[step]], progress = step });
+					int at = steps[step];
+					if (at + 3 < cells.Length && cells[at + 1] != 0) Give(cells[at + 1], (uint)cells[at + 2], cells[at + 3], MissionReward);
 				}
 			}
 			return missions;
@@ -78,9 +87,10 @@ namespace GameServer
 		[Route("mission/list")]
 		static void List(Call call)
 		{
-			var cleared = new List<NwoMission>();
-			call.Put("replace", "mission_list", call.User.Missions(cleared));
-			call.Put("respace", "cleared_mission_list", cleared);
+			User user = call.User;
+			call.Put("replace", "mission_list", user.Missions());
+			call.Put("respace", "cleared_mission_list", user.cleared_missions);
+			user.cleared_missions = new List<NwoMission>();
 		}
 	}
 }

@@ -12,6 +12,12 @@ namespace GameServer
 		public List<NwoPresentInfo> present_history = new List<NwoPresentInfo>();
 
 		partial void CountPresents(ref int count) { count = presents.Count; }
+
+		// A reward won, put into the box with its title (a PresentMessage text).
+		public void Give(int group, uint id, int num, uint title)
+		{
+			presents.Add(new NwoPresentInfo { id = NextId(), content = new NwoContent { group = group, id = id, num = num }, get_datetime = Now, title_id = title });
+		}
 	}
 
 	static class PresentApi

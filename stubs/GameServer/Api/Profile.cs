@@ -1,8 +1,24 @@
-// Stand-in for the game server's user/setname, user/setcomment and user/setdegree actions.
+// Stand-in for the game server's user/setname, user/setcomment and user/setdegree actions, and the
+// titles the user wins.
 using System.Linq;
 
 namespace GameServer
 {
+	public partial class User
+	{
+		// Titles of DegreeInfo whose condition (a MissionClearType, counted as the missions count)
+		// has reached condition_num are won.
+		public void WinTitles(Call call)
+		{
+			var clearTypes = MasterData.Rows("MissionClearType").ToDictionary(r => r["uid"], r => r["search_key"]);
+			foreach (var row in MasterData.Rows("DegreeInfo"))
+			{
+				if (!clearTypes.TryGetValue(row["condition"], out string key)) continue;
+				if (MissionCount(key) >= int.Parse(row["condition_num"])) GrantTitle(uint.Parse(row["uid"]), call);
+			}
+		}
+	}
+
 	static class ProfileApi
 	{
 		// A name of spaces only is refused, as the profile screen refuses it.

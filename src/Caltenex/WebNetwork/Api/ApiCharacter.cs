@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Caltenex.WebNetwork.AutoReflection;
 
 namespace Caltenex.WebNetwork
@@ -34,11 +35,17 @@ namespace Caltenex.WebNetwork
 		public class Response
 		{
 			public Update update;
+			public Insert insert;
 		}
 
 		public class Update
 		{
 			public NwoCharacter character;
+		}
+
+		public class Insert
+		{
+			public List<uint> degree_list;
 		}
 
 		public ApiCharacterTouch SetRequest(uint chara_uid, uint place_id)
@@ -53,6 +60,10 @@ namespace Caltenex.WebNetwork
 			var update = response.update;
 			if (update != null) {
 				Put(update.character, NetRefCharacterList.UpdateSingle);
+			}
+			var insert = response.insert;
+			if (insert != null) {
+				Put(insert.degree_list, NetRefDegreeList.Insert);
 			}
 		}
 	}

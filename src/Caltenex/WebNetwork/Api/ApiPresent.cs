@@ -77,6 +77,7 @@ namespace Caltenex.WebNetwork
 			public List<NwoTank> tank_list;
 			public List<NwoCharacter> character_list;
 			public List<NwoCostumeInfo> costume_list;
+			public List<NwoTalkinfo> talk_info_list;
 		}
 
 		public class Update
@@ -107,6 +108,7 @@ namespace Caltenex.WebNetwork
 				Put(insert.tank_list, NetRefTankList.Insert);
 				Put(insert.character_list, NetRefCharacterList.Insert);
 				Put(insert.costume_list, NetRefCostume.Insert);
+				Put(insert.talk_info_list, NetRefTalkList.Insert);
 			}
 			var update = response.update;
 			if (update != null) {
