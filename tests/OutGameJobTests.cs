@@ -98,8 +98,9 @@ public class OutGameJobTests : ServerGameTest
 		Assert.True(Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times))));
 	}
 
-	// Presents put into the user's box are listed; receiving all of them after the confirm dialog
-	// adds them to the stock the screen's player status shows, and the box lists none after.
+	// Presents put into the user's box are listed with their count; one received from its row's
+	// open button, then the rest after the confirm dialog, are added to the stock the screen's
+	// player status shows, and the box lists none after.
 	[Fact]
 	public void PresentsReceivedIntoTheStock()
 	{
@@ -118,14 +119,20 @@ public class OutGameJobTests : ServerGameTest
 		Until(() => box.presentTable.iconList.Count == 2);
 		// What the table's fade-in animation does in the scene.
 		box.presentTable.gameObject.SetActive(true);
+		Until(() => Field<Text>(box.presentTable, "_tableCount").text == "2/" + DBaccessor.DB.Instance.CommonKeyValue.IntValue(7000));
+
+		var drink = box.presentTable.iconList.First(row => row.present.Content.Value == 30000);
+		Click(drink.openButton);
+		Until(() => Field<DialogControl>(box.presentTable, "_openResultDialog").gameObject.activeSelf);
+		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
+		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
+		Until(() => Field<Text>(box.presentTable, "_tableCount").text.StartsWith("1/"));
 
 		Field<ButtonAdapter>(box.presentTable, "_allOpenButton").onClick.Invoke();
 		EngineLoop.RunFrames(2);
 		Field<DialogControl>(box.presentTable, "_allOpenConfirmDialog").confirmButton.onClick.Invoke();
 		Until(() => Field<DialogControl>(box.presentTable, "_allOpenResultDialog").gameObject.activeSelf);
 
-		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
-		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
 		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
 		Assert.True(Run(ApiControl.PresentList(0, new uint[0], null)));
 		Assert.Empty(PlayerStatus.current.presentList);

@@ -8,6 +8,7 @@ using System.IO;
 using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text.RegularExpressions;
 using AssetBundles;
 
 namespace GameServer
@@ -105,6 +106,13 @@ namespace GameServer
 			return version;
 		}
 
+		// A text of Data/Messages.txt: "\n" is a line break, "{n}" the n-th argument (the PARAM tag).
+		static byte[] MessageText(string text)
+		{
+			return Tables.Text(Regex.Split(text.Replace("\\n", "\n"), @"(\{\d+\})")
+				.Select(p => Regex.IsMatch(p, @"^\{\d+\}$") ? (object)Tables.Tag(0x10, ushort.Parse(p.Trim('{', '}'))) : p).ToArray());
+		}
+
 		// The message files: each resource of ResourceFiles that a MessageGroup record names, put in
 		// its bundle under its file name, holding that group's texts of Data/Messages.txt. A resource
 		// naming a .prefab file is a blank prefab in its bundle (models and fields), carrying the parts
@@ -122,7 +130,7 @@ namespace GameServer
 				.Select(g => (group: g["uid"], file: files[g["res_id"].Split(',')[0]]))
 				.GroupBy(x => x.file["assetBundleName"])
 				.Select(b => (b.Key, Tables.Bundle(b.Select(x => (x.file["fileName"], Tables.MessageFile(ushort.Parse(x.group),
-					messages.Where(m => m["group"] == x.group).Select(m => (uint.Parse(m["id"]), Tables.Text(m["text"].Replace("\\n", "\n")))).ToArray()))).ToArray()))));
+					messages.Where(m => m["group"] == x.group).Select(m => (uint.Parse(m["id"]), MessageText(m["text"]))).ToArray()))).ToArray()))));
 		}
 	}
 }
