@@ -138,6 +138,26 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
+	// The tenth touch of a character wins the title that asks for ten (insert.degree_list); on the
+	// titles screen its icon is chosen and set with the change button (user/setdegree).
+	[Fact]
+	public void ATitleWonByTouchesIsSetOnTheTitlesScreen()
+	{
+		GameServer.User user = Login();
+		user.character_touches = 9;
+		server.Users.Save(user);
+		Assert.True(Run(ApiControl.CharacterTouch(1, 1)));
+		var titles = (DegreeTableControl)SceneHost.Place(typeof(DegreeTableControl), Carried);
+		DegreeIconControl won = null;
+		Until(() => (won = titles.iconList.FirstOrDefault(icon => icon.gameObject.activeSelf && icon.degree?.degreeId == 2)) != null);
+
+		Click(won);
+		Assert.True(titles.changeButton.interactable);
+		titles.changeButton.onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).degree_id == 2);
+		Until(() => PlayerStatus.current.degreeId.Value == 2);
+	}
+
 	// The user's record changed on the server's side, as the next information gives it.
 	void Reload(GameServer.User user)
 	{

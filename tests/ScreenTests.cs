@@ -147,12 +147,25 @@ public class ScreenTests : ServerGameTest
 	}
 
 	// Job 6: Home after a login shows home/information's banners; a character touched at home
-	// (character/touch) grows closer and counts for the touch missions, which the mission button's
-	// dialog lists from mission/list; an episode seen (character/talk) is no longer new.
+	// (character/touch) grows closer, to the rank whose reward is an episode, and counts for the
+	// touch missions, which the mission button's dialog lists from mission/list and whose cleared
+	// steps put their rewards into the present box; the touches win a title. The dialog closes and
+	// Home's present button goes on to the present box, which lists the rewards.
 	[Fact]
 	public void HomeShowsBannersMissionsAndATouchedCharacter()
 	{
 		LoggedIn();
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		// A touch short of the next rank and of the touch missions' last step.
+		user.characters[0].exp = 50;
+		user.character_touches = 9;
+		server.Users.Save(user);
+		SceneHost.Hold("PresentBox", typeof(PresentBoxControl), root =>
+		{
+			var box = (PresentBoxControl)root;
+			box.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+			box.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+		});
 		bool loaded = false;
 		GameControl.GotoScene("Home", true, false, false);
 		HomeControl home = null;
@@ -162,25 +175,25 @@ public class ScreenTests : ServerGameTest
 		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
 		Assert.Equal("welcome", banner.Data.ImageName);
 
-		var user = server.Users.Find(Data.Instance.local_save.uuid);
 		var chara = PlayerStatus.current.characterList[0];
-		int exp = chara.Exp;
 		// The characters' lines, which the home's SD characters load as they set up.
 		Message.MessageManager.Instance.LoadGroup(MESSAGEGROUP.Defs.TalkText);
 		Assert.True(Run(() => Message.MessageManager.Instance.IsReadyGroup(MESSAGEGROUP.Defs.TalkText)));
 		var talk = (Home3DTalkControl)SceneHost.Place(typeof(Home3DTalkControl));
 		EngineLoop.RunFrames(2);
 		talk.Play(chara.info.uid, 1, 1);
-		Assert.True(Run(() => PlayerStatus.current.characterList[0].Exp > exp));
+		Assert.True(Run(() => PlayerStatus.current.characterList[0].Rank == 2));
 		Assert.Equal(1, server.Users.Find(user.uuid).characters.First(c => c.character_id == chara.info.uid).touch_count);
 		// The character says its line; the skip button ends the talk.
 		Assert.True(Run(() => talk.talkText.text == "Welcome back!"));
 		talk.skipButton.onClick.Invoke();
 		Assert.True(Run(() => !talk.IsPlaying()));
+		// The tenth touch won the title that asks for ten.
+		Assert.True(PlayerStatus.current.degreeList.Single(d => d.degreeId == 2).isOpen);
 
 		home.missionButton.onClick.Invoke();
 		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf && MissionTabControl.current == home.bokoNote));
-		// The daily tab, then the free one.
+		// The daily tab, then the free one, at its last step.
 		home.bokoNote.dailyMissionTable.gameObject.SetActive(true);
 		var daily = Assert.Single(home.bokoNote.dailyMissionTable.dataList);
 		Assert.Equal(10001u, daily.missionId);
@@ -188,14 +201,16 @@ public class ScreenTests : ServerGameTest
 		home.bokoNote.dailyMissionTable.gameObject.SetActive(false);
 		home.bokoNote.freeMissionTable.gameObject.SetActive(true);
 		Assert.Equal(30001u, Assert.Single(home.bokoNote.freeMissionTable.dataList).missionId);
+		Assert.Equal(4, PlayerStatus.current.clearedMissionList.Count);
 
-		// An episode the user has been given, seen.
-		user = server.Users.Find(user.uuid);
-		user.talk_info.Add(new Caltenex.WebNetwork.NwoTalkinfo { talk_id = 7, is_new = true });
-		server.Users.Save(user);
-		Assert.True(Run(ApiControl.UserInfo()));
-		Assert.True(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 7).is_new);
-		Assert.True(Run(ApiControl.CharacterTalk(7)));
-		Assert.False(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 7).is_new);
+		// The dialog closes, and Home takes a press again.
+		EngineLoop.RunFrames(5);
+		home.bokoDialog.closeButton.onClick.Invoke();
+		Assert.True(Run(() => !home.bokoDialog.gameObject.activeSelf));
+		home.presentButton.onClick.Invoke();
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "PresentBox" && PlayerStatus.current.presentList.Count == 5));
+		// The cleared steps' rewards and the new rank's episode.
+		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Scenario && p.Content.Value == 5001);
+		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 30000);
 	}
 }
