@@ -4,6 +4,7 @@ using System.Linq;
 using Tiger.Common;
 using Tiger.OutGame;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Jobs 20, 22, 23 and 24: each screen's root script placed as its scene holds it after a login to the
@@ -232,6 +233,82 @@ public class SocialJobTests : ServerGameTest
 		Assert.True(Run(ApiControl.Login()));
 		Assert.True(Run(ApiControl.UserInfo()));
 		Assert.Equal(1001u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
+	}
+
+	// Job 23: Home's room button opens the member select; a member pressed opens its detail, whose
+	// episode list lists the episode the member was given; pressed, the episode plays in the Talk3D
+	// scene (character/talk: no longer new) and ends back at the detail, whose camera button opens
+	// the photography screen.
+	[Fact]
+	public void AMembersEpisodePlaysFromItsDetail()
+	{
+		GameServer.User user = Login();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		var record = server.Users.Find(user.uuid);
+		record.Grant(GameServer.User.Scenario, 5001, 1, null);
+		server.Users.Save(record);
+		Assert.True(Run(ApiControl.UserInfo()));
+		SceneHost.Hold("MemberSelect", typeof(MemberSelectControl), root =>
+		{
+			// Each group shows its members in slots.
+			var select = (MemberSelectControl)root;
+			foreach (var group in new[] { select.groupMain, select.groupSub })
+				for (int i = 0; i < 5; i++) new GameObject("Chara", typeof(RectTransform), typeof(MemberSelectChara)).transform.SetParent(group.transform, false);
+			CloseDialogs(root);
+		});
+		SceneHost.Hold("MemberDetail", typeof(MemberDetailControl), root =>
+		{
+			var detail = (MemberDetailControl)root;
+			detail.episodeList.dataBase.AddComponent<MemberDetailEpisodeListData>();
+			detail.roomControl.gameObject.SetActive(false);
+			foreach (var model in root.GetComponentsInChildren<CharacterControl>(true))
+				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			CloseDialogs(root);
+		});
+		SceneHost.Hold("Talk3D", typeof(Talk3DControl), root =>
+		{
+			// The overall fade is an image fading over the talk as it starts and ends.
+			var talk = (Talk3DControl)root;
+			talk.overallFade.gameObject.AddComponent<RawImage>();
+			talk.overallFadeTime = 0.2f;
+			// A back log block shows a line's speaker and words.
+			var log = Field<TalkLog>(talk, "talkLog");
+			foreach (string part in new[] { "Name", "Serif" })
+				new GameObject(part, typeof(RectTransform), typeof(Text)).transform.SetParent(log.talkBackLog.logTempBase.transform, false);
+			CloseDialogs(root);
+		});
+		SceneHost.Hold("Photography", typeof(PhotographyControl), CloseDialogs);
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+
+		Press(home.roomButton);
+		MemberSelectChara member = null;
+		Assert.True(Run(() => (member = UnityEngine.Object.FindObjectsOfType<MemberSelectChara>().FirstOrDefault(m => Field<uint>(m, "uid") == 1)) != null));
+		member.charaButton.onClick.Invoke();
+		MemberDetailControl detail = null;
+		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<MemberDetailControl>()) != null && Field<bool>(detail.episodeList, "setup")));
+		Press(detail.charaEpisodeButtuon);
+		MemberDetailEpisodeListData episode = null;
+		Assert.True(Run(() => detail.episodeList.IsOpen() && (episode = detail.episodeList.dataStage.GetComponentInChildren<MemberDetailEpisodeListData>()) != null));
+		Assert.Equal("Episode 1 First day at school", episode.displayText.text);
+
+		episode.episodeButton.onClick.Invoke();
+		Talk3DControl talk = null;
+		Assert.True(Run(() => (talk = UnityEngine.Object.FindObjectOfType<Talk3DControl>()) != null));
+		Assert.True(Run(() => Field<TalkLog>(talk, "talkLog").mainText.text == "Good morning, commander!"));
+		// The rest is skipped, as the skip button's dialog confirms.
+		talk.skipButton.onClick.Invoke();
+		Confirm((DialogControl)typeof(TalkControlBase).GetField("confirmDialog", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(talk));
+		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<MemberDetailControl>()) != null && Field<bool>(detail, "setup")));
+		Assert.False(server.Users.Find(user.uuid).talk_info.Single(t => t.talk_id == 5001).is_new);
+		Assert.False(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 5001).is_new);
+
+		Press(detail.cameraButtuon);
+		Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<PhotographyControl>() != null));
 	}
 
 	// The profile's name and comment, each typed into its dialog and kept by the server.
