@@ -213,4 +213,40 @@ public class ScreenTests : ServerGameTest
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Scenario && p.Content.Value == 5001);
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 30000);
 	}
+
+	// The Header's error dialog at Home: a returning player's title loads the system messages from
+	// the boot tables' group (its bundle kept from the last run); a request made while the server
+	// is down shows the Header's error dialog with its title, and its OK sends the request again.
+	[Fact]
+	public void AFailedRequestAtHomeShowsTheErrorDialogAndItsOkRetries()
+	{
+		LoggedIn();
+		Assert.True(Run(PlayerStatus.current.LoadData()));
+		EngineLoop.Reset();
+		var title = Title();
+		title.startButton.onClick.Invoke();
+		Assert.True(Run(() => title.userPolicyConfirmDialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		title.userPolicyConfirmDialog.confirmButton.onClick.Invoke();
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+
+		server.Dispose();
+		home.missionButton.onClick.Invoke();
+		var error = HeaderControl.GetCurrent().confirmDialog;
+		Assert.True(Run(() => error.gameObject.activeSelf && !error.IsTween));
+		Assert.Equal("Error", error.titleText.text);
+		Assert.False(home.bokoDialog.gameObject.activeSelf);
+
+		using (var again = new GameServer.Server(server.Port, System.IO.Path.Combine(DataPath, "server")))
+		{
+			again.Start();
+			error.confirmButton.onClick.Invoke();
+			Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf));
+			Assert.False(error.gameObject.activeSelf);
+		}
+	}
 }
