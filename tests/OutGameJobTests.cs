@@ -100,7 +100,7 @@ public class OutGameJobTests : ServerGameTest
 
 	// Presents put into the user's box are listed with their count; one received from its row's
 	// open button, then the rest after the confirm dialog, are added to the stock the screen's
-	// player status shows, and the box lists none after.
+	// player status shows (an episode to the talks), and the box lists none after.
 	[Fact]
 	public void PresentsReceivedIntoTheStock()
 	{
@@ -109,6 +109,7 @@ public class OutGameJobTests : ServerGameTest
 		int cash = user.cash_point.free_cash_point;
 		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.Item, id = 30000, num = 2 }, get_datetime = GameServer.User.Now });
 		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.CashPoint, id = 0, num = 100 }, get_datetime = GameServer.User.Now });
+		user.Give(GameServer.User.Scenario, 5001, 1, 80002);
 		server.Users.Save(user);
 		var box = (PresentBoxControl)SceneHost.Place(typeof(PresentBoxControl), root =>
 		{
@@ -116,17 +117,17 @@ public class OutGameJobTests : ServerGameTest
 			control.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 			control.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 		});
-		Until(() => box.presentTable.iconList.Count == 2);
+		Until(() => box.presentTable.iconList.Count == 3);
 		// What the table's fade-in animation does in the scene.
 		box.presentTable.gameObject.SetActive(true);
-		Until(() => Field<Text>(box.presentTable, "_tableCount").text == "2/" + DBaccessor.DB.Instance.CommonKeyValue.IntValue(7000));
+		Until(() => Field<Text>(box.presentTable, "_tableCount").text == "3/" + DBaccessor.DB.Instance.CommonKeyValue.IntValue(7000));
 
 		var drink = box.presentTable.iconList.First(row => row.present.Content.Value == 30000);
 		Click(drink.openButton);
 		Until(() => Field<DialogControl>(box.presentTable, "_openResultDialog").gameObject.activeSelf);
 		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
 		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
-		Until(() => Field<Text>(box.presentTable, "_tableCount").text.StartsWith("1/"));
+		Until(() => Field<Text>(box.presentTable, "_tableCount").text.StartsWith("2/"));
 
 		Field<ButtonAdapter>(box.presentTable, "_allOpenButton").onClick.Invoke();
 		EngineLoop.RunFrames(2);
@@ -134,6 +135,7 @@ public class OutGameJobTests : ServerGameTest
 		Until(() => Field<DialogControl>(box.presentTable, "_allOpenResultDialog").gameObject.activeSelf);
 
 		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
+		Assert.True(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 5001).is_new);
 		Assert.True(Run(ApiControl.PresentList(0, new uint[0], null)));
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
