@@ -132,7 +132,8 @@ namespace Tiger.OutGame
 			return this;
 		}
 
-		// Only this group's own animators: those under a nested group (a dialog inside a dialog) are that group's fades.
+		// Only this group's own animators: those under a nested group (a dialog inside a dialog) are
+		// that group's fades.
 		CompositeAnimator[] GetAnimators(string groupName)
 		{
 			return GetComponentsInChildren<CompositeAnimator>(true).Where(a => (groupName == null || a.group == groupName) && Owner(a.transform) == this).ToArray();
