@@ -98,8 +98,9 @@ public class OutGameJobTests : ServerGameTest
 		Assert.True(Run(ApiControl.ShopList(res => Assert.Equal(2, res.response.replace.game_money_shop_category_list[0].shop_list[0].remain_times))));
 	}
 
-	// Presents put into the user's box are listed; receiving all of them after the confirm dialog
-	// adds them to the stock the screen's player status shows, and the box lists none after.
+	// Presents put into the user's box are listed with their count; one received from its row's
+	// open button, then the rest after the confirm dialog, are added to the stock the screen's
+	// player status shows (an episode to the talks), and the box lists none after.
 	[Fact]
 	public void PresentsReceivedIntoTheStock()
 	{
@@ -108,6 +109,7 @@ public class OutGameJobTests : ServerGameTest
 		int cash = user.cash_point.free_cash_point;
 		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.Item, id = 30000, num = 2 }, get_datetime = GameServer.User.Now });
 		user.presents.Add(new NwoPresentInfo { id = user.NextId(), content = new NwoContent { group = GameServer.User.CashPoint, id = 0, num = 100 }, get_datetime = GameServer.User.Now });
+		user.Give(GameServer.User.Scenario, 5001, 1, 80002);
 		server.Users.Save(user);
 		var box = (PresentBoxControl)SceneHost.Place(typeof(PresentBoxControl), root =>
 		{
@@ -115,20 +117,47 @@ public class OutGameJobTests : ServerGameTest
 			control.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 			control.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 		});
-		Until(() => box.presentTable.iconList.Count == 2);
+		Until(() => box.presentTable.iconList.Count == 3);
 		// What the table's fade-in animation does in the scene.
 		box.presentTable.gameObject.SetActive(true);
+		Until(() => Field<Text>(box.presentTable, "_tableCount").text == "3/" + DBaccessor.DB.Instance.CommonKeyValue.IntValue(7000));
+
+		var drink = box.presentTable.iconList.First(row => row.present.Content.Value == 30000);
+		Click(drink.openButton);
+		Until(() => Field<DialogControl>(box.presentTable, "_openResultDialog").gameObject.activeSelf);
+		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
+		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
+		Until(() => Field<Text>(box.presentTable, "_tableCount").text.StartsWith("2/"));
 
 		Field<ButtonAdapter>(box.presentTable, "_allOpenButton").onClick.Invoke();
 		EngineLoop.RunFrames(2);
 		Field<DialogControl>(box.presentTable, "_allOpenConfirmDialog").confirmButton.onClick.Invoke();
 		Until(() => Field<DialogControl>(box.presentTable, "_allOpenResultDialog").gameObject.activeSelf);
 
-		Assert.Equal(drinks + 2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 30000));
-		Assert.Equal(drinks + 2, PlayerStatus.current.FindItem(30000).count);
 		Assert.Equal(cash + 100, PlayerStatus.current.freeCashPoint);
+		Assert.True(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 5001).is_new);
 		Assert.True(Run(ApiControl.PresentList(0, new uint[0], null)));
 		Assert.Empty(PlayerStatus.current.presentList);
+	}
+
+	// The tenth touch of a character wins the title that asks for ten (insert.degree_list); on the
+	// titles screen its icon is chosen and set with the change button (user/setdegree).
+	[Fact]
+	public void ATitleWonByTouchesIsSetOnTheTitlesScreen()
+	{
+		GameServer.User user = Login();
+		user.character_touches = 9;
+		server.Users.Save(user);
+		Assert.True(Run(ApiControl.CharacterTouch(1, 1)));
+		var titles = (DegreeTableControl)SceneHost.Place(typeof(DegreeTableControl), Carried);
+		DegreeIconControl won = null;
+		Until(() => (won = titles.iconList.FirstOrDefault(icon => icon.gameObject.activeSelf && icon.degree?.degreeId == 2)) != null);
+
+		Click(won);
+		Assert.True(titles.changeButton.interactable);
+		titles.changeButton.onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).degree_id == 2);
+		Until(() => PlayerStatus.current.degreeId.Value == 2);
 	}
 
 	// The user's record changed on the server's side, as the next information gives it.
