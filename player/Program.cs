@@ -47,6 +47,8 @@ public static class Program
 	// Without the title, the Title scene stays empty, for a run that does the title's steps itself.
 	public static void HoldScenes(bool title = true)
 	{
+		// Page dots carry the one dot they copy for each page.
+		SceneHost.Prefab(typeof(PageControl), dots => Child<UnityEngine.UI.Toggle>(dots.transform));
 		SceneHost.Hold("Header", typeof(HeaderControl), root =>
 		{
 			// The back and home buttons each sit in a group of their own, which SetEnable toggles.

@@ -104,10 +104,9 @@ public class MultiJobTests : ServerGameTest
 	}
 
 	// The guild screen behind its dialogs, held unstarted (its own start loads every club list) unless
-	// asked; the club search sits on its dialog, and the page dots' prefab carries the dot it copies.
+	// asked; the club search sits on its dialog.
 	static GuildControl Guild(bool started = false)
 	{
-		SceneHost.Prefab(typeof(PageControl), dots => new GameObject("Dot").AddComponent<UnityEngine.UI.Toggle>().transform.SetParent(dots.transform));
 		var guild = Place<GuildControl>(g =>
 		{
 			g.searchClubDialog = g.searchClubControl.gameObject.AddComponent<DialogControl>();

@@ -46,7 +46,7 @@ public class OutGameJobTests : ServerGameTest
 	}
 
 	// What the scenes' prefabs carry beyond blank references: each dialog its fade (and hidden),
-	// each button its image, each page mark its toggle, each table its content laid out in its
+	// each button its image, each table its content laid out in its
 	// scroll view, no page control and icons pressed as buttons.
 	static void Carried(Component script)
 	{
@@ -56,7 +56,6 @@ public class OutGameJobTests : ServerGameTest
 			script.gameObject.SetActive(false);
 		}
 		if (script is Button button) button.targetGraphic = button.gameObject.AddComponent<Image>();
-		if (script is PageControl) new GameObject("Toggle").AddComponent<Toggle>().transform.SetParent(script.transform, false);
 		var scroll = script.GetType().GetField("isScroll");
 		if (scroll == null) return;
 		scroll.SetValue(script, true);
