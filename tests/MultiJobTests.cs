@@ -444,6 +444,9 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(points, PvPData.CurrentPoint);
 		var panel = UnityEngine.Object.FindObjectOfType<PvpResultPanel>();
 		Assert.Equal((points, points), (((CountUpText)Get(panel, "_getPoint")).ResultValue, ((CountUpText)Get(panel, "_totalPoint")).ResultValue));
+		// Its finish button goes back to the PvP screen.
+		UnityEngine.Object.FindObjectOfType<ResultControl>().RetryFinishGroup.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+		Assert.True(Until(() => SceneManager.GetActiveScene().name == "PvPmain_002" && !GameControl.IsLoading()));
 	}
 
 	// A club made by one player on the guild screen is joined by another, who reads the first's

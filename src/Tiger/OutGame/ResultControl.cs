@@ -167,7 +167,8 @@ namespace Tiger.OutGame
 		}
 
 		/// <summary>
-		/// The finish button: back to the stage select, or to the title's talk after the tutorial battle.
+		/// The finish button: back to the screen the battle was chosen on (the PvP screen, the
+		/// multiplayer screen or the stage select), or to the title's talk after the tutorial battle.
 		/// </summary>
 		public void OnFinish()
 		{
@@ -175,6 +176,16 @@ namespace Tiger.OutGame
 			{
 				TitleControl.tutorialEnd = true;
 				GameControl.GotoScene("Title");
+				return;
+			}
+			if (ResultData.current.IsPvp)
+			{
+				GameControl.GotoScene("PvPmain_002", true, true, false, HeaderControl.StaminaType.PvPTicket, 10008, 12496);
+				return;
+			}
+			if (ResultData.current.IsMulti)
+			{
+				GameControl.GotoScene("MultiMain", true, true, false, HeaderControl.StaminaType.Stamina, 10007, 0, true, 15f, 100f, null);
 				return;
 			}
 			GameControl.GotoScene("StageSelect_002");
