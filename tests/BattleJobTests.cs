@@ -471,6 +471,19 @@ public class BattleJobTests : ServerGameTest
 		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
+	// A logged-in user past the tutorial starts the stage as the deck select's sortie does, into the
+	// Battle and Result scenes as they hold them.
+	static void StartStage(uint stageId)
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = stageId });
+		Assert.True(Run(ApiControl.BattleStart(stageId, 1)));
+		HoldBattle();
+		HoldResult();
+		GameControl.GotoScene("Battle");
+	}
+
 	// Job 14: a stage started as the deck select's sortie does it runs by itself (auto) to the Result
 	// scene, which settles it with the server: the rivals' drops, the first clear's and the met
 	// challenge's rewards and the clear's experience are in the stock the next user/information brings.
@@ -478,13 +491,7 @@ public class BattleJobTests : ServerGameTest
 	[Fact]
 	public void AutoBattleRunsToTheResultAndTakesItsRewards()
 	{
-		LoggedIn();
-		LocalSaveData.Instance.SetTutorialProgress(10000);
-		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 101 });
-		Assert.True(Run(ApiControl.BattleStart(101, 1)));
-		HoldBattle();
-		HoldResult();
-		GameControl.GotoScene("Battle");
+		StartStage(101);
 
 		Assert.True(Run(() => ResultData.current.AfterData != null));
 		Assert.Equal("Result", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -522,13 +529,7 @@ public class BattleJobTests : ServerGameTest
 	[Fact]
 	public void ASkillChosenByTheUserFires()
 	{
-		LoggedIn();
-		LocalSaveData.Instance.SetTutorialProgress(10000);
-		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		HoldBattle();
-		HoldResult();
-		GameControl.GotoScene("Battle");
+		StartStage(102);
 
 		Actor leader = null;
 		Assert.True(Run(() => BattleManager.Instance != null && (leader = BattleManager.Instance.Info.Team.GetMember(TeamID.Own, 0)) != null));
@@ -548,13 +549,7 @@ public class BattleJobTests : ServerGameTest
 	[Fact]
 	public void AStageWithNoFirstClearRewardIsClearedFirst()
 	{
-		LoggedIn();
-		LocalSaveData.Instance.SetTutorialProgress(10000);
-		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		HoldBattle();
-		HoldResult();
-		GameControl.GotoScene("Battle");
+		StartStage(102);
 
 		Assert.True(Run(() => ResultData.current.AfterData != null));
 		Assert.True(server.Users.All().Single().stages[102].is_cleared);

@@ -253,6 +253,18 @@ public class MultiJobTests : ServerGameTest
 		});
 	}
 
+	// Home, reached as from the title, once it has loaded.
+	static HomeControl Home()
+	{
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		bool loaded = false;
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Until(() => loaded));
+		return home;
+	}
+
 	// The first room of an event is made from the multiplayer screen, reached by Home's button, and
 	// the room list shows it to another player, who joins it.
 	[Fact]
@@ -262,12 +274,7 @@ public class MultiJobTests : ServerGameTest
 		As(first, true);
 		SceneHost.Hold("MultiMain", typeof(MultiMainControl), m => { CloseDialogs(m); MultiMain((MultiMainControl)m); });
 		HoldMatching();
-		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
-		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		bool loaded = false;
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Until(() => loaded));
+		var home = Home();
 		home.multiButton.onClick.Invoke();
 
 		// The event's banner, opened, shows its stage; the stage's room dialog makes the room.
@@ -388,12 +395,7 @@ public class MultiJobTests : ServerGameTest
 		BattleJobTests.HoldBattle();
 		BattleJobTests.HoldResult();
 
-		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
-		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		bool loaded = false;
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Until(() => loaded));
+		var home = Home();
 		Assert.True(HeaderControl.IsAlive());
 		Press(home.matchButton);
 		PvPMainControl main = null;
