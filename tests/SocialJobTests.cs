@@ -148,48 +148,67 @@ public class SocialJobTests : ServerGameTest
 		Assert.Equal("Tester", PlayerStatus.current.playerName.Value);
 	}
 
-	// The walk screen: a character sent to a destination; once its time has passed, the result brings
-	// the destination's coins.
+	// The walk screen: a character sent to a destination, its start show played; the screen then
+	// sends a second character to the next destination. Once the first go-out's time has passed, the
+	// result brings the destination's coins.
 	[Fact]
 	public void AGoOutDepartsAndItsResultAddsItsItems()
 	{
 		GameServer.User user = Login();
-		uint chara = user.characters[0].character_id;
 		int coins = PlayerStatus.current.coin.Value;
 		var walk = Walk();
-		var slot = walk.GetComponentInChildren<GooutListData>();
-		Assert.True(Run(() => slot.nowState == GooutListData.State.GetReady));
-		Field<UnityEngine.UI.Button>(slot, "getReadyButton").onClick.Invoke();
+		var slots = walk.GetComponentsInChildren<GooutListData>();
 		var select = walk.gooutListControl.destinationSelect;
-		Assert.True(Run(() => select.IsOpen()));
-		EngineLoop.RunFrames(2);
-		var entry = select.GetComponentsInChildren<DestinationSelectData>().First(d => d.charaUid == chara);
-		Field<UnityEngine.UI.Button>(entry, "button").onClick.Invoke();
-		Confirm(select.dialogControl);
-		Assert.True(Run(() => slot.nowState == GooutListData.State.Goout && !walk.gooutListControl.gooutResult.isPlaying));
-		Assert.Equal(chara, server.Users.Find(user.uuid).goout_slots[0].character_id);
+		foreach (int i in new[] { 0, 1 })
+		{
+			uint chara = user.characters[i].character_id;
+			Assert.True(Run(() => slots[i].nowState == GooutListData.State.GetReady));
+			Field<UnityEngine.UI.Button>(slots[i], "getReadyButton").onClick.Invoke();
+			Assert.True(Run(() => select.IsOpen()));
+			EngineLoop.RunFrames(2);
+			var entry = select.GetComponentsInChildren<DestinationSelectData>().First(d => d.charaUid == chara);
+			Field<UnityEngine.UI.Button>(entry, "button").onClick.Invoke();
+			Confirm(select.dialogControl);
+			// The start show plays the character's departure, ends and leaves the screen to the user.
+			Assert.True(Run(() => walk.gooutListControl.gooutResult.isPlaying));
+			Assert.True(Run(() => !walk.gooutListControl.gooutResult.isPlaying && GameControl.current.blockObject == null));
+			Assert.Equal(GooutListData.State.Goout, slots[i].nowState);
+			Assert.Equal(chara, server.Users.Find(user.uuid).goout_slots[i].character_id);
+		}
 
 		// The go-out's time passes; the user comes back to the screen.
 		server.Users.Find(user.uuid).goout_slots[0].endtime_at = GameServer.User.Now - 1;
 		UnityEngine.Object.Destroy(walk.gameObject);
 		walk = Walk();
-		slot = walk.GetComponentInChildren<GooutListData>();
+		var slot = walk.GetComponentInChildren<GooutListData>();
 		Assert.True(Run(() => slot.nowState == GooutListData.State.Result));
 		Field<UnityEngine.UI.Button>(slot, "resultButton").onClick.Invoke();
 
-		// The result's show stops at the character model, which has no asset here; the coins come first.
 		Assert.True(Run(() => PlayerStatus.current.coin.Value != coins));
 		Assert.Equal(coins + 100, PlayerStatus.current.coin.Value);
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(0u, server.Users.Find(user.uuid).goout_slots[0].character_id);
+		// The result's show: the coins' panel pressed away, then the offer to send the character again
+		// declined, which leaves the destination free.
+		var result = walk.gooutListControl.gooutResult;
+		Assert.True(Run(() => result.itemText.text == "Coin x100"));
+		Press(result.itemButton);
+		var again = walk.gooutListControl.gooutDialogControl.resultDialog;
+		Assert.True(Run(() => again.gameObject.activeSelf && !again.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(again.cancelButton);
+		Assert.True(Run(() => !again.gameObject.activeSelf && !result.isPlaying));
+		Assert.Equal(GooutListData.State.GetReady, slot.nowState);
 	}
 
-	// One destination on the list and the character list's entry, as the walk scene holds them.
+	// A row for each of the first two destinations and the character list's entry, as the walk scene
+	// holds them.
 	static WalkControl Walk()
 	{
 		return Place<WalkControl>(w =>
 		{
-			new GameObject("Slot").AddComponent<GooutListData>().transform.SetParent(w.gooutListControl.controlTargetObj.transform);
+			for (int i = 0; i < 2; i++)
+				new GameObject("Slot").AddComponent<GooutListData>().transform.SetParent(w.gooutListControl.controlTargetObj.transform);
 			w.gooutListControl.destinationSelect.dataBase.AddComponent<DestinationSelectData>();
 		});
 	}
