@@ -269,10 +269,11 @@ namespace GameServer
 			call.Put("replace", "club_inviter_list", new List<NwoClub>());
 		}
 
+		// The players the user's club has invited (club/invitation is not answered here: none).
 		[Route("club/invitedlist")]
 		static void Invitedlist(Call call)
 		{
-			call.Put("replace", "club_invited_list", new List<NwoClub>());
+			call.Put("replace", "invied_user_profile_id_list", new List<long>());
 		}
 	}
 }

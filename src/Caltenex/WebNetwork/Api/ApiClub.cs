@@ -523,14 +523,14 @@ namespace Caltenex.WebNetwork
 
 		public class Replace
 		{
-			public List<NwoClub> club_invited_list;
+			public List<long> invied_user_profile_id_list;
 		}
 
 		protected override void Apply()
 		{
 			var replace = response.replace;
 			if (replace != null) {
-				Put(replace.club_invited_list, NetRefClubInvitedList.Replace);
+				Put(replace.invied_user_profile_id_list, NetRefClubInviedUserProfileIdList.Replace);
 			}
 		}
 	}
