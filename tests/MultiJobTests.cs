@@ -103,14 +103,22 @@ public class MultiJobTests : ServerGameTest
 		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 	}
 
-	// The guild screen behind its dialogs, held unstarted (its own start loads every club list) unless
-	// asked; the club search sits on its dialog.
-	static GuildControl Guild(bool started = false)
+	// The guild screen behind its dialogs, started and loaded; the club search, the player's club and
+	// the club making each sit on their dialog.
+	static GuildControl Guild()
 	{
 		var guild = Place<GuildControl>(g =>
 		{
 			g.searchClubDialog = g.searchClubControl.gameObject.AddComponent<DialogControl>();
-			CloseDialogs(g.searchClubControl);
+			g.myClubDialog = g.myClubControl.gameObject.AddComponent<DialogControl>();
+			g.makeClubDialog = g.makeClubControl.gameObject.AddComponent<DialogControl>();
+			foreach (var dialog in new[] { g.searchClubDialog, g.myClubDialog, g.makeClubDialog })
+			{
+				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+				dialog.gameObject.SetActive(false);
+			}
+			g.makeClubControl.toggleListPolicy = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
+			g.makeClubControl.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
 			// The club list's content sits in its scroll view; a club's icon is its button.
 			g.searchClubControl.content.SetParent(g.searchClubControl.scrollView.transform, false);
 			g.searchClubControl.template.gameObject.AddComponent<UnityEngine.UI.Button>();
@@ -119,9 +127,12 @@ public class MultiJobTests : ServerGameTest
 				item.AddComponent<UnityEngine.UI.Button>();
 			g.clubSdCharaList = new ClubSDChara[0];
 			g.clubMemberList = new System.Collections.Generic.List<ClubMember>();
-		}, started);
-		// What the guild screen's load left: no club notifications.
-		PlayerStatus.current.club.clubnotificationList = new System.Collections.Generic.List<Clubnotification>();
+			// The chat's talk row carries the control that fills it.
+			g.guildChatControl.templateSpeak.gameObject.AddComponent<GuildChatMessageControl>();
+		});
+		bool loaded = false;
+		guild.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Until(() => loaded));
 		return guild;
 	}
 
@@ -456,22 +467,25 @@ public class MultiJobTests : ServerGameTest
 	{
 		As(first, true);
 		var guild = Guild();
-		var make = Place<MakeClubControl>(m =>
-		{
-			m.guildControl = guild;
-			m.toggleListPolicy = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
-			m.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
-		});
-		EngineLoop.RunFrame();
+		Press(guild.makeClubButton);
+		var make = guild.makeClubControl;
+		Assert.True(Until(() => guild.makeClubDialog.gameObject.activeSelf && !guild.makeClubDialog.IsTween));
 		make.clubName.text = "Tigers";
 		EngineLoop.RunFrame();
 		Press(make.makeClubButton);
 		Press(make.createConfirmationDialog.confirmButton);
-		Assert.True(Until(() => make.createSuccessDialog.gameObject.activeSelf));
+		Assert.True(Until(() => make.createSuccessDialog.gameObject.activeSelf && !make.createSuccessDialog.IsTween));
 		long clubId = server.Users.Find(first.uuid).club_id;
 		Assert.NotEqual(0, clubId);
+		// Closed, the success dialog leaves the guild screen, which reloads the club it made.
+		EngineLoop.RunFrames(2);
+		Press(make.createSuccessDialog.confirmButton);
+		Assert.True(Until(() => !guild.makeClubDialog.gameObject.activeSelf && guild.myClubButton.gameObject.activeSelf));
+		// As the club's master it reads the players the club has invited: none yet.
+		Assert.True(Until(() => PlayerStatus.current.club.invitedList != null));
+		Assert.Empty(PlayerStatus.current.club.invitedList);
 
-		// Back on the guild screen the login names the club's channel; the club chat screen talks there.
+		// The login names the club's channel; the guild screen's chat talks there.
 		Assert.True(Run(ApiControl.Login()));
 		// The chat service is tried once a second.
 		EngineLoop.RunFrames(100);
@@ -480,17 +494,14 @@ public class MultiJobTests : ServerGameTest
 		Say(chat, "an ngword here");
 		Assert.True(Until(() => chat.placeHolder.text.Contains("発言できない"), 300));
 		Say(chat, "welcome");
-		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
+		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome" })));
 
 		// The other player's device: the guild screen's club search lists the club, which is chosen
 		// from the list and joined.
 		EngineLoop.Reset();
 		Device();
 		As(second, true);
-		var joining = Guild(true);
-		bool loaded = false;
-		joining.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Until(() => loaded));
+		var joining = Guild();
 		Press(joining.searchClubButton);
 		ClubIconControl found = null;
 		Assert.True(Until(() => (found = joining.searchClubControl.iconList.Find(i => i.gameObject.activeInHierarchy && i.id == clubId)) != null));
@@ -500,12 +511,18 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Until(() => joining.confirmDialog.gameObject.activeSelf && !joining.confirmDialog.IsTween));
 		Press(joining.confirmDialog.confirmButton);
 		Assert.True(Until(() => server.Users.Find(second.uuid).club_id == clubId));
-		// The guild screen's reload reads the joined club; the login names its channel.
-		Assert.True(Run(ApiControl.ClubInfo()));
+		// The joining's message, closed, has the guild screen reload the joined club, as a plain
+		// member's; the login names its channel.
+		Assert.True(Until(() => joining.messageDialog.gameObject.activeSelf && !joining.messageDialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(joining.messageDialog.confirmButton);
+		Assert.True(Until(() => joining.myClubButton.gameObject.activeSelf));
+		Assert.False(PlayerStatus.current.club.isClubMaster);
 		Assert.True(Run(ApiControl.Login()));
 		chat = Chat(joining);
-		Assert.True(Until(() => ChatManager.Instance.messageQueue.Count > 0));
-		Assert.Equal("welcome", Assert.Single(ChatManager.Instance.messageQueue).message);
+		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome" })));
+		// Nothing the member's screens asked was refused (the Header's error dialog stayed closed).
+		Assert.False(HeaderControl.GetCurrent().confirmDialog.gameObject.activeSelf);
 
 		// The chat service goes into maintenance: the next talk fails and the chat screen says so.
 		Jackpot.Messaging.MessagingServer.Maintenance = true;
@@ -513,13 +530,26 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Until(() => chat.placeHolder.text.Contains("メンテナンス中"), 300));
 	}
 
-	// The club chat screen opened from the guild screen.
+	// The guild screen's chat, opened by its chat button; its terms are agreed to when first asked.
 	static GuildChatControl Chat(GuildControl guild)
 	{
-		var chat = Place<GuildChatControl>(c => c.guildControl = guild);
+		bool agreed = LocalSaveData.Instance.is_chat_agreement;
+		Press(guild.chatButton);
+		if (!agreed)
+		{
+			Assert.True(Until(() => guild.chatAgreementDialog.gameObject.activeSelf && !guild.chatAgreementDialog.IsTween));
+			EngineLoop.RunFrames(2);
+			Press(guild.chatAgreementDialog.confirmButton);
+		}
+		Assert.True(Until(() => guild.guildChatControl.isActiveAndEnabled));
 		EngineLoop.RunFrame();
-		chat.Init(guild);
-		return chat;
+		return guild.guildChatControl;
+	}
+
+	// The talks the chat screen shows, in order.
+	static System.Collections.Generic.IEnumerable<string> Talks(GuildChatControl chat)
+	{
+		return chat.clubContent.GetComponentsInChildren<GuildChatMessageControl>().Select(m => m.messageText.text);
 	}
 
 	static void Say(GuildChatControl chat, string text)
