@@ -77,14 +77,17 @@ namespace GameServer
 				{
 					return;
 				}
-				// One request a connection: a request sent on a kept-alive connection was seen to end with
-				// no answer at all (the response ended prematurely).
-				context.Response.KeepAlive = false;
 				ThreadPool.QueueUserWorkItem(_ =>
 				{
 					// An answer still being written when the server stops (or its data folder goes) is lost,
 					// as a stopped server's would be.
-					try { Answer(context); }
+					try
+					{
+						// One request a connection: a request sent on a kept-alive connection was seen to end
+						// with no answer at all (the response ended prematurely).
+						context.Response.KeepAlive = false;
+						Answer(context);
+					}
 					catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is IOException) { }
 				});
 			}
