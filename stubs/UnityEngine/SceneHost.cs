@@ -50,12 +50,18 @@ namespace UnityEngine
 			}
 		}
 
+		// The scripts of the scene's earlier roots: a scene's objects reference each other, so a later
+		// root's reference of one's type is that script.
+		static readonly List<Component> sceneRoots = new List<Component>();
+
 		internal static void SceneLoaded(SceneData scene)
 		{
+			sceneRoots.Clear();
 			foreach (var (name, script, setup) in held.ToArray())
 			{
-				if (name == scene.name) Put(scene, script, setup);
+				if (name == scene.name) sceneRoots.Add(Put(scene, script, setup));
 			}
+			sceneRoots.Clear();
 		}
 
 		// Built with the lifecycle held, then woken as a loaded scene's objects are: all before Awake.
@@ -173,6 +179,10 @@ namespace UnityEngine
 				for (int i = owners.Count - 1; i >= 0; i--)
 				{
 					if (type.IsInstanceOfType(owners[i])) return owners[i];
+				}
+				foreach (var root in sceneRoots)
+				{
+					if (type.IsInstanceOfType(root)) return root;
 				}
 			}
 			var go = Blank(name, owners[owners.Count - 1].transform);
