@@ -185,11 +185,12 @@ public class ScreenTests : ServerGameTest
 		Assert.Equal(0, server.Users.Find(Data.Instance.local_save.uuid).cash_point.paid_cash_point);
 	}
 
-	// Job 6: Home after a login shows home/information's banners; a character touched at home
-	// (character/touch) grows closer, to the rank whose reward is an episode, and counts for the
-	// touch missions, which the mission button's dialog lists from mission/list and whose cleared
-	// steps put their rewards into the present box; the touches win a title. The dialog closes and
-	// Home's present button goes on to the present box, which lists the rewards.
+	// Job 6: Home after a login shows home/information's banners; a character whose SD figure is
+	// touched at home talks (character/touch) and grows closer, to the rank whose reward is an
+	// episode, and counts for the touch missions, which the mission button's dialog lists from
+	// mission/list and whose cleared steps put their rewards into the present box; the touches win
+	// a title. The dialog closes and Home's present button goes on to the present box, which lists
+	// the rewards.
 	[Fact]
 	public void HomeShowsBannersMissionsAndATouchedCharacter()
 	{
@@ -205,6 +206,23 @@ public class ScreenTests : ServerGameTest
 			box.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 			box.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 		});
+		// Home's background with its SD characters: each a button over its figure, its marks hidden
+		// until shown, its reactions animated.
+		SceneHost.Prefab(typeof(HomeSDChara), c =>
+		{
+			var sd = (HomeSDChara)c;
+			new GameObject("Character", typeof(RectTransform)).transform.SetParent(sd.transform, false);
+			sd.gameObject.AddComponent<UnityEngine.UI.Button>();
+			sd.tachOK.SetActive(false);
+			sd.talk3DOK.AddComponent<CompositeAnimator>();
+			sd.talk3DNO.AddComponent<CompositeAnimator>();
+		});
+		SceneHost.Hold("Home", typeof(HomeBGControl), root =>
+		{
+			root.gameObject.AddComponent<HomeSDCharaControl>();
+			// The scene's main camera, which the mask's entry fade captures.
+			new GameObject("Camera", typeof(Camera)).transform.SetParent(root.transform, false);
+		});
 		bool loaded = false;
 		GameControl.GotoScene("Home", true, false, false);
 		HomeControl home = null;
@@ -214,13 +232,14 @@ public class ScreenTests : ServerGameTest
 		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
 		Assert.Equal("welcome", banner.Data.ImageName);
 
+		// Once the curtain over the SD characters lifts, the character's figure shows it can be
+		// touched; the user touches it.
 		var chara = PlayerStatus.current.characterList[0];
-		// The characters' lines, which the home's SD characters load as they set up.
-		Message.MessageManager.Instance.LoadGroup(MESSAGEGROUP.Defs.TalkText);
-		Assert.True(Run(() => Message.MessageManager.Instance.IsReadyGroup(MESSAGEGROUP.Defs.TalkText)));
-		var talk = (Home3DTalkControl)SceneHost.Place(typeof(Home3DTalkControl));
-		EngineLoop.RunFrames(2);
-		talk.Play(chara.info.uid, 1, 1);
+		HomeSDChara sd = null;
+		Assert.True(Run(() => (sd = UnityEngine.Object.FindObjectsOfType<HomeSDChara>().FirstOrDefault(s => s.charaId == chara.info.uid)) != null && sd.sdCharaControl.setup && sd.tachOK.activeSelf));
+		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(sd.gameObject,
+			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
+		var talk = sd.sdCharaControl.talk3DControl;
 		Assert.True(Run(() => PlayerStatus.current.characterList[0].Rank == 2));
 		Assert.Equal(1, server.Users.Find(user.uuid).characters.First(c => c.character_id == chara.info.uid).touch_count);
 		// The character says its line; the skip button ends the talk.
