@@ -8,6 +8,7 @@ using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -185,6 +186,44 @@ public class ScreenTests : ServerGameTest
 		Assert.Equal(0, server.Users.Find(Data.Instance.local_save.uuid).cash_point.paid_cash_point);
 	}
 
+	// Home, its background holding the SD characters: each a button over its figure, its marks
+	// hidden until shown, its reactions animated; the scene's main camera, which the mask's entry
+	// fade captures.
+	static HomeControl GoHome()
+	{
+		SceneHost.Prefab(typeof(HomeSDChara), c =>
+		{
+			var sd = (HomeSDChara)c;
+			new GameObject("Character", typeof(RectTransform)).transform.SetParent(sd.transform, false);
+			sd.gameObject.AddComponent<UnityEngine.UI.Button>();
+			sd.tachOK.SetActive(false);
+			sd.talk3DOK.AddComponent<CompositeAnimator>();
+			sd.talk3DNO.AddComponent<CompositeAnimator>();
+		});
+		SceneHost.Hold("Home", typeof(HomeBGControl), root =>
+		{
+			root.gameObject.AddComponent<HomeSDCharaControl>();
+			new GameObject("Camera", typeof(Camera)).transform.SetParent(root.transform, false);
+		});
+		bool loaded = false;
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = null;
+		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+		return home;
+	}
+
+	// Once the curtain over the SD characters lifts, the character's figure shows it can be
+	// touched; the user touches it.
+	static HomeSDChara TouchFigure(uint charaId)
+	{
+		HomeSDChara sd = null;
+		Assert.True(Run(() => (sd = UnityEngine.Object.FindObjectsOfType<HomeSDChara>().FirstOrDefault(s => s.charaId == charaId)) != null && sd.sdCharaControl.setup && sd.tachOK.activeSelf));
+		ExecuteEvents.Execute<IPointerClickHandler>(sd.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+		return sd;
+	}
+
 	// Job 6: Home after a login shows home/information's banners; a character whose SD figure is
 	// touched at home talks (character/touch) and grows closer, to the rank whose reward is an
 	// episode, and counts for the touch missions, which the mission button's dialog lists from
@@ -206,40 +245,12 @@ public class ScreenTests : ServerGameTest
 			box.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 			box.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 		});
-		// Home's background with its SD characters: each a button over its figure, its marks hidden
-		// until shown, its reactions animated.
-		SceneHost.Prefab(typeof(HomeSDChara), c =>
-		{
-			var sd = (HomeSDChara)c;
-			new GameObject("Character", typeof(RectTransform)).transform.SetParent(sd.transform, false);
-			sd.gameObject.AddComponent<UnityEngine.UI.Button>();
-			sd.tachOK.SetActive(false);
-			sd.talk3DOK.AddComponent<CompositeAnimator>();
-			sd.talk3DNO.AddComponent<CompositeAnimator>();
-		});
-		SceneHost.Hold("Home", typeof(HomeBGControl), root =>
-		{
-			root.gameObject.AddComponent<HomeSDCharaControl>();
-			// The scene's main camera, which the mask's entry fade captures.
-			new GameObject("Camera", typeof(Camera)).transform.SetParent(root.transform, false);
-		});
-		bool loaded = false;
-		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
-		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded));
+		HomeControl home = GoHome();
 		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
 		Assert.Equal("welcome", banner.Data.ImageName);
 
-		// Once the curtain over the SD characters lifts, the character's figure shows it can be
-		// touched; the user touches it.
 		var chara = PlayerStatus.current.characterList[0];
-		HomeSDChara sd = null;
-		Assert.True(Run(() => (sd = UnityEngine.Object.FindObjectsOfType<HomeSDChara>().FirstOrDefault(s => s.charaId == chara.info.uid)) != null && sd.sdCharaControl.setup && sd.tachOK.activeSelf));
-		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(sd.gameObject,
-			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
-		var talk = sd.sdCharaControl.talk3DControl;
+		var talk = TouchFigure(chara.info.uid).sdCharaControl.talk3DControl;
 		Assert.True(Run(() => PlayerStatus.current.characterList[0].Rank == 2));
 		Assert.Equal(1, server.Users.Find(user.uuid).characters.First(c => c.character_id == chara.info.uid).touch_count);
 		// The character says its line; the skip button ends the talk.
@@ -270,6 +281,27 @@ public class ScreenTests : ServerGameTest
 		// The cleared steps' rewards and the new rank's episode.
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Scenario && p.Content.Value == 5001);
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 30000);
+	}
+
+	// A touch the server refuses (the character is no longer the user's there) shows the Header's
+	// error dialog; the talk waits for the request's end, not for its success, and ends itself
+	// behind the dialog, so Home takes presses again.
+	[Fact]
+	public void ARefusedTouchAtHomeEndsItsTalk()
+	{
+		LoggedIn();
+		HomeControl home = GoHome();
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		user.characters.RemoveAll(c => c.character_id == 1);
+		server.Users.Save(user);
+		var talk = TouchFigure(1).sdCharaControl.talk3DControl;
+		var error = HeaderControl.GetCurrent().confirmDialog;
+		Assert.True(Run(() => error.gameObject.activeSelf && !error.IsTween));
+		Assert.True(Run(() => !talk.IsPlaying()));
+		error.alertButton.onClick.Invoke();
+		Assert.True(Run(() => !error.gameObject.activeSelf));
+		home.missionButton.onClick.Invoke();
+		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf));
 	}
 
 	// The Header's error dialog at Home: a returning player's title loads the system messages from

@@ -266,9 +266,9 @@ namespace Tiger.OutGame
 							apiEndFunc();
 						}
 						endApi = true;
-					})).Subscribe().AddTo(this);
+					})).Subscribe(_ => endApi = true).AddTo(this);
 					// The yield above only waits for the subscription object, so this loop is what
-					// holds the talk until the API callback sets endApi.
+					// holds the talk until the request ends, refused or not.
 					while (!endApi) {
 						yield return null;
 					}
