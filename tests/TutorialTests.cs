@@ -10,10 +10,11 @@ public class TutorialTests : ServerGameTest
 {
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-	// Until the scene is loaded and its load is done, then its first frames.
+	// Until the scene is loaded and its load is done (Home's holds the tutorial until then), then
+	// its first frames.
 	static void In(string scene)
 	{
-		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading()));
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading() && !(scene == "Home" && TutorialStateControl.tutorialStop)));
 		EngineLoop.RunFrames(2);
 	}
 
@@ -87,8 +88,10 @@ public class TutorialTests : ServerGameTest
 		Assert.Equal(TutorialStateControl.TutorialState.Home_00, TutorialStateControl.tutorialNowState);
 
 		GameControl.GotoScene("Gasha");
-		GashaControl gasha = null;
-		Assert.True(Run(() => (gasha = Find<GashaControl>()) != null && !TutorialStateControl.tutorialStop));
+		In("Gasha");
+		// The draw waits for the tutorial's gasha list.
+		Assert.True(Run(() => !TutorialStateControl.tutorialStop));
+		var gasha = Find<GashaControl>();
 		gasha.gashaButton[0].gashaButton.onClick.Invoke();
 		In("GashaCut");
 		Find<GashaSkipControl>().skipButton.onClick.Invoke();

@@ -80,6 +80,7 @@ namespace Tiger.Photon
 
         public void ExitRoom()
         {
+            EndRPCBattle();
             _lobby.ExitRoom();
         }
 
