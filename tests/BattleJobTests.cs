@@ -315,21 +315,6 @@ public class BattleJobTests : ServerGameTest
 		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 	}
 
-	static T Find<T>() where T : UnityEngine.Object
-	{
-		return UnityEngine.Object.FindObjectOfType<T>();
-	}
-
-	static T Field<T>(object target, string name)
-	{
-		for (var type = target.GetType(); type != null; type = type.BaseType)
-		{
-			var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-			if (field != null) return (T)field.GetValue(target);
-		}
-		throw new MissingFieldException(name);
-	}
-
 	// A stage's banner pressed on the stage select's list.
 	static void PressStage(uint stageId)
 	{

@@ -66,11 +66,6 @@ public class OutGameJobTests : ServerGameTest
 		((Component)script.GetType().GetField("template").GetValue(script)).gameObject.AddComponent<Button>();
 	}
 
-	static T Field<T>(object script, string name)
-	{
-		return (T)script.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(script);
-	}
-
 	static void Click(Component target)
 	{
 		ExecuteEvents.Execute<IPointerClickHandler>(target.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));

@@ -36,6 +36,22 @@ public abstract class ServerGameTest : GameTest
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 	}
 
+	protected static T Find<T>() where T : UnityEngine.Object
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	// A script's field, public or not, its own or a base class's.
+	protected static T Field<T>(object target, string name)
+	{
+		for (var type = target.GetType(); type != null; type = type.BaseType)
+		{
+			var field = type.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			if (field != null) return (T)field.GetValue(target);
+		}
+		throw new MissingFieldException(name);
+	}
+
 	// Frames, in real time (requests take real time), until the condition holds or 60 s pass.
 	protected static bool Run(Func<bool> condition)
 	{

@@ -351,9 +351,4 @@ public class SocialJobTests : ServerGameTest
 		Assert.Equal("Renamed", server.Users.Find(user.uuid).user_name);
 		Assert.Equal("Hello", server.Users.Find(user.uuid).comment);
 	}
-
-	static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
-	}
 }

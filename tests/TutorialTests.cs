@@ -8,8 +8,6 @@ using Xunit;
 // The tutorial, from a new user's first login to its end.
 public class TutorialTests : ServerGameTest
 {
-	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
-
 	// Until the scene is loaded and its load is done (Home's holds the tutorial until then), then
 	// its first frames.
 	static void In(string scene)
@@ -21,11 +19,6 @@ public class TutorialTests : ServerGameTest
 	static void Set(object target, string name, object value)
 	{
 		target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-	}
-
-	static T Field<T>(object target, string name)
-	{
-		return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 	}
 
 	// Job 25: the title's tutorial start sends a new user home for the tutorial draw; the drawn card

@@ -55,9 +55,8 @@ namespace GameServer
 		static void RankReward(User user, uint id, int rank)
 		{
 			string[] rewards = (MasterData.Row("CharacterInfo", id)?["UnlockReward"] ?? "").Split(',');
-			if (rank >= rewards.Length || !uint.TryParse(rewards[rank].Trim(), out uint reward) || reward == 0) return;
-			var row = MasterData.Row("RewardInfo", reward);
-			if (row != null) user.Give(int.Parse(row["Group"]), uint.Parse(row["Value"]), int.Parse(row["Num"]), RankRewardTitle);
+			if (rank >= rewards.Length || !uint.TryParse(rewards[rank].Trim(), out uint reward)) return;
+			foreach (NwoContent content in StageApi.Rewards(reward)) user.Give(content.group, content.id, content.num, RankRewardTitle);
 		}
 
 		// An episode seen: no longer new.

@@ -232,7 +232,7 @@ namespace GameServer
 			if (cards.Count > 0) call.Put("update", "card_list", cards);
 		}
 
-		static IEnumerable<NwoContent> Rewards(uint rewardUid)
+		internal static IEnumerable<NwoContent> Rewards(uint rewardUid)
 		{
 			var row = rewardUid == 0 ? null : Row("RewardInfo", rewardUid);
 			if (row != null) yield return new NwoContent { group = int.Parse(row["Group"]), id = uint.Parse(row["Value"]), num = int.Parse(row["Num"]) };
