@@ -71,9 +71,10 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Run(ApiControl.Login()));
 		Assert.True(Run(ApiControl.UserInfo()));
 		// What the home screen's data load leaves (its sound and bundle steps have no assets here),
-		// for a player past the tutorial.
+		// for a player past the tutorial; the load then only loads its message groups.
 		PlayerStatus.current.isLoadData = true;
 		LocalSaveData.Instance.SetTutorialProgress(10000);
+		Assert.True(Run(PlayerStatus.current.LoadData()));
 	}
 
 	// The screen's root as its scene holds it: dialogs hidden, carrying their prefab's animator group.
@@ -511,6 +512,7 @@ public class MultiJobTests : ServerGameTest
 		ExecuteEvents.Execute<IPointerClickHandler>(found.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
 		EngineLoop.RunFrames(2);
 		Assert.True(Until(() => joining.confirmDialog.gameObject.activeSelf && !joining.confirmDialog.IsTween));
+		Assert.Equal("Join club", joining.confirmDialog.titleText.text);
 		Press(joining.confirmDialog.confirmButton);
 		Assert.True(Until(() => server.Users.Find(second.uuid).club_id == clubId));
 		// The joining's message, closed, has the guild screen reload the joined club, as a plain

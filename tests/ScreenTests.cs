@@ -150,7 +150,7 @@ public class ScreenTests : ServerGameTest
 		var shown = panels[0].nextItem.transform.parent.GetComponentsInChildren<LoginBonusIconControl>().Where(i => i.transform.parent == panels[0].nextItem.transform.parent && i.gameObject.activeSelf);
 		Assert.Contains(shown, i => i.targetItem.item.item_group == 2 && i.targetItem.item.count == 50);
 		Assert.Equal("Log in every day to receive it.", panels[0].nextItemText3.text);
-		Assert.Equal("You received today's login bonus.", panels[0].openItemDialog.messageText.text);
+		Assert.Equal("You received Coin x1000 today.", panels[0].openItemDialog.messageText.text);
 		Assert.Equal(bonuses, PassLoginBonuses());
 		Assert.Null(PlayerStatus.current.currentBonus);
 	}
