@@ -30,6 +30,10 @@ namespace GameServer
 			call.Put("replace", "gasha_info", Gasha());
 			call.Put("replace", "stage_info", StageApi.Record(call.User, Stage));
 			call.Put("replace", "function_list", call.User.tutorial_functions);
+			// The user's own stock and decks: the tutorial logs in no further, so its team is this one.
+			call.Put("replace", "card_list", call.User.cards);
+			call.Put("replace", "tank_list", call.User.tanks);
+			call.Put("replace", "deck_list", call.User.decks);
 			// The tutorial battle's waves and rivals, with no drops: its client empties the drop list.
 			var (waves, rivals, _) = StageApi.Layout(call.User, Stage, false);
 			call.Put("replace", "stage_wave_list", waves);
