@@ -245,10 +245,10 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
 	}
 
-	// The screens before the battle as their scenes hold them: the stage list and the detail's drops
-	// scroll (each stage's banner its button), the deck screen has five team slots; every dialog
-	// has its fades and starts closed.
-	static void HoldStoryScreens()
+	// The screens before the battle as their scenes hold them: the stage list, the detail's drops and
+	// the deck screen's helpers scroll (each stage's banner its button), the deck screen has five team
+	// slots; every dialog has its fades and starts closed.
+	internal static void HoldStoryScreens()
 	{
 		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl), root =>
 		{
@@ -286,6 +286,11 @@ public class BattleJobTests : ServerGameTest
 			deck.teamCardIcon = new CardIconControl[5];
 			deck.teamTankIcon = new TankIconControl[5];
 			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
+			// The helper list scrolls, its content in its scroll view; it has no page dots.
+			var helpers = deck.supportTeamControl;
+			helpers.pageControl = deck.pvpRivalListControl.pageControl = null;
+			helpers.isScroll = true;
+			helpers.content.SetParent(helpers.scrollView.transform, false);
 			Program.Dialogs(root);
 		});
 	}
@@ -316,7 +321,7 @@ public class BattleJobTests : ServerGameTest
 	}
 
 	// A stage's banner pressed on the stage select's list.
-	static void PressStage(uint stageId)
+	internal static void PressStage(uint stageId)
 	{
 		Tiger.OutGame.StageSelect.StageIconControl icon = null;
 		Assert.True(Run(() => (icon = Find<Tiger.OutGame.StageSelect.StageIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Data?.StageId == stageId)) != null));

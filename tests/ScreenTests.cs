@@ -23,7 +23,7 @@ public class ScreenTests : ServerGameTest
 	}
 
 	// Initialize's steps behind the store key: the master data downloaded and loaded, then the start button.
-	static IEnumerator BehindStoreKey(TitleControl title)
+	internal static IEnumerator BehindStoreKey(TitleControl title)
 	{
 		var network = Data.Instance.network_data;
 		AssetBundleManager.SetSourceAssetBundleURL(network.res_url, network.res_version);

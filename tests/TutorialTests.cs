@@ -1,11 +1,13 @@
+using System.Linq;
 using System.Reflection;
 using Tiger.Common;
+using Tiger.InGame;
 using Tiger.OutGame;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The tutorial, from a new user's first login to its end.
+// The tutorial, from a new user's registration at the title to its end.
 public class TutorialTests : ServerGameTest
 {
 	// Until the scene is loaded and its load is done (Home's holds the tutorial until then), then
@@ -21,9 +23,10 @@ public class TutorialTests : ServerGameTest
 		target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
 	}
 
-	// Job 25: the title's tutorial start sends a new user home for the tutorial draw; the drawn card
-	// bound lands in the stock; deck select starts the tutorial stage once a helper is chosen; its
-	// battle runs by itself to the result, which finishes it and goes back to the title, whose talk
+	// Job 25: a new user registers from the title, which starts the tutorial and sends them home for
+	// its draw; the drawn card bound lands in the stock. From Home's quest button the tutorial stage's
+	// detail leads to deck select, which starts it once a helper is chosen; its battle runs by itself
+	// with the user's own team to the result, which finishes it and goes back to the title, whose talk
 	// ends the tutorial; the next start does not begin it again.
 	[Fact]
 	public void NewUserGoesThroughTheTutorialOnce()
@@ -39,25 +42,11 @@ public class TutorialTests : ServerGameTest
 		});
 		SceneHost.Hold("GashaCut", typeof(GashaSkipControl));
 		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Program.Dialogs);
-		SceneHost.Hold("DeckSelect_002", typeof(DeckSelectControl), root =>
-		{
-			var deck = (DeckSelectControl)root;
-			deck.teamCardIcon = new CardIconControl[5];
-			deck.teamTankIcon = new TankIconControl[5];
-			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
-			// The helper list scrolls, its content in its scroll view; it has no page dots.
-			var helpers = deck.supportTeamControl;
-			helpers.pageControl = deck.pvpRivalListControl.pageControl = null;
-			helpers.isScroll = true;
-			helpers.content.SetParent(helpers.scrollView.transform, false);
-			Program.Dialogs(root);
-		});
-		SceneHost.Hold("Result", typeof(ResultControl), root =>
-		{
-			var panel = new GameObject("StageResult");
-			panel.transform.SetParent(root.transform, false);
-			root.GetType().GetField("_stageResultPanel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, panel.AddComponent<StageResultPanelControl>());
-		});
+		BattleJobTests.HoldStoryScreens();
+		// A helper's select button is a toggle in its prefab.
+		SceneHost.Prefab(typeof(DeckFriendTeamControl), helper => ((DeckFriendTeamControl)helper).selectButton.gameObject.AddComponent<UnityEngine.UI.Toggle>());
+		BattleJobTests.HoldBattle();
+		BattleJobTests.HoldResult();
 		// The title's talk at the tutorial's end, down to its closing step.
 		SceneHost.Hold("Title", typeof(TutorialStateControl), root =>
 		{
@@ -68,19 +57,25 @@ public class TutorialTests : ServerGameTest
 			Set(root, "stateArray", states);
 			Set(root, "myState", TutorialStateControl.TutorialState.Title);
 		});
-		EngineLoop.Boot(typeof(GameControl).Assembly);
-		Assert.True(Run(() => ApiControl.current != null));
+		var title = Title();
 		// The sound manager, which lives beside the game's managers.
 		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
-		Assert.True(Run(LogIn()));
-		Assert.True(LocalSaveData.Instance.IsTutorial());
 
-		// What the title runs once the tutorial's download is done.
-		Assert.True(Run(TutorialStateControl.StartTutorial()));
+		// The policy agreed and a name registered, the title starts the tutorial.
+		title.startButton.onClick.Invoke();
+		Press(title.userPolicyConfirmDialog);
+		Assert.True(Run(() => title.registerDialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		title.registerInput.text = "Tester";
+		Press(title.registerDialog);
+		Press(title.userNameDialog);
 		In("Home");
+		Assert.True(LocalSaveData.Instance.IsTutorial());
 		Assert.Equal(TutorialStateControl.TutorialState.Home_00, TutorialStateControl.tutorialNowState);
+		var user = server.Users.Find(Data.Instance.local_save.uuid);
+		Assert.Equal("Tester", user.user_name);
 
-		GameControl.GotoScene("Gasha");
+		Home().gashaButton.onClick.Invoke();
 		In("Gasha");
 		// The draw waits for the tutorial's gasha list.
 		Assert.True(Run(() => !TutorialStateControl.tutorialStop));
@@ -93,41 +88,49 @@ public class TutorialTests : ServerGameTest
 		Field<ButtonAdapter>(result, "tutorialGashaConfirmButton").onClick.Invoke();
 		In("Home");
 		Assert.Equal(400u, LocalSaveData.Instance.tutorial_progress);
-		var user = server.Users.Find(Data.Instance.local_save.uuid);
 		Assert.Contains(user.cards, c => c.card_id == user.tutorial_card);
 		Assert.Contains(PlayerStatus.current.cardList, c => c.info.uid == user.tutorial_card);
 
-		// The unit edit and stage select steps are the team and story screens'; leaving the stage
-		// detail saves 1100, from which the title's start goes to deck select.
-		LocalSaveData.Instance.SetTutorialProgress(1100);
-		Assert.True(Run(TutorialStateControl.StartTutorial()));
+		// The stage select holds the tutorial stage alone; its detail's sortie goes to deck select.
+		Home().questButton.onClick.Invoke();
+		BattleJobTests.PressStage(9001);
+		StageDetailControl detail = null;
+		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		Field<ButtonAdapter>(detail, "gotoQuestButton").onClick.Invoke();
 		In("DeckSelect_002");
 		var deckSelect = Find<DeckSelectControl>();
 		Assert.True(Run(() => deckSelect.supportTeamControl.iconList.Count == 1));
 		EngineLoop.RunFrames(2);
+		// The deck is the user's own first team.
+		var team = user.decks[0].team_list[0];
+		Assert.Equal(team.tank_id, PlayerStatus.current.currentDeck.team[0].tank.data.id);
+		Assert.Equal(team.members.Where(m => m != 0), PlayerStatus.current.currentDeck.team[0].card.Where(c => c != null).Select(c => c.data.id));
 		// A sortie with no helper chosen starts nothing; the next, with the helper, starts the stage.
 		deckSelect.operationButton.onClick.Invoke();
 		EngineLoop.RunFrames(10);
 		Assert.Equal("DeckSelect_002", SceneManager.GetActiveScene().name);
-		Assert.Equal(0u, server.Users.Find(user.uuid).playing_stage);
+		Assert.Equal(0u, user.playing_stage);
 		var helper = deckSelect.supportTeamControl.iconList[0];
-		// The helper's select button is a toggle in its prefab.
-		helper.selectButton.gameObject.AddComponent<UnityEngine.UI.Toggle>().isOn = true;
+		helper.selectButton.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
 		helper.selectButton.onClick.Invoke();
 		Assert.NotNull(deckSelect.supportTeamControl.currentBattleFriend);
-		BattleJobTests.HoldBattle();
 		deckSelect.operationButton.onClick.Invoke();
 		In("Battle");
 		Assert.Equal(1200u, LocalSaveData.Instance.tutorial_progress);
-		Assert.Equal(9001u, server.Users.Find(user.uuid).playing_stage);
+		Assert.Equal(9001u, user.playing_stage);
+		Assert.True(Run(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null)));
 
 		// The tutorial battle runs by itself to the result, which finishes it.
-		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Result" && Find<ResultControl>()?.CurrentPanel != null));
-		var resultScreen = Find<ResultControl>();
+		ResultControl resultScreen = null;
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Result" && (resultScreen = Find<ResultControl>())?.CurrentPanel is StageResultPanelControl panel && panel.IsFinishedUpdate));
 		Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 		Assert.Equal(1300u, LocalSaveData.Instance.tutorial_progress);
-		Assert.True(server.Users.Find(user.uuid).tutorial_battle_done);
-		resultScreen.OnNext();
+		Assert.True(user.tutorial_battle_done);
+		// Its panels, the experience's and the (empty) drops', then its finish.
+		BattleJobTests.PressResult(resultScreen.NextGroup);
+		Assert.True(Run(() => resultScreen.CurrentPanel == resultScreen.ItemResultPanel && ((ItemResultPanelControl)resultScreen.ItemResultPanel).IsFinishedUpdate));
+		BattleJobTests.PressResult(resultScreen.RetryFinishGroup);
 		In("Title");
 		// The title's login goes on from the talk into the game.
 		Assert.True(Run(() => !LocalSaveData.Instance.IsTutorial()));
@@ -135,12 +138,40 @@ public class TutorialTests : ServerGameTest
 		Assert.False(TitleControl.tutorialEnd);
 		Assert.Equal(10000u, LocalSaveData.Instance.tutorial_progress);
 
-		// A second start from the same data folder: the title reads the tutorial as done, so its
-		// login takes the game's way, not the tutorial's.
+		// A second start from the same data folder: the title's start goes straight into the game.
 		EngineLoop.Reset();
 		Program.HoldScenes();
-		EngineLoop.Boot(typeof(GameControl).Assembly);
-		Assert.True(Run(() => Find<TitleControl>() != null && !Data.Instance.local_save.IsEmpty));
+		title = Title();
 		Assert.False(LocalSaveData.Instance.IsTutorial());
+		title.startButton.onClick.Invoke();
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Home"));
+		Assert.False(title.registerDialog.gameObject.activeSelf);
+		Assert.Equal(10000u, LocalSaveData.Instance.tutorial_progress);
+	}
+
+	// The start, on to the title's start button behind the store key.
+	static TitleControl Title()
+	{
+		EngineLoop.Boot(typeof(GameControl).Assembly);
+		TitleControl title = null;
+		Assert.True(Run(() => (title = Find<TitleControl>()) != null && Data.Instance.network_data.res_url != null));
+		EngineLoop.RunFrames(60);
+		Assert.True(Run(ScreenTests.BehindStoreKey(title)));
+		return title;
+	}
+
+	// A dialog's confirm pressed once it is open.
+	static void Press(DialogControl dialog)
+	{
+		Assert.True(Run(() => dialog.gameObject.activeSelf));
+		EngineLoop.RunFrames(5);
+		dialog.confirmButton.onClick.Invoke();
+	}
+
+	// Home once its load is done and its buttons are hooked.
+	static HomeControl Home()
+	{
+		Assert.True(Run(() => GameControl.current.blockObject == null));
+		return Find<HomeControl>();
 	}
 }
