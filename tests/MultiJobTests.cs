@@ -378,8 +378,9 @@ public class MultiJobTests : ServerGameTest
 
 	// PvP: Home's match button leads to the PvP screen, which shows the player's league and, by its
 	// ranking button, the league's ranking; its battle button leads to the deck screen, whose rival
-	// list scrolls. The rival chosen there by a press is fought in a battle that runs by itself to
-	// the result screen, which settles the match with the server and shows the points it gave.
+	// list scrolls. The rival chosen there by a press is fought in a battle that, on the user's
+	// auto, runs by itself to the result screen, which settles the match with the server and shows
+	// the points it gave.
 	[Fact]
 	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
 	{
@@ -446,10 +447,19 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
 		// The match is fought on the PvP stage drawn from its table.
 		Assert.Equal(8001u, StageSelectRecord.current.Stage.StageId);
+		// Once the rival's tank is in the field, the user turns the battle's auto on: the own team
+		// then fires its skills as the rival's AI fires the rival's.
+		Tiger.InGame.Actor rivalTank = null;
+		Assert.True(Until(() => (rivalTank = Tiger.InGame.BattleManager.Instance.Info.Team.GetMember(Tiger.InGame.TeamID.Rival, 0)) != null));
+		var auto = (UnityEngine.UI.Toggle)Get(UnityEngine.Object.FindObjectOfType<Tiger.InGame.UI.SystemUIControl>(), "_autoButton");
+		ExecuteEvents.Execute<IPointerClickHandler>(auto.gameObject, new PointerEventData(null), (h, d) => h.OnPointerClick((PointerEventData)d));
 
 		// The battle runs by itself to the result screen, which shows the points the server gave:
-		// a first win 10, a loss with no points none.
+		// a first win 10, a loss with no points none. The own team's shots took the rival's HP
+		// down, and the match is won where they downed the rival's tank.
 		Assert.True(Run(() => ResultData.current.PvpResult != null));
+		Assert.True(rivalTank.CurrentSpec.Core.HP < rivalTank.CurrentSpec.Core.MaxHP);
+		Assert.Equal(GameStatus.IsWin, rivalTank.IsKnockOut);
 		Assert.Equal(GameStatus.IsWin ? ResultData.ResultType.PvP_Win : ResultData.ResultType.PvP_Lose, ResultData.current.Type);
 		int points = ResultData.current.IsWin ? 10 : 0;
 		Assert.Equal(points, ResultData.current.PvpResult.GetPoint);
