@@ -35,7 +35,7 @@ namespace GameServer
 			foreach (uint id in stageIds.Where(s => s != 0))
 			{
 				bool opened = list.Count == 0 || user.stages.ContainsKey(id) || list.Any(s => s.is_cleared && StageApi.Cells(StageApi.Row("StageInfo", s.stage_id), "unlock_stage").Contains(id));
-				if (opened) list.Add(StageApi.Record(user, id));
+				if (opened) list.Add(StageApi.State(user, id));
 			}
 			return list;
 		}

@@ -116,7 +116,7 @@ namespace GameServer
 			call.Put("replace", "multi_event_list", HomeApi.Running("EventMulti").Select(held => (held, info: MasterData.Row("EventMultiInfo", uint.Parse(held["uid"]))))
 				.Where(e => e.info != null).Select(e => new NwoMultievent {
 				multi_event_id = uint.Parse(e.held["uid"]), end_date = uint.Parse(e.held["end"]),
-				stage_list = StageApi.Cells(e.info, "stage").Where(s => s != 0).Select(s => StageApi.Record(call.User, s)).ToList() }).ToList());
+				stage_list = StageApi.Cells(e.info, "stage").Where(s => s != 0).Select(s => StageApi.State(call.User, s)).ToList() }).ToList());
 		}
 
 		static Room MemberRoom(Call call)

@@ -32,16 +32,22 @@ namespace GameServer
 			return row[column].Split(',').Where(v => v.Trim().Length > 0).Select(v => uint.Parse(v)).ToArray();
 		}
 
-		internal static NwoStage Record(User user, uint stageId)
+		// The user's record of a stage, or a new one that is not kept: reading a stage does not open it.
+		internal static NwoStage State(User user, uint stageId)
 		{
 			if (!user.stages.TryGetValue(stageId, out NwoStage stage))
 			{
 				// StageInfo.count limits the plays; 0 there is unlimited, which the game reads as a negative count.
 				int count = int.Parse(Row("StageInfo", stageId)?["count"] ?? "0");
 				stage = new NwoStage { stage_id = stageId, is_new = true, remain_times = count > 0 ? count : -1 };
-				user.stages[stageId] = stage;
 			}
 			return stage;
+		}
+
+		// The record a play of the stage writes to, kept on the user.
+		internal static NwoStage Record(User user, uint stageId)
+		{
+			return user.stages[stageId] = State(user, stageId);
 		}
 
 		// The stage's stamina is taken; its waves follow from its first one along nextTo.
