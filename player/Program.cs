@@ -56,6 +56,17 @@ public static class Program
 			header.backButton.transform.SetParent(Child<RectTransform>(root.transform), false);
 			header.homeButton.transform.SetParent(Child<RectTransform>(root.transform), false);
 			Dialogs(root);
+			// The mission popup opens and closes by its own groups; the scene change's fade
+			// (GameControl.mainAnimator) is the "0"/"1" one: a scene is left once it has faded out.
+			header.missionPopup.animator.fadeInGroup = "in";
+			header.missionPopup.animator.fadeOutGroup = "out";
+			var fade = Child<CompositeAnimatorGroup>(root.transform);
+			foreach (string group in new[] { "0", "1" })
+			{
+				var part = Child<CompositeAnimator>(fade.transform);
+				part.group = group;
+				part.duration = 0.1f;
+			}
 		});
 		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
 		{

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using AssetBundles;
-using Caltenex.WebNetwork;
 using DBaccessor;
 using Message;
 using Tiger.Common;
@@ -245,9 +244,9 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(new Actor[] { fast, own, rival, slow }, turns);
 	}
 
-	// The screens before the battle as their scenes hold them: the stage list and the detail's drops
-	// scroll (each stage's banner its button), the deck screen has five team slots; every dialog
-	// has its fades and starts closed.
+	// The screens before the battle as their scenes hold them: the stage list, the detail's drops and
+	// the shop's items and categories scroll (each stage's banner and each icon its button), the deck
+	// screen has five team slots; every dialog has its fades and starts closed.
 	static void HoldStoryScreens()
 	{
 		SceneHost.Hold("StageSelect_002", typeof(Tiger.OutGame.StageSelect.StageSelectControl), root =>
@@ -288,6 +287,14 @@ public class BattleJobTests : ServerGameTest
 			deck.teamUnknownIcon = new UnityEngine.UI.Image[5];
 			Program.Dialogs(root);
 		});
+		SceneHost.Hold("Shop", typeof(Tiger.OutGame.Shop.ShopControl), root =>
+		{
+			var shop = (Tiger.OutGame.Shop.ShopControl)root;
+			Scrolls(shop, shop.content, shop.scrollView, shop.template);
+			var tabs = Field<Tiger.OutGame.Shop.ShopCategoryTable>(shop, "_category");
+			Scrolls(tabs, tabs.content, tabs.scrollView, tabs.template);
+			Program.Dialogs(root);
+		});
 	}
 
 	// A list that scrolls, five icons in view: its content laid out in its scroll view, no page dots;
@@ -301,7 +308,7 @@ public class BattleJobTests : ServerGameTest
 		content.SetParent(view.transform, false);
 		if (banner == null) return;
 		banner.gameObject.AddComponent<UnityEngine.UI.Button>();
-		banner.GetType().GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(banner, banner.gameObject.AddComponent<ButtonAdapter>());
+		banner.GetType().GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(banner, banner.gameObject.AddComponent<ButtonAdapter>());
 	}
 
 	static void Click(Component banner)
@@ -315,6 +322,38 @@ public class BattleJobTests : ServerGameTest
 		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 	}
 
+	// A logged-in user past the tutorial goes from Home's quest button to the stage select, with the
+	// Talk, Battle and Result scenes held: the first visit opens the chapters, where the first
+	// chapter's opening plays; it is chosen.
+	static void OpenStageSelect()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		HoldStoryScreens();
+		HoldBattle();
+		HoldResult();
+		GameControl.GotoScene("Home");
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => (home = Find<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+		home.questButton.onClick.Invoke();
+		Tiger.OutGame.StageSelect.ChapterIconControl chapter = null;
+		Assert.True(Run(() => (chapter = Find<Tiger.OutGame.StageSelect.ChapterIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null
+			&& Field<ButtonAdapter>(chapter, "_button").interactable));
+		Click(chapter);
+	}
+
+	// The stages the stage select's list shows, once it shows the first.
+	static uint[] Listed()
+	{
+		System.Func<uint[]> shown = () => Find<Tiger.OutGame.StageSelect.StageIconTable>()?.iconList.Where(i => i.gameObject.activeInHierarchy && i.Data != null).Select(i => i.Data.StageId).ToArray() ?? new uint[0];
+		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading() && shown().Contains(101u)));
+		EngineLoop.RunFrames(10);
+		return shown();
+	}
+
 	// A stage's banner pressed on the stage select's list.
 	static void PressStage(uint stageId)
 	{
@@ -322,6 +361,31 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => (icon = Find<Tiger.OutGame.StageSelect.StageIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Data?.StageId == stageId)) != null));
 		EngineLoop.RunFrames(10);
 		Click(icon);
+	}
+
+	// A battle stage's banner pressed opens its detail.
+	static StageDetailControl Detail(uint stageId)
+	{
+		PressStage(stageId);
+		StageDetailControl detail = null;
+		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
+		return detail;
+	}
+
+	// The detail's sortie goes to the deck screen, whose confirm starts the stage into the Talk scene.
+	static void Sortie(StageDetailControl detail)
+	{
+		EngineLoop.RunFrames(30);
+		Field<ButtonAdapter>(detail, "gotoQuestButton").onClick.Invoke();
+		DeckSelectControl deck = null;
+		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = Find<DeckSelectControl>()) != null));
+		EngineLoop.RunFrames(30);
+		deck.operationButton.onClick.Invoke();
+		var confirm = Field<DialogControl>(deck, "_editConfirmDialog");
+		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
+		EngineLoop.RunFrames(30);
+		confirm.confirmButton.onClick.Invoke();
+		Assert.True(Run(() => Active() == "Talk"));
 	}
 
 	// A talk shown in auto mode to its last line: the lines it showed.
@@ -343,52 +407,39 @@ public class BattleJobTests : ServerGameTest
 		return lines;
 	}
 
-	// Job 13: a story chapter's stage pressed on the stage select opens its detail with its drops; its
-	// sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk plays to
-	// its end and on to the battle, which runs by itself to the result (its no-continue challenge
-	// met). The talk-only stage it opens is read (stage/talk), its talk skipped. Back on the complete
-	// stage, a skip is refused with no speed ticket; with one it takes the ticket and stamina and
-	// gives drops and exp.
+	// The result's finish, pressed once the server has settled the battle, goes back to the stage select.
+	static void Finish()
+	{
+		Assert.True(Run(() => Active() == "Result" && ResultData.current.AfterData != null));
+		PressResult(Find<ResultControl>().RetryFinishGroup);
+		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
+	}
+
+	// Job 13: only a story chapter's first stage is open. Its banner pressed opens its detail with its
+	// drops; its sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk
+	// plays to its end and on to the battle, which runs by itself to the result (its no-continue
+	// challenge met). Its clear opens the next two stages. The talk-only one is read (stage/talk),
+	// its talk skipped. Back on the complete stage, a skip with no speed ticket offers the shop, where
+	// one is bought; back on the stage, the skip takes the ticket and stamina and gives drops and exp.
 	[Fact]
 	public void StoryStageIsPlayedFromTheStageSelectAndSkipped()
 	{
-		LoggedIn();
-		LocalSaveData.Instance.SetTutorialProgress(10000);
-		HoldStoryScreens();
-		HoldBattle();
-		SceneHost.Hold("Result", typeof(ResultControl));
+		OpenStageSelect();
 		GameServer.User User() => server.Users.All().Single();
 		int stamina = User().stamina;
-		GameControl.GotoScene("StageSelect_002");
-		// The first visit opens the chapters, where the first chapter's opening plays; it is chosen.
-		Tiger.OutGame.StageSelect.ChapterIconControl chapter = null;
-		Assert.True(Run(() => (chapter = Find<Tiger.OutGame.StageSelect.ChapterIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null
-			&& Field<ButtonAdapter>(chapter, "_button").interactable));
-		Click(chapter);
+		Assert.Equal(new uint[] { 101 }, Listed());
 
-		PressStage(101);
-		StageDetailControl detail = null;
-		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
+		var detail = Detail(101);
 		Assert.Equal(new uint[] { 60001 }, Field<StageDetailItemTable>(detail, "itemTalbe").dataList.Select(i => i.item_id));
 		Assert.False(Field<ButtonAdapter>(detail, "speedButton").interactable);
-		EngineLoop.RunFrames(30);
-		Field<ButtonAdapter>(detail, "gotoQuestButton").onClick.Invoke();
-		DeckSelectControl deck = null;
-		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = Find<DeckSelectControl>()) != null));
-		EngineLoop.RunFrames(30);
-		deck.operationButton.onClick.Invoke();
-		var confirm = Field<DialogControl>(deck, "_editConfirmDialog");
-		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
-		EngineLoop.RunFrames(30);
-		confirm.confirmButton.onClick.Invoke();
+		Sortie(detail);
 
 		Assert.Equal(new[] { "The practice match starts today.", "Then let's warm up the tanks.", "Forward!" }, PlayTalk("Battle"));
 		Assert.Equal(stamina - 5, User().stamina);
-		Assert.True(Run(() => Active() == "Result" && ResultData.current.AfterData != null));
+		Finish();
 		Assert.Equal(1, User().stages[101].challenge_state);
-		Find<ResultControl>().OnFinish();
+		Assert.Equal(new uint[] { 103, 102, 101 }, Listed());
 
-		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
 		// The talk-only stage's talk, skipped and the skip confirmed, goes back to the stage select.
 		PressStage(103);
 		Assert.True(Run(() => Active() == "Talk" && Find<TalkSDControl>() != null));
@@ -402,20 +453,39 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
 		Assert.True(User().stages[103].is_cleared);
 
-		PressStage(101);
-		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
+		detail = Detail(101);
 		var speed = Field<ButtonAdapter>(detail, "speedButton");
 		Assert.True(speed.interactable);
 		speed.onClick.Invoke();
 		var shop = Field<DialogControl>(detail, "shopConfirm");
 		Assert.True(Run(() => shop.gameObject.activeSelf));
 		EngineLoop.RunFrames(30);
-		shop.closeButton.onClick.Invoke();
-		Assert.True(Run(() => !shop.gameObject.activeSelf));
+		Field<ButtonAdapter>(detail, "shopConfirmTicket").onClick.Invoke();
 
-		User().Grant(GameServer.User.Item, DBaccessor.ITEMINFO.SpeedTicket, 1, null);
-		server.Users.Save(User());
-		Assert.True(Run(ApiControl.UserInfo()));
+		// The shop's speed ticket, bought with game money; the header's back goes back to the stages.
+		Tiger.OutGame.Shop.ShopControl store = null;
+		Tiger.OutGame.Shop.ShopItemIcon ticket = null;
+		Assert.True(Run(() => Active() == "Shop" && (store = Find<Tiger.OutGame.Shop.ShopControl>()) != null
+			&& (ticket = store.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item.Products.Any(p => p.item_id == DBaccessor.ITEMINFO.SpeedTicket))) != null));
+		int coins = User().Count(GameServer.User.Item, 10000);
+		EngineLoop.RunFrames(10);
+		Click(ticket.GetComponent<UnityEngine.UI.Button>());
+		var buy = Field<DialogControl>(store, "_buyConfirmItem");
+		Assert.True(Run(() => buy.gameObject.activeSelf));
+		EngineLoop.RunFrames(30);
+		buy.alertButton.onClick.Invoke();
+		var bought = Field<DialogControl>(store, "_buyResult");
+		Assert.True(Run(() => bought.gameObject.activeSelf));
+		Assert.Equal(1, User().Count(GameServer.User.Item, DBaccessor.ITEMINFO.SpeedTicket));
+		Assert.Equal(coins - 300, User().Count(GameServer.User.Item, 10000));
+		EngineLoop.RunFrames(30);
+		bought.closeButton.onClick.Invoke();
+		Assert.True(Run(() => !bought.gameObject.activeSelf));
+		HeaderControl.GetCurrent().backButton.onClick.Invoke();
+		Listed();
+
+		detail = Detail(101);
+		speed = Field<ButtonAdapter>(detail, "speedButton");
 		int exp = User().exp, levelItems = User().Count(GameServer.User.Item, 60001);
 		speed.onClick.Invoke();
 		var skip = Field<DialogControl>(detail, "skipConfirm");
@@ -434,20 +504,15 @@ public class BattleJobTests : ServerGameTest
 	[Fact]
 	public void RetiredBattleReachesTheServerAsALoss()
 	{
-		LoggedIn();
-		LocalSaveData.Instance.SetTutorialProgress(10000);
-		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = 102 });
-		Assert.True(Run(ApiControl.BattleStart(102, 1)));
-		HoldBattle();
-		GameControl.GotoScene("Battle");
+		StartStage(101);
 		Assert.True(Run(() => BattleManager.Instance != null && BattleManager.Instance.Info.Team.GetMembers(TeamID.Own).Any(m => m != null)));
 
 		Tiger.InGame.UI.BattleFixUI.Instance.SystemUI.DoRetire();
 
-		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
+		Assert.True(Run(() => Active() == "StageSelect_002"));
 		var user = server.Users.All().Single();
 		Assert.Equal(0u, user.playing_stage);
-		Assert.False(user.stages[102].is_cleared);
+		Assert.False(user.stages[101].is_cleared);
 		Assert.Equal(GameStatus.BattleResult.Lose, GameStatus.CurrentResult);
 	}
 
@@ -456,20 +521,25 @@ public class BattleJobTests : ServerGameTest
 		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
 	}
 
-	// A logged-in user past the tutorial starts the stage as the deck select's sortie does, into the
-	// Battle and Result scenes as they hold them.
+	// A stage started as a user starts it, from its detail's sortie through the Talk scene to its
+	// battle: the first stage's talk plays on to it; a later stage opens with the first one's clear,
+	// which is played first, and having no talk goes on to its battle at once.
 	static void StartStage(uint stageId)
 	{
-		LoggedIn();
-		LocalSaveData.Instance.SetTutorialProgress(10000);
-		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = stageId });
-		Assert.True(Run(ApiControl.BattleStart(stageId, 1)));
-		HoldBattle();
-		HoldResult();
-		GameControl.GotoScene("Battle");
+		OpenStageSelect();
+		Sortie(Detail(101));
+		if (stageId == 101)
+		{
+			PlayTalk("Battle");
+			return;
+		}
+		PlayTalk("Result");
+		Finish();
+		Sortie(Detail(stageId));
+		Assert.True(Run(() => Active() == "Battle"));
 	}
 
-	// Job 14: a stage started as the deck select's sortie does it runs by itself (auto) to the Result
+	// Job 14: a stage started from its detail's sortie runs by itself (auto) to the Result
 	// scene, which settles it with the server: the rivals' drops, the first clear's and the met
 	// challenge's rewards and the clear's experience are in the stock the next user/information brings.
 	// The screen's panels show the answer: the experience, then the first clear's reward, then the drops.
@@ -530,7 +600,7 @@ public class BattleJobTests : ServerGameTest
 
 	// A first clear is a win the answer records as the clear of a stage not cleared before, whether
 	// or not the stage gives a reward for it (stage 102 gives none): the first clear's panel shows
-	// no reward.
+	// no reward. Stage 102 has no talk: its sortie passes through the Talk scene to its battle.
 	[Fact]
 	public void AStageWithNoFirstClearRewardIsClearedFirst()
 	{

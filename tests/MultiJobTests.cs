@@ -339,7 +339,7 @@ public class MultiJobTests : ServerGameTest
 		foreach (char digit in room) Press(digits[digit - '0']);
 		Press(dialog.confirmButton);
 
-		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && host.Last(1020) != null));
+		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && !GameControl.IsLoading() && host.Last(1020) != null));
 		var window = UnityEngine.Object.FindObjectOfType<MultiMatchingWindowControl>();
 		host.Command(400, true, false);
 		Press((ButtonAdapter)Get(window, "_readyButton"));
@@ -410,7 +410,7 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(HeaderControl.IsAlive());
 		Press(home.matchButton);
 		PvPMainControl main = null;
-		Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<PvPMainControl>()) != null));
+		Assert.True(Until(() => !GameControl.IsLoading() && (main = UnityEngine.Object.FindObjectOfType<PvPMainControl>()) != null));
 		// The league's title shows once pvp/info has named the league.
 		var title = (PvPLeagueTitle)Get(main, "_leagueTitle");
 		Assert.True(Until(() => ((UnityEngine.UI.Image)Get(title, "iconImage")).gameObject.activeSelf));
