@@ -169,6 +169,20 @@ public class OutGameJobTests : ServerGameTest
 		return card;
 	}
 
+	// The card and tank list with each mode's state, as its scene holds it, opened in the mode given.
+	static ListControl PlaceList(ListControl.ListMode mode)
+	{
+		LocalSaveData.Instance.listMode = mode;
+		return (ListControl)SceneHost.Place(typeof(ListControl), root =>
+		{
+			foreach (var state in new[] { typeof(StateCardLevelUp), typeof(StateCardLock), typeof(StateCardSale), typeof(StateCardTeamEdit), typeof(StateCardAlbum), typeof(StateCardFavorite), typeof(StateTankLevelUp), typeof(StateTankLock), typeof(StateTankSale), typeof(StateTankTeamEdit) })
+				root.gameObject.AddComponent(state);
+			var sale = root.GetComponent<StateCardSale>();
+			sale.cardPrice = new CardPriceControl[5];
+			sale.saleResult = new Text[2];
+		});
+	}
+
 	// The card list in sell mode: a card pressed, the sale confirmed in its dialog, and the card
 	// is gone from the stock and the list while its price is added to the coins.
 	[Fact]
@@ -177,15 +191,7 @@ public class OutGameJobTests : ServerGameTest
 		GameServer.User user = Login();
 		NwoCard spare = SpareCard(user);
 		int coins = user.Count(GameServer.User.Item, 10000);
-		LocalSaveData.Instance.listMode = ListControl.ListMode.CardSale;
-		var list = (ListControl)SceneHost.Place(typeof(ListControl), root =>
-		{
-			foreach (var state in new[] { typeof(StateCardLevelUp), typeof(StateCardLock), typeof(StateCardSale), typeof(StateCardTeamEdit), typeof(StateCardAlbum), typeof(StateCardFavorite), typeof(StateTankLevelUp), typeof(StateTankLock), typeof(StateTankSale), typeof(StateTankTeamEdit) })
-				root.gameObject.AddComponent(state);
-			var sale = root.GetComponent<StateCardSale>();
-			sale.cardPrice = new CardPriceControl[5];
-			sale.saleResult = new Text[2];
-		});
+		var list = PlaceList(ListControl.ListMode.CardSale);
 		var sell = list.GetComponent<StateCardSale>();
 		Until(() => list.cardTableControl.iconList.Any(i => i.gameObject.activeSelf && i.card?.id == spare.id));
 
@@ -200,6 +206,44 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(coins + 100, PlayerStatus.current.FindItem(10000).count);
 		Assert.Equal("100", sell.saleResult[0].text);
+	}
+
+	// The tank list's sale button lists the tanks that may be sold, a locked one not among them; two
+	// pressed and their sale confirmed leave the stock and pay their prices.
+	[Fact]
+	public void TwoTanksSoldFromTheTankList()
+	{
+		GameServer.User user = Login();
+		var sold = new[] { user.GrantTank(1003, null), user.GrantTank(1004, null) };
+		long locked = user.GrantTank(1004, null).id;
+		user.tanks.Last().isLock = true;
+		Reload(user);
+		int coins = user.Count(GameServer.User.Item, 10000);
+		var list = PlaceList(ListControl.ListMode.TankLevelUp);
+		var tanks = list.tankTableControl;
+		Until(() => tanks.iconList.Any(i => i.gameObject.activeSelf));
+		// The newest first, where the user finds the tanks just had.
+		Click(tanks.sortOrderControl);
+		Until(() => tanks.iconList.Any(i => i.gameObject.activeSelf && i.tank?.id == locked));
+
+		list.GetComponent<StateTankLevelUp>().saleButton.onClick.Invoke();
+		Until(() => !tanks.iconList.Any(i => i.gameObject.activeSelf && i.tank?.id == locked));
+		EngineLoop.RunFrames(2);
+		Assert.DoesNotContain(tanks.dataList, t => t.id == locked);
+		foreach (var tank in sold) Click(tanks.iconList.First(i => i.gameObject.activeSelf && i.tank?.id == tank.id).GetComponentInChildren<Button>());
+		Assert.Equal(2, tanks.selectedCount.Value);
+		var sell = list.GetComponent<StateTankSale>();
+		sell.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		sell.confirmDialog.confirmButton.onClick.Invoke();
+		Until(() => sell.resultDialog.gameObject.activeSelf);
+
+		Assert.DoesNotContain(server.Users.Find(user.uuid).tanks, t => sold.Any(s => s.id == t.id));
+		Assert.Contains(server.Users.Find(user.uuid).tanks, t => t.id == locked);
+		Assert.DoesNotContain(PlayerStatus.current.tankList, t => sold.Any(s => s.id == t.id));
+		Assert.Equal(coins + 700, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins + 700, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal("700", sell.saleResult.text);
 	}
 
 	// The detail of a card (the list's choice), with the growth layers its buttons open held for
