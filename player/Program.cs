@@ -88,13 +88,19 @@ public static class Program
 			var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
 			fades.fadeInGroup = "in";
 			fades.fadeOutGroup = "out";
-			foreach (string group in new[] { "in", "out" })
-			{
-				var fade = Child<CompositeAnimator>(dialog.transform);
-				fade.group = group;
-				fade.duration = 0.1f;
-			}
+			Fades(fades);
 			dialog.gameObject.SetActive(false);
+		}
+	}
+
+	// A fade group carries a fade of its own for its fade in and its fade out, which take time.
+	public static void Fades(CompositeAnimatorGroup fades)
+	{
+		foreach (string group in new[] { fades.fadeInGroup, fades.fadeOutGroup })
+		{
+			var fade = Child<CompositeAnimator>(fades.transform);
+			fade.group = group;
+			fade.duration = 0.1f;
 		}
 	}
 

@@ -387,9 +387,10 @@ public class OutGameJobTests : ServerGameTest
 
 	// The tank detail's reinforce view shows its level's part material (TankPart) and coins
 	// (TankUpgrade); the reinforce pressed spends them, and the tank goes up a level as the detail
-	// shows it after the result dialog.
+	// shows it after the result dialog. A second reinforce follows at once; the third, short of
+	// its parts, cannot be pressed.
 	[Fact]
-	public void ATankReinforcedPaysWhatItsTablesAsk()
+	public void ATankReinforcedTwiceUntilItsPartsRunShort()
 	{
 		GameServer.User user = Login();
 		user.items.Add(new NwoItem { item_id = 90001, value = 3 });
@@ -401,25 +402,38 @@ public class OutGameJobTests : ServerGameTest
 		{
 			typeof(TankStatusControl).GetField("gradeObj", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new GameObject[5]);
 			typeof(TankStatusControl).GetField("gradeUpCost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(root, new TankGradeUpCost[3]);
+			// The detail and reinforce panels fade in and out.
+			Program.Fades(Field<CompositeAnimatorGroup>(root, "detailAnimatorGroup"));
+			Program.Fades(Field<CompositeAnimatorGroup>(root, "gradeUpAnimatorGroup"));
 		});
 		EngineLoop.RunFrames(5);
 
 		Field<ButtonAdapter>(status, "switchGradeUpButton").onClick.Invoke();
 		Until(() => Field<GameObject>(status, "gradeUpObj").activeSelf);
 		var cost = Field<TankGradeUpCost[]>(status, "gradeUpCost");
-		Assert.Equal(new uint[] { 90001 }, cost.Where(c => c.gameObject.activeSelf).Select(c => c.costItem.item_id));
-		Field<ButtonAdapter>(status, "gradeUpButton").onClick.Invoke();
+		var reinforce = Field<ButtonAdapter>(status, "gradeUpButton");
 		var result = Field<TankLevelUpResultControl>(status, "tankLevelUpResult");
-		Until(() => result.IsShow());
-		EngineLoop.RunFrames(2);
-		result.dialog.closeButton.onClick.Invoke();
-		Until(() => !result.IsShow());
+		for (int level = 2; level <= 3; level++)
+		{
+			Assert.Equal(new uint[] { 90001 }, cost.Where(c => c.gameObject.activeSelf).Select(c => c.costItem.item_id));
+			Click(reinforce.targetButton);
+			Until(() => result.IsShow());
+			EngineLoop.RunFrames(2);
+			result.dialog.closeButton.onClick.Invoke();
+			Until(() => !result.IsShow());
+			Assert.Equal(level, server.Users.Find(user.uuid).tanks.Single(t => t.id == id).level);
+			EngineLoop.RunFrames(5);
+		}
 
-		Assert.Equal(2, server.Users.Find(user.uuid).tanks.Single(t => t.id == id).level);
-		Assert.Equal(2, server.Users.Find(user.uuid).Count(GameServer.User.Item, 90001));
-		Assert.Equal(coins - 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
-		Assert.Equal(coins - 100, PlayerStatus.current.FindItem(10000).count);
-		Assert.Equal(2, PlayerStatus.current.targetTank.level);
+		Assert.Equal(0, server.Users.Find(user.uuid).Count(GameServer.User.Item, 90001));
+		Assert.Equal(coins - 300, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 300, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(3, PlayerStatus.current.targetTank.level);
+		Assert.Null(cost.Single(c => c.gameObject.activeSelf).costItem);
+		Assert.False(reinforce.interactable);
+		Click(reinforce.targetButton);
+		EngineLoop.RunFrames(10);
+		Assert.Equal(3, server.Users.Find(user.uuid).tanks.Single(t => t.id == id).level);
 	}
 
 	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
