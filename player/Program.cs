@@ -55,6 +55,8 @@ public static class Program
 			var header = (HeaderControl)root;
 			header.backButton.transform.SetParent(Child<RectTransform>(root.transform), false);
 			header.homeButton.transform.SetParent(Child<RectTransform>(root.transform), false);
+			// The sound manager lives in the header, which the game keeps across loads.
+			Child<Sound.SoundManager>(root.transform);
 			Dialogs(root);
 		});
 		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>

@@ -20,8 +20,6 @@ public class OutGameJobTests : ServerGameTest
 		SceneHost.Prefab(typeof(MonoBehaviour), Carried);
 		Boot();
 		EngineLoop.RunFrames(5);
-		// The sound service the start's sound prefab carries.
-		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 	}
 
 	static void Until(Func<bool> condition)

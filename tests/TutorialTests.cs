@@ -70,8 +70,6 @@ public class TutorialTests : ServerGameTest
 		});
 		EngineLoop.Boot(typeof(GameControl).Assembly);
 		Assert.True(Run(() => ApiControl.current != null));
-		// The sound manager, which lives beside the game's managers.
-		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 		Assert.True(Run(LogIn()));
 		Assert.True(LocalSaveData.Instance.IsTutorial());
 
