@@ -59,7 +59,6 @@ public class BattleJobTests : ServerGameTest
 			}
 		});
 		SceneHost.Hold("Battle", typeof(RandomValueGenerator));
-		SceneHost.Hold("Battle", typeof(Sound.SoundManager));
 		SceneHost.Hold("Battle", typeof(BattleCharaTalkManager));
 		SceneHost.Hold("Battle", typeof(BattleRivalTalkManager));
 		SceneHost.Hold("Battle", typeof(Tiger.InGame.Directions.DirectionTool));

@@ -58,8 +58,6 @@ public class TutorialTests : ServerGameTest
 			Set(root, "myState", TutorialStateControl.TutorialState.Title);
 		});
 		var title = Title();
-		// The sound manager, which lives beside the game's managers.
-		ApiControl.current.gameObject.AddComponent<Sound.SoundManager>();
 
 		// The policy agreed and a name registered, the title starts the tutorial.
 		title.startButton.onClick.Invoke();
