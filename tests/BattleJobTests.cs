@@ -462,11 +462,71 @@ public class BattleJobTests : ServerGameTest
 	{
 		LoggedIn();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
-		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = stageId });
-		Assert.True(Run(ApiControl.BattleStart(stageId, 1)));
 		HoldBattle();
 		HoldResult();
+		Sortie(stageId);
+	}
+
+	static void Sortie(uint stageId)
+	{
+		StageSelectRecord.current.Stage = new Tiger.OutGame.Stage(new NwoStage { stage_id = stageId });
+		Assert.True(Run(ApiControl.BattleStart(stageId, 1)));
 		GameControl.GotoScene("Battle");
+	}
+
+	// Home, loaded and shown.
+	static HomeControl Home()
+	{
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => Active() == "Home" && (home = Find<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded && !GameControl.IsLoading()));
+		return home;
+	}
+
+	// A new user's Home keeps the go-out and the club locked below the level that opens them
+	// (CommonKeyValue 22003, 22005): their buttons take no press. Three stages cleared, each
+	// run by itself to its result and finished, bring the level to it; from the stage select the
+	// Header's home button goes back to Home, whose walk and guild buttons now open their screens.
+	[Fact]
+	public void StageClearsRaiseTheLevelThatOpensTheGoOutAndTheClub()
+	{
+		LoggedIn();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
+		HoldBattle();
+		HoldResult();
+		GameControl.GotoScene("Home", true, false, false);
+		HomeControl home = Home();
+		int level = DB.Instance.CommonKeyValue.IntValue(22003);
+		Assert.Equal(level, DB.Instance.CommonKeyValue.IntValue(22005));
+		Assert.True(PlayerStatus.current.playerLevel.Value < level);
+		Assert.False(home.walkButton.interactable);
+		Assert.False(home.guildButton.interactable);
+		Click(home.walkButton.targetButton);
+		Click(home.guildButton.targetButton);
+		EngineLoop.RunFrames(30);
+		Assert.Equal("Home", Active());
+
+		foreach (uint stage in new uint[] { 101, 102, 102 })
+		{
+			Sortie(stage);
+			Assert.True(Run(() => Active() == "Result" && ResultData.current.AfterData != null));
+			var result = Find<ResultControl>();
+			PressResult(result.RetryFinishGroup);
+			Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
+		}
+		Assert.Equal(level, server.Users.All().Single().level);
+
+		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		home = Home();
+		Assert.Equal(level, PlayerStatus.current.playerLevel.Value);
+		Click(home.walkButton.targetButton);
+		Assert.True(Run(() => Active() == "Walk" && !GameControl.IsLoading()));
+		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		home = Home();
+		Click(home.guildButton.targetButton);
+		Assert.True(Run(() => Active() == "Guild"));
 	}
 
 	// Job 14: a stage started as the deck select's sortie does it runs by itself (auto) to the Result

@@ -48,7 +48,7 @@ public class OutGameJobTests : ServerGameTest
 	// What the scenes' prefabs carry beyond blank references: each dialog its fade (and hidden),
 	// each button its image, each table its content laid out in its
 	// scroll view, no page control and icons pressed as buttons.
-	static void Carried(Component script)
+	internal static void Carried(Component script)
 	{
 		if (script is DialogControl)
 		{
@@ -134,15 +134,16 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Empty(PlayerStatus.current.presentList);
 	}
 
-	// The tenth touch of a character wins the title that asks for ten (insert.degree_list); on the
-	// titles screen its icon is chosen and set with the change button (user/setdegree).
+	// A new user's first touch of a character's figure at Home wins the title that asks for one
+	// (insert.degree_list); on the titles screen its icon is chosen and set with the change button
+	// (user/setdegree).
 	[Fact]
-	public void ATitleWonByTouchesIsSetOnTheTitlesScreen()
+	public void ATitleWonByATouchIsSetOnTheTitlesScreen()
 	{
 		GameServer.User user = Login();
-		user.character_touches = 9;
-		server.Users.Save(user);
-		Assert.True(Run(ApiControl.CharacterTouch(1, 1)));
+		ScreenTests.GoHome();
+		ScreenTests.TouchFigure(1);
+		Until(() => PlayerStatus.current.degreeList.Any(d => d.degreeId == 2 && d.isOpen));
 		var titles = (DegreeTableControl)SceneHost.Place(typeof(DegreeTableControl), Carried);
 		DegreeIconControl won = null;
 		Until(() => (won = titles.iconList.FirstOrDefault(icon => icon.gameObject.activeSelf && icon.degree?.degreeId == 2)) != null);

@@ -189,7 +189,7 @@ public class ScreenTests : ServerGameTest
 	// Home, its background holding the SD characters: each a button over its figure, its marks
 	// hidden until shown, its reactions animated; the scene's main camera, which the mask's entry
 	// fade captures.
-	static HomeControl GoHome()
+	internal static HomeControl GoHome()
 	{
 		SceneHost.Prefab(typeof(HomeSDChara), c =>
 		{
@@ -216,7 +216,7 @@ public class ScreenTests : ServerGameTest
 
 	// Once the curtain over the SD characters lifts, the character's figure shows it can be
 	// touched; the user touches it.
-	static HomeSDChara TouchFigure(uint charaId)
+	internal static HomeSDChara TouchFigure(uint charaId)
 	{
 		HomeSDChara sd = null;
 		Assert.True(Run(() => (sd = UnityEngine.Object.FindObjectsOfType<HomeSDChara>().FirstOrDefault(s => s.charaId == charaId)) != null && sd.sdCharaControl.setup && sd.tachOK.activeSelf));
@@ -224,21 +224,17 @@ public class ScreenTests : ServerGameTest
 		return sd;
 	}
 
-	// Job 6: Home after a login shows home/information's banners; a character whose SD figure is
-	// touched at home talks (character/touch) and grows closer, to the rank whose reward is an
-	// episode, and counts for the touch missions, which the mission button's dialog lists from
-	// mission/list and whose cleared steps put their rewards into the present box; the touches win
-	// a title. The dialog closes and Home's present button goes on to the present box, which lists
-	// the rewards.
+	// Job 6: Home after a login shows home/information's banners; a new user's first touch of a
+	// character's SD figure at home has it talk (character/touch) and grow closer, to the rank whose
+	// reward is an episode, and counts for the touch missions, which the mission button's dialog
+	// lists from mission/list and whose cleared steps put their rewards into the present box; the
+	// touch wins a title. The dialog closes and Home's present button goes on to the present box,
+	// which lists the rewards.
 	[Fact]
 	public void HomeShowsBannersMissionsAndATouchedCharacter()
 	{
 		LoggedIn();
 		var user = server.Users.Find(Data.Instance.local_save.uuid);
-		// A touch short of the next rank and of the touch missions' last step.
-		user.characters[0].exp = 50;
-		user.character_touches = 9;
-		server.Users.Save(user);
 		SceneHost.Hold("PresentBox", typeof(PresentBoxControl), root =>
 		{
 			var box = (PresentBoxControl)root;
@@ -257,30 +253,32 @@ public class ScreenTests : ServerGameTest
 		Assert.True(Run(() => talk.talkText.text == "Welcome back!"));
 		talk.skipButton.onClick.Invoke();
 		Assert.True(Run(() => !talk.IsPlaying()));
-		// The tenth touch won the title that asks for ten.
+		// The first touch won the title that asks for one.
 		Assert.True(PlayerStatus.current.degreeList.Single(d => d.degreeId == 2).isOpen);
 
 		home.missionButton.onClick.Invoke();
 		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf && MissionTabControl.current == home.bokoNote));
-		// The daily tab, then the free one, at its last step.
+		// The daily tab, then the free one, past its first step.
 		home.bokoNote.dailyMissionTable.gameObject.SetActive(true);
 		var daily = Assert.Single(home.bokoNote.dailyMissionTable.dataList);
 		Assert.Equal(10001u, daily.missionId);
 		Assert.Equal(1, daily.count);
 		home.bokoNote.dailyMissionTable.gameObject.SetActive(false);
 		home.bokoNote.freeMissionTable.gameObject.SetActive(true);
-		Assert.Equal(30001u, Assert.Single(home.bokoNote.freeMissionTable.dataList).missionId);
-		Assert.Equal(4, PlayerStatus.current.clearedMissionList.Count);
+		var free = Assert.Single(home.bokoNote.freeMissionTable.dataList);
+		Assert.Equal((30001u, 1), (free.missionId, free.progress));
+		Assert.Equal(2, PlayerStatus.current.clearedMissionList.Count);
 
 		// The dialog closes, and Home takes a press again.
 		EngineLoop.RunFrames(5);
 		home.bokoDialog.closeButton.onClick.Invoke();
 		Assert.True(Run(() => !home.bokoDialog.gameObject.activeSelf));
 		home.presentButton.onClick.Invoke();
-		Assert.True(Run(() => SceneManager.GetActiveScene().name == "PresentBox" && PlayerStatus.current.presentList.Count == 5));
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == "PresentBox" && PlayerStatus.current.presentList.Count == 3));
 		// The cleared steps' rewards and the new rank's episode.
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Scenario && p.Content.Value == 5001);
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 30000);
+		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 10000);
 	}
 
 	// A touch the server refuses (the character is no longer the user's there) shows the Header's
