@@ -260,7 +260,7 @@ public class SocialJobTests : ServerGameTest
 	// Job 23: Home's room button opens the member select; a member pressed opens its detail, whose
 	// episode list lists the episode the member was given; pressed, the episode plays in the Talk3D
 	// scene (character/talk: no longer new) and ends back at the detail, whose camera button opens
-	// the photography screen.
+	// the photography screen, where a photograph is taken and saved.
 	[Fact]
 	public void AMembersEpisodePlaysFromItsDetail()
 	{
@@ -299,7 +299,14 @@ public class SocialJobTests : ServerGameTest
 				new GameObject(part, typeof(RectTransform), typeof(Text)).transform.SetParent(log.talkBackLog.logTempBase.transform, false);
 			CloseDialogs(root);
 		});
-		SceneHost.Hold("Photography", typeof(PhotographyControl), CloseDialogs);
+		// The photography screen's shutter button.
+		SceneHost.Hold("Photography", typeof(PhotographyControl), root =>
+		{
+			typeof(PhotographyControl).GetField("photographButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(root, new ButtonAdapter[1]);
+			foreach (var model in root.GetComponentsInChildren<CharacterControl>(true))
+				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			CloseDialogs(root);
+		});
 		GameControl.GotoScene("Home", true, false, false);
 		HomeControl home = null;
 		bool loaded = false;
@@ -330,7 +337,16 @@ public class SocialJobTests : ServerGameTest
 		Assert.False(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 5001).is_new);
 
 		Press(detail.cameraButtuon);
-		Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<PhotographyControl>() != null));
+		PhotographyControl photography = null;
+		Assert.True(Run(() => (photography = UnityEngine.Object.FindObjectOfType<PhotographyControl>()) != null && Field<bool>(photography, "setup")));
+		// The device's camera shows its picture behind the character; the shutter writes the screen
+		// as a PNG into the external storage's camera folder.
+		Assert.NotNull(Field<brivovio.TBCameraImage>(photography, "cameraImage").Texture);
+		string folder = Path.Combine(Application.persistentDataPath, "sdcard", "DCIM", "Camera");
+		Press(Field<ButtonAdapter[]>(photography, "photographButton")[0]);
+		Assert.True(Run(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.png").Length == 1 && !Field<CaptureScreenShot>(photography, "captureScreenShot").playing));
+		byte[] png = File.ReadAllBytes(Directory.GetFiles(folder)[0]);
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 	}
 
 	// The profile's name and comment, each typed into its dialog and kept by the server.

@@ -1,6 +1,7 @@
 // Stand-in for AndroidJavaClass/AndroidJavaObject, answering as a device with no Android runtime: the
-// player activity and its files folder (a folder under Application.persistentDataPath), the default
-// locale's country, and otherwise null objects and zero values. Void calls do nothing.
+// player activity and its files folder, the external storage (each a folder under
+// Application.persistentDataPath), a folder's free space, the default locale's country, and otherwise
+// null objects and zero values. Void calls do nothing.
 using System;
 using System.Globalization;
 using System.IO;
@@ -55,8 +56,21 @@ namespace UnityEngine
 				case "android.app.Activity.getContentResolver":
 					answer = new AndroidJavaObject("android.content.ContentResolver");
 					break;
+				case "android.os.Environment.getExternalStorageDirectory":
+					string storage = Path.Combine(Application.persistentDataPath, "sdcard");
+					Directory.CreateDirectory(storage);
+					answer = new AndroidJavaObject("java.io.File", storage);
+					break;
 				case "java.io.File.getAbsolutePath":
+				case "java.io.File.toString":
 					answer = args[0];
+					break;
+				// The free space of the volume holding the folder, counted in blocks of 4 KiB.
+				case "android.os.StatFs.getAvailableBlocksLong":
+					answer = new DriveInfo(Path.GetFullPath((string)args[0])).AvailableFreeSpace / 4096;
+					break;
+				case "android.os.StatFs.getBlockSizeLong":
+					answer = 4096L;
 					break;
 				case "java.util.Locale.getDefault":
 					answer = new AndroidJavaObject("java.util.Locale");

@@ -1,5 +1,6 @@
 // Stand-in for Unity's device types: Screen, SystemInfo, orientations, sleep timeout, web cameras,
-// the clipboard and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display.
+// the clipboard and the legacy NetworkConnectionError. The screen is a 1920x1080 landscape display
+// with one back camera.
 using System;
 using System.Runtime.InteropServices;
 
@@ -49,12 +50,16 @@ namespace UnityEngine
 		public bool isFrontFacing { get; set; }
 	}
 
-	// No camera is attached, so no device can be opened and nothing is captured.
+	// One back camera is attached; its picture is blank, the size of the screen, upright.
 	public class WebCamTexture : Texture
 	{
-		public WebCamTexture(string deviceName) { }
+		public WebCamTexture(string deviceName)
+		{
+			width = Screen.width;
+			height = Screen.height;
+		}
 
-		public static WebCamDevice[] devices { get { return new WebCamDevice[0]; } }
+		public static WebCamDevice[] devices { get { return new[] { new WebCamDevice { name = "Camera 0", isFrontFacing = false } }; } }
 
 		public int videoRotationAngle { get { return 0; } }
 
