@@ -213,15 +213,30 @@ public class SocialJobTests : ServerGameTest
 		});
 	}
 
-	// The member screen's costume room: a character in another costume put back into its default
-	// one, kept by the server for the next login.
+	// The shop sells character 1 a second costume, once (insert.costume_list); the member screen's
+	// costume room lists it beside the default one. The character in it is put back into its
+	// default, which the server keeps for the next login.
 	[Fact]
-	public void ACostumeChangedStaysChangedAfterTheNextLogin()
+	public void ACostumeBoughtInTheShopIsListedAndAChangeStaysAfterTheNextLogin()
 	{
 		GameServer.User user = Login();
-		// The character wears a second costume it was given.
+		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), root =>
+		{
+			foreach (var part in root.GetComponentsInChildren<Component>(true)) OutGameJobTests.Carried(part);
+		});
+		Tiger.OutGame.Shop.ShopItemIcon uniform = null;
+		Assert.True(Run(() => (uniform = shop.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item?.ShopId == 101)) != null));
+		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(uniform.GetComponentInChildren<Button>().gameObject,
+			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
+		Confirm(Field<DialogControl>(shop, "_buyConfirmCard"));
+		Assert.True(Run(() => Field<DialogControl>(shop, "_buyResult").gameObject.activeSelf));
+		Assert.Contains(server.Users.Find(user.uuid).costumes, c => c.costume_uid == 1101);
+		Assert.Contains(Data.Instance.network_data.costume_list_body, c => c.costume_uid == 1101);
+		UnityEngine.Object.Destroy(shop.gameObject);
+
+		// The character wears it: in the room that is a drag of its icon, which takes the device's
+		// touches; the server dresses the character.
 		var record = server.Users.Find(user.uuid);
-		record.Grant(GameServer.User.CostumeBody, 1101, 1, null);
 		record.characters[0].costume_body_uid = 1101;
 		server.Users.Save(record);
 		Assert.True(Run(ApiControl.UserInfo()));
@@ -241,8 +256,10 @@ public class SocialJobTests : ServerGameTest
 		Press(detail.costumeButtuon);
 		var room = detail.roomControl;
 		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
-		// The room lists the character's costumes, and the default one's button is offered.
+		// The room lists the character's costumes, the bought one among them, and the default one's
+		// button is offered.
 		Assert.True(Run(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
+		Assert.Equal(new uint[] { 1001, 1101 }, Field<System.Collections.Generic.List<CostumeIcon>>(room.bodyCostumeControl, "iconList").Select(i => i.id));
 		// A press while the room still dresses the character is dropped, as the room drops it.
 		Assert.True(Run(() => Field<Coroutine>(room, "changeCostumeFunc") == null));
 		Press(reset);

@@ -42,6 +42,7 @@ namespace Caltenex.WebNetwork
 		{
 			public List<NwoCard> card_list;
 			public List<NwoTank> tank_list;
+			public List<NwoCostumeInfo> costume_list;
 		}
 
 		public class Update
@@ -65,6 +66,7 @@ namespace Caltenex.WebNetwork
 			if (insert != null) {
 				Put(insert.card_list, NetRefCardList.Insert);
 				Put(insert.tank_list, NetRefTankList.Insert);
+				Put(insert.costume_list, NetRefCostume.Insert);
 			}
 			var update = response.update;
 			if (update != null) {
