@@ -55,7 +55,14 @@ public static class Program
 			var header = (HeaderControl)root;
 			header.backButton.transform.SetParent(Child<RectTransform>(root.transform), false);
 			header.homeButton.transform.SetParent(Child<RectTransform>(root.transform), false);
+			// The sound manager lives in the header, which the game keeps across loads.
+			Child<Sound.SoundManager>(root.transform);
 			Dialogs(root);
+			// The mission popup opens and closes by its own groups; the scene change's fade
+			// (GameControl.mainAnimator) is the "0"/"1" one: a scene is left once it has faded out.
+			header.missionPopup.animator.fadeInGroup = "in";
+			header.missionPopup.animator.fadeOutGroup = "out";
+			Fades(Child<CompositeAnimatorGroup>(root.transform));
 		});
 		if (title) SceneHost.Hold("Title", typeof(TitleControl), root =>
 		{
@@ -88,13 +95,19 @@ public static class Program
 			var fades = dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
 			fades.fadeInGroup = "in";
 			fades.fadeOutGroup = "out";
-			foreach (string group in new[] { "in", "out" })
-			{
-				var fade = Child<CompositeAnimator>(dialog.transform);
-				fade.group = group;
-				fade.duration = 0.1f;
-			}
+			Fades(fades);
 			dialog.gameObject.SetActive(false);
+		}
+	}
+
+	// A fade group carries a fade of its own for its fade in and its fade out, which take time.
+	public static void Fades(CompositeAnimatorGroup fades)
+	{
+		foreach (string group in new[] { fades.fadeInGroup, fades.fadeOutGroup })
+		{
+			var fade = Child<CompositeAnimator>(fades.transform);
+			fade.group = group;
+			fade.duration = 0.1f;
 		}
 	}
 

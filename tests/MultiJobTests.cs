@@ -340,7 +340,7 @@ public class MultiJobTests : ServerGameTest
 		foreach (char digit in room) Press(digits[digit - '0']);
 		Press(dialog.confirmButton);
 
-		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && host.Last(1020) != null));
+		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && !GameControl.IsLoading() && host.Last(1020) != null));
 		var window = UnityEngine.Object.FindObjectOfType<MultiMatchingWindowControl>();
 		host.Command(400, true, false);
 		Press((ButtonAdapter)Get(window, "_readyButton"));
@@ -379,8 +379,9 @@ public class MultiJobTests : ServerGameTest
 
 	// PvP: Home's match button leads to the PvP screen, which shows the player's league and, by its
 	// ranking button, the league's ranking; its battle button leads to the deck screen, whose rival
-	// list scrolls. The rival chosen there by a press is fought in a battle that runs by itself to
-	// the result screen, which settles the match with the server and shows the points it gave.
+	// list scrolls. The rival chosen there by a press is fought in a battle that, on the user's
+	// auto, runs by itself to the result screen, which settles the match with the server and shows
+	// the points it gave.
 	[Fact]
 	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
 	{
@@ -411,7 +412,7 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(HeaderControl.IsAlive());
 		Press(home.matchButton);
 		PvPMainControl main = null;
-		Assert.True(Until(() => (main = UnityEngine.Object.FindObjectOfType<PvPMainControl>()) != null));
+		Assert.True(Until(() => !GameControl.IsLoading() && (main = UnityEngine.Object.FindObjectOfType<PvPMainControl>()) != null));
 		// The league's title shows once pvp/info has named the league.
 		var title = (PvPLeagueTitle)Get(main, "_leagueTitle");
 		Assert.True(Until(() => ((UnityEngine.UI.Image)Get(title, "iconImage")).gameObject.activeSelf));
@@ -447,10 +448,19 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
 		// The match is fought on the PvP stage drawn from its table.
 		Assert.Equal(8001u, StageSelectRecord.current.Stage.StageId);
+		// Once the rival's tank is in the field, the user turns the battle's auto on: the own team
+		// then fires its skills as the rival's AI fires the rival's.
+		Tiger.InGame.Actor rivalTank = null;
+		Assert.True(Until(() => (rivalTank = Tiger.InGame.BattleManager.Instance.Info.Team.GetMember(Tiger.InGame.TeamID.Rival, 0)) != null));
+		var auto = (UnityEngine.UI.Toggle)Get(UnityEngine.Object.FindObjectOfType<Tiger.InGame.UI.SystemUIControl>(), "_autoButton");
+		ExecuteEvents.Execute<IPointerClickHandler>(auto.gameObject, new PointerEventData(null), (h, d) => h.OnPointerClick((PointerEventData)d));
 
 		// The battle runs by itself to the result screen, which shows the points the server gave:
-		// a first win 10, a loss with no points none.
+		// a first win 10, a loss with no points none. The own team's shots took the rival's HP
+		// down, and the match is won where they downed the rival's tank.
 		Assert.True(Run(() => ResultData.current.PvpResult != null));
+		Assert.True(rivalTank.CurrentSpec.Core.HP < rivalTank.CurrentSpec.Core.MaxHP);
+		Assert.Equal(GameStatus.IsWin, rivalTank.IsKnockOut);
 		Assert.Equal(GameStatus.IsWin ? ResultData.ResultType.PvP_Win : ResultData.ResultType.PvP_Lose, ResultData.current.Type);
 		int points = ResultData.current.IsWin ? 10 : 0;
 		Assert.Equal(points, ResultData.current.PvpResult.GetPoint);
