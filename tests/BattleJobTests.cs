@@ -376,7 +376,8 @@ public class BattleJobTests : ServerGameTest
 		return detail;
 	}
 
-	// The detail's sortie goes to the deck screen, whose confirm starts the stage into the Talk scene.
+	// The detail's sortie goes to the deck screen, whose confirm starts the stage into the Talk scene
+	// (a stage played before with no talk, into its battle).
 	static void Sortie(StageDetailControl detail)
 	{
 		EngineLoop.RunFrames(30);
@@ -389,7 +390,7 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
 		EngineLoop.RunFrames(30);
 		confirm.confirmButton.onClick.Invoke();
-		Assert.True(Run(() => Active() == "Talk"));
+		Assert.True(Run(() => Active() == "Talk" || Active() == "Battle"));
 	}
 
 	// A talk shown in auto mode to its last line: the lines it showed.
@@ -541,6 +542,58 @@ public class BattleJobTests : ServerGameTest
 		Finish();
 		Sortie(Detail(stageId));
 		Assert.True(Run(() => Active() == "Battle"));
+	}
+
+	// Home, loaded from the Header's home button.
+	static HomeControl Home()
+	{
+		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => Active() == "Home" && (home = Find<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded && !GameControl.IsLoading()));
+		return home;
+	}
+
+	// A new user's Home keeps the go-out and the club locked below the level that opens them
+	// (CommonKeyValue 22003, 22005): their buttons take no press. Three stages cleared, each
+	// played from the stage select to its result and finished, bring the level to it; Home's walk
+	// and guild buttons then open their screens.
+	[Fact]
+	public void StageClearsRaiseTheLevelThatOpensTheGoOutAndTheClub()
+	{
+		OpenStageSelect();
+		Sortie(Detail(101));
+		PlayTalk("Result");
+		Finish();
+		HomeControl home = Home();
+		int level = DB.Instance.CommonKeyValue.IntValue(22003);
+		Assert.Equal(level, DB.Instance.CommonKeyValue.IntValue(22005));
+		Assert.True(PlayerStatus.current.playerLevel.Value < level);
+		Assert.False(home.walkButton.interactable);
+		Assert.False(home.guildButton.interactable);
+		Click(home.walkButton.targetButton);
+		Click(home.guildButton.targetButton);
+		EngineLoop.RunFrames(30);
+		Assert.Equal("Home", Active());
+
+		home.questButton.onClick.Invoke();
+		Listed();
+		foreach (uint stage in new uint[] { 102, 102 })
+		{
+			Sortie(Detail(stage));
+			Finish();
+		}
+		Assert.Equal(level, server.Users.All().Single().level);
+
+		home = Home();
+		Assert.Equal(level, PlayerStatus.current.playerLevel.Value);
+		Click(home.walkButton.targetButton);
+		Assert.True(Run(() => Active() == "Walk" && !GameControl.IsLoading()));
+		home = Home();
+		Click(home.guildButton.targetButton);
+		Assert.True(Run(() => Active() == "Guild"));
 	}
 
 	// Job 14: a stage started from its detail's sortie runs by itself (auto) to the Result

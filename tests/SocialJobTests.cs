@@ -213,15 +213,30 @@ public class SocialJobTests : ServerGameTest
 		});
 	}
 
-	// The member screen's costume room: a character in another costume put back into its default
-	// one, kept by the server for the next login.
+	// The shop sells character 1 a second costume, once (insert.costume_list); the member screen's
+	// costume room lists it beside the default one. The character in it is put back into its
+	// default, which the server keeps for the next login.
 	[Fact]
-	public void ACostumeChangedStaysChangedAfterTheNextLogin()
+	public void ACostumeBoughtInTheShopIsListedAndAChangeStaysAfterTheNextLogin()
 	{
 		GameServer.User user = Login();
-		// The character wears a second costume it was given.
+		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), root =>
+		{
+			foreach (var part in root.GetComponentsInChildren<Component>(true)) OutGameJobTests.Carried(part);
+		});
+		Tiger.OutGame.Shop.ShopItemIcon uniform = null;
+		Assert.True(Run(() => (uniform = shop.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item?.ShopId == 101)) != null));
+		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(uniform.GetComponentInChildren<Button>().gameObject,
+			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
+		Confirm(Field<DialogControl>(shop, "_buyConfirmCard"));
+		Assert.True(Run(() => Field<DialogControl>(shop, "_buyResult").gameObject.activeSelf));
+		Assert.Contains(server.Users.Find(user.uuid).costumes, c => c.costume_uid == 1101);
+		Assert.Contains(Data.Instance.network_data.costume_list_body, c => c.costume_uid == 1101);
+		UnityEngine.Object.Destroy(shop.gameObject);
+
+		// The character wears it: in the room that is a drag of its icon, which takes the device's
+		// touches; the server dresses the character.
 		var record = server.Users.Find(user.uuid);
-		record.Grant(GameServer.User.CostumeBody, 1101, 1, null);
 		record.characters[0].costume_body_uid = 1101;
 		server.Users.Save(record);
 		Assert.True(Run(ApiControl.UserInfo()));
@@ -241,8 +256,10 @@ public class SocialJobTests : ServerGameTest
 		Press(detail.costumeButtuon);
 		var room = detail.roomControl;
 		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
-		// The room lists the character's costumes, and the default one's button is offered.
+		// The room lists the character's costumes, the bought one among them, and the default one's
+		// button is offered.
 		Assert.True(Run(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
+		Assert.Equal(new uint[] { 1001, 1101 }, Field<System.Collections.Generic.List<CostumeIcon>>(room.bodyCostumeControl, "iconList").Select(i => i.id));
 		// A press while the room still dresses the character is dropped, as the room drops it.
 		Assert.True(Run(() => Field<Coroutine>(room, "changeCostumeFunc") == null));
 		Press(reset);
@@ -260,7 +277,7 @@ public class SocialJobTests : ServerGameTest
 	// Job 23: Home's room button opens the member select; a member pressed opens its detail, whose
 	// episode list lists the episode the member was given; pressed, the episode plays in the Talk3D
 	// scene (character/talk: no longer new) and ends back at the detail, whose camera button opens
-	// the photography screen.
+	// the photography screen, where a photograph is taken and saved.
 	[Fact]
 	public void AMembersEpisodePlaysFromItsDetail()
 	{
@@ -299,7 +316,14 @@ public class SocialJobTests : ServerGameTest
 				new GameObject(part, typeof(RectTransform), typeof(Text)).transform.SetParent(log.talkBackLog.logTempBase.transform, false);
 			CloseDialogs(root);
 		});
-		SceneHost.Hold("Photography", typeof(PhotographyControl), CloseDialogs);
+		// The photography screen's shutter button.
+		SceneHost.Hold("Photography", typeof(PhotographyControl), root =>
+		{
+			typeof(PhotographyControl).GetField("photographButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(root, new ButtonAdapter[1]);
+			foreach (var model in root.GetComponentsInChildren<CharacterControl>(true))
+				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			CloseDialogs(root);
+		});
 		GameControl.GotoScene("Home", true, false, false);
 		HomeControl home = null;
 		bool loaded = false;
@@ -330,7 +354,16 @@ public class SocialJobTests : ServerGameTest
 		Assert.False(Data.Instance.network_data.talk_info_list.Single(t => t.talk_id == 5001).is_new);
 
 		Press(detail.cameraButtuon);
-		Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<PhotographyControl>() != null));
+		PhotographyControl photography = null;
+		Assert.True(Run(() => (photography = UnityEngine.Object.FindObjectOfType<PhotographyControl>()) != null && Field<bool>(photography, "setup")));
+		// The device's camera shows its picture behind the character; the shutter writes the screen
+		// as a PNG into the external storage's camera folder.
+		Assert.NotNull(Field<brivovio.TBCameraImage>(photography, "cameraImage").Texture);
+		string folder = Path.Combine(Application.persistentDataPath, "sdcard", "DCIM", "Camera");
+		Press(Field<ButtonAdapter[]>(photography, "photographButton")[0]);
+		Assert.True(Run(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.png").Length == 1 && !Field<CaptureScreenShot>(photography, "captureScreenShot").playing));
+		byte[] png = File.ReadAllBytes(Directory.GetFiles(folder)[0]);
+		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
 	}
 
 	// The profile's name and comment, each typed into its dialog and kept by the server.
