@@ -220,8 +220,13 @@ public class MultiJobTests : ServerGameTest
 			Assert.True(Wait(() => Last(1010) != null));
 		}
 
+		// A new connection starts its records anew.
 		void Connect(string address)
 		{
+			Callbacks.Clear();
+			Lobby.Clear();
+			Frames.Clear();
+			played = 0;
 			var auth = new AuthenticationValues { AuthType = CustomAuthenticationType.Custom };
 			auth.AddAuthParameter("auth_key", Auth);
 			Client.Connect(address, auth);
@@ -309,15 +314,18 @@ public class MultiJobTests : ServerGameTest
 	}
 
 	// A player joins the room another made by its number on the multiplayer screen; both get
-	// ready and meet in the room's battle with the same seed.
+	// ready and meet in the room's battle with the same seed. The room ends after its battle, and
+	// the player, back on the multiplayer screen from the result, joins the other's next room and
+	// plays its battle too.
 	[Fact]
 	public void TwoPlayersMeetInARoomAndItsBattle()
 	{
 		var host = new Other(server, second);
 		As(first, true);
-		string room = host.Host(1, 102);
 		HoldMatching();
 		BattleJobTests.HoldBattle();
+		BattleJobTests.HoldResult();
+		SceneHost.Hold("MultiMain", typeof(MultiMainControl), m => { CloseDialogs(m); MultiMain((MultiMainControl)m); });
 		var main = Place<MultiMainControl>(MultiMain);
 		// The room number button answers once the screen has loaded.
 		var dialog = (DialogControl)Get(main, "roomIdDialog");
@@ -334,32 +342,43 @@ public class MultiJobTests : ServerGameTest
 		Press(failed.cancelButton);
 		Assert.True(Until(() => !failed.gameObject.activeSelf));
 
-		Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
-		Press((ButtonAdapter)Get(main, "clearButton"));
-		foreach (char digit in room) Press(digits[digit - '0']);
-		Press(dialog.confirmButton);
+		foreach (int round in new[] { 1, 2 })
+		{
+			string room = host.Host(1, 102);
+			dialog = (DialogControl)Get(main, "roomIdDialog");
+			digits = (ButtonAdapter[])Get(main, "numberButton");
+			Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
+			Press((ButtonAdapter)Get(main, "clearButton"));
+			foreach (char digit in room) Press(digits[digit - '0']);
+			Press(dialog.confirmButton);
 
-		Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && host.Last(1020) != null));
-		var window = UnityEngine.Object.FindObjectOfType<MultiMatchingWindowControl>();
-		host.Command(400, true, false);
-		Press((ButtonAdapter)Get(window, "_readyButton"));
-		Assert.True(host.Wait(() => host.Last(2100) != null && SceneManager.GetActiveScene().name == "Battle"));
-		Assert.Equal((long)host.Last(2100)[1], Tiger.Photon.LobbyData.Instance.BattleSeed);
-		// The other player's team as the game server holds it.
-		var other = Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Single(p => p.IsHost);
-		Assert.Equal("second", other.PlayerName);
-		Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
-		// The room's stage start laid out the stage's battle for the player.
-		Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
-		// The battle holds both players' teams.
-		Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
+			Assert.True(host.Wait(() => SceneManager.GetActiveScene().name == "MultiMatching" && host.Last(1020) != null));
+			var window = UnityEngine.Object.FindObjectOfType<MultiMatchingWindowControl>();
+			host.Command(400, true, false);
+			Press((ButtonAdapter)Get(window, "_readyButton"));
+			Assert.True(host.Wait(() => host.Last(2100) != null && SceneManager.GetActiveScene().name == "Battle"));
+			Assert.Equal((long)host.Last(2100)[1], Tiger.Photon.LobbyData.Instance.BattleSeed);
+			// The other player's team as the game server holds it.
+			var other = Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Single(p => p.IsHost);
+			Assert.Equal("second", other.PlayerName);
+			Assert.Equal(second.tanks[0].tank_id, other.Tank.tank_id);
+			// The room's stage start laid out the stage's battle for the player.
+			Assert.Equal(102u, server.Users.Find(first.uuid).playing_stage);
+			// The battle holds both players' teams.
+			Assert.True(host.Wait(() => Tiger.InGame.BattleManager.Instance != null && Tiger.InGame.BattleManager.Instance.Info.Team.GetMembers(Tiger.InGame.TeamID.Own).Count(m => m != null) == 2));
 
-		// The battle runs on the room's relay to the result screen, which settles the won room battle
-		// with the server as the room's stage cleared.
-		SceneHost.Hold("Result", typeof(ResultControl));
-		Assert.True(host.Wait(() => { host.Play(); return ResultData.current.AfterData != null; }));
-		Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
-		Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
+			// The battle runs on the room's relay to the result screen, which settles the won room
+			// battle with the server as the room's stage cleared.
+			Assert.True(host.Wait(() => { host.Play(); return ResultData.current.AfterData != null; }));
+			Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
+			Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
+			// The room ends after its battle and lets both players go, with no error shown.
+			Assert.True(host.Wait(() => host.Callbacks.Contains("OnDisconnectedFromPhoton") && !PhotonNetwork.connected));
+			Assert.False(HeaderControl.GetCurrent().confirmDialog.gameObject.activeSelf);
+			// The result's finish goes back to the multiplayer screen.
+			BattleJobTests.PressResult(Find<ResultControl>().RetryFinishGroup);
+			Assert.True(Until(() => SceneManager.GetActiveScene().name == "MultiMain" && (main = Find<MultiMainControl>()) != null && !GameControl.IsLoading()));
+		}
 	}
 
 	// A table as its scene holds it when it scrolls: a vertical scroll view, its icons laid out in a

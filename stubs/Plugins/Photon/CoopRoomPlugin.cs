@@ -1,7 +1,8 @@
 // Stands in for the server-side room plug-in "CoopRoomPlugin": the lobby commands on event 122
 // (answered on 123, senderId = the actor the data is about) and the lockstep relay of battle
 // commands on 124 (frames on 125). Player profiles live on the game server, which answers through
-// PlayerLookup; without it the profile fields go out blank.
+// PlayerLookup; without it the profile fields go out blank. A room ends a little after its battle,
+// letting its players go.
 using System.Collections.Generic;
 
 internal class CoopRoomPlugin
@@ -10,6 +11,8 @@ internal class CoopRoomPlugin
 	const int DeckMax = 5;
 	// LobbyPlayer.PlayerState values
 	const int StateLobby = 2, StateReadyBattle = 3, StateBattleNormal = 4, StateBattleAuto = 5;
+	// Seconds from the battle's end to the room's: the players' end of battle show is over by then.
+	const float EndDelay = 3f;
 
 	class Seat
 	{
@@ -35,6 +38,7 @@ internal class CoopRoomPlugin
 
 	// relay
 	long serial, turn = 1;
+	float endAt = float.MaxValue;
 	readonly List<object> buffered = new List<object>();
 
 	internal CoopRoomPlugin(PhotonRoom room)
@@ -227,6 +231,22 @@ internal class CoopRoomPlugin
 		}
 	}
 
+	// On the server's clock: once its battle is over, the room ends and drops its players.
+	internal void Tick()
+	{
+		if (UnityEngine.Time.unscaledTime < endAt)
+		{
+			return;
+		}
+		endAt = float.MaxValue;
+		seats.Clear();
+		hostActor = 0;
+		foreach (PhotonClient client in room.Actors.ToArray())
+		{
+			room.Drop(client);
+		}
+	}
+
 	// Battle commands: the turn signals wait for every seated player, the rest are either sent at
 	// once or held for the next turn end.
 	void Relay(int actor, int code, object[] args)
@@ -259,6 +279,10 @@ internal class CoopRoomPlugin
 					if (code == 1001)
 					{
 						turn++;
+					}
+					if (code == 1003)
+					{
+						endAt = UnityEngine.Time.unscaledTime + EndDelay;
 					}
 				}
 				break;

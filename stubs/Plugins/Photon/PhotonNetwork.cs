@@ -196,6 +196,7 @@ internal class PhotonClient
 
 	internal void Service()
 	{
+		PhotonServer.Tick();
 		while (true)
 		{
 			Action action;

@@ -86,6 +86,18 @@ internal static class PhotonServer
 		rooms.Remove(room.Key);
 	}
 
+	// The rooms' timers run on this process's clock, the engine's, as the clients' frames pass.
+	internal static void Tick()
+	{
+		lock (Sync)
+		{
+			foreach (PhotonRoom room in new List<PhotonRoom>(rooms.Values))
+			{
+				room.Tick();
+			}
+		}
+	}
+
 	internal static bool RaiseEvent(PhotonClient sender, byte code, object content)
 	{
 		lock (Sync)
@@ -190,6 +202,14 @@ internal class PhotonRoom
 		if (Actors.Count == 0)
 		{
 			PhotonServer.Remove(this);
+		}
+	}
+
+	internal void Tick()
+	{
+		if (plugin != null)
+		{
+			plugin.Tick();
 		}
 	}
 
