@@ -304,12 +304,6 @@ public class BattleJobTests : ServerGameTest
 		banner.GetType().GetField("_button", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(banner, banner.gameObject.AddComponent<ButtonAdapter>());
 	}
 
-	static void Click(Component banner)
-	{
-		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(banner.gameObject,
-			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
-	}
-
 	static string Active()
 	{
 		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;

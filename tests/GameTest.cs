@@ -36,7 +36,7 @@ public abstract class GameTest : IDisposable
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}
 
-	// What the event system's input module does on a press and a release.
+	// What the event system's input module does on a press, a release and a click.
 	protected static void PointerDown(GameObject target, PointerEventData data)
 	{
 		ExecuteEvents.Execute<IPointerDownHandler>(target, data, (h, d) => h.OnPointerDown((PointerEventData)d));
@@ -45,6 +45,11 @@ public abstract class GameTest : IDisposable
 	protected static void PointerUp(GameObject target, PointerEventData data)
 	{
 		ExecuteEvents.Execute<IPointerUpHandler>(target, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+	}
+
+	protected static void Click(Component target)
+	{
+		ExecuteEvents.Execute<IPointerClickHandler>(target.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
 	}
 
 	static string FindAssets()

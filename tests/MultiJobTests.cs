@@ -56,11 +56,13 @@ public class MultiJobTests : ServerGameTest
 		return condition();
 	}
 
-	// Signs in as the user, as prelogin does for the game; with the master data, also logs in.
+	// Signs in as the user whose account the device keeps, as prelogin does for the game; with the
+	// master data, also logs in.
 	void As(GameServer.User user, bool login = false)
 	{
 		Data.Instance.local_save.uuid = user.uuid;
 		Data.Instance.local_save.token_key = user.token_key;
+		Data.Instance.local_save.user_profile_id = user.user_profile_id;
 		Assert.True(Run(ApiControl.Prelogin()));
 		if (!login) return;
 		Assert.True(Until(() => DB.IsReady, 100));
@@ -118,7 +120,25 @@ public class MultiJobTests : ServerGameTest
 				dialog.gameObject.SetActive(false);
 			}
 			g.makeClubControl.toggleListPolicy = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
-			g.makeClubControl.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
+			// Joining is open or asks the master: one of the two at a time.
+			var approval = g.makeClubControl.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+			g.makeClubControl.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle>();
+			for (int i = 0; i < 2; i++)
+			{
+				var toggle = new GameObject("Approval" + i, typeof(RectTransform)).AddComponent<UnityEngine.UI.Toggle>();
+				toggle.transform.SetParent(g.makeClubControl.transform, false);
+				toggle.group = approval;
+				g.makeClubControl.toggleListApproval.Add(toggle);
+			}
+			// The pending request shows the club asked.
+			new GameObject("Club", typeof(RectTransform), typeof(ClubIconControl)).transform.SetParent(g.applyingDialogControl.transform, false);
+			// The club's members and requests, each list's content in its scroll view; a request's row
+			// has its approve and reject buttons.
+			g.myClubControl.clubMemberControl.content.SetParent(g.myClubControl.clubMemberControl.scrollView.transform, false);
+			g.myClubControl.applicationListControl.content.SetParent(g.myClubControl.applicationListControl.scrollView.transform, false);
+			var request = g.myClubControl.applicationListControl.template;
+			request.approveButton.targetButton.name = "ApproveButton";
+			request.rejectButton.targetButton.name = "RejectButton";
 			// The club list's content sits in its scroll view; a club's icon is its button.
 			g.searchClubControl.content.SetParent(g.searchClubControl.scrollView.transform, false);
 			g.searchClubControl.template.gameObject.AddComponent<UnityEngine.UI.Button>();
@@ -481,8 +501,10 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Until(() => SceneManager.GetActiveScene().name == "PvPmain_002" && !GameControl.IsLoading()));
 	}
 
-	// A club made by one player on the guild screen is joined by another, who reads the first's
-	// talk in the club's chat channel.
+	// A club made by one player on the guild screen, its joining left to the master, is asked to
+	// join by another. The master approves the request from its club's request tab and finds the
+	// new member in its member list; the member reads the master's talk in the club's chat channel
+	// and answers, which the master reads.
 	[Fact]
 	public void AClubMadeByOneIsJoinedByAnotherWhoReadsItsChat()
 	{
@@ -492,6 +514,7 @@ public class MultiJobTests : ServerGameTest
 		var make = guild.makeClubControl;
 		Assert.True(Until(() => guild.makeClubDialog.gameObject.activeSelf && !guild.makeClubDialog.IsTween));
 		make.clubName.text = "Tigers";
+		Click(make.toggleListApproval[1]);
 		EngineLoop.RunFrame();
 		Press(make.makeClubButton);
 		Press(make.createConfirmationDialog.confirmButton);
@@ -518,7 +541,7 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome" })));
 
 		// The other player's device: the guild screen's club search lists the club, which is chosen
-		// from the list and joined.
+		// from the list and asked to join.
 		EngineLoop.Reset();
 		Device();
 		As(second, true);
@@ -527,21 +550,55 @@ public class MultiJobTests : ServerGameTest
 		ClubIconControl found = null;
 		Assert.True(Until(() => (found = joining.searchClubControl.iconList.Find(i => i.gameObject.activeInHierarchy && i.id == clubId)) != null));
 		EngineLoop.RunFrames(5);
-		ExecuteEvents.Execute<IPointerClickHandler>(found.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+		Click(found);
 		EngineLoop.RunFrames(2);
 		Assert.True(Until(() => joining.confirmDialog.gameObject.activeSelf && !joining.confirmDialog.IsTween));
 		Press(joining.confirmDialog.confirmButton);
-		Assert.True(Until(() => server.Users.Find(second.uuid).club_id == clubId));
-		// The joining's message, closed, has the guild screen reload the joined club, as a plain
-		// member's; the login names its channel.
 		Assert.True(Until(() => joining.messageDialog.gameObject.activeSelf && !joining.messageDialog.IsTween));
+		Assert.Equal(clubId, server.Users.Find(second.uuid).club_applying);
+		Assert.Equal(0, server.Users.Find(second.uuid).club_id);
 		EngineLoop.RunFrames(2);
 		Press(joining.messageDialog.confirmButton);
+
+		// The master's device: its club's request tab lists the request, whose approve button, with
+		// the approval confirmed, takes the player in.
+		EngineLoop.Reset();
+		Device();
+		As(first, true);
+		guild = Guild();
+		var club = guild.myClubControl;
+		Press(guild.myClubButton);
+		Assert.True(Until(() => guild.myClubDialog.gameObject.activeSelf && !guild.myClubDialog.IsTween));
+		Assert.True(Until(() => club.requestToggle.interactable));
+		Click(club.requestToggle);
+		var requests = club.applicationListControl;
+		ClubMemberIconControl asking = null;
+		Assert.True(Until(() => (asking = requests.iconList.Find(i => i.gameObject.activeInHierarchy && i.nameText.text == "second")) != null));
+		EngineLoop.RunFrames(5);
+		Click(asking.approveButton.targetButton);
+		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(requests.approvalDialog.confirmButton);
+		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
+		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
+		EngineLoop.RunFrames(2);
+		Press(requests.doneDialog.confirmButton);
+		Assert.True(Until(() => club.clubMemberControl.iconList.Any(i => i.gameObject.activeInHierarchy && i.nameText.text == "second")));
+		Assert.DoesNotContain(requests.iconList, i => i.gameObject.activeInHierarchy);
+
+		// The member's device: the guild screen loads the club as a plain member's; the login names
+		// its channel, where the master's talk is read and answered.
+		EngineLoop.Reset();
+		Device();
+		As(second, true);
+		joining = Guild();
 		Assert.True(Until(() => joining.myClubButton.gameObject.activeSelf));
 		Assert.False(PlayerStatus.current.club.isClubMaster);
 		Assert.True(Run(ApiControl.Login()));
 		chat = Chat(joining);
 		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome" })));
+		Say(chat, "thanks");
+		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome", "thanks" })));
 		// Nothing the member's screens asked was refused (the Header's error dialog stayed closed).
 		Assert.False(HeaderControl.GetCurrent().confirmDialog.gameObject.activeSelf);
 
@@ -549,6 +606,14 @@ public class MultiJobTests : ServerGameTest
 		Jackpot.Messaging.MessagingServer.Maintenance = true;
 		Say(chat, "hello");
 		Assert.True(Until(() => chat.placeHolder.text.Contains("メンテナンス中"), 300));
+		Jackpot.Messaging.MessagingServer.Maintenance = false;
+
+		// The master's device reads the answer.
+		EngineLoop.Reset();
+		Device();
+		As(first, true);
+		chat = Chat(Guild());
+		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome", "thanks" })));
 	}
 
 	// The guild screen's chat, opened by its chat button; its terms are agreed to when first asked.

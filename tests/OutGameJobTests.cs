@@ -7,7 +7,6 @@ using Tiger.Common;
 using Tiger.OutGame;
 using Tiger.OutGame.CardAndTank;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -64,11 +63,6 @@ public class OutGameJobTests : ServerGameTest
 		content.gameObject.AddComponent<VerticalLayoutGroup>();
 		content.SetParent(((Component)script.GetType().GetField("scrollView").GetValue(script)).transform, false);
 		((Component)script.GetType().GetField("template").GetValue(script)).gameObject.AddComponent<Button>();
-	}
-
-	static void Click(Component target)
-	{
-		ExecuteEvents.Execute<IPointerClickHandler>(target.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
 	}
 
 	// The shop lists its categories; an item pressed and its purchase confirmed takes the

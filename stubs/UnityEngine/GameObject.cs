@@ -144,10 +144,11 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		// The object asked is always searched, as Unity does; includeInactive decides its children.
+		// The object asked is always searched, as Unity does; includeInactive decides its children,
+		// each judged by its own flag and those of the objects between it and the one asked.
 		static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> list, bool asked = false)
 		{
-			if (!includeInactive && !asked && !go.activeInHierarchy) return;
+			if (!includeInactive && !asked && !go.activeSelf) return;
 			foreach (var c in go.components)
 			{
 				if (!c.destroyed && c is T t) list.Add(t);

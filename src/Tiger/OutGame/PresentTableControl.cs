@@ -78,9 +78,6 @@ namespace Tiger.OutGame
 
         private Dictionary<OpenResult.ResultType, string> _errorTextTable = null;
 
-        // Rows whose open button is hooked.
-        private List<PresentItemControl>                            _hookedRows = new List<PresentItemControl>();
-
 
         public List<Present> PresentList { get { return PlayerStatus.current.presentList; } }
 
@@ -173,11 +170,6 @@ namespace Tiger.OutGame
         {
             // スクロール位置を先頭に戻す.
             yield return SetScroll();
-
-            // The table makes its rows hidden, so its own button lookup finds no open button in them.
-            var rows = iconList.Except(_hookedRows).ToArray();
-            _hookedRows.AddRange(rows);
-            AddButtonClickListner(rows);
 
             int presentCount = PresentList.Count;
 
