@@ -656,8 +656,10 @@ public class MultiJobTests : ServerGameTest
 		As(first, true);
 		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
 		BattleJobTests.HoldBattle();
-		// Home's raid button.
-		RaidListControl.GoRaid(null, null);
+		// Home's raid button shows for the raid found.
+		var home = Home();
+		Assert.True(home.raid.gameObject.activeSelf);
+		home.raid.onClick.Invoke();
 
 		// The list shows the raid, and the raid BP.
 		RaidListControl list = null;

@@ -74,6 +74,7 @@ namespace GameServer
 			info.updated = call.Get<bool>("force_update") || sent != user.home_event_sent;
 			user.home_event_sent = sent;
 			call.Put("replace", "present_num", user.PresentNum());
+			call.Put("replace", "raid_status", RaidApi.HomeStatus(call));
 			call.Put("replace", "stamina", user.stamina);
 			call.Put("replace", "last_update_at", user.last_update_at);
 			call.Put("replace", "campaign_list", Running("Campaign").Select(r => new NwoCampaign

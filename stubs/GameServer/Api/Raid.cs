@@ -97,6 +97,14 @@ namespace GameServer
 			call.Put("replace", "join_user_list", owner.raid_join_users[raid.raid_id]);
 		}
 
+		// home/information's raid_status: a boss the user found still alive, else an open help request
+		// for the user, else none.
+		internal static int HomeStatus(Call call)
+		{
+			var alive = Visible(call).Where(x => Open(x.raid) && x.raid.current_hp > 0 && x.raid.expiration_time > DateTimeOffset.UtcNow.ToUnixTimeSeconds()).ToList();
+			return Key(alive.Any(x => x.owner == call.User) ? 34020u : alive.Any() ? 34021u : 34019u);
+		}
+
 		[Route("raid/list")]
 		static void List(Call call)
 		{
