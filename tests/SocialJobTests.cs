@@ -150,11 +150,13 @@ public class SocialJobTests : ServerGameTest
 
 	// The walk screen: a character sent to a destination, its start show played; the screen then
 	// sends a second character to the next destination. Once the first go-out's time has passed, the
-	// result brings the destination's coins.
+	// result brings the destination's coins and shows the raid boss it found until the user touches
+	// the screen. Home then shows its raid button, which leads to the raid list.
 	[Fact]
 	public void AGoOutDepartsAndItsResultAddsItsItems()
 	{
 		GameServer.User user = Login();
+		LocalSaveData.Instance.SetTutorialProgress(10000);
 		int coins = PlayerStatus.current.coin.Value;
 		var walk = Walk();
 		var slots = walk.GetComponentsInChildren<GooutListData>();
@@ -188,17 +190,35 @@ public class SocialJobTests : ServerGameTest
 		Assert.Equal(coins + 100, PlayerStatus.current.coin.Value);
 		Assert.Equal(coins + 100, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(0u, server.Users.Find(user.uuid).goout_slots[0].character_id);
-		// The result's show: the coins' panel pressed away, then the offer to send the character again
-		// declined, which leaves the destination free.
+		// The result's show: the coins' panel pressed away, the raid boss the destination revealed shown
+		// until the user's touch, then the offer to send the character again declined with the device's
+		// back key, which leaves the destination free.
 		var result = walk.gooutListControl.gooutResult;
 		Assert.True(Run(() => result.itemText.text == "Coin x100"));
 		Press(result.itemButton);
+		Assert.Single(server.Users.Find(user.uuid).raids);
+		Assert.True(Run(() => result.bossDisplayObj.activeSelf && GameControl.current.blockObject == null));
+		EngineLoop.RunFrames(2);
+		Assert.True(result.bossDisplayObj.activeSelf);
+		Input.Touch(Vector2.zero);
 		var again = walk.gooutListControl.gooutDialogControl.resultDialog;
 		Assert.True(Run(() => again.gameObject.activeSelf && !again.IsTween));
 		EngineLoop.RunFrames(2);
-		Press(again.cancelButton);
+		Input.Press(KeyCode.Escape);
 		Assert.True(Run(() => !again.gameObject.activeSelf && !result.isPlaying));
 		Assert.Equal(GooutListData.State.GetReady, slot.nowState);
+
+		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
+		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => (home = Find<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded));
+		// Its mark: a boss the user found is alive.
+		Assert.True(home.raid.gameObject.activeSelf && home.raidBoss.activeSelf && !home.raidAccept.activeSelf);
+		home.raid.onClick.Invoke();
+		Assert.True(Run(() => Find<RaidListControl>() != null && !GameControl.IsLoading()));
 	}
 
 	// A row for each of the first two destinations and the character list's entry, as the walk scene
@@ -259,8 +279,8 @@ public class SocialJobTests : ServerGameTest
 
 	// Job 23: Home's room button opens the member select; a member pressed opens its detail, whose
 	// episode list lists the episode the member was given; pressed, the episode plays in the Talk3D
-	// scene (character/talk: no longer new) and ends back at the detail, whose camera button opens
-	// the photography screen.
+	// scene (character/talk: no longer new), a touch passing its first line, and ends back at the
+	// detail, whose camera button opens the photography screen.
 	[Fact]
 	public void AMembersEpisodePlaysFromItsDetail()
 	{
@@ -322,6 +342,15 @@ public class SocialJobTests : ServerGameTest
 		Talk3DControl talk = null;
 		Assert.True(Run(() => (talk = UnityEngine.Object.FindObjectOfType<Talk3DControl>()) != null));
 		Assert.True(Run(() => Field<TalkLog>(talk, "talkLog").mainText.text == "Good morning, commander!"));
+		// A line without voice waits for the user's touches: one shows it whole, the next goes on.
+		EngineLoop.RunFrames(60);
+		Assert.Equal("Good morning, commander!", Field<TalkLog>(talk, "talkLog").mainText.text);
+		foreach (int touch in new[] { 1, 2 })
+		{
+			Input.Touch(Vector2.zero);
+			EngineLoop.RunFrames(5);
+		}
+		Assert.True(Run(() => Field<TalkLog>(talk, "talkLog").mainText.text == "Let's do our best today."));
 		// The rest is skipped, as the skip button's dialog confirms.
 		talk.skipButton.onClick.Invoke();
 		Confirm((DialogControl)typeof(TalkControlBase).GetField("confirmDialog", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(talk));

@@ -605,10 +605,11 @@ namespace Tiger
                     }
                 });
 
-                while (skipCount > skipEndCount)
+                // At least a frame passes, so the field is cleared after OnTouch has set it.
+                do
                 {
                     yield return null;
-                }
+                } while (skipCount > skipEndCount);
                 skipCoroutine = null;
             }
 

@@ -38,6 +38,7 @@ namespace UnityEngine
 			lifecycleSuspended = 0;
 			Coroutines.Reset();
 			Time.Reset();
+			Input.Reset();
 			Application.targetFrameRate = -1;
 			Application.quit = false;
 			Resources.Reset();

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Input and its touch, key and gyroscope types: a device with no touches,
-// no keys down and no pointer movement.
+// Stand-in for UnityEngine.Input and its touch, key and gyroscope types: a device with no pointer
+// movement, whose touches and keys are the host's, each held for one frame and lifted on the next.
 namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -23,10 +23,35 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly Gyroscope m_Gyro = new Gyroscope();
+		static int touchFrame = -1, keyFrame = -1;
+		static Vector2 touchPosition;
+		static KeyCode key;
 
-		public static int touchCount { get { return 0; } }
+		// The host's: a finger on the screen at a point, or a key down, for the next frame.
+		public static void Touch(Vector2 position)
+		{
+			touchPosition = position;
+			touchFrame = Time.frameCount + 1;
+		}
 
-		public static Touch[] touches { get { return new Touch[0]; } }
+		public static void Press(KeyCode down)
+		{
+			key = down;
+			keyFrame = Time.frameCount + 1;
+		}
+
+		// A new run of the engine starts with nothing held.
+		internal static void Reset()
+		{
+			touchFrame = keyFrame = -1;
+		}
+
+		public static int touchCount { get { return Time.frameCount == touchFrame ? 1 : 0; } }
+
+		public static Touch[] touches
+		{
+			get { return touchCount == 0 ? new Touch[0] : new[] { new Touch { position = touchPosition, phase = TouchPhase.Began } }; }
+		}
 
 		public static bool multiTouchEnabled { get; set; } = true;
 
@@ -36,11 +61,11 @@ namespace UnityEngine
 
 		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
 
-		public static bool anyKeyDown { get { return false; } }
+		public static bool anyKeyDown { get { return Time.frameCount == keyFrame; } }
 
-		public static bool GetKeyUp(KeyCode key)
+		public static bool GetKeyUp(KeyCode up)
 		{
-			return false;
+			return up == key && Time.frameCount == keyFrame + 1;
 		}
 	}
 }
