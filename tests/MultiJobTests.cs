@@ -564,7 +564,7 @@ public class MultiJobTests : ServerGameTest
 		Click(found);
 		EngineLoop.RunFrames(2);
 		Assert.True(Until(() => joining.confirmDialog.gameObject.activeSelf && !joining.confirmDialog.IsTween));
-		Assert.Equal("Join club", joining.confirmDialog.titleText.text);
+		Assert.Equal("Ask to join", joining.confirmDialog.titleText.text);
 		Press(joining.confirmDialog.confirmButton);
 		Assert.True(Until(() => joining.messageDialog.gameObject.activeSelf && !joining.messageDialog.IsTween));
 		Assert.Equal(clubId, server.Users.Find(second.uuid).club_applying);
