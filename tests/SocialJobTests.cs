@@ -234,10 +234,10 @@ public class SocialJobTests : ServerGameTest
 	}
 
 	// The shop sells character 1 a second costume, once (insert.costume_list); the member screen's
-	// costume room lists it beside the default one. The character in it is put back into its
-	// default, which the server keeps for the next login.
+	// costume room lists it beside the default one. The user drags its icon onto the character, who
+	// wears it; leaving the room saves it (costume/change), and the next login finds it worn.
 	[Fact]
-	public void ACostumeBoughtInTheShopIsListedAndAChangeStaysAfterTheNextLogin()
+	public void ACostumeBoughtInTheShopIsWornAndStaysAfterTheNextLogin()
 	{
 		GameServer.User user = Login();
 		var shop = (Tiger.OutGame.Shop.ShopControl)SceneHost.Place(typeof(Tiger.OutGame.Shop.ShopControl), root =>
@@ -246,52 +246,60 @@ public class SocialJobTests : ServerGameTest
 		});
 		Tiger.OutGame.Shop.ShopItemIcon uniform = null;
 		Assert.True(Run(() => (uniform = shop.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item?.ShopId == 101)) != null));
-		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(uniform.GetComponentInChildren<Button>().gameObject,
-			new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
+		Click(uniform.GetComponentInChildren<Button>());
 		Confirm(Field<DialogControl>(shop, "_buyConfirmCard"));
 		Assert.True(Run(() => Field<DialogControl>(shop, "_buyResult").gameObject.activeSelf));
 		Assert.Contains(server.Users.Find(user.uuid).costumes, c => c.costume_uid == 1101);
 		Assert.Contains(Data.Instance.network_data.costume_list_body, c => c.costume_uid == 1101);
 		UnityEngine.Object.Destroy(shop.gameObject);
 
-		// The character wears it: in the room that is a drag of its icon, which takes the device's
-		// touches; the server dresses the character.
-		var record = server.Users.Find(user.uuid);
-		record.characters[0].costume_body_uid = 1101;
-		server.Users.Save(record);
-		Assert.True(Run(ApiControl.UserInfo()));
 		MemberDetailControl.globalCharaUid = 1;
 		var header = HeaderControl.GetCurrent();
+		// The scene's event system: a touch's press selects the button under it.
+		new GameObject("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
 		var detail = Place<MemberDetailControl>(m =>
 		{
-			// The costume room stands beside the detail screen, hidden.
-			m.roomControl.transform.SetParent(null);
-			m.roomControl.gameObject.SetActive(false);
-			var reset = new GameObject("Default").AddComponent<ButtonAdapter>();
-			reset.transform.SetParent(m.roomControl.bodyCostumeControl.transform);
-			typeof(CostumeIconControl).GetField("defaultButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(m.roomControl.bodyCostumeControl, new[] { reset });
+			// The costume room stands beside the detail screen, hidden: a canvas whose list icons
+			// are buttons, left of the area over the character that takes a dropped icon; its camera
+			// control sits on its camera.
+			var room = m.roomControl;
+			room.transform.SetParent(null);
+			room.gameObject.SetActive(false);
+			room.gameObject.AddComponent<Canvas>();
+			room.gameObject.AddComponent<GraphicRaycaster>();
+			room.cameraControl.gameObject.AddComponent<Camera>();
+			var icon = Field<CostumeIcon>(room.bodyCostumeControl, "iconBase");
+			icon.gameObject.AddComponent<Image>();
+			icon.gameObject.AddComponent<Button>();
+			room.horizontalBodyTabStage.position = new Vector3(300f, 540f, 0f);
+			room.horizontalDropArea.gameObject.AddComponent<Image>();
+			room.horizontalDropArea.position = new Vector3(960f, 540f, 0f);
+			room.horizontalDropArea.sizeDelta = new Vector2(600f, 900f);
 		});
 		Assert.True(Run(() => Field<bool>(detail, "setup")));
 
 		Press(detail.costumeButtuon);
 		var room = detail.roomControl;
-		var reset = Field<ButtonAdapter[]>(room.bodyCostumeControl, "defaultButton")[0];
-		// The room lists the character's costumes, the bought one among them, and the default one's
-		// button is offered.
-		Assert.True(Run(() => Field<RoomControl>(room.bodyCostumeControl, "roomControl") != null && reset.interactable));
-		Assert.Equal(new uint[] { 1001, 1101 }, Field<System.Collections.Generic.List<CostumeIcon>>(room.bodyCostumeControl, "iconList").Select(i => i.id));
-		// A press while the room still dresses the character is dropped, as the room drops it.
-		Assert.True(Run(() => Field<Coroutine>(room, "changeCostumeFunc") == null));
-		Press(reset);
-		Assert.Equal(1001u, Field<uint>(room, "selectBodyId"));
+		var icons = Field<System.Collections.Generic.List<CostumeIcon>>(room.bodyCostumeControl, "iconList");
+		Assert.True(Run(() => icons.Count == 2 && !Field<bool>(room, "setupCharaData")));
+		Assert.Equal(new uint[] { 1001, 1101 }, icons.Select(i => i.id));
+		// A finger on the bought costume's icon (no layout is computed: the list's icons lie on one
+		// another, the last on top), moved onto the character and lifted there.
+		Vector2 from = icons[1].transform.position, to = room.horizontalDropArea.position;
+		for (int step = 0; step <= 10; step++)
+		{
+			Input.Touch(from + (to - from) * (step / 10f));
+			EngineLoop.RunFrame();
+		}
+		Assert.True(Run(() => icons[1].select && Field<Coroutine>(room, "changeCostumeFunc") == null));
 		header.backButton.onClick.Invoke();
-		Assert.True(Run(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1001));
-		Assert.Equal(1001, server.Users.Find(user.uuid).characters[0].costume_body_uid);
+		Assert.True(Run(() => PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume == 1101));
+		Assert.Equal(1101, server.Users.Find(user.uuid).characters[0].costume_body_uid);
 
 		Assert.True(Run(ApiControl.Prelogin()));
 		Assert.True(Run(ApiControl.Login()));
 		Assert.True(Run(ApiControl.UserInfo()));
-		Assert.Equal(1001u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
+		Assert.Equal(1101u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
 	}
 
 	// Job 23: Home's room button opens the member select; a member pressed opens its detail, whose

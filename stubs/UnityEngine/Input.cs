@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Input and its touch, key and gyroscope types: a device with no pointer
-// movement, whose touches and keys are the host's, each held for one frame and lifted on the next.
+// Stand-in for UnityEngine.Input and its touch, key and gyroscope types: a device whose touches and
+// keys are the host's, each held for one frame and lifted on the next; a touch given again while it
+// is held goes on, moved to its new point.
 namespace UnityEngine
 {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -23,13 +24,14 @@ namespace UnityEngine
 	public static class Input
 	{
 		static readonly Gyroscope m_Gyro = new Gyroscope();
-		static int touchFrame = -1, keyFrame = -1;
+		static int touchFrame = -1, beganFrame = -1, keyFrame = -1;
 		static Vector2 touchPosition;
 		static KeyCode key;
 
 		// The host's: a finger on the screen at a point, or a key down, for the next frame.
 		public static void Touch(Vector2 position)
 		{
+			if (touchCount == 0) beganFrame = Time.frameCount + 1;
 			touchPosition = position;
 			touchFrame = Time.frameCount + 1;
 		}
@@ -50,7 +52,7 @@ namespace UnityEngine
 
 		public static Touch[] touches
 		{
-			get { return touchCount == 0 ? new Touch[0] : new[] { new Touch { position = touchPosition, phase = TouchPhase.Began } }; }
+			get { return touchCount == 0 ? new Touch[0] : new[] { new Touch { position = touchPosition, phase = Time.frameCount == beganFrame ? TouchPhase.Began : TouchPhase.Moved } }; }
 		}
 
 		public static bool multiTouchEnabled { get; set; } = true;

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem and BaseRaycaster: the current event system,
-// the selected object, and raycasts through every enabled raycaster.
+// the selected object (following a touch's press), and raycasts through every enabled raycaster.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -17,10 +17,35 @@ namespace UnityEngine.EventSystems
 			}
 		}
 
-		// Selection follows the pointer, and no pointer input reaches the engine.
+		int pressFrame = -1;
+		GameObject selected;
+
+		// Selection follows the pointer: a touch's first frame presses the topmost object under it,
+		// whose interactable selectable (it or one above it) is selected, else nothing. The event
+		// system updates before the scripts that read it, so a frame's press is taken when first asked.
 		public GameObject currentSelectedGameObject
 		{
-			get { return null; }
+			get
+			{
+				TakePress();
+				return selected;
+			}
+		}
+
+		void Update()
+		{
+			TakePress();
+		}
+
+		void TakePress()
+		{
+			if (pressFrame == Time.frameCount || Input.touchCount == 0 || Input.touches[0].phase != TouchPhase.Began)
+				return;
+			pressFrame = Time.frameCount;
+			var hits = new List<RaycastResult>();
+			RaycastAll(new PointerEventData(this) { position = Input.touches[0].position }, hits);
+			UI.Selectable pressed = hits.Count > 0 ? hits[0].gameObject.GetComponentInParent<UI.Selectable>() : null;
+			selected = pressed != null && pressed.IsInteractable() ? pressed.gameObject : null;
 		}
 
 		protected override void OnEnable()
