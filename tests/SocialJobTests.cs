@@ -302,8 +302,9 @@ public class SocialJobTests : ServerGameTest
 		Assert.Equal(1101u, PlayerStatus.current.characterList.First(c => c.info.uid == 1).bodyCostume);
 	}
 
-	// Job 23: Home's room button opens the member select; a member pressed opens its detail, whose
-	// episode list lists the episode the member was given; pressed, the episode plays in the Talk3D
+	// Job 23: a member's first touch at Home brings it to the rank whose reward is an episode, which
+	// the present box receives. Home's room button opens the member select; the member pressed opens
+	// its detail, whose episode list lists the episode; pressed, the episode plays in the Talk3D
 	// scene (character/talk: no longer new), a touch passing its first line, and ends back at the
 	// detail, whose camera button opens the photography screen, where a photograph is taken and saved.
 	[Fact]
@@ -311,10 +312,13 @@ public class SocialJobTests : ServerGameTest
 	{
 		GameServer.User user = Login();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
-		var record = server.Users.Find(user.uuid);
-		record.Grant(GameServer.User.Scenario, 5001, 1, null);
-		server.Users.Save(record);
-		Assert.True(Run(ApiControl.UserInfo()));
+		SceneHost.Hold("PresentBox", typeof(PresentBoxControl), root =>
+		{
+			var box = (PresentBoxControl)root;
+			foreach (var part in root.GetComponentsInChildren<Component>(true)) OutGameJobTests.Carried(part);
+			box.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+			box.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+		});
 		SceneHost.Hold("MemberSelect", typeof(MemberSelectControl), root =>
 		{
 			// Each group shows its members in slots.
@@ -352,8 +356,24 @@ public class SocialJobTests : ServerGameTest
 				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
 			CloseDialogs(root);
 		});
-		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
+		// The member's first touch at Home: its talk is skipped, and the present box receives the
+		// new rank's reward from its row.
+		HomeControl home = ScreenTests.GoHome();
+		var touched = ScreenTests.TouchFigure(1).sdCharaControl.talk3DControl;
+		Assert.True(Run(() => touched.talkText.text == "Welcome back!"));
+		touched.skipButton.onClick.Invoke();
+		Assert.True(Run(() => !touched.IsPlaying()));
+		home.presentButton.onClick.Invoke();
+		PresentBoxControl box = null;
+		PresentItemControl reward = null;
+		Assert.True(Run(() => (box = UnityEngine.Object.FindObjectOfType<PresentBoxControl>()) != null && !string.IsNullOrEmpty(Field<Text>(box.presentTable, "_tableCount").text)));
+		// What the table's fade-in animation does in the scene.
+		box.presentTable.gameObject.SetActive(true);
+		Assert.True(Run(() => (reward = box.presentTable.iconList.FirstOrDefault(r => r.present?.Content.Group == DBaccessor.ITEMGROUP.Scenario)) != null));
+		Click(reward.openButton);
+		Assert.True(Run(() => Data.Instance.network_data.talk_info_list?.Any(t => t.talk_id == 5001) == true));
+		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		home = null;
 		bool loaded = false;
 		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
 		home.onLoaded.AddListener(() => loaded = true);
