@@ -475,7 +475,7 @@ public class MultiJobTests : ServerGameTest
 		EngineLoop.RunFrames(10);
 		var rival = rivals.iconList[1];
 		var toggle = (UnityEngine.UI.Toggle)Get(rival, "_selectToggle");
-		UnityEngine.EventSystems.ExecuteEvents.Execute<UnityEngine.EventSystems.IPointerClickHandler>(toggle.gameObject, new UnityEngine.EventSystems.PointerEventData(null), (h, d) => h.OnPointerClick((UnityEngine.EventSystems.PointerEventData)d));
+		Click(toggle);
 		long rivalId = rival.Data.Player.friendId;
 		Assert.Equal(rivalId, rivals.CurrentRivalData.Player.friendId);
 		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
@@ -492,7 +492,7 @@ public class MultiJobTests : ServerGameTest
 		Tiger.InGame.Actor rivalTank = null;
 		Assert.True(Until(() => (rivalTank = Tiger.InGame.BattleManager.Instance.Info.Team.GetMember(Tiger.InGame.TeamID.Rival, 0)) != null));
 		var auto = (UnityEngine.UI.Toggle)Get(UnityEngine.Object.FindObjectOfType<Tiger.InGame.UI.SystemUIControl>(), "_autoButton");
-		ExecuteEvents.Execute<IPointerClickHandler>(auto.gameObject, new PointerEventData(null), (h, d) => h.OnPointerClick((PointerEventData)d));
+		Click(auto);
 
 		// The battle runs by itself to the result screen, which shows the points the server gave:
 		// a first win 10, a loss with no points none. The own team's shots took the rival's HP

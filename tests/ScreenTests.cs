@@ -220,7 +220,7 @@ public class ScreenTests : ServerGameTest
 	{
 		HomeSDChara sd = null;
 		Assert.True(Run(() => (sd = UnityEngine.Object.FindObjectsOfType<HomeSDChara>().FirstOrDefault(s => s.charaId == charaId)) != null && sd.sdCharaControl.setup && sd.tachOK.activeSelf));
-		ExecuteEvents.Execute<IPointerClickHandler>(sd.gameObject, new PointerEventData(EventSystem.current), (h, d) => h.OnPointerClick((PointerEventData)d));
+		Click(sd);
 		return sd;
 	}
 
