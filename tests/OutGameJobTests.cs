@@ -252,7 +252,8 @@ public class OutGameJobTests : ServerGameTest
 	}
 
 	// The detail's level-up layer: each item stepped up as often as given, the level-up confirmed.
-	static void LevelUp(Tiger.OutGame.CardDetail.CardDetailControl detail, params (uint item, int steps)[] items)
+	// Returns the exp the layer previewed for them.
+	static string LevelUp(Tiger.OutGame.CardDetail.CardDetailControl detail, params (uint item, int steps)[] items)
 	{
 		detail._detailUI._level._levelUpButton.onClick.Invoke();
 		Tiger.OutGame.CardLevelUp.CardLevelUpControl levelUp = null;
@@ -261,10 +262,12 @@ public class OutGameJobTests : ServerGameTest
 		EngineLoop.RunFrames(2);
 		foreach (var (item, steps) in items)
 			for (int i = 0; i < steps; i++) levelUp.GetComponentsInChildren<ItemStepControl>().First(c => c.item?.item_id == item).stepUp.onClick.Invoke();
+		string preview = Field<Text>(levelUp, "_expPoint").text;
 		Field<ButtonAdapter>(levelUp, "_button").onClick.Invoke();
 		EngineLoop.RunFrames(2);
 		Field<DialogControl>(levelUp, "_confirmDialog").confirmButton.onClick.Invoke();
 		Until(() => !levelUp.isOpen.Value);
+		return preview;
 	}
 
 	// The detail's limit-break (or evolution) button and the limit-up layer's confirm; the layer
@@ -283,8 +286,9 @@ public class OutGameJobTests : ServerGameTest
 	}
 
 	// The card detail of the card the list chose (at its fourth limit level, two levels under its
-	// cap): its level-up layer with an item stepped up past the cap raises it to the cap only
-	// (CardRarityDef limit_level), spending the item and its coins; its limit break then pays
+	// cap): its level-up layer with an item of the card's attribute (its exp 1.5 times, CommonKeyValue
+	// 2000) and one stepped up past the cap raises it to the cap only (CardRarityDef limit_level),
+	// spending the items and their coins; its limit break then pays
 	// CardEvolution's material and coins and raises the cap. Levelled to its last cap, it evolves
 	// (the rarity-up's cost paid) into its next card, through the rarity-up effect to its detail.
 	[Fact]
@@ -292,6 +296,7 @@ public class OutGameJobTests : ServerGameTest
 	{
 		GameServer.User user = Login();
 		user.items.Add(new NwoItem { item_id = 60003, value = 3 });
+		user.items.Add(new NwoItem { item_id = 61002, value = 1 });
 		user.items.Add(new NwoItem { item_id = 80001, value = 1 });
 		user.items.Add(new NwoItem { item_id = 80002, value = 1 });
 		NwoCard card = user.GrantCard(100103, null);
@@ -301,21 +306,22 @@ public class OutGameJobTests : ServerGameTest
 		int coins = user.Count(GameServer.User.Item, 10000);
 		var detail = PlaceDetail(card);
 
-		// 2500 exp from level 38 would reach level 44; the cap at limit level 3 is 40.
-		LevelUp(detail, (60003, 1));
+		// 500 * 1.5 + 2500 exp from level 38 would reach level 45; the cap at limit level 3 is 40.
+		Assert.Equal("3,250", LevelUp(detail, (61002, 1), (60003, 1)));
 		NwoCard levelled = server.Users.Find(user.uuid).cards.Single(c => c.id == card.id);
 		Assert.Equal(40, levelled.level);
-		Assert.Equal(7030 + 2500 - 7800, levelled.exp);
-		Assert.Equal(coins - 250, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(7030 + 3250 - 7800, levelled.exp);
+		Assert.Equal(coins - 300, PlayerStatus.current.FindItem(10000).count);
 		Assert.True(detail._detailUI.card.isLevelMax);
 
 		var limitUp = LimitUp(detail._detailUI._limitBreakButton);
 		Until(() => !limitUp.isOpen.Value);
 		Assert.Equal(4, server.Users.Find(user.uuid).cards.Single(c => c.id == card.id).limit_break_level);
 		Assert.Equal(0, server.Users.Find(user.uuid).Count(GameServer.User.Item, 80001));
-		Assert.Equal(coins - 350, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
+		Assert.Equal(coins - 400, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(50, detail._detailUI.card.LevelMax);
 
+		// The first item reaches the new cap, so the second step is refused and only one is spent.
 		LevelUp(detail, (60003, 2));
 		Assert.Equal(50, server.Users.Find(user.uuid).cards.Single(c => c.id == card.id).level);
 		SceneHost.Hold("CardRarityUpEffect", typeof(Tiger.OutGame.CardLimitUp.CardRarityUpEffectControl));
@@ -333,7 +339,7 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Equal(100104u, levelled.card_id);
 		Assert.Equal(1, levelled.level);
 		Assert.Equal(0, server.Users.Find(user.uuid).Count(GameServer.User.Item, 80002));
-		Assert.Equal(coins - 1850, PlayerStatus.current.FindItem(10000).count);
+		Assert.Equal(coins - 1650, PlayerStatus.current.FindItem(10000).count);
 		Assert.Equal(1, evolved._detailUI.card.level);
 	}
 

@@ -1,14 +1,14 @@
 namespace Message
 {
 	/// <summary>
-	/// Message ids of the gasha screens. The ids are not known; 0 gives an empty text.
+	/// Message ids of the gasha confirm's texts (group OutGameText).
 	/// </summary>
 	public enum GashaID : uint
 	{
-		Detail = 0,
-		Free = 0,
-		NotEnough = 0,
-		ConfirmEnough = 0,
-		ConfirmNotEnough = 0,
+		Detail = 380001,
+		Free = 380002,
+		NotEnough = 380003,
+		ConfirmEnough = 380004,
+		ConfirmNotEnough = 380005,
 	}
 }

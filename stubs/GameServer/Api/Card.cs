@@ -18,14 +18,17 @@ namespace GameServer
 			return user.cards.FirstOrDefault(c => c.id == id) ?? throw new Refused(1, 0, "no such card");
 		}
 
-		// Items taken for growth, and their prices in coins; refused when the user has too few.
-		static int SpendItems(Call call, NwoItem[] items)
+		// Items taken for growth, and their prices in coins; refused when the user has too few. An item
+		// of the card's own attribute gives CommonKeyValue 2000's rate of its value (Item.expBonus).
+		static int SpendItems(Call call, NwoItem[] items, NwoCard card = null)
 		{
 			int value = 0, price = 0;
+			float bonus = float.Parse(MasterData.Row("CommonKeyValue", 2000)?["value_float"] ?? "1", System.Globalization.CultureInfo.InvariantCulture);
 			foreach (NwoItem item in items ?? new NwoItem[0])
 			{
 				call.User.Spend(User.Item, item.item_id, item.value, call);
-				value += Int("ItemInfo", item.item_id, "value") * item.value;
+				bool own = card != null && Int("ItemInfo", item.item_id, "attribute") == Int("CardInfo", card.card_id, "AttributeType");
+				value += (int)(Int("ItemInfo", item.item_id, "value") * item.value * (own ? bonus : 1f));
 				price += Int("ItemInfo", item.item_id, "price") * item.value;
 			}
 			call.User.Spend(User.Item, 10000, price, call);
@@ -129,7 +132,7 @@ namespace GameServer
 			NwoCard card = Owned(call.User, call.Get<long>("card_id"));
 			if (card.level >= LevelCap(card)) throw new Refused(2, 0, "level max");
 			int level = card.level;
-			GainExp(card, SpendItems(call, call.Get<NwoItem[]>("item_list")));
+			GainExp(card, SpendItems(call, call.Get<NwoItem[]>("item_list"), card));
 			call.Put("replace", "enhance_result", card.level > level ? 1 : 0);
 			Updated(call, card);
 		}

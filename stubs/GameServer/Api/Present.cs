@@ -57,7 +57,9 @@ namespace GameServer
 		[Route("present/history")]
 		static void History(Call call)
 		{
-			call.Put("respace", "present_history_list", call.User.present_history.OrderByDescending(p => p.receipt_datetime).ToList());
+			// Those received in the last CommonKeyValue 23002 days, at most 23001 of them.
+			call.Put("respace", "present_history_list", call.User.present_history.Where(p => p.receipt_datetime > User.Now - 86400L * MasterData.Key(23002))
+				.OrderByDescending(p => p.receipt_datetime).Take(MasterData.Key(23001)).ToList());
 		}
 
 		[Route("present/receipt")]

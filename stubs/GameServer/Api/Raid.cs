@@ -30,20 +30,21 @@ namespace GameServer
 			return row == null ? 0 : int.Parse(row["value_int"]);
 		}
 
-		// The boss of Data/RaidBoss.txt (raidboss_base_id, battle_rival_param_id, hp, use_lp, hours).
+		// The boss of Data/RaidBoss.txt (raidboss_base_id, battle_rival_param_id, use_lp, hours).
 		static Dictionary<string, string> Boss(uint id)
 		{
 			return MasterData.Rows("RaidBoss").FirstOrDefault(r => r["raidboss_base_id"] == id.ToString()) ?? throw new Refused(1, 0, "no such boss");
 		}
 
-		// A raid found by user (on a go-out): the boss at a level, its HP from the boss list.
+		// A raid found by user (on a go-out): the boss at a level, its HP its rival's (BattleRivalParam hp),
+		// the full HP its battle shows.
 		public static NwoRaidDiscovery Discover(User user, uint raidBossBaseId, uint level)
 		{
 			var boss = Boss(raidBossBaseId);
 			var raid = new NwoRaidInformation {
 				raid_id = user.user_profile_id * 1000 + user.NextId(), owner_user_name = user.user_name ?? "", level = level,
 				expiration_time = (uint)(DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 3600 * long.Parse(boss["hours"])),
-				current_hp = uint.Parse(boss["hp"]) * level, raidboss_base_id = raidBossBaseId,
+				current_hp = (uint)MasterData.Number("BattleRivalParam", uint.Parse(boss["battle_rival_param_id"]), "hp"), raidboss_base_id = raidBossBaseId,
 				battle_rival_param_id = uint.Parse(boss["battle_rival_param_id"]), use_lp = int.Parse(boss["use_lp"]),
 				defeat_reward = new List<NwoContent>(), ranking_reward_list = new List<NwoRaidRankingReward>() };
 			user.raids.Add(raid);
