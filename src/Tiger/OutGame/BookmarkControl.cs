@@ -29,6 +29,8 @@ namespace Tiger.OutGame
 			this.bookmarks = bookmarks.Where(a => a != null).ToArray();
 			if (this.bookmarks.Length == 0) return;
 			if (titleText != null) titleText.text = this.bookmarks[0].title;
+			// A web view not started yet (its dialog still closed) opens its url as it starts.
+			if (webView != null) webView.url = this.bookmarks[0].url;
 			if (webView != null) webView.OpenURL(this.bookmarks[0].url);
 		}
 
