@@ -79,10 +79,35 @@ public static class Program
 		});
 		SceneHost.Hold("Home", typeof(HomeControl), root =>
 		{
-			// The mission note sits in its dialog, each tab's table shown by its tab.
+			// The mission note sits in its dialog; each of its tables is shown by its tab in the
+			// note's tab group and scrolls its rows, laid out in its content inside its scroll view.
 			var home = (HomeControl)root;
 			home.bokoNote.transform.SetParent(home.bokoDialog.transform, false);
-			foreach (var table in home.bokoNote.GetComponentsInChildren<MissionTableControl>()) table.gameObject.SetActive(false);
+			foreach (var table in home.bokoNote.GetComponentsInChildren<MissionTableControl>())
+			{
+				table.isScroll = true;
+				table.content.gameObject.AddComponent<UnityEngine.UI.VerticalLayoutGroup>();
+				table.content.SetParent(table.scrollView.transform, false);
+				var tab = Child<UnityEngine.UI.Toggle>(home.bokoNote.tabToggle.transform);
+				tab.group = home.bokoNote.tabToggle;
+				tab.onValueChanged.AddListener(table.gameObject.SetActive);
+				table.gameObject.SetActive(false);
+			}
+			// The notice's bookmark sits in its dialog, closed.
+			home.infoBookmark.dialog.transform.SetParent(root.transform, false);
+			home.infoBookmark.transform.SetParent(home.infoBookmark.dialog.transform, false);
+			// The scene holds no unlock effect: one is made from its prefab (the effect on a canvas,
+			// out of the running scene) when a menu unlocks, and copies the menu button's image.
+			var prefabs = Child<RectTransform>(root.transform);
+			prefabs.gameObject.SetActive(false);
+			home.menuUnlockPrefab = home.menuUnlockEffect.gameObject;
+			home.menuUnlockPrefab.AddComponent<Canvas>();
+			home.menuUnlockPrefab.transform.SetParent(prefabs, false);
+			home.menuUnlockEffect = null;
+			foreach (var menu in new[] { home.multiButton, home.walkButton, home.matchButton, home.guildButton }) menu.gameObject.AddComponent<UnityEngine.UI.Image>();
+			// The scene's canvas and its main camera, which the web views measure their margins by.
+			root.gameObject.AddComponent<Canvas>();
+			Child<Camera>(root.transform);
 			Dialogs(root);
 		});
 	}

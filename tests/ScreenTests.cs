@@ -224,12 +224,14 @@ public class ScreenTests : ServerGameTest
 		return sd;
 	}
 
-	// Job 6: Home after a login shows home/information's banners; a new user's first touch of a
-	// character's SD figure at home has it talk (character/touch) and grow closer, to the rank whose
-	// reward is an episode, and counts for the touch missions, which the mission button's dialog
-	// lists from mission/list and whose cleared steps put their rewards into the present box; the
-	// touch wins a title. The dialog closes and Home's present button goes on to the present box,
-	// which lists the rewards.
+	// Job 6: Home after a login shows home/information's banners, and each menu open at a new
+	// user's level plays its unlock effect once; a new user's first touch of a character's SD figure
+	// at home has it talk (character/touch) and grow closer, to the rank whose reward is an
+	// episode, and counts for the touch missions, which the mission button's dialog lists from
+	// mission/list, a row for each in its tab, and whose cleared steps put their rewards into the
+	// present box; the touch wins a title. The dialog closes and Home's present button goes on to
+	// the present box, which lists the rewards. Back at Home by the Header's home button, the
+	// Header pops up each cleared mission; Home's info button then opens the news in a web view.
 	[Fact]
 	public void HomeShowsBannersMissionsAndATouchedCharacter()
 	{
@@ -244,6 +246,9 @@ public class ScreenTests : ServerGameTest
 		HomeControl home = GoHome();
 		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
 		Assert.Equal("welcome", banner.Data.ImageName);
+		// The multiplayer and the match open at level 1 (CommonKeyValue 22004, 22006).
+		CloseUnlockEffect(home, "マルチ機能");
+		CloseUnlockEffect(home, "対戦機能");
 
 		var chara = PlayerStatus.current.characterList[0];
 		var talk = TouchFigure(chara.info.uid).sdCharaControl.talk3DControl;
@@ -259,15 +264,16 @@ public class ScreenTests : ServerGameTest
 		home.missionButton.onClick.Invoke();
 		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf && MissionTabControl.current == home.bokoNote));
 		// The daily tab, then the free one, past its first step.
-		home.bokoNote.dailyMissionTable.gameObject.SetActive(true);
-		var daily = Assert.Single(home.bokoNote.dailyMissionTable.dataList);
-		Assert.Equal(10001u, daily.missionId);
-		Assert.Equal(1, daily.count);
-		home.bokoNote.dailyMissionTable.gameObject.SetActive(false);
-		home.bokoNote.freeMissionTable.gameObject.SetActive(true);
-		var free = Assert.Single(home.bokoNote.freeMissionTable.dataList);
+		var tabs = home.bokoNote.tabToggle.GetComponentsInChildren<UnityEngine.UI.Toggle>();
+		Click(tabs[0]);
+		var daily = Row(home.bokoNote.dailyMissionTable).mission;
+		Assert.Equal((10001u, 1), (daily.missionId, daily.count));
+		Click(tabs[2]);
+		Assert.False(home.bokoNote.dailyMissionTable.gameObject.activeSelf);
+		var free = Row(home.bokoNote.freeMissionTable).mission;
 		Assert.Equal((30001u, 1), (free.missionId, free.progress));
-		Assert.Equal(2, PlayerStatus.current.clearedMissionList.Count);
+		var cleared = PlayerStatus.current.clearedMissionList.Select(m => m.title).ToList();
+		Assert.Equal(2, cleared.Count);
 
 		// The dialog closes, and Home takes a press again.
 		EngineLoop.RunFrames(5);
@@ -279,6 +285,45 @@ public class ScreenTests : ServerGameTest
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Scenario && p.Content.Value == 5001);
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 30000);
 		Assert.Contains(PlayerStatus.current.presentList, p => p.Content.Group == ITEMGROUP.Item && p.Content.Value == 10000);
+
+		// Back at Home, the Header pops up each cleared mission in turn, then closes; no menu's
+		// unlock effect plays again.
+		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		var popup = HeaderControl.GetCurrent().missionPopup;
+		foreach (string title in cleared)
+		{
+			Assert.True(Run(() => popup.isPopup.Value && popup.detail.titleText.text == title));
+		}
+		Assert.True(Run(() => !popup.isPopup.Value));
+		home = Find<HomeControl>();
+		Assert.Null(home.menuUnlockEffect);
+		// The info button opens the news (bookmark 10) in its dialog's web view, shown.
+		home.infoButton.onClick.Invoke();
+		WebViewObject view = null;
+		Assert.True(Run(() => (view = home.infoBookmark.webView.GetComponent<WebViewObject>()) != null && home.infoBookmark.dialog.gameObject.activeSelf));
+		Assert.True(Field<bool>(view, "visibility"));
+		Assert.StartsWith(BookmarkManager.GetBookmark(10u).url, Field<List<string>>(view, "history").Last());
+	}
+
+	// A menu's unlock effect, played at Home, closes by its button once it has shown for 3 s.
+	static void CloseUnlockEffect(HomeControl home, string menu)
+	{
+		MenuUnlockEffect effect = null;
+		Assert.True(Run(() => (effect = home.menuUnlockEffect) != null));
+		Assert.StartsWith(menu, effect.messageText.text);
+		float shown = Time.time;
+		Assert.True(Run(() => Time.time >= shown + 3f));
+		effect.closeButton.onClick.Invoke();
+		Assert.True(Run(() => effect == null));
+	}
+
+	// The one row a mission table shows, with its mission's name.
+	static MissionIconControl Row(MissionTableControl table)
+	{
+		MissionIconControl row = null;
+		Assert.True(Run(() => (row = table.iconList.SingleOrDefault(i => i.gameObject.activeInHierarchy)) != null));
+		Assert.Equal(row.mission.title, row.titleText.text);
+		return row;
 	}
 
 	// A touch the server refuses (the character is no longer the user's there) shows the Header's
