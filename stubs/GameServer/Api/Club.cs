@@ -1,5 +1,6 @@
-// Stand-in for the game server's club/* actions: clubs kept in their master's record, members and
-// join requests in each user's record, notifications of approval or refusal to the one who asked.
+// Stand-in for the game server's club/* actions: clubs kept in their master's record, members, join
+// requests and the clubs' invitations in each user's record, notifications of approval or refusal to
+// the one who asked, of an invitation to the one invited and of the club's hand-over to its new master.
 using System.Collections.Generic;
 using System.Linq;
 using Caltenex.WebNetwork;
@@ -12,13 +13,14 @@ namespace GameServer
 		public long club_id;
 		public long club_applying;
 		public long club_approve_time;
+		public List<long> club_invitations = new List<long>();
 		public List<NwoClubnotification> club_notifications = new List<NwoClubnotification>();
 	}
 
 	public static class ClubApi
 	{
 		// NwoClubnotification types the game reads
-		const uint Approved = 5, Denied = 6;
+		const uint Invited = 2, Approved = 5, Denied = 6, MadeMaster = 7;
 		// ClubApprovalType: 1 asks the master
 		const uint ByApproval = 1;
 
@@ -263,17 +265,101 @@ namespace GameServer
 			call.Put("replace", "club_member_list", MemberList(call, id, u => u.club_id == id));
 		}
 
+		// The clubs that have invited the user.
 		[Route("club/inviterlist")]
 		static void Inviterlist(Call call)
 		{
-			call.Put("replace", "club_inviter_list", new List<NwoClub>());
+			call.Put("replace", "club_inviter_list", call.User.club_invitations.Select(id => ClubOf(call, id)).Where(c => c != null).ToList());
 		}
 
-		// The players the user's club has invited (club/invitation is not answered here: none).
+		// The players the user's club has invited.
 		[Route("club/invitedlist")]
 		static void Invitedlist(Call call)
 		{
-			call.Put("replace", "invied_user_profile_id_list", new List<long>());
+			call.Put("replace", "invied_user_profile_id_list", InvitedBy(call, call.User.own_club?.club_id ?? 0));
+		}
+
+		static List<long> InvitedBy(Call call, long clubId)
+		{
+			return call.Server.Users.All().Where(u => clubId != 0 && u.club_invitations.Contains(clubId)).Select(u => u.user_profile_id).ToList();
+		}
+
+		// The club's invitation leaves the user, with the notification that told of it.
+		static void Uninvite(User user, long clubId)
+		{
+			user.club_invitations.Remove(clubId);
+			user.club_notifications.RemoveAll(n => n.club_id == clubId && n.notification_type == Invited);
+		}
+
+		// The master invites a player who is not in the club and not invited yet.
+		[Route("club/invitation")]
+		static void Invitation(Call call)
+		{
+			long id = call.User.own_club?.club_id ?? throw new Refused(1);
+			User target = call.Server.Users.FindByProfileId(call.Get<long>("target_user_profile_id"));
+			if (target == null || target.club_id == id || target.club_invitations.Contains(id)) throw new Refused(1);
+			target.club_invitations.Add(id);
+			Notify(target, id, Invited);
+			call.Server.Users.Save(target);
+			call.Put("replace", "invite_result_code", 0);
+			call.Put("replace", "invied_user_profile_id_list", InvitedBy(call, id));
+		}
+
+		[Route("club/cancelinvite")]
+		static void Cancelinvite(Call call)
+		{
+			long id = call.User.own_club?.club_id ?? throw new Refused(1);
+			User target = call.Server.Users.FindByProfileId(call.Get<long>("target_user_profile_id"));
+			if (target == null || !target.club_invitations.Contains(id)) throw new Refused(1);
+			Uninvite(target, id);
+			call.Server.Users.Save(target);
+			call.Put("replace", "invied_user_profile_id_list", InvitedBy(call, id));
+		}
+
+		// The invited user joins the club that invited it, leaving the club it was in; a master stays
+		// with its own.
+		[Route("club/allowinvite")]
+		static void Allowinvite(Call call)
+		{
+			User user = call.User;
+			long id = call.Get<long>("club_id");
+			User master = user.club_invitations.Contains(id) ? MasterOf(call, id) : null;
+			if (master == null) throw new Refused(1);
+			if (user.own_club != null) throw new Refused((int)ApiClubRegister.RESULT_CODE.ERROR_ALREADY_IN_CLUB_MYSELF);
+			Uninvite(user, id);
+			user.club_id = id;
+			user.club_applying = 0;
+			user.club_approve_time = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			call.Put("replace", "club", Club(call, master));
+			call.Put("replace", "club_master", false);
+		}
+
+		// The invitations of the clubs named are turned down; the ones left are answered.
+		[Route("club/refuseinvite")]
+		static void Refuseinvite(Call call)
+		{
+			User user = call.User;
+			List<long> ids = call.Get<List<long>>("club_id") ?? new List<long>();
+			if (ids.Count == 0 || ids.Any(id => !user.club_invitations.Contains(id))) throw new Refused(1);
+			foreach (long id in ids) Uninvite(user, id);
+			call.Put("replace", "club_invited_list", user.club_invitations.Select(id => ClubOf(call, id)).Where(c => c != null).ToList());
+		}
+
+		// The master hands the club to one of its members, who is told so; the old master stays a member.
+		[Route("club/transfermaster")]
+		static void Transfermaster(Call call)
+		{
+			User user = call.User;
+			long id = user.own_club?.club_id ?? throw new Refused(1);
+			User target = call.Server.Users.FindByProfileId(call.Get<long>("target_user_profile_id"));
+			if (target == null || target.club_id != id || target == user) throw new Refused(1);
+			target.own_club = user.own_club;
+			user.own_club = null;
+			Notify(target, id, MadeMaster);
+			call.Server.Users.Save(target);
+			call.Put("replace", "club", Club(call, target));
+			call.Put("replace", "club_master", false);
+			call.Put("replace", "club_member_list", MemberList(call, id, u => u.club_id == id));
 		}
 	}
 }
