@@ -336,11 +336,33 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => (home = Find<HomeControl>()) != null));
 		home.onLoaded.AddListener(() => loaded = true);
 		Assert.True(Run(() => loaded));
+		OpenChapter(home);
+	}
+
+	// Home's quest button to the chapters, where the first chapter is chosen.
+	static void OpenChapter(HomeControl home)
+	{
 		home.questButton.onClick.Invoke();
 		Tiger.OutGame.StageSelect.ChapterIconControl chapter = null;
 		Assert.True(Run(() => (chapter = Find<Tiger.OutGame.StageSelect.ChapterIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null
 			&& Field<ButtonAdapter>(chapter, "_button").interactable));
 		Click(chapter);
+	}
+
+	// A new player's first three clears from Home (the first stage's, its talk played, and the
+	// next one's twice), each finished back to the stage select: they bring it to the level that
+	// opens the go-out and the club.
+	internal static void ClearFirstStages(HomeControl home)
+	{
+		OpenChapter(home);
+		Sortie(Detail(101));
+		PlayTalk("Result");
+		Finish();
+		foreach (uint stage in new uint[] { 102, 102 })
+		{
+			Sortie(Detail(stage));
+			Finish();
+		}
 	}
 
 	// The stages the stage select's list shows, once it shows the first.

@@ -73,8 +73,10 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(Run(ApiControl.Login()));
 		Assert.True(Run(ApiControl.UserInfo()));
 		// What the home screen's data load leaves (its sound and bundle steps have no assets here),
-		// for a player past the tutorial; the load then only loads its message groups.
+		// for a player past the tutorial, its chapters read from the master data; the load then only
+		// loads its message groups.
 		PlayerStatus.current.isLoadData = true;
+		StageSelectRecord.current.Initialize();
 		LocalSaveData.Instance.SetTutorialProgress(10000);
 		Assert.True(Run(PlayerStatus.current.LoadData()));
 	}
@@ -110,51 +112,55 @@ public class MultiJobTests : ServerGameTest
 	// the club making each sit on their dialog.
 	static GuildControl Guild()
 	{
-		var guild = Place<GuildControl>(g =>
-		{
-			g.searchClubDialog = g.searchClubControl.gameObject.AddComponent<DialogControl>();
-			g.myClubDialog = g.myClubControl.gameObject.AddComponent<DialogControl>();
-			g.makeClubDialog = g.makeClubControl.gameObject.AddComponent<DialogControl>();
-			foreach (var dialog in new[] { g.searchClubDialog, g.myClubDialog, g.makeClubDialog })
-			{
-				dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
-				dialog.gameObject.SetActive(false);
-			}
-			g.makeClubControl.toggleListPolicy = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
-			// Joining is open or asks the master: one of the two at a time.
-			var approval = g.makeClubControl.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
-			g.makeClubControl.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle>();
-			for (int i = 0; i < 2; i++)
-			{
-				var toggle = new GameObject("Approval" + i, typeof(RectTransform)).AddComponent<UnityEngine.UI.Toggle>();
-				toggle.transform.SetParent(g.makeClubControl.transform, false);
-				toggle.group = approval;
-				g.makeClubControl.toggleListApproval.Add(toggle);
-			}
-			// The pending request shows the club asked.
-			new GameObject("Club", typeof(RectTransform), typeof(ClubIconControl)).transform.SetParent(g.applyingDialogControl.transform, false);
-			// The club's members and requests, each list's content in its scroll view; a request's row
-			// has its approve and reject buttons.
-			g.myClubControl.clubMemberControl.content.SetParent(g.myClubControl.clubMemberControl.scrollView.transform, false);
-			g.myClubControl.applicationListControl.content.SetParent(g.myClubControl.applicationListControl.scrollView.transform, false);
-			var request = g.myClubControl.applicationListControl.template;
-			request.approveButton.targetButton.name = "ApproveButton";
-			request.rejectButton.targetButton.name = "RejectButton";
-			// The club list's content sits in its scroll view; a club's icon is its button.
-			g.searchClubControl.content.SetParent(g.searchClubControl.scrollView.transform, false);
-			g.searchClubControl.template.gameObject.AddComponent<UnityEngine.UI.Button>();
-			var footer = g.footerMenuControl;
-			foreach (var item in new[] { footer.MyClub, footer.MakeClub, footer.SearchClub, footer.InvitationInfoDialog, footer.GuildChat })
-				item.AddComponent<UnityEngine.UI.Button>();
-			g.clubSdCharaList = new ClubSDChara[0];
-			g.clubMemberList = new System.Collections.Generic.List<ClubMember>();
-			// The chat's talk row carries the control that fills it.
-			g.guildChatControl.templateSpeak.gameObject.AddComponent<GuildChatMessageControl>();
-		});
+		var guild = Place<GuildControl>(GuildScene);
 		bool loaded = false;
 		guild.onLoaded.AddListener(() => loaded = true);
 		Assert.True(Until(() => loaded));
 		return guild;
+	}
+
+	// What the guild scene holds besides blank references.
+	static void GuildScene(GuildControl g)
+	{
+		g.searchClubDialog = g.searchClubControl.gameObject.AddComponent<DialogControl>();
+		g.myClubDialog = g.myClubControl.gameObject.AddComponent<DialogControl>();
+		g.makeClubDialog = g.makeClubControl.gameObject.AddComponent<DialogControl>();
+		foreach (var dialog in new[] { g.searchClubDialog, g.myClubDialog, g.makeClubDialog })
+		{
+			dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+			dialog.gameObject.SetActive(false);
+		}
+		g.makeClubControl.toggleListPolicy = new System.Collections.Generic.List<UnityEngine.UI.Toggle> { null };
+		// Joining is open or asks the master: one of the two at a time.
+		var approval = g.makeClubControl.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+		g.makeClubControl.toggleListApproval = new System.Collections.Generic.List<UnityEngine.UI.Toggle>();
+		for (int i = 0; i < 2; i++)
+		{
+			var toggle = new GameObject("Approval" + i, typeof(RectTransform)).AddComponent<UnityEngine.UI.Toggle>();
+			toggle.transform.SetParent(g.makeClubControl.transform, false);
+			toggle.group = approval;
+			g.makeClubControl.toggleListApproval.Add(toggle);
+		}
+		// The pending request shows the club asked.
+		new GameObject("Club", typeof(RectTransform), typeof(ClubIconControl)).transform.SetParent(g.applyingDialogControl.transform, false);
+		// The club's members and requests, each list's content in its scroll view; a request's row
+		// has its approve and reject buttons.
+		g.myClubControl.clubMemberControl.content.SetParent(g.myClubControl.clubMemberControl.scrollView.transform, false);
+		g.myClubControl.applicationListControl.content.SetParent(g.myClubControl.applicationListControl.scrollView.transform, false);
+		var request = g.myClubControl.applicationListControl.template;
+		request.approveButton.targetButton.name = "ApproveButton";
+		request.rejectButton.targetButton.name = "RejectButton";
+		// The club list's content sits in its scroll view; a club's icon is its button.
+		g.searchClubControl.content.SetParent(g.searchClubControl.scrollView.transform, false);
+		g.searchClubControl.template.gameObject.AddComponent<UnityEngine.UI.Button>();
+		var footer = g.footerMenuControl;
+		foreach (var item in new[] { footer.MyClub, footer.MakeClub, footer.SearchClub, footer.InvitationInfoDialog, footer.GuildChat })
+			item.AddComponent<UnityEngine.UI.Button>();
+		g.clubSdCharaList = new ClubSDChara[0];
+		g.clubMemberList = new System.Collections.Generic.List<ClubMember>();
+		// The chat's talk row carries the control that fills it.
+		g.guildChatControl.templateSpeak.gameObject.AddComponent<GuildChatMessageControl>();
+		Invitations(g);
 	}
 
 	// The other player of a room: its own requests to the game server and its own Photon client.
@@ -626,6 +632,175 @@ public class MultiJobTests : ServerGameTest
 		As(first, true);
 		chat = Chat(Guild());
 		Assert.True(Until(() => Talks(chat).SequenceEqual(new[] { "welcome", "thanks" })));
+
+		InvitationsAndHandOver(clubId);
+	}
+
+	// The club's invitations and its hand-over, each device from Home's guild button. The master
+	// follows two more players; each of the three brings itself by its first stage clears to the
+	// level that opens the club (which a player must have to be invited). On the master's device
+	// the invite tab invites both, takes the second's invitation back and invites it again. The
+	// first accepts on its device and is a member; the second turns it down. The master then hands
+	// the club to the new member, who is told so on its next visit and has the master's tabs.
+	void InvitationsAndHandOver(long clubId)
+	{
+		var third = server.Users.Create("uuid-third", "third");
+		var fourth = server.Users.Create("uuid-fourth", "fourth");
+		var master = server.Users.Find(first.uuid);
+		master.follows.AddRange(new[] { third.user_profile_id, fourth.user_profile_id });
+		server.Users.Save(master);
+		foreach (var player in new[] { third, fourth, first })
+		{
+			NewDevice(player);
+			BattleJobTests.ClearFirstStages(Home());
+			Assert.Equal(2, server.Users.Find(player.uuid).level);
+		}
+
+		// The master's device, on from its last clear: the invite tab lists both follows.
+		var guild = GuildFromHome();
+		var club = guild.myClubControl;
+		Press(guild.myClubButton);
+		Assert.True(Until(() => guild.myClubDialog.gameObject.activeSelf && !guild.myClubDialog.IsTween && club.friendToggle.interactable));
+		Click(club.friendToggle);
+		var invite = club.friendInviteControl;
+		FriendTeamIconClubControl Row(string name) => invite.iconList.Find(i => i.gameObject.activeInHierarchy && i.nameText.text == name);
+		Assert.True(Until(() => Row("third") != null && Row("fourth") != null));
+		foreach (string name in new[] { "third", "fourth", "fourth", "fourth" })
+		{
+			var row = Row(name);
+			bool taking = row.rejectButton.gameObject.activeSelf;
+			EngineLoop.RunFrames(2);
+			Click((taking ? row.rejectButton : row.followButton).targetButton);
+			Confirm(invite.inviteDialog);
+			Confirm(invite.inviteDoneDialog);
+			Assert.True(Until(() => !invite.inviteDoneDialog.gameObject.activeSelf));
+			Assert.Equal(!taking, row.rejectButton.gameObject.activeSelf);
+			Assert.Equal(taking, row.followButton.gameObject.activeSelf);
+			Assert.Equal(!taking, server.Users.Find(name == "third" ? third.uuid : fourth.uuid).club_invitations.Contains(clubId));
+		}
+		Assert.Equal("You invited fourth to the club.", invite.inviteDoneDialog.messageText.text);
+		Assert.Equal(new[] { third.user_profile_id, fourth.user_profile_id }, PlayerStatus.current.club.invitedList.Distinct().OrderBy(id => id));
+
+		// Each invited player's device: the invitation button shows the one invitation, which the
+		// first accepts and the second declines.
+		foreach (var (player, join) in new[] { (third, true), (fourth, false) })
+		{
+			NewDevice(player);
+			guild = GuildFromHome();
+			Assert.Equal("1", guild.inviteClubNotificationText.text);
+			Press(guild.inviteClubButton);
+			var invitations = guild.invitationInfoControl;
+			ClubIconControl offer = null;
+			Assert.True(Until(() => (offer = invitations.iconList.Find(i => i.gameObject.activeInHierarchy && i.id == clubId)) != null));
+			EngineLoop.RunFrames(5);
+			Click((join ? offer.joinButton : offer.denyButton).targetButton);
+			Confirm(guild.confirmDialog);
+			Assert.True(Until(() => guild.messageDialog.gameObject.activeSelf && !guild.messageDialog.IsTween));
+			if (!join) Assert.Equal("You declined the invitation from Tigers.", guild.messageDialog.messageText.text);
+			Confirm(guild.messageDialog);
+			Assert.True(Until(() => !guild.invitationInfoDialog.gameObject.activeSelf && guild.myClubButton.gameObject.activeSelf == join));
+			var record = server.Users.Find(player.uuid);
+			Assert.Equal(join ? clubId : 0, record.club_id);
+			Assert.Empty(record.club_invitations);
+			Assert.DoesNotContain(record.club_notifications, n => n.notification_type == 2);
+		}
+
+		// The master's device: the management tab's hand-over button lists the members but itself;
+		// the new member chosen and confirmed is the club's master.
+		NewDevice(first);
+		guild = GuildFromHome();
+		club = guild.myClubControl;
+		Press(guild.myClubButton);
+		Assert.True(Until(() => guild.myClubDialog.gameObject.activeSelf && !guild.myClubDialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(club.transferMasterButton);
+		var transfer = club.transferMasterControl;
+		ClubMemberIconControl heir = null;
+		Assert.True(Until(() => (heir = transfer.iconList.Find(i => i.gameObject.activeInHierarchy && i.nameText.text == "third")) != null));
+		Assert.True(Until(() => transfer.iconList.Any(i => i.nameText.text == "first" && !i.selectButton.gameObject.activeSelf)));
+		EngineLoop.RunFrames(5);
+		Click(heir.selectButton.targetButton);
+		Confirm(transfer.transferMasterConfirmDialog);
+		var alert = HeaderControl.GetCurrent().confirmDialog;
+		Assert.True(Until(() => alert.gameObject.activeSelf && !alert.IsTween));
+		EngineLoop.RunFrames(2);
+		alert.alertButton.onClick.Invoke();
+		Assert.True(Until(() => !guild.myClubDialog.gameObject.activeSelf && !PlayerStatus.current.club.isClubMaster && guild.myClubButton.gameObject.activeSelf));
+		Assert.Null(server.Users.Find(first.uuid).own_club);
+		Assert.Equal(clubId, server.Users.Find(third.uuid).own_club.club_id);
+		Assert.Equal(clubId, server.Users.Find(first.uuid).club_id);
+
+		// The new master's device: the guild screen says so once, and its club has the request and
+		// invite tabs.
+		NewDevice(third);
+		guild = GuildFromHome();
+		Assert.True(Until(() => guild.messageDialog.gameObject.activeSelf && !guild.messageDialog.IsTween));
+		Assert.Equal("You are now the club master.", guild.messageDialog.messageText.text);
+		Confirm(guild.messageDialog);
+		club = guild.myClubControl;
+		Press(guild.myClubButton);
+		Assert.True(Until(() => guild.myClubDialog.gameObject.activeSelf && !guild.myClubDialog.IsTween));
+		Assert.True(PlayerStatus.current.club.isClubMaster);
+		Assert.True(club.requestToggle.interactable && club.friendToggle.interactable);
+		Assert.DoesNotContain(server.Users.Find(third.uuid).club_notifications, n => n.notification_type == 7);
+		Assert.False(HeaderControl.GetCurrent().confirmDialog.gameObject.activeSelf);
+	}
+
+	// A device of the player's, signed in and past the tutorial, the story's screens held.
+	void NewDevice(GameServer.User player)
+	{
+		EngineLoop.Reset();
+		Device();
+		As(player, true);
+		BattleJobTests.HoldStoryScreens();
+		BattleJobTests.HoldBattle();
+		BattleJobTests.HoldResult();
+	}
+
+	// Home's guild button to the guild screen, loaded.
+	static GuildControl GuildFromHome()
+	{
+		SceneHost.Hold("Guild", typeof(GuildControl), root => { CloseDialogs(root); GuildScene((GuildControl)root); });
+		Click(Home().guildButton.targetButton);
+		GuildControl guild = null;
+		Assert.True(Until(() => (guild = UnityEngine.Object.FindObjectOfType<GuildControl>()) != null));
+		bool loaded = false;
+		guild.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Until(() => loaded));
+		return guild;
+	}
+
+	// The guild scene's invitations, invite tab and hand-over: each list's content in its scroll
+	// view. The invitations and the members to hand the club to each sit on their dialog; a follow's
+	// row has its invite and take-back buttons, the invite dialog its follow's team; an invitation's
+	// row its join and decline buttons.
+	static void Invitations(GuildControl g)
+	{
+		var transfer = g.myClubControl.transferMasterControl;
+		g.invitationInfoDialog = g.invitationInfoControl.gameObject.AddComponent<DialogControl>();
+		g.myClubControl.transferMasterDialog = transfer.gameObject.AddComponent<DialogControl>();
+		foreach (var dialog in new[] { g.invitationInfoDialog, g.myClubControl.transferMasterDialog })
+		{
+			dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
+			dialog.gameObject.SetActive(false);
+		}
+		var invite = g.myClubControl.friendInviteControl;
+		var invitations = g.invitationInfoControl;
+		invite.content.SetParent(invite.scrollView.transform, false);
+		invitations.content.SetParent(invitations.scrollView.transform, false);
+		transfer.content.SetParent(transfer.scrollView.transform, false);
+		invite.template.followButton.targetButton.name = "InvitationButton";
+		new GameObject("Team", typeof(RectTransform), typeof(FriendTeamClubControl)).transform.SetParent(invite.inviteDialog.transform, false);
+		invitations.template.joinButton.targetButton.name = "Join";
+		invitations.template.denyButton.targetButton.name = "Deny";
+	}
+
+	// An open dialog answered with its OK, once it has faded in.
+	static void Confirm(DialogControl dialog)
+	{
+		Assert.True(Until(() => dialog.gameObject.activeSelf && !dialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(dialog.confirmButton);
 	}
 
 	// The guild screen's chat, opened by its chat button; its terms are agreed to when first asked.
