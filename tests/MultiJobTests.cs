@@ -513,9 +513,10 @@ public class MultiJobTests : ServerGameTest
 	}
 
 	// A club made by one player on the guild screen, its joining left to the master, is asked to
-	// join by another. The master approves the request from its club's request tab and finds the
-	// new member in its member list; the member reads the master's talk in the club's chat channel
-	// and answers, which the master reads.
+	// join by another and by a third. The master approves the first request from its club's request
+	// tab and finds the new member in its member list, then declines the other, which leaves the
+	// request tab; the member reads the master's talk in the club's chat channel and answers, which
+	// the master reads.
 	[Fact]
 	public void AClubMadeByOneIsJoinedByAnotherWhoReadsItsChat()
 	{
@@ -571,9 +572,12 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(0, server.Users.Find(second.uuid).club_id);
 		EngineLoop.RunFrames(2);
 		Press(joining.messageDialog.confirmButton);
+		// A third player asks too.
+		As(server.Users.Create("uuid-third", "third"));
+		Assert.True(Run(ApiControl.ClubApproverequest((int)clubId)));
 
-		// The master's device: its club's request tab lists the request, whose approve button, with
-		// the approval confirmed, takes the player in.
+		// The master's device: its club's request tab lists the requests; the first one's approve
+		// button, with the approval confirmed, takes the player in.
 		EngineLoop.Reset();
 		Device();
 		As(first, true);
@@ -596,7 +600,20 @@ public class MultiJobTests : ServerGameTest
 		EngineLoop.RunFrames(2);
 		Press(requests.doneDialog.confirmButton);
 		Assert.True(Until(() => club.clubMemberControl.iconList.Any(i => i.gameObject.activeInHierarchy && i.nameText.text == "second")));
+		// The other request's reject button, with the refusal confirmed, turns the third player away:
+		// the request tab is left empty and the member list keeps the new member, as the server holds them.
+		Assert.True(Until(() => (asking = requests.iconList.SingleOrDefault(i => i.gameObject.activeInHierarchy)) != null && asking.nameText.text == "third"));
+		EngineLoop.RunFrames(5);
+		Click(asking.rejectButton.targetButton);
+		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(requests.approvalDialog.confirmButton);
+		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
+		Assert.Equal(0, server.Users.Find("uuid-third").club_applying);
+		EngineLoop.RunFrames(2);
+		Press(requests.doneDialog.confirmButton);
 		Assert.DoesNotContain(requests.iconList, i => i.gameObject.activeInHierarchy);
+		Assert.Equal(new[] { "first", "second" }, club.clubMemberControl.iconList.Where(i => i.gameObject.activeInHierarchy).Select(i => i.nameText.text).OrderBy(n => n));
 
 		// The member's device: the guild screen loads the club as a plain member's; the login names
 		// its channel, where the master's talk is read and answered.

@@ -247,11 +247,11 @@ namespace Tiger.OutGame
         public void Refresh(List<ClubMember> clubMemberList, List<ClubMember> applicationList, List<FriendTeam> friendList)
         {
             clubManagementControl.Init(PlayerStatus.current.club.club);
-            clubMemberControl.Init(clubMemberList);
-            applicationListControl.Init(applicationList);
+            clubMemberControl.Init(this.clubMemberList = clubMemberList);
+            applicationListControl.Init(this.applicationList = applicationList);
             // The current member teams are passed so the invite list can tell members apart from
             // the other friends.
-            friendInviteControl.Init(friendList, clubMemberList.Select(a => a.friend_team).ToList());
+            friendInviteControl.Init(this.friendList = friendList, clubMemberList.Select(a => a.friend_team).ToList());
         }
 
         public void RefreshToggle()
