@@ -303,7 +303,7 @@ public class SocialJobTests : ServerGameTest
 	}
 
 	// Job 23: a member's first touch at Home brings it to the rank whose reward is an episode, which
-	// the present box receives. Home's room button opens the member select; the member pressed opens
+	// the present box receives, its row and the history naming it. Home's room button opens the member select; the member pressed opens
 	// its detail, whose episode list lists the episode; pressed, the episode plays in the Talk3D
 	// scene (character/talk: no longer new), a touch passing its first line, and ends back at the
 	// detail, whose camera button opens the photography screen, where a photograph is taken and saved.
@@ -370,8 +370,13 @@ public class SocialJobTests : ServerGameTest
 		// What the table's fade-in animation does in the scene.
 		box.presentTable.gameObject.SetActive(true);
 		Assert.True(Run(() => (reward = box.presentTable.iconList.FirstOrDefault(r => r.present?.Content.Group == DBaccessor.ITEMGROUP.Scenario)) != null));
+		Assert.Equal("First day at school x1", reward.nameText.text);
 		Click(reward.openButton);
 		Assert.True(Run(() => Data.Instance.network_data.talk_info_list?.Any(t => t.talk_id == 5001) == true));
+		box.historyButton.onClick.Invoke();
+		HistoryItemControl received = null;
+		Assert.True(Run(() => (received = box.historyTable.iconList.FirstOrDefault(r => r.gameObject.activeInHierarchy)) != null));
+		Assert.Equal("First day at school x1", received.nameText.text);
 		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
 		home = null;
 		bool loaded = false;

@@ -46,6 +46,7 @@ namespace Tiger.OutGame
         IEnumerator Initialize()
         {
             yield return PlayerStatus.current.LoadData();
+            yield return LoadMessage(new[] { DBaccessor.MESSAGEGROUP.Defs.TalkText });
             SetInitState();
         }
 
