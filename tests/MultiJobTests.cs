@@ -674,13 +674,15 @@ public class MultiJobTests : ServerGameTest
 		Press(chat.sendButton);
 	}
 
-	// A raid found on a go-out is listed on the raid screen; its details' sortie, with the BP it
-	// costs confirmed, starts it (raid/start), and its battle runs by itself. The raid's result
-	// dialog, closed, sends the damage dealt (raid/finish), and the game goes back to the raid list.
+	// A raid found on a go-out is listed on the raid screen; its details ask anyone to help, and their
+	// sortie, with the BP it costs confirmed, starts it (raid/start), and its battle runs by itself.
+	// The raid's result dialog, closed, sends the damage dealt (raid/finish), and the game goes back
+	// to the raid list. Another player, asked to help, finds Home's raid button with the boss mark.
 	[Fact]
 	public void ARaidFoundIsSortiedFoughtAndItsDamageRecorded()
 	{
-		long raidId = GameServer.RaidApi.Discover(first, 1, 2).raid_id;
+		// A boss of a level that outlasts the sortie.
+		long raidId = GameServer.RaidApi.Discover(first, 1, 100).raid_id;
 		server.Users.Save(first);
 		As(first, true);
 		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
@@ -698,6 +700,15 @@ public class MultiJobTests : ServerGameTest
 		var detail = UnityEngine.Object.FindObjectOfType<RaidDetailControl>();
 		Assert.True(Until(detail.IsOpen));
 		EngineLoop.RunFrames(30);
+		var anyone = (ButtonAdapter)Get(detail, "requestAnyoneButton");
+		Press(anyone);
+		var relief = (DialogControl)Get(detail, "reliefDialog");
+		Assert.True(Until(() => relief.gameObject.activeSelf && !relief.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(relief.confirmButton);
+		Assert.True(Until(() => !anyone.interactable));
+		Assert.True(server.Users.Find(first.uuid).raids.Single().support_request_general);
+		EngineLoop.RunFrames(30);
 		Press((ButtonAdapter)Get(detail, "sortieButton"));
 		var cost = (DialogControl)Get(detail, "bpCostDialog");
 		Assert.True(Until(() => cost.gameObject.activeSelf));
@@ -714,15 +725,22 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(damage > 0);
 		Press((ButtonAdapter)Get(result, "_buttonRed"));
 		// The raid list again, its raid's HP less the damage.
-		string hp = (2000 - damage).ToString();
+		string hp = (100000 - damage).ToString();
 		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Raid_002" && (list = UnityEngine.Object.FindObjectOfType<RaidListControl>()) != null
 			&& ((RectTransform)Get(list, "bannerStage")).GetComponentsInChildren<RaidListBanner>().Any(b => ((UnityEngine.UI.Text)Get(b, "_hpText")).text == hp)));
-		Assert.Equal(2000u - (uint)damage, server.Users.Find(first.uuid).raids.Single().current_hp);
+		Assert.Equal(100000u - (uint)damage, server.Users.Find(first.uuid).raids.Single().current_hp);
 		Assert.Equal((uint)damage, Assert.Single(server.Users.Find(first.uuid).raid_join_users[raidId]).total_damage);
 
 		ApiRaidFinish finish = null;
 		// A second finish without a sortie is refused.
 		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.ERROR_UNKNOWN, finish.ResultCode);
+
+		// The other player's device: the boss it was asked to help with is one it can fight.
+		EngineLoop.Reset();
+		Device();
+		As(second, true);
+		home = Home();
+		Assert.True(home.raid.gameObject.activeSelf && home.raidBoss.activeSelf && !home.raidAccept.activeSelf);
 	}
 }

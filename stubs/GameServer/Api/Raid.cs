@@ -97,12 +97,12 @@ namespace GameServer
 			call.Put("replace", "join_user_list", owner.raid_join_users[raid.raid_id]);
 		}
 
-		// home/information's raid_status: a boss the user found still alive, else an open help request
-		// for the user, else none.
+		// home/information's raid_status: a boss the user can fight, found or asked to help with, else
+		// none. A raid reward waiting for the user (34021) is never sent: no reward is kept here.
 		internal static int HomeStatus(Call call)
 		{
-			var alive = Visible(call).Where(x => Open(x.raid) && x.raid.current_hp > 0 && x.raid.expiration_time > DateTimeOffset.UtcNow.ToUnixTimeSeconds()).ToList();
-			return Key(alive.Any(x => x.owner == call.User) ? 34020u : alive.Any() ? 34021u : 34019u);
+			bool alive = Visible(call).Any(x => Open(x.raid) && x.raid.current_hp > 0 && x.raid.expiration_time > DateTimeOffset.UtcNow.ToUnixTimeSeconds());
+			return Key(alive ? 34020u : 34019u);
 		}
 
 		[Route("raid/list")]
