@@ -330,13 +330,7 @@ public class BattleJobTests : ServerGameTest
 		HoldStoryScreens();
 		HoldBattle();
 		HoldResult();
-		GameControl.GotoScene("Home");
-		HomeControl home = null;
-		bool loaded = false;
-		Assert.True(Run(() => (home = Find<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded));
-		home.questButton.onClick.Invoke();
+		Home().questButton.onClick.Invoke();
 		Tiger.OutGame.StageSelect.ChapterIconControl chapter = null;
 		Assert.True(Run(() => (chapter = Find<Tiger.OutGame.StageSelect.ChapterIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy)) != null
 			&& Field<ButtonAdapter>(chapter, "_button").interactable));
@@ -536,18 +530,6 @@ public class BattleJobTests : ServerGameTest
 		Finish();
 		Sortie(Detail(stageId));
 		Assert.True(Run(() => Active() == "Battle"));
-	}
-
-	// Home, loaded from the Header's home button.
-	static HomeControl Home()
-	{
-		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
-		HomeControl home = null;
-		bool loaded = false;
-		Assert.True(Run(() => Active() == "Home" && (home = Find<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded && !GameControl.IsLoading()));
-		return home;
 	}
 
 	// A new user's Home keeps the go-out and the club locked below the level that opens them

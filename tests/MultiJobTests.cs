@@ -276,8 +276,7 @@ public class MultiJobTests : ServerGameTest
 	{
 		Set(main, "numberButton", new ButtonAdapter[10]);
 		Set(Get(main, "team"), "card", new CardIconControl[6]);
-		var model = (CharacterControl)Get(Get(main, "team"), "charaModel");
-		model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+		ClearModelParts(main);
 	}
 
 	// The matching screen shows the room's five teams.
@@ -288,18 +287,6 @@ public class MultiJobTests : ServerGameTest
 			CloseDialogs(w);
 			Set(w, "_teamData", new TeamDataControl[5]);
 		});
-	}
-
-	// Home, reached as from the title, once it has loaded.
-	static HomeControl Home()
-	{
-		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
-		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		bool loaded = false;
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Until(() => loaded));
-		return home;
 	}
 
 	// The first room of an event is made from the multiplayer screen, reached by Home's button, and
@@ -687,9 +674,8 @@ public class MultiJobTests : ServerGameTest
 		As(first, true);
 		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
 		BattleJobTests.HoldBattle();
-		// Home's raid button shows for the raid found.
+		// Home's raid button leads to the raid list.
 		var home = Home();
-		Assert.True(home.raid.gameObject.activeSelf);
 		home.raid.onClick.Invoke();
 
 		// The list shows the raid, and the raid BP.

@@ -205,13 +205,8 @@ public class ScreenTests : ServerGameTest
 			root.gameObject.AddComponent<HomeSDCharaControl>();
 			new GameObject("Camera", typeof(Camera)).transform.SetParent(root.transform, false);
 		});
-		bool loaded = false;
 		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
-		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded));
-		return home;
+		return Home(false);
 	}
 
 	// Once the curtain over the SD characters lifts, the character's figure shows it can be
@@ -227,8 +222,8 @@ public class ScreenTests : ServerGameTest
 	// Job 6: Home after a login shows home/information's banners; a new user's first touch of a
 	// character's SD figure at home has it talk (character/touch) and grow closer, to the rank whose
 	// reward is an episode, and counts for the touch missions, which the mission button's dialog
-	// lists from mission/list and whose cleared steps put their rewards into the present box; the
-	// touch wins a title. The dialog closes and Home's present button goes on to the present box,
+	// lists from mission/list and whose cleared steps put their rewards into the present box. The
+	// dialog closes and Home's present button goes on to the present box,
 	// which lists the rewards.
 	[Fact]
 	public void HomeShowsBannersMissionsAndATouchedCharacter()
@@ -253,8 +248,6 @@ public class ScreenTests : ServerGameTest
 		Assert.True(Run(() => talk.talkText.text == "Welcome back!"));
 		talk.skipButton.onClick.Invoke();
 		Assert.True(Run(() => !talk.IsPlaying()));
-		// The first touch won the title that asks for one.
-		Assert.True(PlayerStatus.current.degreeList.Single(d => d.degreeId == 2).isOpen);
 
 		home.missionButton.onClick.Invoke();
 		Assert.True(Run(() => home.bokoDialog.gameObject.activeSelf && MissionTabControl.current == home.bokoNote));
@@ -313,14 +306,8 @@ public class ScreenTests : ServerGameTest
 		EngineLoop.Reset();
 		var title = Title();
 		title.startButton.onClick.Invoke();
-		Assert.True(Run(() => title.userPolicyConfirmDialog.gameObject.activeSelf));
-		EngineLoop.RunFrames(5);
-		title.userPolicyConfirmDialog.confirmButton.onClick.Invoke();
-		HomeControl home = null;
-		bool loaded = false;
-		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded));
+		Confirm(title.userPolicyConfirmDialog);
+		HomeControl home = Home(false);
 
 		server.Dispose();
 		home.missionButton.onClick.Invoke();

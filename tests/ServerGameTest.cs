@@ -6,6 +6,7 @@ using DBaccessor;
 using Tiger.Common;
 using Tiger.OutGame;
 using UnityEngine;
+using Xunit;
 
 // Base of the tests that run game code against the game-server stand-in, started in-process on a
 // free port with NetworkData.base_url pointed at it.
@@ -73,6 +74,36 @@ public abstract class ServerGameTest : GameTest
 			dialog.gameObject.AddComponent<CompositeAnimatorGroup>();
 			dialog.gameObject.SetActive(false);
 		}
+	}
+
+	// Answers an open dialog with its OK and waits for it to close.
+	protected static void Confirm(DialogControl dialog)
+	{
+		EngineLoop.RunFrames(2);
+		Assert.True(Run(() => dialog.gameObject.activeSelf && !dialog.IsTween));
+		dialog.confirmButton.onClick.Invoke();
+		EngineLoop.RunFrames(2);
+		Assert.True(Run(() => !dialog.gameObject.activeSelf));
+	}
+
+	// A character model's parts are loaded at run time, not held.
+	protected static void ClearModelParts(Component root)
+	{
+		foreach (var model in root.GetComponentsInChildren<CharacterControl>(true))
+			model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+	}
+
+	// Home once its load is done and its buttons take presses, gone to by the Header's home button
+	// unless the game goes there itself.
+	protected static HomeControl Home(bool press = true)
+	{
+		if (press) HeaderControl.GetCurrent().homeButton.onClick.Invoke();
+		HomeControl home = null;
+		bool loaded = false;
+		Assert.True(Run(() => (home = Find<HomeControl>()) != null));
+		home.onLoaded.AddListener(() => loaded = true);
+		Assert.True(Run(() => loaded && !GameControl.IsLoading()));
+		return home;
 	}
 
 	// Runs a coroutine on ApiControl to its end.

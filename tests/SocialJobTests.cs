@@ -31,9 +31,7 @@ public class SocialJobTests : ServerGameTest
 		var root = (T)SceneHost.Place(typeof(T), s =>
 		{
 			CloseDialogs(s);
-			// A character model's parts are loaded at run time, not held.
-			foreach (var model in s.GetComponentsInChildren<CharacterControl>(true))
-				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			ClearModelParts(s);
 			setup?.Invoke((T)s);
 		});
 		EngineLoop.RunFrames(2);
@@ -44,15 +42,6 @@ public class SocialJobTests : ServerGameTest
 	{
 		button.onClick.Invoke();
 		EngineLoop.RunFrames(2);
-	}
-
-	// Answers an open dialog with its OK and waits for it to close.
-	static void Confirm(DialogControl dialog)
-	{
-		EngineLoop.RunFrames(2);
-		Assert.True(Run(() => dialog.gameObject.activeSelf && !dialog.IsTween));
-		Press(dialog.confirmButton);
-		Assert.True(Run(() => !dialog.gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -151,7 +140,7 @@ public class SocialJobTests : ServerGameTest
 	// The walk screen: a character sent to a destination, its start show played; the screen then
 	// sends a second character to the next destination. Once the first go-out's time has passed, the
 	// result brings the destination's coins and shows the raid boss it found until the user touches
-	// the screen. Home then shows its raid button, which leads to the raid list.
+	// the screen. Home then shows its raid button with the boss mark.
 	[Fact]
 	public void AGoOutDepartsAndItsResultAddsItsItems()
 	{
@@ -208,17 +197,9 @@ public class SocialJobTests : ServerGameTest
 		Assert.True(Run(() => !again.gameObject.activeSelf && !result.isPlaying));
 		Assert.Equal(GooutListData.State.GetReady, slot.nowState);
 
-		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
-		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
-		HomeControl home = null;
-		bool loaded = false;
-		Assert.True(Run(() => (home = Find<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded));
-		// Its mark: a boss the user found is alive.
+		// Home's raid button, with its mark: a boss the user found is alive.
+		HomeControl home = Home();
 		Assert.True(home.raid.gameObject.activeSelf && home.raidBoss.activeSelf && !home.raidAccept.activeSelf);
-		home.raid.onClick.Invoke();
-		Assert.True(Run(() => Find<RaidListControl>() != null && !GameControl.IsLoading()));
 	}
 
 	// A row for each of the first two destinations and the character list's entry, as the walk scene
@@ -332,8 +313,7 @@ public class SocialJobTests : ServerGameTest
 			var detail = (MemberDetailControl)root;
 			detail.episodeList.dataBase.AddComponent<MemberDetailEpisodeListData>();
 			detail.roomControl.gameObject.SetActive(false);
-			foreach (var model in root.GetComponentsInChildren<CharacterControl>(true))
-				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			ClearModelParts(root);
 			CloseDialogs(root);
 		});
 		SceneHost.Hold("Talk3D", typeof(Talk3DControl), root =>
@@ -352,8 +332,7 @@ public class SocialJobTests : ServerGameTest
 		SceneHost.Hold("Photography", typeof(PhotographyControl), root =>
 		{
 			typeof(PhotographyControl).GetField("photographButton", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(root, new ButtonAdapter[1]);
-			foreach (var model in root.GetComponentsInChildren<CharacterControl>(true))
-				model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+			ClearModelParts(root);
 			CloseDialogs(root);
 		});
 		// The member's first touch at Home: its talk is skipped, and the present box receives the
@@ -377,12 +356,7 @@ public class SocialJobTests : ServerGameTest
 		HistoryItemControl received = null;
 		Assert.True(Run(() => (received = box.historyTable.iconList.FirstOrDefault(r => r.gameObject.activeInHierarchy)) != null));
 		Assert.Equal("First day at school x1", received.nameText.text);
-		HeaderControl.GetCurrent().homeButton.onClick.Invoke();
-		home = null;
-		bool loaded = false;
-		Assert.True(Run(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Run(() => loaded));
+		home = Home();
 
 		Press(home.roomButton);
 		MemberSelectChara member = null;

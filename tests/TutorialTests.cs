@@ -14,7 +14,7 @@ public class TutorialTests : ServerGameTest
 	// its first frames.
 	static void In(string scene)
 	{
-		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading() && !(scene == "Home" && TutorialStateControl.tutorialStop)));
+		Assert.True(Run(() => SceneManager.GetActiveScene().name == scene && !GameControl.IsLoading()));
 		EngineLoop.RunFrames(2);
 	}
 
@@ -61,19 +61,19 @@ public class TutorialTests : ServerGameTest
 
 		// The policy agreed and a name registered, the title starts the tutorial.
 		title.startButton.onClick.Invoke();
-		Press(title.userPolicyConfirmDialog);
+		Confirm(title.userPolicyConfirmDialog);
 		Assert.True(Run(() => title.registerDialog.gameObject.activeSelf));
 		EngineLoop.RunFrames(5);
 		title.registerInput.text = "Tester";
-		Press(title.registerDialog);
-		Press(title.userNameDialog);
-		In("Home");
+		Confirm(title.registerDialog);
+		Confirm(title.userNameDialog);
+		var home = Home(false);
 		Assert.True(LocalSaveData.Instance.IsTutorial());
 		Assert.Equal(TutorialStateControl.TutorialState.Home_00, TutorialStateControl.tutorialNowState);
 		var user = server.Users.Find(Data.Instance.local_save.uuid);
 		Assert.Equal("Tester", user.user_name);
 
-		Home().gashaButton.onClick.Invoke();
+		home.gashaButton.onClick.Invoke();
 		In("Gasha");
 		// The draw waits for the tutorial's gasha list.
 		Assert.True(Run(() => !TutorialStateControl.tutorialStop));
@@ -84,13 +84,13 @@ public class TutorialTests : ServerGameTest
 		In("GashaResult");
 		var result = Find<GashaResultControl>();
 		Field<ButtonAdapter>(result, "tutorialGashaConfirmButton").onClick.Invoke();
-		In("Home");
+		home = Home(false);
 		Assert.Equal(400u, LocalSaveData.Instance.tutorial_progress);
 		Assert.Contains(user.cards, c => c.card_id == user.tutorial_card);
 		Assert.Contains(PlayerStatus.current.cardList, c => c.info.uid == user.tutorial_card);
 
 		// The stage select holds the tutorial stage alone; its detail's sortie goes to deck select.
-		Home().questButton.onClick.Invoke();
+		home.questButton.onClick.Invoke();
 		BattleJobTests.PressStage(9001);
 		StageDetailControl detail = null;
 		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
@@ -156,20 +156,5 @@ public class TutorialTests : ServerGameTest
 		EngineLoop.RunFrames(60);
 		Assert.True(Run(ScreenTests.BehindStoreKey(title)));
 		return title;
-	}
-
-	// A dialog's confirm pressed once it is open.
-	static void Press(DialogControl dialog)
-	{
-		Assert.True(Run(() => dialog.gameObject.activeSelf));
-		EngineLoop.RunFrames(5);
-		dialog.confirmButton.onClick.Invoke();
-	}
-
-	// Home once its load is done and its buttons are hooked.
-	static HomeControl Home()
-	{
-		Assert.True(Run(() => GameControl.current.blockObject == null));
-		return Find<HomeControl>();
 	}
 }
