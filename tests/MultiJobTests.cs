@@ -282,8 +282,7 @@ public class MultiJobTests : ServerGameTest
 	{
 		Set(main, "numberButton", new ButtonAdapter[10]);
 		Set(Get(main, "team"), "card", new CardIconControl[6]);
-		var model = (CharacterControl)Get(Get(main, "team"), "charaModel");
-		model.bodyObject = model.headObject = model.hairObject = model.hairAccessoriesObj = null;
+		ClearModelParts(main);
 	}
 
 	// The matching screen shows the room's five teams.
@@ -294,18 +293,6 @@ public class MultiJobTests : ServerGameTest
 			CloseDialogs(w);
 			Set(w, "_teamData", new TeamDataControl[5]);
 		});
-	}
-
-	// Home, reached as from the title, once it has loaded.
-	static HomeControl Home()
-	{
-		GameControl.GotoScene("Home", true, false, false);
-		HomeControl home = null;
-		Assert.True(Until(() => (home = UnityEngine.Object.FindObjectOfType<HomeControl>()) != null));
-		bool loaded = false;
-		home.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Until(() => loaded));
-		return home;
 	}
 
 	// The first room of an event is made from the multiplayer screen, reached by Home's button, and
@@ -519,9 +506,10 @@ public class MultiJobTests : ServerGameTest
 	}
 
 	// A club made by one player on the guild screen, its joining left to the master, is asked to
-	// join by another. The master approves the request from its club's request tab and finds the
-	// new member in its member list; the member reads the master's talk in the club's chat channel
-	// and answers, which the master reads.
+	// join by another and by a third. The master approves the first request from its club's request
+	// tab and finds the new member in its member list, then declines the other, which leaves the
+	// request tab; the member reads the master's talk in the club's chat channel and answers, which
+	// the master reads.
 	[Fact]
 	public void AClubMadeByOneIsJoinedByAnotherWhoReadsItsChat()
 	{
@@ -577,9 +565,12 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(0, server.Users.Find(second.uuid).club_id);
 		EngineLoop.RunFrames(2);
 		Press(joining.messageDialog.confirmButton);
+		// A third player asks too.
+		As(server.Users.Create("uuid-third", "third"));
+		Assert.True(Run(ApiControl.ClubApproverequest((int)clubId)));
 
-		// The master's device: its club's request tab lists the request, whose approve button, with
-		// the approval confirmed, takes the player in.
+		// The master's device: its club's request tab lists the requests; the first one's approve
+		// button, with the approval confirmed, takes the player in.
 		EngineLoop.Reset();
 		Device();
 		As(first, true);
@@ -602,7 +593,20 @@ public class MultiJobTests : ServerGameTest
 		EngineLoop.RunFrames(2);
 		Press(requests.doneDialog.confirmButton);
 		Assert.True(Until(() => club.clubMemberControl.iconList.Any(i => i.gameObject.activeInHierarchy && i.nameText.text == "second")));
+		// The other request's reject button, with the refusal confirmed, turns the third player away:
+		// the request tab is left empty and the member list keeps the new member, as the server holds them.
+		Assert.True(Until(() => (asking = requests.iconList.SingleOrDefault(i => i.gameObject.activeInHierarchy)) != null && asking.nameText.text == "third"));
+		EngineLoop.RunFrames(5);
+		Click(asking.rejectButton.targetButton);
+		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(requests.approvalDialog.confirmButton);
+		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
+		Assert.Equal(0, server.Users.Find("uuid-third").club_applying);
+		EngineLoop.RunFrames(2);
+		Press(requests.doneDialog.confirmButton);
 		Assert.DoesNotContain(requests.iconList, i => i.gameObject.activeInHierarchy);
+		Assert.Equal(new[] { "first", "second" }, club.clubMemberControl.iconList.Where(i => i.gameObject.activeInHierarchy).Select(i => i.nameText.text).OrderBy(n => n));
 
 		// The member's device: the guild screen loads the club as a plain member's; the login names
 		// its channel, where the master's talk is read and answered.
@@ -832,20 +836,21 @@ public class MultiJobTests : ServerGameTest
 		Press(chat.sendButton);
 	}
 
-	// A raid found on a go-out is listed on the raid screen; its details' sortie, with the BP it
-	// costs confirmed, starts it (raid/start), and its battle runs by itself. The raid's result
-	// dialog, closed, sends the damage dealt (raid/finish), and the game goes back to the raid list.
+	// A raid found on a go-out is listed on the raid screen; its details ask anyone to help, and their
+	// sortie, with the BP it costs confirmed, starts it (raid/start), and its battle runs by itself.
+	// The raid's result dialog, closed, sends the damage dealt (raid/finish), and the game goes back
+	// to the raid list. Another player, asked to help, finds Home's raid button with the boss mark.
 	[Fact]
 	public void ARaidFoundIsSortiedFoughtAndItsDamageRecorded()
 	{
-		long raidId = GameServer.RaidApi.Discover(first, 1, 2).raid_id;
+		// A boss of a level that outlasts the sortie.
+		long raidId = GameServer.RaidApi.Discover(first, 1, 100).raid_id;
 		server.Users.Save(first);
 		As(first, true);
 		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
 		BattleJobTests.HoldBattle();
-		// Home's raid button shows for the raid found.
+		// Home's raid button leads to the raid list.
 		var home = Home();
-		Assert.True(home.raid.gameObject.activeSelf);
 		home.raid.onClick.Invoke();
 
 		// The list shows the raid, and the raid BP.
@@ -855,6 +860,15 @@ public class MultiJobTests : ServerGameTest
 		Press((ButtonAdapter)Get(banner, "_button"));
 		var detail = UnityEngine.Object.FindObjectOfType<RaidDetailControl>();
 		Assert.True(Until(detail.IsOpen));
+		EngineLoop.RunFrames(30);
+		var anyone = (ButtonAdapter)Get(detail, "requestAnyoneButton");
+		Press(anyone);
+		var relief = (DialogControl)Get(detail, "reliefDialog");
+		Assert.True(Until(() => relief.gameObject.activeSelf && !relief.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(relief.confirmButton);
+		Assert.True(Until(() => !anyone.interactable));
+		Assert.True(server.Users.Find(first.uuid).raids.Single().support_request_general);
 		EngineLoop.RunFrames(30);
 		Press((ButtonAdapter)Get(detail, "sortieButton"));
 		var cost = (DialogControl)Get(detail, "bpCostDialog");
@@ -882,5 +896,12 @@ public class MultiJobTests : ServerGameTest
 		// A second finish without a sortie is refused.
 		Assert.True(Run(ApiControl.RaidFinish(raidId, 700, new[] { 1 }, false, res => finish = res, res => finish = res)));
 		Assert.Equal(ApiRaidFinish.RESULT_CODE.ERROR_UNKNOWN, finish.ResultCode);
+
+		// The other player's device: the boss it was asked to help with is one it can fight.
+		EngineLoop.Reset();
+		Device();
+		As(second, true);
+		home = Home();
+		Assert.True(home.raid.gameObject.activeSelf && home.raidBoss.activeSelf && !home.raidAccept.activeSelf);
 	}
 }
