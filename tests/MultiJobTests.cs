@@ -844,7 +844,7 @@ public class MultiJobTests : ServerGameTest
 	public void ARaidFoundIsSortiedFoughtAndItsDamageRecorded()
 	{
 		// A boss of a level that outlasts the sortie.
-		long raidId = GameServer.RaidApi.Discover(first, 1, 100).raid_id;
+		long raidId = GameServer.RaidApi.Discover(first, 1, 2).raid_id;
 		server.Users.Save(first);
 		As(first, true);
 		SceneHost.Hold("Raid_002", typeof(RaidListControl), Program.Dialogs);
@@ -886,10 +886,10 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(damage > 0);
 		Press((ButtonAdapter)Get(result, "_buttonRed"));
 		// The raid list again, its raid's HP less the damage.
-		string hp = (1000 - damage).ToString();
+		string hp = (10000 - damage).ToString();
 		Assert.True(Run(() => SceneManager.GetActiveScene().name == "Raid_002" && (list = UnityEngine.Object.FindObjectOfType<RaidListControl>()) != null
 			&& ((RectTransform)Get(list, "bannerStage")).GetComponentsInChildren<RaidListBanner>().Any(b => ((UnityEngine.UI.Text)Get(b, "_hpText")).text == hp)));
-		Assert.Equal(1000u - (uint)damage, server.Users.Find(first.uuid).raids.Single().current_hp);
+		Assert.Equal(10000u - (uint)damage, server.Users.Find(first.uuid).raids.Single().current_hp);
 		Assert.Equal((uint)damage, Assert.Single(server.Users.Find(first.uuid).raid_join_users[raidId]).total_damage);
 
 		ApiRaidFinish finish = null;

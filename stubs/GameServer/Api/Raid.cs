@@ -30,7 +30,7 @@ namespace GameServer
 			return row == null ? 0 : int.Parse(row["value_int"]);
 		}
 
-		// The boss of Data/RaidBoss.txt (raidboss_base_id, battle_rival_param_id, use_lp, hours).
+		// The boss of Data/RaidBoss.txt (raidboss_base_id, battle_rival_param_id, use_lp, hours, rounds: a sortie's round limit).
 		static Dictionary<string, string> Boss(uint id)
 		{
 			return MasterData.Rows("RaidBoss").FirstOrDefault(r => r["raidboss_base_id"] == id.ToString()) ?? throw new Refused(1, 0, "no such boss");
@@ -162,7 +162,8 @@ namespace GameServer
 			if (Lp(call.User) < raid.use_lp) throw new Refused(1, 0, "not enough BP");
 			call.User.raid_lp -= (uint)raid.use_lp;
 			call.User.raid_sortie = raid.raid_id;
-			call.Put("replace", "raid_start", new NwoRaidStart { battle_rival_param_id = raid.battle_rival_param_id, level = raid.level, current_hp = raid.current_hp });
+			call.Put("replace", "raid_start", new NwoRaidStart { battle_rival_param_id = raid.battle_rival_param_id, level = raid.level, current_hp = raid.current_hp,
+				round_count = uint.Parse(Boss(raid.raidboss_base_id)["rounds"]) });
 		}
 
 		// ApiRaidFinish.RESULT_CODE: 0 recorded; 1 (unknown) when the raid is over or was not started.
