@@ -420,11 +420,16 @@ public class MultiJobTests : ServerGameTest
 	// ranking button, the league's ranking; its battle button leads to the deck screen, whose rival
 	// list scrolls. The rival chosen there by a press is fought in a battle that, on the user's
 	// auto, runs by itself to the result screen, which settles the match with the server and shows
-	// the points it gave.
+	// the points it gave. The match takes the player's one ticket: with none left, the header's
+	// ticket button fills them for the player's recovery item; after the next match, with no item,
+	// for cash points; after a third, with too few of either, it offers only the shop.
 	[Fact]
 	public void APvPMatchIsFoughtAgainstAnotherPlayersDeckAndScored()
 	{
 		server.Users.Create("uuid-third", "third");
+		// The player holds one recovery item and the cash points of one recovery.
+		first.items.Add(new NwoItem { item_id = ITEMINFO.PvpTicketRecovery, value = 1 });
+		first.cash_point.free_cash_point = 50;
 		As(first, true);
 		SceneHost.Hold("PvPmain_002", typeof(PvPMainControl), root =>
 		{
@@ -465,39 +470,49 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(rankingDialog.gameObject.activeSelf);
 		Press(rankingDialog.closeButton);
 		Assert.True(Until(() => !rankingDialog.gameObject.activeSelf));
-		Press((ButtonAdapter)Get(main, "_battleButton"));
 
-		DeckSelectControl deck = null;
-		Assert.True(Until(() => (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
-		// The other two players' decks; the second icon is made a frame after the first.
-		var rivals = deck.pvpRivalListControl;
-		Assert.True(Until(() => rivals.iconList.Count == 2 && rivals.iconList.All(i => i.gameObject.activeInHierarchy)));
-		EngineLoop.RunFrames(10);
-		var rival = rivals.iconList[1];
-		var toggle = (UnityEngine.UI.Toggle)Get(rival, "_selectToggle");
-		Click(toggle);
-		long rivalId = rival.Data.Player.friendId;
-		Assert.Equal(rivalId, rivals.CurrentRivalData.Player.friendId);
-		Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
-		Press(deck.pvpSortieButton);
-		Press(((DialogControl)Get(deck, "_editConfirmDialog")).confirmButton);
+		// A match from the PvP screen's battle button against the second rival listed, to its result.
+		(long, Tiger.InGame.Actor) Match()
+		{
+			Press((ButtonAdapter)Get(UnityEngine.Object.FindObjectOfType<PvPMainControl>(), "_battleButton"));
+			DeckSelectControl deck = null;
+			Assert.True(Until(() => (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
+			// The other two players' decks; the second icon is made a frame after the first.
+			var rivals = deck.pvpRivalListControl;
+			Assert.True(Until(() => rivals.iconList.Count == 2 && rivals.iconList.All(i => i.gameObject.activeInHierarchy)));
+			EngineLoop.RunFrames(10);
+			var rival = rivals.iconList[1];
+			Click((UnityEngine.UI.Toggle)Get(rival, "_selectToggle"));
+			long rivalId = rival.Data.Player.friendId;
+			Assert.Equal(rivalId, rivals.CurrentRivalData.Player.friendId);
+			Assert.True(Until(() => deck.pvpSortieButton.interactable, 10));
+			Press(deck.pvpSortieButton);
+			Press(((DialogControl)Get(deck, "_editConfirmDialog")).confirmButton);
 
-		Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
+			Assert.True(Until(() => SceneManager.GetActiveScene().name == "Battle"));
+			// Once the rival's tank is in the field, the user turns the battle's auto on: the own team
+			// then fires its skills as the rival's AI fires the rival's.
+			Tiger.InGame.Actor rivalTank = null;
+			Assert.True(Until(() => (rivalTank = Tiger.InGame.BattleManager.Instance.Info.Team.GetMember(Tiger.InGame.TeamID.Rival, 0)) != null));
+			Click((UnityEngine.UI.Toggle)Get(UnityEngine.Object.FindObjectOfType<Tiger.InGame.UI.SystemUIControl>(), "_autoButton"));
+			Assert.True(Run(() => ResultData.current.PvpResult != null));
+			return (rivalId, rivalTank);
+		}
+		// The result's finish button goes back to the PvP screen.
+		void Back()
+		{
+			UnityEngine.Object.FindObjectOfType<ResultControl>().RetryFinishGroup.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
+			Assert.True(Until(() => SceneManager.GetActiveScene().name == "PvPmain_002" && !GameControl.IsLoading()));
+		}
+
+		var (rivalId, rivalTank) = Match();
 		Assert.Equal(rivalId, PvPMatchingControl.rivalDeck.friend_info.friend_id);
-		Assert.Equal(4, server.Users.Find(first.uuid).league.pvp_ticket_num);
+		Assert.Equal(0, server.Users.Find(first.uuid).league.pvp_ticket_num);
 		// The match is fought on the PvP stage drawn from its table.
 		Assert.Equal(8001u, StageSelectRecord.current.Stage.StageId);
-		// Once the rival's tank is in the field, the user turns the battle's auto on: the own team
-		// then fires its skills as the rival's AI fires the rival's.
-		Tiger.InGame.Actor rivalTank = null;
-		Assert.True(Until(() => (rivalTank = Tiger.InGame.BattleManager.Instance.Info.Team.GetMember(Tiger.InGame.TeamID.Rival, 0)) != null));
-		var auto = (UnityEngine.UI.Toggle)Get(UnityEngine.Object.FindObjectOfType<Tiger.InGame.UI.SystemUIControl>(), "_autoButton");
-		Click(auto);
-
-		// The battle runs by itself to the result screen, which shows the points the server gave:
-		// a first win 10, a loss with no points none. The own team's shots took the rival's HP
-		// down, and the match is won where they downed the rival's tank.
-		Assert.True(Run(() => ResultData.current.PvpResult != null));
+		// The result screen shows the points the server gave: a first win 10, a loss with no points
+		// none. The own team's shots took the rival's HP down, and the match is won where they downed
+		// the rival's tank.
 		Assert.True(rivalTank.CurrentSpec.Core.HP < rivalTank.CurrentSpec.Core.MaxHP);
 		Assert.Equal(GameStatus.IsWin, rivalTank.IsKnockOut);
 		Assert.Equal(GameStatus.IsWin ? ResultData.ResultType.PvP_Win : ResultData.ResultType.PvP_Lose, ResultData.current.Type);
@@ -507,9 +522,36 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(points, PvPData.CurrentPoint);
 		var panel = UnityEngine.Object.FindObjectOfType<PvpResultPanel>();
 		Assert.Equal((points, points), (((CountUpText)Get(panel, "_getPoint")).ResultValue, ((CountUpText)Get(panel, "_totalPoint")).ResultValue));
-		// Its finish button goes back to the PvP screen.
-		UnityEngine.Object.FindObjectOfType<ResultControl>().RetryFinishGroup.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.Invoke();
-		Assert.True(Until(() => SceneManager.GetActiveScene().name == "PvPmain_002" && !GameControl.IsLoading()));
+		Back();
+
+		// The header's ticket button, pressed with no ticket left, offers the recovery its use button
+		// takes; the tickets fill, and the dialog's close button closes it.
+		var header = HeaderControl.GetCurrent();
+		Assert.True(header.pvpTicketObject.gameObject.activeSelf);
+		var league = server.Users.Find(first.uuid).league;
+		void Recover(ButtonAdapter use)
+		{
+			Click(header.pvpTicketButton);
+			Assert.True(Until(() => header.staminaRecoveryDialog.gameObject.activeSelf));
+			Assert.True(use.gameObject.activeSelf);
+			Press(use);
+			Assert.True(Until(() => PlayerStatus.current.pvpTicketCount.Value == 1));
+			Press(header.staminaRecoveryDialog.closeButton);
+			Assert.True(Until(() => !header.staminaRecoveryDialog.gameObject.activeSelf));
+		}
+		Recover(header.ticketRecoveryButton);
+		Assert.Equal((1, 0, 50), (league.pvp_ticket_num, first.Count(GameServer.User.Item, ITEMINFO.PvpTicketRecovery), first.Count(GameServer.User.CashPoint, 0)));
+		Match();
+		Back();
+		Recover(header.moneyRecoveryButton);
+		Assert.Equal((1, 0), (league.pvp_ticket_num, PlayerStatus.current.token.Value));
+		Match();
+		Back();
+		Click(header.pvpTicketButton);
+		Assert.True(Until(() => header.staminaRecoveryDialog.gameObject.activeSelf));
+		Assert.True(header.staminaShopButton.gameObject.activeSelf);
+		Assert.False(header.ticketRecoveryButton.gameObject.activeSelf || header.moneyRecoveryButton.gameObject.activeSelf);
+		Assert.Equal(0, league.pvp_ticket_num);
 	}
 
 	// A club made by one player on the guild screen, its joining left to the master, is asked to

@@ -1,14 +1,16 @@
 // Stand-in for the game server's pvp/* actions: the league points a user holds and those a finished
 // match gives (CommonKeyValue 38011 is the ticket a match costs; a win gives points, a win streak more),
-// and the league's ranking by those points.
+// and the league's ranking by those points. The tickets (at most CommonKeyValue 38003) are filled again for
+// a recovery item or cash points.
 using System.Linq;
 using Caltenex.WebNetwork;
+using DBaccessor;
 
 namespace GameServer
 {
 	public partial class User
 	{
-		public NwoUserleague league = new NwoUserleague { league_class = 1, pvp_ticket_num = 5, pvp_ticket_max = 5, deck_id = 1 };
+		public NwoUserleague league = new NwoUserleague { league_class = 1, pvp_ticket_num = MasterData.Key(COMMONKEYVALUE.PVP_TICKET_NUM_MAX), pvp_ticket_max = MasterData.Key(COMMONKEYVALUE.PVP_TICKET_NUM_MAX), deck_id = 1 };
 	}
 
 	static class PvpApi
@@ -70,6 +72,24 @@ namespace GameServer
 			league.deck_id = call.Get<int>("deck_id");
 			call.Put("replace", "vs_user_info", DeckOf(rival, rival.league.deck_id));
 			call.Put("replace", "vs_user_fav_card_uid", rival.cards.Where(c => c.id == rival.fav_card_id).Select(c => c.card_id).FirstOrDefault());
+			call.Put("update", "pvp_ticket_num", league.pvp_ticket_num);
+		}
+
+		// Once no more than CommonKeyValue 38006 tickets are left, a recovery item (consume type 38009) or
+		// cash points (38010) are taken, 38007 and 38008 of them, and a full set of tickets is added.
+		[Route("pvp/fillticket")]
+		static void Fillticket(Call call)
+		{
+			NwoUserleague league = call.User.league;
+			int consume = call.Get<int>("consume_type");
+			if (league.pvp_ticket_num > MasterData.Key(COMMONKEYVALUE.USER_PVPTICKET_ENABLE_RECOV_MIN)) throw new Refused(1, 0, "tickets left");
+			if (consume == MasterData.Key(COMMONKEYVALUE.USER_PVPTICKET_RECOV_USE_ITEM))
+				call.User.Spend(User.Item, ITEMINFO.PvpTicketRecovery, MasterData.Key(COMMONKEYVALUE.USER_PVPTICKET_RECOV_TICKET_COST), call);
+			else if (consume == MasterData.Key(COMMONKEYVALUE.USER_PVPTICKET_RECOV_USE_CASH_POINT))
+				call.User.Spend(User.CashPoint, 0, MasterData.Key(COMMONKEYVALUE.USER_PVPTICKET_RECOV_CASH_POINT_COST), call);
+			else
+				throw new Refused(1, 0, "no such consume type");
+			league.pvp_ticket_num += league.pvp_ticket_max;
 			call.Put("update", "pvp_ticket_num", league.pvp_ticket_num);
 		}
 
