@@ -252,6 +252,11 @@ public class BattleJobTests : ServerGameTest
 		{
 			var table = root.GetComponentInChildren<Tiger.OutGame.StageSelect.StageIconTable>(true);
 			Scrolls(table, table.content, table.scrollView, table.template);
+			// The event chapters and their stages are laid out in a column of the event list's scroll view.
+			var events = root.GetComponentInChildren<Tiger.OutGame.StageSelect.EventStageIconTable>(true);
+			events.layout._isVertical = true;
+			events.layout._scrollView = events.scrollView;
+			events.scrollView.viewport = (RectTransform)events.scrollView.transform;
 			Program.Dialogs(root);
 		});
 		SceneHost.Hold("EpisodeSelect", typeof(Tiger.OutGame.StageSelect.ChapterIconTable), root =>
@@ -414,7 +419,8 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()));
 	}
 
-	// Job 13: only a story chapter's first stage is open. Its banner pressed opens its detail with its
+	// Job 13: a limited event chapter, locked, is unlocked for an unlock ticket bought in the shop, and
+	// its stage opens. Only a story chapter's first stage is open. Its banner pressed opens its detail with its
 	// drops; its sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk
 	// plays to its end and on to the battle, which runs by itself to the result (its no-continue
 	// challenge met). Its clear opens the next two stages. The talk-only one is read (stage/talk),
@@ -427,6 +433,74 @@ public class BattleJobTests : ServerGameTest
 		GameServer.User User() => server.Users.All().Single();
 		int stamina = User().stamina;
 		Assert.Equal(new uint[] { 101 }, Listed());
+
+		// An item of the shop, pressed and its purchase confirmed, is paid for with game money; the
+		// header's back goes back to the stage select.
+		void Buy(uint itemId, int price)
+		{
+			Tiger.OutGame.Shop.ShopControl store = null;
+			Tiger.OutGame.Shop.ShopItemIcon item = null;
+			Assert.True(Run(() => Active() == "Shop" && (store = Find<Tiger.OutGame.Shop.ShopControl>()) != null
+				&& (item = store.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item.Products.Any(p => p.item_id == itemId))) != null));
+			int coins = User().Count(GameServer.User.Item, 10000);
+			EngineLoop.RunFrames(10);
+			Click(item.GetComponent<UnityEngine.UI.Button>());
+			var buy = Field<DialogControl>(store, "_buyConfirmItem");
+			Assert.True(Run(() => buy.gameObject.activeSelf));
+			EngineLoop.RunFrames(30);
+			buy.alertButton.onClick.Invoke();
+			var bought = Field<DialogControl>(store, "_buyResult");
+			Assert.True(Run(() => bought.gameObject.activeSelf));
+			Assert.Equal(1, User().Count(GameServer.User.Item, itemId));
+			Assert.Equal(coins - price, User().Count(GameServer.User.Item, 10000));
+			EngineLoop.RunFrames(30);
+			bought.closeButton.onClick.Invoke();
+			Assert.True(Run(() => !bought.gameObject.activeSelf));
+			HeaderControl.GetCurrent().backButton.onClick.Invoke();
+		}
+
+		// The event view lists the limited chapter locked. Its unlock button, with no unlock ticket,
+		// offers the shop, where one is bought; back on the event view, its unlock confirmed takes the
+		// ticket and opens the chapter, whose banner lists its stage, and the stage's banner opens its
+		// detail. The story button goes back to the story's stages.
+		Field<ButtonAdapter>(Find<Tiger.OutGame.StageSelect.StageSelectControl>(), "_toEvent").onClick.Invoke();
+		Tiger.OutGame.StageSelect.EventIconControl Limited()
+		{
+			Tiger.OutGame.StageSelect.EventIconControl icon = null;
+			Assert.True(Run(() => Active() == "StageSelect_002" && !GameControl.IsLoading()
+				&& (icon = Find<Tiger.OutGame.StageSelect.EventStageIconTable>()?.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Data?.EventId == 1002)) != null));
+			EngineLoop.RunFrames(30);
+			return icon;
+		}
+		DialogControl Unlock()
+		{
+			var icon = Limited();
+			Assert.True(icon.Data.IsLock);
+			Click(Field<ButtonAdapter>(icon, "_unlockButton").targetButton);
+			var table = Find<Tiger.OutGame.StageSelect.EventStageIconTable>();
+			DialogControl dialog = null;
+			Assert.True(Run(() => (dialog = new[] { "_unlockShopDialog", "_unlockDialog" }.Select(d => Field<DialogControl>(table, d)).FirstOrDefault(d => d.gameObject.activeSelf)) != null));
+			EngineLoop.RunFrames(30);
+			dialog.confirmButton.onClick.Invoke();
+			return dialog;
+		}
+		Assert.Equal("_unlockShopDialog", Unlock().name);
+		Buy(DBaccessor.ITEMINFO.UnlockTicket, 500);
+		Assert.Equal("_unlockDialog", Unlock().name);
+		var limited = Limited();
+		Assert.True(Run(() => !limited.Data.IsLock));
+		Assert.Equal(0, User().Count(GameServer.User.Item, DBaccessor.ITEMINFO.UnlockTicket));
+		Assert.InRange(User().unlocked_chapters[1002] - GameServer.User.Now, 7190, 7200);
+		Click(Field<ButtonAdapter>(limited, "_bannerButton").targetButton);
+		Tiger.OutGame.StageSelect.StageIconControl stage = null;
+		Assert.True(Run(() => (stage = limited.transform.parent.GetComponentsInChildren<Tiger.OutGame.StageSelect.StageIconControl>().FirstOrDefault(i => i.Data?.StageId == 201)) != null));
+		EngineLoop.RunFrames(10);
+		Click(stage.Button.targetButton);
+		StageDetailControl eventDetail = null;
+		Assert.True(Run(() => (eventDetail = Find<StageDetailControl>()) != null && Field<DialogControl>(eventDetail, "stageDetailDialog").gameObject.activeSelf));
+		Field<ButtonAdapter>(eventDetail, "cancelButton").onClick.Invoke();
+		Assert.True(Run(() => !Field<DialogControl>(eventDetail, "stageDetailDialog").gameObject.activeSelf));
+		Field<ButtonAdapter>(Find<Tiger.OutGame.StageSelect.StageSelectControl>(), "_toStory").onClick.Invoke();
 
 		var detail = Detail(101);
 		Assert.Equal(new uint[] { 60001 }, Field<StageDetailItemTable>(detail, "itemTalbe").dataList.Select(i => i.item_id));
@@ -462,25 +536,7 @@ public class BattleJobTests : ServerGameTest
 		Field<ButtonAdapter>(detail, "shopConfirmTicket").onClick.Invoke();
 
 		// The shop's speed ticket, bought with game money; the header's back goes back to the stages.
-		Tiger.OutGame.Shop.ShopControl store = null;
-		Tiger.OutGame.Shop.ShopItemIcon ticket = null;
-		Assert.True(Run(() => Active() == "Shop" && (store = Find<Tiger.OutGame.Shop.ShopControl>()) != null
-			&& (ticket = store.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item.Products.Any(p => p.item_id == DBaccessor.ITEMINFO.SpeedTicket))) != null));
-		int coins = User().Count(GameServer.User.Item, 10000);
-		EngineLoop.RunFrames(10);
-		Click(ticket.GetComponent<UnityEngine.UI.Button>());
-		var buy = Field<DialogControl>(store, "_buyConfirmItem");
-		Assert.True(Run(() => buy.gameObject.activeSelf));
-		EngineLoop.RunFrames(30);
-		buy.alertButton.onClick.Invoke();
-		var bought = Field<DialogControl>(store, "_buyResult");
-		Assert.True(Run(() => bought.gameObject.activeSelf));
-		Assert.Equal(1, User().Count(GameServer.User.Item, DBaccessor.ITEMINFO.SpeedTicket));
-		Assert.Equal(coins - 300, User().Count(GameServer.User.Item, 10000));
-		EngineLoop.RunFrames(30);
-		bought.closeButton.onClick.Invoke();
-		Assert.True(Run(() => !bought.gameObject.activeSelf));
-		HeaderControl.GetCurrent().backButton.onClick.Invoke();
+		Buy(DBaccessor.ITEMINFO.SpeedTicket, 300);
 		Listed();
 
 		detail = Detail(101);
