@@ -43,7 +43,7 @@ namespace UnityEngine
 				isEnabled = value;
 				if (this is MonoBehaviour mb && !destroyed && gameObject != null && gameObject.activeInHierarchy && mb.awoken)
 				{
-					Messages.Call(mb, value ? "OnEnable" : "OnDisable");
+					EngineLoop.Notify(mb, value);
 				}
 			}
 		}
@@ -55,6 +55,7 @@ namespace UnityEngine
 	{
 		internal bool awoken;
 		internal bool started;
+		internal bool live;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		public static void Reset()
-		{
+		{ System.Console.Error.WriteLine("BMK RESET");
 			foreach (var scene in new List<SceneData>(SceneManager.AllScenes()))
 			{
 				foreach (var go in scene.roots.ToArray()) DestroyNow(go);
@@ -145,7 +145,16 @@ namespace UnityEngine
 			if (lifecycleSuspended > 0 || !mb.gameObject.activeInHierarchy) return;
 			mb.awoken = true;
 			Messages.Call(mb, "Awake");
-			if (mb.isEnabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnEnable");
+			if (mb.isEnabled && !mb.destroyed && mb.gameObject.activeInHierarchy) Notify(mb, true);
+		}
+
+		// OnEnable or OnDisable, each once for a change: an activation nested in another's Awake or
+		// OnEnable may already have told the script.
+		internal static void Notify(MonoBehaviour mb, bool enabled)
+		{
+			if (mb.live == enabled) return;
+			mb.live = enabled;
+			Messages.Call(mb, enabled ? "OnEnable" : "OnDisable");
 		}
 
 		// The activity of a GameObject and its descendants, before a change.
@@ -181,11 +190,11 @@ namespace UnityEngine
 							mb.awoken = true;
 							Messages.Call(mb, "Awake");
 						}
-						if (mb.isEnabled && !mb.destroyed) Messages.Call(mb, "OnEnable");
+						if (mb.isEnabled && !mb.destroyed) Notify(mb, true);
 					}
 					else
 					{
-						if (mb.awoken && mb.isEnabled) Messages.Call(mb, "OnDisable");
+						if (mb.awoken && mb.isEnabled) Notify(mb, false);
 						Coroutines.StopAll(mb);
 					}
 				}
@@ -266,7 +275,7 @@ namespace UnityEngine
 					if (!active) continue;
 					foreach (var c in g.components.ToArray())
 					{
-						if (c is MonoBehaviour mb && mb.awoken && mb.isEnabled && !mb.destroyed) Messages.Call(mb, "OnDisable");
+						if (c is MonoBehaviour mb && mb.awoken && mb.isEnabled && !mb.destroyed) Notify(mb, false);
 					}
 				}
 				foreach (var (g, _) in tree)
@@ -296,7 +305,7 @@ namespace UnityEngine
 				}
 				if (comp is MonoBehaviour mb && mb.awoken)
 				{
-					if (mb.isEnabled && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnDisable");
+					if (mb.isEnabled && mb.gameObject.activeInHierarchy) Notify(mb, false);
 					Messages.Call(mb, "OnDestroy");
 				}
 				comp.gameObject.components.Remove(comp);
