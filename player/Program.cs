@@ -110,6 +110,23 @@ public static class Program
 			Child<Camera>(root.transform);
 			Dialogs(root);
 		});
+		// Home's background holding the SD characters: each a button over its figure, its marks
+		// hidden until shown, its reactions animated; the scene's main camera, which the mask's
+		// entry fade captures.
+		SceneHost.Prefab(typeof(HomeSDChara), c =>
+		{
+			var sd = (HomeSDChara)c;
+			Child<RectTransform>(sd.transform).name = "Character";
+			sd.gameObject.AddComponent<UnityEngine.UI.Button>();
+			sd.tachOK.SetActive(false);
+			sd.talk3DOK.AddComponent<CompositeAnimator>();
+			sd.talk3DNO.AddComponent<CompositeAnimator>();
+		});
+		SceneHost.Hold("Home", typeof(HomeBGControl), root =>
+		{
+			root.gameObject.AddComponent<HomeSDCharaControl>();
+			Child<Camera>(root.transform);
+		});
 	}
 
 	// A scene's dialogs carry their own fade in and out and start closed.

@@ -186,25 +186,9 @@ public class ScreenTests : ServerGameTest
 		Assert.Equal(0, server.Users.Find(Data.Instance.local_save.uuid).cash_point.paid_cash_point);
 	}
 
-	// Home, its background holding the SD characters: each a button over its figure, its marks
-	// hidden until shown, its reactions animated; the scene's main camera, which the mask's entry
-	// fade captures.
+	// Home, as the start holds it.
 	internal static HomeControl GoHome()
 	{
-		SceneHost.Prefab(typeof(HomeSDChara), c =>
-		{
-			var sd = (HomeSDChara)c;
-			new GameObject("Character", typeof(RectTransform)).transform.SetParent(sd.transform, false);
-			sd.gameObject.AddComponent<UnityEngine.UI.Button>();
-			sd.tachOK.SetActive(false);
-			sd.talk3DOK.AddComponent<CompositeAnimator>();
-			sd.talk3DNO.AddComponent<CompositeAnimator>();
-		});
-		SceneHost.Hold("Home", typeof(HomeBGControl), root =>
-		{
-			root.gameObject.AddComponent<HomeSDCharaControl>();
-			new GameObject("Camera", typeof(Camera)).transform.SetParent(root.transform, false);
-		});
 		GameControl.GotoScene("Home", true, false, false);
 		return Home(false);
 	}
