@@ -841,14 +841,6 @@ public class MultiJobTests : ServerGameTest
 		invitations.template.denyButton.targetButton.name = "Deny";
 	}
 
-	// An open dialog answered with its OK, once it has faded in.
-	static void Confirm(DialogControl dialog)
-	{
-		Assert.True(Until(() => dialog.gameObject.activeSelf && !dialog.IsTween));
-		EngineLoop.RunFrames(2);
-		Press(dialog.confirmButton);
-	}
-
 	// The guild screen's chat, opened by its chat button; its terms are agreed to when first asked.
 	static GuildChatControl Chat(GuildControl guild)
 	{
