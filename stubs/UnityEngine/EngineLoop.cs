@@ -24,7 +24,7 @@ namespace UnityEngine
 		}
 
 		public static void Reset()
-		{ System.Console.Error.WriteLine("BMK RESET");
+		{
 			foreach (var scene in new List<SceneData>(SceneManager.AllScenes()))
 			{
 				foreach (var go in scene.roots.ToArray()) DestroyNow(go);
