@@ -67,6 +67,20 @@ namespace GameServer
 			return master == null ? null : Club(call, master);
 		}
 
+		// The clubs of those ids that stand, in their order.
+		static List<NwoClub> ClubsOf(Call call, IEnumerable<long> clubIds)
+		{
+			return clubIds.Select(id => ClubOf(call, id)).Where(c => c != null).ToList();
+		}
+
+		// The user is a member of the club from now on, with no request pending.
+		static void Join(User user, long clubId)
+		{
+			user.club_id = clubId;
+			user.club_applying = 0;
+			user.club_approve_time = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
 		static List<NwoClubMember> MemberList(Call call, long clubId, System.Func<User, bool> which)
 		{
 			return call.Server.Users.All().Where(which).Select(u => new NwoClubMember {
@@ -96,9 +110,7 @@ namespace GameServer
 			user.own_club = new NwoClub {
 				club_id = id, name = name, mark_id = call.Get<uint>("mark_id"), introduction = call.Get<string>("introduction") ?? "",
 				policy_type = call.Get<uint>("policy"), approval_type = call.Get<uint>("auth") };
-			user.club_id = id;
-			user.club_applying = 0;
-			user.club_approve_time = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Join(user, id);
 			call.Put("insert", "club", Club(call, user));
 			call.Put("replace", "club_master", true);
 		}
@@ -117,7 +129,7 @@ namespace GameServer
 		static void Clublist(Call call)
 		{
 			List<long> ids = call.Get<List<long>>("club_id") ?? new List<long>();
-			call.Put("replace", "club_list", ids.Select(id => ClubOf(call, id)).Where(c => c != null).ToList());
+			call.Put("replace", "club_list", ClubsOf(call, ids));
 		}
 
 		[Route("club/edit")]
@@ -197,9 +209,7 @@ namespace GameServer
 			}
 			else
 			{
-				user.club_id = id;
-				user.club_applying = 0;
-				user.club_approve_time = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				Join(user, id);
 			}
 			call.Put("replace", "approve_result_code", 0);
 			call.Put("replace", "club_applying", user.club_applying == 0 ? null : Club(call, master));
@@ -269,7 +279,7 @@ namespace GameServer
 		[Route("club/inviterlist")]
 		static void Inviterlist(Call call)
 		{
-			call.Put("replace", "club_inviter_list", call.User.club_invitations.Select(id => ClubOf(call, id)).Where(c => c != null).ToList());
+			call.Put("replace", "club_inviter_list", ClubsOf(call, call.User.club_invitations));
 		}
 
 		// The players the user's club has invited.
@@ -327,9 +337,7 @@ namespace GameServer
 			if (master == null) throw new Refused(1);
 			if (user.own_club != null) throw new Refused((int)ApiClubRegister.RESULT_CODE.ERROR_ALREADY_IN_CLUB_MYSELF);
 			Uninvite(user, id);
-			user.club_id = id;
-			user.club_applying = 0;
-			user.club_approve_time = System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			Join(user, id);
 			call.Put("replace", "club", Club(call, master));
 			call.Put("replace", "club_master", false);
 		}
@@ -342,7 +350,7 @@ namespace GameServer
 			List<long> ids = call.Get<List<long>>("club_id") ?? new List<long>();
 			if (ids.Count == 0 || ids.Any(id => !user.club_invitations.Contains(id))) throw new Refused(1);
 			foreach (long id in ids) Uninvite(user, id);
-			call.Put("replace", "club_invited_list", user.club_invitations.Select(id => ClubOf(call, id)).Where(c => c != null).ToList());
+			call.Put("replace", "club_invited_list", ClubsOf(call, user.club_invitations));
 		}
 
 		// The master hands the club to one of its members, who is told so; the old master stays a member.
