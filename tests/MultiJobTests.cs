@@ -112,7 +112,12 @@ public class MultiJobTests : ServerGameTest
 	// the club making each sit on their dialog.
 	static GuildControl Guild()
 	{
-		var guild = Place<GuildControl>(GuildScene);
+		return Loaded(Place<GuildControl>(GuildScene));
+	}
+
+	// The guild screen once its load is done.
+	static GuildControl Loaded(GuildControl guild)
+	{
 		bool loaded = false;
 		guild.onLoaded.AddListener(() => loaded = true);
 		Assert.True(Until(() => loaded));
@@ -810,10 +815,7 @@ public class MultiJobTests : ServerGameTest
 		Click(Home().guildButton.targetButton);
 		GuildControl guild = null;
 		Assert.True(Until(() => (guild = UnityEngine.Object.FindObjectOfType<GuildControl>()) != null));
-		bool loaded = false;
-		guild.onLoaded.AddListener(() => loaded = true);
-		Assert.True(Until(() => loaded));
-		return guild;
+		return Loaded(guild);
 	}
 
 	// The guild scene's invitations, invite tab and hand-over: each list's content in its scroll
