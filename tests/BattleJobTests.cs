@@ -634,15 +634,23 @@ public class BattleJobTests : ServerGameTest
 
 		home.questButton.onClick.Invoke();
 		Listed();
-		foreach (uint stage in new uint[] { 102, 102 })
-		{
-			Sortie(Detail(stage));
-			Finish();
-		}
+		Sortie(Detail(102));
+		Finish();
+		// The second clear's 40 brings 30 + 40 + 40 = 110, 10 into level 2 (from 100): the Result counts
+		// the 40 up to 190 to go of the level's 200, its bar and the Header's at 10 of them.
+		Sortie(Detail(102));
+		StageResultPanelControl panel = null;
+		Assert.True(Run(() => Active() == "Result" && (panel = Find<ResultControl>()?.CurrentPanel as StageResultPanelControl) != null && panel.IsFinishedUpdate));
+		object bar = Get(panel, "_playerExp");
+		Assert.Equal(40, Get(bar, "_resultExp"));
+		Assert.Equal("Next 190", ((UnityEngine.UI.Text)Get(bar, "_nextExpLabel")).text);
+		Assert.Equal(0.05f, ((UnityEngine.UI.Image)Get(bar, "_afterExpBar")).fillAmount, 3);
+		Finish();
 		Assert.Equal(level, server.Users.All().Single().level);
 
 		home = Home();
 		Assert.Equal(level, PlayerStatus.current.playerLevel.Value);
+		Assert.Equal(0.05f, Find<HeaderControl>().expBar.fillAmount, 3);
 		Click(home.walkButton.targetButton);
 		Assert.True(Run(() => Active() == "Walk" && !GameControl.IsLoading()));
 		home = Home();

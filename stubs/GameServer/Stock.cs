@@ -77,6 +77,12 @@ namespace GameServer
 			return (int)MasterData.Number("PlayerExpTable", (uint)level, "Stamina");
 		}
 
+		// The exp into the level (past the level's SumExp), which the game reads against its NextExp.
+		public int LevelExp()
+		{
+			return exp - (int)MasterData.Number("PlayerExpTable", (uint)level, "SumExp");
+		}
+
 		// Stamina now: what it was, plus what recovered since, up to the maximum (never taken above it).
 		public int StaminaNow()
 		{

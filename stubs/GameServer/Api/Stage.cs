@@ -228,7 +228,7 @@ namespace GameServer
 			user.exp += playerExp;
 			user.level = MasterData.Rows("PlayerExpTable").Where(r => int.Parse(r["SumExp"]) <= user.exp).Select(r => int.Parse(r["uid"])).DefaultIfEmpty(user.level).Max();
 			call.Put("replace", "level", user.level);
-			call.Put("replace", "exp", user.exp);
+			call.Put("replace", "exp", user.LevelExp());
 			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list).SelectMany(t => t.members).Where(id => id != 0).ToList();
 			var cards = user.cards.Where(c => cardExp > 0 && members.Contains(c.id)).ToList();
 			foreach (NwoCard card in cards)

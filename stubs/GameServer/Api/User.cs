@@ -78,7 +78,7 @@ namespace GameServer
 			call.Put("replace", "user_name", user.user_name);
 			call.Put("replace", "user_profile_id", user.user_profile_id);
 			call.Put("replace", "level", user.level);
-			call.Put("replace", "exp", user.exp);
+			call.Put("replace", "exp", user.LevelExp());
 			call.Put("replace", "comment", user.comment);
 			call.Put("replace", "max_card_available", user.max_card_available);
 			call.Put("replace", "max_tank_available", user.max_tank_available);
