@@ -131,6 +131,7 @@ namespace GameServer
 		{
 			Room room = MemberRoom(call);
 			if (room.stage_id != call.Get<uint>("stage_id")) throw new Refused(1, 0, "another stage");
+			StageApi.Pay(call, StageApi.Row("StageInfo", room.stage_id));
 			room.started = true;
 			StageApi.Begin(call, room.stage_id);
 		}

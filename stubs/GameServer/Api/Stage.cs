@@ -62,7 +62,7 @@ namespace GameServer
 		}
 
 		// A play's stamina (StageInfo costStamina); refused when short.
-		static void Pay(Call call, Dictionary<string, string> stage)
+		internal static void Pay(Call call, Dictionary<string, string> stage)
 		{
 			User user = call.User;
 			int stamina = user.StaminaNow();
