@@ -162,6 +162,7 @@ namespace GameServer
 			if (Lp(call.User) < raid.use_lp) throw new Refused(1, 0, "not enough BP");
 			call.User.raid_lp -= (uint)raid.use_lp;
 			call.User.raid_sortie = raid.raid_id;
+			call.User.playing_deck = call.Get<int>("deck_id");
 			call.Put("replace", "raid_start", new NwoRaidStart { battle_rival_param_id = raid.battle_rival_param_id, level = raid.level, current_hp = raid.current_hp,
 				round_count = uint.Parse(Boss(raid.raidboss_base_id)["rounds"]) });
 		}
@@ -181,6 +182,11 @@ namespace GameServer
 				mine = new NwoRaidJoinuser { profile_id = call.User.user_profile_id, player_name = call.User.user_name ?? "" };
 				joined.Add(mine);
 			}
+			// The fighter's leader card: the first card of the first team of the deck the sortie played.
+			NwoCard leader = ClubApi.TeamOf(call.User, call.User.decks.First(d => d.deck_id == call.User.playing_deck).team_list[0]).team_card_list[0];
+			mine.leader_card_uid = leader.card_id;
+			mine.leader_card_level = leader.level;
+			mine.leader_card_luck_level = leader.luck_level;
 			mine.join_count++;
 			mine.total_damage += damage;
 			raid.current_hp -= Math.Min(raid.current_hp, damage);
