@@ -333,13 +333,16 @@ public class MultiJobTests : ServerGameTest
 	}
 
 	// A player joins the room another made by its number on the multiplayer screen; both get
-	// ready and meet in the room's battle with the same seed. The room ends after its battle, and
-	// the player, back on the multiplayer screen from the result, joins the other's next room and
-	// plays its battle too.
+	// ready and meet in the room's battle with the same seed, which takes the stage's stamina from
+	// each. The room ends after its battle, and the player, back on the multiplayer screen from the
+	// result, joins the other's next room and plays its battle too; then, short of the stage's
+	// stamina, the player is refused a room of its own.
 	[Fact]
 	public void TwoPlayersMeetInARoomAndItsBattle()
 	{
 		var host = new Other(server, second);
+		// The player holds the stamina of two of the stage's battles (5 each), not three.
+		first.SetStamina(12);
 		As(first, true);
 		HoldMatching();
 		BattleJobTests.HoldBattle();
@@ -377,6 +380,9 @@ public class MultiJobTests : ServerGameTest
 			Press((ButtonAdapter)Get(window, "_readyButton"));
 			Assert.True(host.Wait(() => host.Last(2100) != null && SceneManager.GetActiveScene().name == "Battle"));
 			Assert.Equal((long)host.Last(2100)[1], Tiger.Photon.LobbyData.Instance.BattleSeed);
+			// Each player's stage start takes the stage's stamina and answers with what is left.
+			Assert.Equal(12 - 5 * round, PlayerStatus.current.stamina.staminaNow);
+			Assert.Equal(50 - 5 * round, (int)host.Post("rpc/stagestart", "{\"stage_id\":102,\"is_host\":true,\"room_name\":\"" + room + "\"}")["response"]["replace"]["stamina"]);
 			// The other player's team as the game server holds it.
 			var other = Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Single(p => p.IsHost);
 			Assert.Equal("second", other.PlayerName);
@@ -398,6 +404,17 @@ public class MultiJobTests : ServerGameTest
 			BattleJobTests.PressResult(Find<ResultControl>().RetryFinishGroup);
 			Assert.True(Until(() => SceneManager.GetActiveScene().name == "MultiMain" && (main = Find<MultiMainControl>()) != null && !GameControl.IsLoading()));
 		}
+		// With 2 left, the stage's room dialog makes no room: the Header offers the stamina's recovery.
+		MultiMainBanner banner = null;
+		Assert.True(Until(() => (banner = UnityEngine.Object.FindObjectsOfType<MultiMainBanner>().FirstOrDefault(b => b.eventId == 1)) != null));
+		EngineLoop.RunFrame();
+		Press((ButtonAdapter)Get(Get(banner, "titleBanner"), "titleButton"));
+		MultiMainStageBanner stage = null;
+		Assert.True(Until(() => (stage = banner.GetComponentsInChildren<MultiMainStageBanner>().FirstOrDefault(s => s.stageId == 102)) != null, 300));
+		Press((ButtonAdapter)Get(stage, "stageButton"));
+		Press((ButtonAdapter)Get(main, "roomCreateButton"));
+		Assert.True(Until(() => HeaderControl.GetCurrent().staminaRecoveryDialog.gameObject.activeSelf));
+		Assert.Equal("MultiMain", SceneManager.GetActiveScene().name);
 	}
 
 	// A table as its scene holds it when it scrolls: a vertical scroll view, its icons laid out in a
@@ -472,6 +489,8 @@ public class MultiJobTests : ServerGameTest
 		// A match from the PvP screen's battle button against the second rival listed, to its result.
 		(long, Tiger.InGame.Actor) Match()
 		{
+			// The player holds one ticket of the five at most.
+			first.league.pvp_ticket_num = 1;
 			Press((ButtonAdapter)Get(UnityEngine.Object.FindObjectOfType<PvPMainControl>(), "_battleButton"));
 			DeckSelectControl deck = null;
 			Assert.True(Until(() => (deck = UnityEngine.Object.FindObjectOfType<DeckSelectControl>()) != null));
@@ -533,16 +552,16 @@ public class MultiJobTests : ServerGameTest
 			Assert.True(Until(() => header.staminaRecoveryDialog.gameObject.activeSelf));
 			Assert.True(use.gameObject.activeSelf);
 			Press(use);
-			Assert.True(Until(() => PlayerStatus.current.pvpTicketCount.Value == 1));
+			Assert.True(Until(() => PlayerStatus.current.pvpTicketCount.Value == 5));
 			Press(header.staminaRecoveryDialog.closeButton);
 			Assert.True(Until(() => !header.staminaRecoveryDialog.gameObject.activeSelf));
 		}
 		Recover(header.ticketRecoveryButton);
-		Assert.Equal((1, 0, 50), (league.pvp_ticket_num, first.Count(GameServer.User.Item, ITEMINFO.PvpTicketRecovery), first.Count(GameServer.User.CashPoint, 0)));
+		Assert.Equal((5, 0, 50), (league.pvp_ticket_num, first.Count(GameServer.User.Item, ITEMINFO.PvpTicketRecovery), first.Count(GameServer.User.CashPoint, 0)));
 		Match();
 		Back();
 		Recover(header.moneyRecoveryButton);
-		Assert.Equal((1, 0), (league.pvp_ticket_num, PlayerStatus.current.token.Value));
+		Assert.Equal((5, 0), (league.pvp_ticket_num, PlayerStatus.current.token.Value));
 		Match();
 		Back();
 		Click(header.pvpTicketButton);
@@ -927,6 +946,12 @@ public class MultiJobTests : ServerGameTest
 			&& ((RectTransform)Get(list, "bannerStage")).GetComponentsInChildren<RaidListBanner>().Any(b => ((UnityEngine.UI.Text)Get(b, "_hpText")).text == hp)));
 		Assert.Equal(10000u - (uint)damage, server.Users.Find(first.uuid).raids.Single().current_hp);
 		Assert.Equal((uint)damage, Assert.Single(server.Users.Find(first.uuid).raid_join_users[raidId]).total_damage);
+		// The raid's details list the fighter with the leader card of the deck the sortie played.
+		Press((ButtonAdapter)Get(((RectTransform)Get(list, "bannerStage")).GetComponentsInChildren<RaidListBanner>().Single(), "_button"));
+		Assert.True(Until((detail = UnityEngine.Object.FindObjectOfType<RaidDetailControl>()).IsOpen));
+		var fighter = Assert.Single(((RectTransform)Get(detail, "raidJoinuserStage")).GetComponentsInChildren<RaidJoinuser>());
+		Card leader = PlayerStatus.current.currentDeck.DeckLeader.Leader, shown = Field<CardIconControl>(fighter, "cardIcon").card;
+		Assert.Equal((leader.card_id, leader.level, leader.luck), (shown.card_id, shown.level, shown.luck));
 
 		ApiRaidFinish finish = null;
 		// A second finish without a sortie is refused.
