@@ -511,6 +511,7 @@ public class BattleJobTests : ServerGameTest
 		Tiger.OutGame.StageSelect.StageIconControl stage = null;
 		Assert.True(Run(() => (stage = limited.transform.parent.GetComponentsInChildren<Tiger.OutGame.StageSelect.StageIconControl>().FirstOrDefault(i => i.Data?.StageId == 201)) != null));
 		EngineLoop.RunFrames(10);
+		Assert.Equal("Limited Match", Field<UnityEngine.UI.Text>(stage, "_title").text);
 		Click(stage.Button.targetButton);
 		StageDetailControl eventDetail = null;
 		Assert.True(Run(() => (eventDetail = Find<StageDetailControl>()) != null && Field<DialogControl>(eventDetail, "stageDetailDialog").gameObject.activeSelf));

@@ -95,6 +95,7 @@ public class TutorialTests : ServerGameTest
 		StageDetailControl detail = null;
 		Assert.True(Run(() => (detail = Find<StageDetailControl>()) != null && Field<DialogControl>(detail, "stageDetailDialog").gameObject.activeSelf));
 		EngineLoop.RunFrames(30);
+		Assert.Equal("First Drill", Field<UnityEngine.UI.Text>(detail, "stageTitle").text);
 		Field<ButtonAdapter>(detail, "gotoQuestButton").onClick.Invoke();
 		In("DeckSelect_002");
 		var deckSelect = Find<DeckSelectControl>();
