@@ -227,6 +227,7 @@ public class SocialJobTests : ServerGameTest
 		});
 		Tiger.OutGame.Shop.ShopItemIcon uniform = null;
 		Assert.True(Run(() => (uniform = shop.iconList.FirstOrDefault(i => i.gameObject.activeInHierarchy && i.Item?.ShopId == 101)) != null));
+		Assert.Equal("Commander's coat", Field<Text>(uniform, "_itemName").text);
 		Click(uniform.GetComponentInChildren<Button>());
 		Confirm(Field<DialogControl>(shop, "_buyConfirmCard"));
 		Assert.True(Run(() => Field<DialogControl>(shop, "_buyResult").gameObject.activeSelf));
