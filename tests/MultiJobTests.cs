@@ -312,16 +312,7 @@ public class MultiJobTests : ServerGameTest
 		var home = Home();
 		home.multiButton.onClick.Invoke();
 
-		// The event's banner, opened, shows its stage; the stage's room dialog makes the room.
-		MultiMainBanner banner = null;
-		Assert.True(Until(() => (banner = UnityEngine.Object.FindObjectsOfType<MultiMainBanner>().FirstOrDefault(b => b.eventId == 1)) != null));
-		EngineLoop.RunFrame();
-		Press((ButtonAdapter)Get(Get(banner, "titleBanner"), "titleButton"));
-		MultiMainStageBanner stage = null;
-		Assert.True(Until(() => (stage = banner.GetComponentsInChildren<MultiMainStageBanner>().FirstOrDefault(s => s.stageId == 102)) != null, 300));
-		Press((ButtonAdapter)Get(stage, "stageButton"));
-		var main = UnityEngine.Object.FindObjectOfType<MultiMainControl>();
-		Press((ButtonAdapter)Get(main, "roomCreateButton"));
+		CreateRoom();
 		Assert.True(Until(() => SceneManager.GetActiveScene().name == "MultiMatching" && Tiger.Photon.LobbyData.Instance.PlayerDataList().Count == 1));
 
 		var found = guest.Post("rpc/search", "{}")["response"]["respace"];
@@ -405,6 +396,14 @@ public class MultiJobTests : ServerGameTest
 			Assert.True(Until(() => SceneManager.GetActiveScene().name == "MultiMain" && (main = Find<MultiMainControl>()) != null && !GameControl.IsLoading()));
 		}
 		// With 2 left, the stage's room dialog makes no room: the Header offers the stamina's recovery.
+		CreateRoom();
+		Assert.True(Until(() => HeaderControl.GetCurrent().staminaRecoveryDialog.gameObject.activeSelf));
+		Assert.Equal("MultiMain", SceneManager.GetActiveScene().name);
+	}
+
+	// The event's banner, opened, shows its stage; the stage's room dialog makes the room.
+	static void CreateRoom()
+	{
 		MultiMainBanner banner = null;
 		Assert.True(Until(() => (banner = UnityEngine.Object.FindObjectsOfType<MultiMainBanner>().FirstOrDefault(b => b.eventId == 1)) != null));
 		EngineLoop.RunFrame();
@@ -412,9 +411,7 @@ public class MultiJobTests : ServerGameTest
 		MultiMainStageBanner stage = null;
 		Assert.True(Until(() => (stage = banner.GetComponentsInChildren<MultiMainStageBanner>().FirstOrDefault(s => s.stageId == 102)) != null, 300));
 		Press((ButtonAdapter)Get(stage, "stageButton"));
-		Press((ButtonAdapter)Get(main, "roomCreateButton"));
-		Assert.True(Until(() => HeaderControl.GetCurrent().staminaRecoveryDialog.gameObject.activeSelf));
-		Assert.Equal("MultiMain", SceneManager.GetActiveScene().name);
+		Press((ButtonAdapter)Get(UnityEngine.Object.FindObjectOfType<MultiMainControl>(), "roomCreateButton"));
 	}
 
 	// A table as its scene holds it when it scrolls: a vertical scroll view, its icons laid out in a
