@@ -210,7 +210,8 @@ public class ScreenTests : ServerGameTest
 	// mission/list, a row for each in its tab, and whose cleared steps put their rewards into the
 	// present box. The dialog closes and Home's present button goes on to
 	// the present box, which lists the rewards. Back at Home by the Header's home button, the
-	// Header pops up each cleared mission; Home's info button then opens the news in a web view.
+	// Header pops up each cleared mission, a trip to the stage select and back made before;
+	// Home's info button then opens the news in a web view.
 	[Fact]
 	public void HomeShowsBannersMissionsAndATouchedCharacter()
 	{
@@ -228,6 +229,11 @@ public class ScreenTests : ServerGameTest
 		// The multiplayer and the match open at level 1 (CommonKeyValue 22004, 22006).
 		CloseUnlockEffect(home, "マルチ機能");
 		CloseUnlockEffect(home, "対戦機能");
+		// A trip to the stage select and back leaves no bookmark panel counted open.
+		BattleJobTests.HoldStoryScreens();
+		home.questButton.onClick.Invoke();
+		Assert.True(Run(() => Find<Tiger.OutGame.StageSelect.ChapterIconTable>() != null && !GameControl.IsLoading()));
+		home = Home();
 
 		var chara = PlayerStatus.current.characterList[0];
 		var talk = TouchFigure(chara.info.uid).sdCharaControl.talk3DControl;
