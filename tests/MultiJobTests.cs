@@ -879,7 +879,7 @@ public class MultiJobTests : ServerGameTest
 	[Fact]
 	public void ARaidFoundIsSortiedFoughtAndItsDamageRecorded()
 	{
-		// A boss of a level that outlasts the sortie.
+		// Boss 1, whose HP (its rival row 1001's) outlasts the sortie.
 		long raidId = GameServer.RaidApi.Discover(first, 1, 2).raid_id;
 		server.Users.Save(first);
 		As(first, true);
