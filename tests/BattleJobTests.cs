@@ -269,6 +269,10 @@ public class BattleJobTests : ServerGameTest
 			var items = root.GetComponentInChildren<StageDetailItemTable>(true);
 			Scrolls(items, items.content, items.scrollView, null);
 			Program.Dialogs(root);
+			// The skip result's rank-up effect fades in and out by groups of its own.
+			var rankUp = Field<CompositeAnimatorGroup>(Field<PlayerRankUpEffectControl>(Field<SpeedResultDialog>(root, "skipResultDialog"), "_rankUpEffect"), "_effectAnimator");
+			(rankUp.fadeInGroup, rankUp.fadeOutGroup) = ("in", "out");
+			Program.Fades(rankUp);
 		});
 		SceneHost.Hold("Talk", typeof(TalkSDControl), root =>
 		{
@@ -348,19 +352,31 @@ public class BattleJobTests : ServerGameTest
 		Click(chapter);
 	}
 
-	// A new player's first three clears from Home (the first stage's, its talk played, and the
-	// next one's twice), each finished back to the stage select: they bring it to the level that
-	// opens the go-out and the club.
+	// A new player's first clear from Home (the first stage's, its talk played), finished back to
+	// the stage select, then the complete stage's skip three times, each for a speed ticket the
+	// player holds, its result closed once its effects (the last one's rank-up) end: they bring it
+	// to the level that opens the go-out and the club.
 	internal static void ClearFirstStages(HomeControl home)
 	{
 		OpenChapter(home);
 		Sortie(Detail(101));
 		PlayTalk("Result");
 		Finish();
-		foreach (uint stage in new uint[] { 102, 102 })
+		var detail = Detail(101);
+		var result = Field<SpeedResultDialog>(detail, "skipResultDialog");
+		var rankUp = Field<PlayerRankUpEffectControl>(result, "_rankUpEffect");
+		for (int skip = 1; skip <= 3; skip++)
 		{
-			Sortie(Detail(stage));
-			Finish();
+			EngineLoop.RunFrames(30);
+			Field<ButtonAdapter>(detail, "speedButton").onClick.Invoke();
+			Confirm(Field<DialogControl>(detail, "skipConfirm"));
+			if (skip == 3)
+			{
+				Assert.True(Run(() => Field<UnityEngine.UI.Text>(rankUp, "_rankNum").text == "2" && Field<bool>(rankUp, "_isFinished")));
+				Field<UnityEngine.UI.Button>(rankUp, "_button").onClick.Invoke();
+			}
+			Assert.True(Run(() => result.Dialog.gameObject.activeSelf && result.Dialog.confirmButton.interactable));
+			Confirm(result.Dialog);
 		}
 	}
 

@@ -688,8 +688,9 @@ public class MultiJobTests : ServerGameTest
 	}
 
 	// The club's invitations and its hand-over, each device from Home's guild button. The master
-	// follows two more players; each of the three brings itself by its first stage clears to the
-	// level that opens the club (which a player must have to be invited). On the master's device
+	// follows two more players; each of the three brings itself by its first stage's clear and
+	// skips (for speed tickets it is given) to the level that opens the club (which a player must
+	// have to be invited). On the master's device
 	// the invite tab invites both, takes the second's invitation back and invites it again. The
 	// first accepts on its device and is a member; the second turns it down. The master then hands
 	// the club to the new member, who is told so on its next visit and has the master's tabs.
@@ -702,6 +703,9 @@ public class MultiJobTests : ServerGameTest
 		server.Users.Save(master);
 		foreach (var player in new[] { third, fourth, first })
 		{
+			var record = server.Users.Find(player.uuid);
+			record.items.Add(new NwoItem { item_id = ITEMINFO.SpeedTicket, value = 3 });
+			server.Users.Save(record);
 			NewDevice(player);
 			BattleJobTests.ClearFirstStages(Home());
 			Assert.Equal(2, server.Users.Find(player.uuid).level);
