@@ -367,8 +367,11 @@ public class BattleJobTests : ServerGameTest
 		var rankUp = Field<PlayerRankUpEffectControl>(result, "_rankUpEffect");
 		for (int skip = 1; skip <= 3; skip++)
 		{
+			// The skip answers once the stage is complete: its first clear met its challenge, no continue.
 			EngineLoop.RunFrames(30);
-			Field<ButtonAdapter>(detail, "speedButton").onClick.Invoke();
+			var speed = Field<ButtonAdapter>(detail, "speedButton");
+			Assert.True(speed.interactable);
+			speed.onClick.Invoke();
 			Confirm(Field<DialogControl>(detail, "skipConfirm"));
 			if (skip == 3)
 			{
