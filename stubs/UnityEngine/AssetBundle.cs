@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.AssetBundle. A bundle here is a zip archive of files named by asset:
-// an entry ending in .prefab loads as a GameObject template and any other entry as a TextAsset of
-// its bytes, as Resources reads its folder.
+// an entry ending in .prefab loads as a GameObject template, one ending in .png as a Sprite and any
+// other entry as a TextAsset of its bytes, as Resources reads its folder.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.Resources and TextAsset: assets read from <assets>/Resources
-// (.prefab files as GameObject templates holding the scripts they name, other files as TextAssets).
+// (.prefab files as GameObject templates holding the scripts they name, .png files as blank Sprites,
+// other files as TextAssets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,11 +52,13 @@ namespace UnityEngine
 			return asset;
 		}
 
-		// A .prefab file loads as a GameObject template, any other as a TextAsset, named by its stem.
+		// A .prefab file loads as a GameObject template, a .png as a Sprite, any other as a TextAsset,
+		// named by its stem.
 		internal static Object Asset(string file, byte[] content)
 		{
 			string stem = Path.GetFileNameWithoutExtension(file);
-			Object asset = Path.GetExtension(file) == ".prefab" ? Prefab(stem, content) : new TextAsset(content);
+			string extension = Path.GetExtension(file);
+			Object asset = extension == ".prefab" ? Prefab(stem, content) : extension == ".png" ? new Sprite() : new TextAsset(content);
 			asset.name = stem;
 			return asset;
 		}
