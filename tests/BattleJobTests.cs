@@ -456,7 +456,7 @@ public class BattleJobTests : ServerGameTest
 
 	// Job 13: a limited event chapter, locked, is unlocked for an unlock ticket bought in the shop, and
 	// its stage opens. Only a story chapter's first stage is open. Its banner pressed opens its detail with its
-	// drops; its sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk
+	// drops, each with its mini icon; its sortie goes to the deck screen, whose confirm starts it (its stamina taken); its talk
 	// plays to its end and on to the battle, which runs by itself to the result (its no-continue
 	// challenge met). Its clear opens the next two stages. The talk-only one is read (stage/talk),
 	// its talk skipped. Back on the complete stage, a skip with no speed ticket offers the shop, where
@@ -539,7 +539,9 @@ public class BattleJobTests : ServerGameTest
 		Field<ButtonAdapter>(Find<Tiger.OutGame.StageSelect.StageSelectControl>(), "_toStory").onClick.Invoke();
 
 		var detail = Detail(101);
-		Assert.Equal(new uint[] { 60001 }, Field<StageDetailItemTable>(detail, "itemTalbe").dataList.Select(i => i.item_id));
+		var items = Field<StageDetailItemTable>(detail, "itemTalbe");
+		Assert.Equal(new uint[] { 60001 }, items.dataList.Select(i => i.item_id));
+		Assert.True(Run(() => items.iconList.Any(i => i.item?.item_id == 60001 && i.miniIcon.sprite != null)));
 		Assert.False(Field<ButtonAdapter>(detail, "speedButton").interactable);
 		Sortie(detail);
 
