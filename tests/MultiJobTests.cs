@@ -401,6 +401,17 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal("MultiMain", SceneManager.GetActiveScene().name);
 	}
 
+	// A club request's approve or reject button pressed, the choice confirmed: the done dialog opens.
+	static void AnswerRequest(ApplicationListControl requests, ButtonAdapter button)
+	{
+		EngineLoop.RunFrames(5);
+		Click(button.targetButton);
+		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
+		EngineLoop.RunFrames(2);
+		Press(requests.approvalDialog.confirmButton);
+		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
+	}
+
 	// The event's banner, opened, shows its stage; the stage's room dialog makes the room.
 	static void CreateRoom()
 	{
@@ -646,12 +657,7 @@ public class MultiJobTests : ServerGameTest
 		var requests = club.applicationListControl;
 		ClubMemberIconControl asking = null;
 		Assert.True(Until(() => (asking = requests.iconList.Find(i => i.gameObject.activeInHierarchy && i.nameText.text == "second")) != null));
-		EngineLoop.RunFrames(5);
-		Click(asking.approveButton.targetButton);
-		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
-		EngineLoop.RunFrames(2);
-		Press(requests.approvalDialog.confirmButton);
-		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
+		AnswerRequest(requests, asking.approveButton);
 		Assert.Equal(clubId, server.Users.Find(second.uuid).club_id);
 		EngineLoop.RunFrames(2);
 		Press(requests.doneDialog.confirmButton);
@@ -659,12 +665,7 @@ public class MultiJobTests : ServerGameTest
 		// The other request's reject button, with the refusal confirmed, turns the third player away:
 		// the request tab is left empty and the member list keeps the new member, as the server holds them.
 		Assert.True(Until(() => (asking = requests.iconList.SingleOrDefault(i => i.gameObject.activeInHierarchy)) != null && asking.nameText.text == "third"));
-		EngineLoop.RunFrames(5);
-		Click(asking.rejectButton.targetButton);
-		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
-		EngineLoop.RunFrames(2);
-		Press(requests.approvalDialog.confirmButton);
-		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
+		AnswerRequest(requests, asking.rejectButton);
 		Assert.Equal(0, server.Users.Find("uuid-third").club_applying);
 		EngineLoop.RunFrames(2);
 		Press(requests.doneDialog.confirmButton);
