@@ -289,8 +289,9 @@ public class OutGameJobTests : ServerGameTest
 	// cap): its level-up layer with an item of the card's attribute (its exp 1.5 times, CommonKeyValue
 	// 2000) and one stepped up past the cap raises it to the cap only (CardRarityDef limit_level),
 	// spending the items and their coins; its limit break then pays
-	// CardEvolution's material and coins and raises the cap. Levelled to its last cap, it evolves
-	// (the rarity-up's cost paid) into its next card, through the rarity-up effect to its detail.
+	// CardEvolution's material and coins and raises the cap, the exp kept past the old one raising
+	// its level. Levelled to its last cap, it evolves (the rarity-up's cost paid) into its next
+	// card, through the rarity-up effect to its detail.
 	[Fact]
 	public void ACardLevelledToItsCapLimitBrokenAndEvolved()
 	{
@@ -320,6 +321,9 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Equal(0, server.Users.Find(user.uuid).Count(GameServer.User.Item, 80001));
 		Assert.Equal(coins - 400, server.Users.Find(user.uuid).Count(GameServer.User.Item, 10000));
 		Assert.Equal(50, detail._detailUI.card.LevelMax);
+		// The 10,280 exp kept past the old cap reach level 45 under the new one.
+		var level = detail._detailUI._level;
+		Assert.Equal(("Lv 45/50", "Next: 70 EXP", 380f / 450), (level._cardLevel.text, level._nextPoint.text, level._expBar.fillAmount));
 
 		// The first item reaches the new cap, so the second step is refused and only one is spent.
 		LevelUp(detail, (60003, 2));

@@ -167,7 +167,8 @@ namespace GameServer
 			Updated(call, card);
 		}
 
-		// A card at its level cap breaks its limit once, paying the table's cost.
+		// A card at its level cap breaks its limit once, paying the table's cost; the exp it kept
+		// past the old cap then raises it as far as the new cap allows.
 		[Route("card/breakthroughlimit")]
 		static void BreakthroughLimit(Call call)
 		{
@@ -175,6 +176,7 @@ namespace GameServer
 			if (card.limit_break_level >= int.Parse(Rarity(card)["limit_max"]) || card.level < LevelCap(card)) throw new Refused(2, 0, "no limit break");
 			PayEvolution(call, card, card.limit_break_level);
 			card.limit_break_level++;
+			GainExp(card, 0);
 			Updated(call, card);
 		}
 
