@@ -547,6 +547,8 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal(points, PvPData.CurrentPoint);
 		var panel = UnityEngine.Object.FindObjectOfType<PvpResultPanel>();
 		Assert.Equal((points, points), (((CountUpText)Get(panel, "_getPoint")).ResultValue, ((CountUpText)Get(panel, "_totalPoint")).ResultValue));
+		// It shows the league's icon and name image from the first match on.
+		Assert.All(new[] { "_pvpLeagueIcon", "_pvpLeagueNameImage" }, f => Assert.NotNull(((UnityEngine.UI.Image)Get(panel, f)).sprite));
 		Back();
 
 		// The header's ticket button, pressed with no ticket left, offers the recovery its use button

@@ -47,7 +47,8 @@ namespace Tiger.OutGame {
 		}
 
 		/// <summary>
-		/// Returns an empty disposable when the sprite is already cached; otherwise the image is
+		/// Returns an empty disposable when the sprite is cached by the time it is asked for (a bundle
+		/// already in memory gives it at once); otherwise the image is
 		/// filled in when the matching key is later added, and the subscription ends with the
 		/// image's GameObject.
 		/// </summary>
@@ -109,11 +110,12 @@ namespace Tiger.OutGame {
 				sprite = collection[key];
 				return true;			// already loaded
 			}
-			sprite = null;
 			// A cache miss starts a load each call; repeated misses for the same key before it
-			// lands start several loads.
+			// lands start several loads. A bundle already in memory adds the sprite at once, so
+			// this call returns it.
 			StartCoroutine(LoadImage(bundleName, assetName));
-			return false;
+			sprite = this.collection.ContainsKey(key) ? collection[key] : null;
+			return sprite != null;
 		}
 
 		IEnumerator LoadImage(string bundleName, string assetName) {
