@@ -222,6 +222,7 @@ public class ScreenTests : ServerGameTest
 			var box = (PresentBoxControl)root;
 			box.presentTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 			box.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
+			Program.Dialogs(root);
 		});
 		HomeControl home = GoHome();
 		var banner = (HomeBannerControl)typeof(HomeBannerHolder).GetField("_mainBanner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(home.bannerHolder);
