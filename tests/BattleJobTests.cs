@@ -673,6 +673,10 @@ public class BattleJobTests : ServerGameTest
 		home = Home();
 		Assert.Equal(level, PlayerStatus.current.playerLevel.Value);
 		Assert.Equal(0.05f, Find<HeaderControl>().expBar.fillAmount, 3);
+		// Logged in again, as a returning user is, the Header's bar stays at the level's 10.
+		Assert.True(Run(ApiControl.Prelogin()));
+		Assert.True(Run(ApiControl.Login()));
+		Assert.Equal(0.05f, Find<HeaderControl>().expBar.fillAmount, 3);
 		Click(home.walkButton.targetButton);
 		Assert.True(Run(() => Active() == "Walk" && !GameControl.IsLoading()));
 		home = Home();
