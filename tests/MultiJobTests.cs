@@ -323,11 +323,11 @@ public class MultiJobTests : ServerGameTest
 		Assert.True(guest.Wait(() => Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Any(p => p.PlayerName == "second")));
 	}
 
-	// A player joins the room another made by its number on the multiplayer screen; both get
-	// ready and meet in the room's battle with the same seed, which takes the stage's stamina from
-	// each. The room ends after its battle, and the player, back on the multiplayer screen from the
-	// result, joins the other's next room and plays its battle too; then, short of the stage's
-	// stamina, the player is refused a room of its own.
+	// A player sees the room another made in the multiplayer screen's room list, with the host's
+	// leader card, and joins it by its number; both get ready and meet in the room's battle with the
+	// same seed, which takes the stage's stamina from each. The room ends after its battle, and the
+	// player, back on the multiplayer screen from the result, joins the other's next room and plays
+	// its battle too; then, short of the stage's stamina, the player is refused a room of its own.
 	[Fact]
 	public void TwoPlayersMeetInARoomAndItsBattle()
 	{
@@ -358,6 +358,19 @@ public class MultiJobTests : ServerGameTest
 		foreach (int round in new[] { 1, 2 })
 		{
 			string room = host.Host(1, 102);
+			// The room list's row shows the room with its host's leader card (the first card, which
+			// leads the team it made the room with), looking up no card 0.
+			var log = new System.IO.StringWriter();
+			var console = Console.Out;
+			Console.SetOut(log);
+			var rooms = (DialogControl)Get(main, "roomWindow");
+			bool listed = Until(() => { Press((ButtonAdapter)Get(main, "roomWindowButton")); return rooms.gameObject.activeSelf; }, 300);
+			Console.SetOut(console);
+			Assert.True(listed);
+			Card shown = Field<CardIconControl>(Assert.Single(((Transform)Get(main, "roomBannerStage")).GetComponentsInChildren<MultiMainStageBanner>()), "cardIcon").card;
+			Assert.Equal((second.cards[0].card_id, second.cards[0].level, second.cards[0].luck_level), (shown.card_id, shown.level, shown.luck));
+			Assert.DoesNotContain("KeyNotFoundException", log.ToString());
+			rooms.Close();
 			dialog = (DialogControl)Get(main, "roomIdDialog");
 			digits = (ButtonAdapter[])Get(main, "numberButton");
 			Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));

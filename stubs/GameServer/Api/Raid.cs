@@ -183,7 +183,7 @@ namespace GameServer
 				joined.Add(mine);
 			}
 			// The fighter's leader card: the first card of the first team of the deck the sortie played.
-			NwoCard leader = ClubApi.TeamOf(call.User, call.User.decks.First(d => d.deck_id == call.User.playing_deck).team_list[0]).team_card_list[0];
+			NwoCard leader = RpcApi.TeamOf(call.User, call.User.playing_deck, 1).team_card_list[0];
 			mine.leader_card_uid = leader.card_id;
 			mine.leader_card_level = leader.level;
 			mine.leader_card_luck_level = leader.luck_level;

@@ -30,7 +30,17 @@ namespace GameServer
 		static NwoRoom Listed(Call call, Room room)
 		{
 			User host = call.Server.Users.Find(room.host);
-			return new NwoRoom { event_id = room.event_id, stage_id = room.stage_id, room_name = room.name, host_name = host?.user_name ?? "" };
+			// The row shows the leader card of the deck and team the host made the room with.
+			NwoCard leader = TeamOf(host, room.deck_id, room.team_id).team_card_list[0];
+			return new NwoRoom { event_id = room.event_id, stage_id = room.stage_id, room_name = room.name, host_name = host.user_name ?? "",
+				leader_card_uid = leader.card_id, leader_card_level = leader.level, leader_card_luck_level = leader.luck_level };
+		}
+
+		// The team of a user's deck and team (the first ones for an unknown id).
+		internal static NwoFriendTeamData TeamOf(User user, int deckId, int teamId)
+		{
+			NwoDeck deck = user.decks.FirstOrDefault(d => d.deck_id == deckId) ?? user.decks.First();
+			return ClubApi.TeamOf(user, deck.team_list.FirstOrDefault(t => t.team_id == teamId) ?? deck.team_list[0]);
 		}
 
 		// A player in a room as the room plug-in shows it to the others: the team of the deck and team
@@ -39,9 +49,7 @@ namespace GameServer
 		{
 			User user = server.Users.All().FirstOrDefault(u => u.session_key != null && Utility.GetAuthKey(u.session_key, u.token_key) == auth);
 			if (user == null) return null;
-			NwoDeck deck = user.decks.FirstOrDefault(d => d.deck_id == deckId) ?? user.decks.First();
-			NwoTeam team = deck.team_list.FirstOrDefault(t => t.team_id == teamId) ?? deck.team_list[0];
-			NwoFriendTeamData data = ClubApi.TeamOf(user, team);
+			NwoFriendTeamData data = TeamOf(user, deckId, teamId);
 			return new object[] { user.user_name ?? "", user.level, (int)(data.team_card_list[0]?.card_id ?? 0),
 				UnityEngine.JsonUtility.ToJson(data.team_tank ?? new NwoTank()),
 				data.team_card_list.Select(c => c == null ? "null" : UnityEngine.JsonUtility.ToJson(c)).ToArray(),
