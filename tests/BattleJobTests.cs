@@ -69,6 +69,16 @@ public class BattleJobTests : ServerGameTest
 		SceneHost.Prefab(typeof(Animator), a => ((Animator)a).runtimeAnimatorController = new RuntimeAnimatorController());
 		SceneHost.Prefab(typeof(AssignLocator), l => typeof(AssignLocator).GetField("positions", BindingFlags.Instance | BindingFlags.NonPublic)
 			.SetValue(l, Enumerable.Range(0, 5).Select(i => new GameObject("position" + i).transform).ToArray()));
+		// A drop view shows a downed rival's drops each by an icon of its own (four of them), an image
+		// that fades in.
+		SceneHost.Prefab(typeof(Tiger.InGame.UI.DropView), v => typeof(Tiger.InGame.UI.DropView).GetField("instances", BindingFlags.Instance | BindingFlags.NonPublic)
+			.SetValue(v, Enumerable.Range(0, 4).Select(i =>
+			{
+				var icon = new GameObject("icon" + i, typeof(RectTransform), typeof(UnityEngine.UI.Image), typeof(CompositeAnimatorGroup));
+				icon.AddComponent<CompositeAnimator>().group = "0";
+				icon.transform.SetParent(v.transform, false);
+				return icon.AddComponent<Tiger.InGame.UI.DropIcon>();
+			}).ToArray()));
 	}
 
 	// What the Result scene holds: the result screen with its panels (a stage's, a PvP match's, the
@@ -683,11 +693,13 @@ public class BattleJobTests : ServerGameTest
 	// Job 14: a stage started from its detail's sortie runs by itself (auto) to the Result
 	// scene, which settles it with the server: the rivals' drops, the first clear's and the met
 	// challenge's rewards and the clear's experience are in the stock the next user/information brings.
-	// The screen's panels show the answer: the experience, then the first clear's reward, then the drops.
+	// The screen's panels show the answer: the experience, then the first clear's reward, then the drops,
+	// which the battle screen's drop counter counted as each rival went down.
 	[Fact]
 	public void AutoBattleRunsToTheResultAndTakesItsRewards()
 	{
 		StartStage(101);
+		var counter = Tiger.InGame.UI.BattleFixUI.Instance.DropUI;
 
 		Assert.True(Run(() => ResultData.current.AfterData != null));
 		Assert.Equal("Result", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -716,6 +728,7 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => result.CurrentPanel == items && items.IsFinishedUpdate));
 		var drops = ((ResultItemContent)Get(items, "_drop")).GetContents();
 		Assert.Equal(new[] { 60001u, 60001u }, drops.Select(d => ((RewardIconControl)Get(d, "_rewardIcon")).Reward.Value));
+		Assert.Equal("2", ((UnityEngine.UI.Text)Get(Get(counter, "_normal"), "_countText")).text);
 		PressResult(result.RetryFinishGroup);
 		Assert.True(Run(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "StageSelect_002"));
 	}

@@ -116,18 +116,22 @@ namespace GameServer
 		// The message files: each resource of ResourceFiles that a MessageGroup record names, put in
 		// its bundle under its file name, holding that group's texts of Data/Messages.txt. A resource
 		// naming a .prefab file is a blank prefab in its bundle (models and fields), carrying the parts
-		// Data/Prefabs.txt names for it; one naming a .png file is a blank image (icons), as is each
-		// home banner's image.
+		// Data/Prefabs.txt names for it (a tank's model, TankInfo's modelBody, also the locators
+		// TankLocator names, as blank children); one naming a .png file is a blank image (icons), as is
+		// each home banner's image.
 		static IEnumerable<(string name, byte[] bytes)> Bundles()
 		{
 			var messages = Rows("Messages");
 			var files = Rows("ResourceFiles").ToDictionary(r => r["uid"]);
 			var parts = Rows("Prefabs");
+			var models = Rows("TankInfo").Select(t => t["modelBody"]).ToHashSet();
+			var locators = Rows("TankLocator").Where(l => l["name"].Length > 0).Select(l => "/" + l["name"]).ToArray();
 			var banners = Rows("HomeBanner").Select(b => new Dictionary<string, string> { ["assetBundleName"] = b["bundle"], ["fileName"] = b["image"] + ".png" });
 			var prefabs = files.Values.Where(f => f["fileName"].EndsWith(".prefab", StringComparison.Ordinal) || f["fileName"].EndsWith(".png", StringComparison.Ordinal))
 				.Concat(banners).GroupBy(f => f["assetBundleName"])
 				.Select(b => (b.Key, Tables.Bundle(b.Select(f => (f["fileName"], System.Text.Encoding.UTF8.GetBytes(string.Join("\n",
-					parts.Where(p => p["fileName"] == f["fileName"]).Select(p => p["carries"]))))).ToArray())));
+					parts.Where(p => p["fileName"] == f["fileName"]).Select(p => p["carries"])
+					.Concat(models.Contains(f.GetValueOrDefault("uid", "")) ? locators : new string[0]))))).ToArray())));
 			return prefabs.Concat(Rows("MessageGroup")
 				.Where(g => files.ContainsKey(g["res_id"].Split(',')[0]))
 				.Select(g => (group: g["uid"], file: files[g["res_id"].Split(',')[0]]))

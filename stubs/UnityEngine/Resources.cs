@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Resources and TextAsset: assets read from <assets>/Resources
-// (.prefab files as GameObject templates holding the scripts they name, .png files as blank Sprites,
-// other files as TextAssets).
+// (.prefab files as GameObject templates holding the scripts and blank children they name, .png
+// files as blank Sprites, other files as TextAssets).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -63,7 +63,8 @@ namespace UnityEngine
 			return asset;
 		}
 
-		// A prefab file names the scripts on its root, one type a line; an empty file is a blank object.
+		// A prefab file names the scripts on its root, one type a line, and its blank children, a line
+		// "/name" each; an empty file is a blank object.
 		static GameObject Prefab(string name, byte[] content)
 		{
 			var go = new GameObject(name, false);
@@ -73,6 +74,11 @@ namespace UnityEngine
 				foreach (var line in Encoding.UTF8.GetString(content).Split('\n'))
 				{
 					if (line.Trim().Length == 0) continue;
+					if (line.StartsWith("/"))
+					{
+						new GameObject(line.Trim().Substring(1), false).transform.SetParent(go.transform, false);
+						continue;
+					}
 					foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
 					{
 						Type type = assembly.GetType(line.Trim());
