@@ -465,9 +465,13 @@ public class BattleJobTests : ServerGameTest
 	public void StoryStageIsPlayedFromTheStageSelectAndSkipped()
 	{
 		OpenStageSelect();
-		GameServer.User User() => server.Users.All().Single();
+		GameServer.User User() => server.Users.Find(Data.Instance.local_save.uuid);
 		int stamina = User().stamina;
 		Assert.Equal(new uint[] { 101 }, Listed());
+		// Another player, whose first team the deck select lists as a helper.
+		server.Users.Create("uuid-other", "Other");
+		SupportTeamControl helpers = null;
+		SceneHost.Prefab(typeof(SupportTeamControl), s => helpers = (SupportTeamControl)s);
 
 		// An item of the shop, pressed and its purchase confirmed, is paid for with game money; the
 		// header's back goes back to the stage select.
@@ -544,6 +548,8 @@ public class BattleJobTests : ServerGameTest
 		Assert.True(Run(() => items.iconList.Any(i => i.item?.item_id == 60001 && i.miniIcon.sprite != null)));
 		Assert.False(Field<ButtonAdapter>(detail, "speedButton").interactable);
 		Sortie(detail);
+		// The deck select's helper row showed its type's icon.
+		Assert.Contains(helpers.iconList, h => h.friendTeam.player.playerName == "Other" && h.friendIcon.sprite != null);
 
 		Assert.Equal(new[] { "The practice match starts today.", "Then let's warm up the tanks.", "Forward!" }, PlayTalk("Battle"));
 		Assert.Equal(stamina - 5, User().stamina);

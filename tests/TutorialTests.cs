@@ -101,6 +101,10 @@ public class TutorialTests : ServerGameTest
 		var deckSelect = Find<DeckSelectControl>();
 		Assert.True(Run(() => deckSelect.supportTeamControl.iconList.Count == 1));
 		EngineLoop.RunFrames(2);
+		// The tutorial's helper row shows its name and its type's icon.
+		var helper = deckSelect.supportTeamControl.iconList[0];
+		Assert.Equal("Miyu", helper.nameText.text);
+		Assert.True(Run(() => helper.friendIcon.sprite != null));
 		// The deck is the user's own first team.
 		var team = user.decks[0].team_list[0];
 		Assert.Equal(team.tank_id, PlayerStatus.current.currentDeck.team[0].tank.data.id);
@@ -110,7 +114,6 @@ public class TutorialTests : ServerGameTest
 		EngineLoop.RunFrames(10);
 		Assert.Equal("DeckSelect_002", SceneManager.GetActiveScene().name);
 		Assert.Equal(0u, user.playing_stage);
-		var helper = deckSelect.supportTeamControl.iconList[0];
 		helper.selectButton.GetComponent<UnityEngine.UI.Toggle>().isOn = true;
 		helper.selectButton.onClick.Invoke();
 		Assert.NotNull(deckSelect.supportTeamControl.currentBattleFriend);
