@@ -310,6 +310,8 @@ public class BattleJobTests : ServerGameTest
 			helpers.content.SetParent(helpers.scrollView.transform, false);
 			Program.Dialogs(root);
 		});
+		// A helper's select button is a toggle in its prefab.
+		SceneHost.Prefab(typeof(DeckFriendTeamControl), helper => ((DeckFriendTeamControl)helper).selectButton.gameObject.AddComponent<UnityEngine.UI.Toggle>());
 		SceneHost.Hold("Shop", typeof(Tiger.OutGame.Shop.ShopControl), root =>
 		{
 			var shop = (Tiger.OutGame.Shop.ShopControl)root;

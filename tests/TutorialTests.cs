@@ -43,8 +43,6 @@ public class TutorialTests : ServerGameTest
 		SceneHost.Hold("GashaCut", typeof(GashaSkipControl));
 		SceneHost.Hold("GashaResult", typeof(GashaResultControl), Program.Dialogs);
 		BattleJobTests.HoldStoryScreens();
-		// A helper's select button is a toggle in its prefab.
-		SceneHost.Prefab(typeof(DeckFriendTeamControl), helper => ((DeckFriendTeamControl)helper).selectButton.gameObject.AddComponent<UnityEngine.UI.Toggle>());
 		BattleJobTests.HoldBattle();
 		BattleJobTests.HoldResult();
 		// The title's talk at the tutorial's end, down to its closing step.
