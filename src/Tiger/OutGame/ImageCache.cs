@@ -106,16 +106,17 @@ namespace Tiger.OutGame {
 				return true;			// do nothing
 			}
 			string key = CombinePath(bundleName, assetName);
+			// A cache miss starts a load each call; repeated misses for the same key before it
+			// lands start several loads. A bundle already in memory adds the sprite at once, so
+			// the check below finds it.
+			if (!this.collection.ContainsKey(key))
+				StartCoroutine(LoadImage(bundleName, assetName));
 			if (this.collection.ContainsKey(key)) {
 				sprite = collection[key];
 				return true;			// already loaded
 			}
-			// A cache miss starts a load each call; repeated misses for the same key before it
-			// lands start several loads. A bundle already in memory adds the sprite at once, so
-			// this call returns it.
-			StartCoroutine(LoadImage(bundleName, assetName));
-			sprite = this.collection.ContainsKey(key) ? collection[key] : null;
-			return sprite != null;
+			sprite = null;
+			return false;
 		}
 
 		IEnumerator LoadImage(string bundleName, string assetName) {
