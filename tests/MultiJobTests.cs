@@ -419,9 +419,7 @@ public class MultiJobTests : ServerGameTest
 	{
 		EngineLoop.RunFrames(5);
 		Click(button.targetButton);
-		Assert.True(Until(() => requests.approvalDialog.gameObject.activeSelf && !requests.approvalDialog.IsTween));
-		EngineLoop.RunFrames(2);
-		Press(requests.approvalDialog.confirmButton);
+		Confirm(requests.approvalDialog);
 		Assert.True(Until(() => requests.doneDialog.gameObject.activeSelf && !requests.doneDialog.IsTween));
 	}
 
@@ -884,12 +882,7 @@ public class MultiJobTests : ServerGameTest
 	{
 		bool agreed = LocalSaveData.Instance.is_chat_agreement;
 		Press(guild.chatButton);
-		if (!agreed)
-		{
-			Assert.True(Until(() => guild.chatAgreementDialog.gameObject.activeSelf && !guild.chatAgreementDialog.IsTween));
-			EngineLoop.RunFrames(2);
-			Press(guild.chatAgreementDialog.confirmButton);
-		}
+		if (!agreed) Confirm(guild.chatAgreementDialog);
 		Assert.True(Until(() => guild.guildChatControl.isActiveAndEnabled));
 		EngineLoop.RunFrame();
 		return guild.guildChatControl;
@@ -936,9 +929,7 @@ public class MultiJobTests : ServerGameTest
 		var anyone = (ButtonAdapter)Get(detail, "requestAnyoneButton");
 		Press(anyone);
 		var relief = (DialogControl)Get(detail, "reliefDialog");
-		Assert.True(Until(() => relief.gameObject.activeSelf && !relief.IsTween));
-		EngineLoop.RunFrames(2);
-		Press(relief.confirmButton);
+		Confirm(relief);
 		Assert.True(Until(() => !anyone.interactable));
 		Assert.True(server.Users.Find(first.uuid).raids.Single().support_request_general);
 		EngineLoop.RunFrames(30);
