@@ -364,13 +364,19 @@ public class MultiJobTests : ServerGameTest
 			var console = Console.Out;
 			Console.SetOut(log);
 			var rooms = (DialogControl)Get(main, "roomWindow");
-			bool listed = Until(() => { Press((ButtonAdapter)Get(main, "roomWindowButton")); return rooms.gameObject.activeSelf; }, 300);
+			// Once the screen shows its event banners, its room list button opens the list.
+			Assert.True(Until(() => UnityEngine.Object.FindObjectsOfType<MultiMainBanner>().Any(b => b.eventId == 1)));
+			Press((ButtonAdapter)Get(main, "roomWindowButton"));
+			bool listed = Until(() => rooms.gameObject.activeSelf && !rooms.IsTween);
 			Console.SetOut(console);
 			Assert.True(listed);
 			Card shown = Field<CardIconControl>(Assert.Single(((Transform)Get(main, "roomBannerStage")).GetComponentsInChildren<MultiMainStageBanner>()), "cardIcon").card;
 			Assert.Equal((second.cards[0].card_id, second.cards[0].level, second.cards[0].luck_level), (shown.card_id, shown.level, shown.luck));
 			Assert.DoesNotContain("KeyNotFoundException", log.ToString());
-			rooms.Close();
+			// Its close button closes it.
+			EngineLoop.RunFrames(2);
+			Press(rooms.closeButton);
+			Assert.True(Until(() => !rooms.gameObject.activeSelf));
 			dialog = (DialogControl)Get(main, "roomIdDialog");
 			digits = (ButtonAdapter[])Get(main, "numberButton");
 			Assert.True(Until(() => { Press((ButtonAdapter)Get(main, "roomIdButton")); return dialog.gameObject.activeSelf; }, 300));
