@@ -104,8 +104,6 @@ public class OutGameJobTests : ServerGameTest
 			control.historyTable.gameObject.AddComponent<CompositeAnimatorGroup>();
 		});
 		Until(() => box.presentTable.iconList.Count == 3);
-		// What the table's fade-in animation does in the scene.
-		box.presentTable.gameObject.SetActive(true);
 		Until(() => Field<Text>(box.presentTable, "_tableCount").text == "3/" + DBaccessor.DB.Instance.CommonKeyValue.IntValue(7000));
 
 		var drink = box.presentTable.iconList.First(row => row.present.Content.Value == 30000);

@@ -347,8 +347,6 @@ public class SocialJobTests : ServerGameTest
 		PresentBoxControl box = null;
 		PresentItemControl reward = null;
 		Assert.True(Run(() => (box = UnityEngine.Object.FindObjectOfType<PresentBoxControl>()) != null && !string.IsNullOrEmpty(Field<Text>(box.presentTable, "_tableCount").text)));
-		// What the table's fade-in animation does in the scene.
-		box.presentTable.gameObject.SetActive(true);
 		Assert.True(Run(() => (reward = box.presentTable.iconList.FirstOrDefault(r => r.present?.Content.Group == DBaccessor.ITEMGROUP.Scenario)) != null));
 		Assert.Equal("First day at school x1", reward.nameText.text);
 		Click(reward.openButton);
@@ -357,6 +355,10 @@ public class SocialJobTests : ServerGameTest
 		HistoryItemControl received = null;
 		Assert.True(Run(() => (received = box.historyTable.iconList.FirstOrDefault(r => r.gameObject.activeInHierarchy)) != null));
 		Assert.Equal("First day at school x1", received.nameText.text);
+		// The box shows one table at a time, the present's again by its button.
+		Assert.True(box.historyTable.gameObject.activeSelf && !box.presentTable.gameObject.activeSelf);
+		box.presentButton.onClick.Invoke();
+		Assert.True(Run(() => box.presentTable.gameObject.activeSelf && !box.historyTable.gameObject.activeSelf));
 		home = Home();
 
 		Press(home.roomButton);

@@ -5,8 +5,8 @@ using UniRx;
 namespace Tiger.OutGame
 {
 	/// <summary>
-	/// Plays the CompositeAnimators under it whose group is fadeInGroup as its fade-in and those whose
-	/// group is fadeOutGroup as its fade-out. onComplete tells the end of the fade last started.
+	/// Shows its object and plays the CompositeAnimators under it whose group is fadeInGroup as its fade-in,
+	/// and those whose group is fadeOutGroup as its fade-out. onComplete tells the end of the fade last started.
 	/// </summary>
 	public class CompositeAnimatorGroup : MonoBehaviour
 	{
@@ -35,6 +35,7 @@ namespace Tiger.OutGame
 
 		public CompositeAnimatorGroup FadeIn(bool skip = false)
 		{
+			gameObject.SetActive(true);
 			return Fade(fadeInGroup, skip);
 		}
 
