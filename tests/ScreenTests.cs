@@ -155,9 +155,9 @@ public class ScreenTests : ServerGameTest
 		Assert.Null(PlayerStatus.current.currentBonus);
 	}
 
-	// Job 19: the header's shop button opens the cash shop layer; a product pressed opens its detail
-	// with the store's price for it, and its purchase stays behind the store key: nothing is paid
-	// or granted.
+	// Job 19: the header's shop button opens the cash shop layer, and pressed again shows it anew;
+	// a product pressed opens its detail with the store's price for it, and its purchase stays
+	// behind the store key: nothing is paid or granted. The Header's back then goes Home.
 	[Fact]
 	public void ACashShopProductOpensItsDetailAndItsPurchaseIsRefusedUnpaid()
 	{
@@ -172,6 +172,9 @@ public class ScreenTests : ServerGameTest
 		CashShopControl shop = null;
 		Assert.True(Run(() => (shop = UnityEngine.Object.FindObjectOfType<CashShopControl>()) != null && shop.itemText.text.Length > 0));
 		Assert.Equal("100 cash point\n500 cash point", shop.itemText.text);
+		// A second press while the shop shows leaves the detail and the back taking presses.
+		HeaderControl.GetCurrent().shopButton.onClick.Invoke();
+		EngineLoop.RunFrames(30);
 
 		shop.productButtons[0].onClick.Invoke();
 		var detail = shop.giftDetail.Dialog;
@@ -184,6 +187,8 @@ public class ScreenTests : ServerGameTest
 		EngineLoop.RunFrames(30);
 		Assert.Equal(cash, PlayerStatus.current.totalCashPoint);
 		Assert.Equal(0, server.Users.Find(Data.Instance.local_save.uuid).cash_point.paid_cash_point);
+		HeaderControl.GetCurrent().backButton.onClick.Invoke();
+		Home(false);
 	}
 
 	// Home, as the start holds it.

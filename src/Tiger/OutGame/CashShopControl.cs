@@ -36,6 +36,7 @@ namespace Tiger.OutGame
 
 		public IEnumerator Show(bool isCoin)
 		{
+			GameControl.SetBlockObject(null);
 			shops.Clear();
 			yield return ApiControl.CashpointShoplist(res =>
 			{
