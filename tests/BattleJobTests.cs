@@ -308,6 +308,10 @@ public class BattleJobTests : ServerGameTest
 			helpers.pageControl = deck.pvpRivalListControl.pageControl = null;
 			helpers.isScroll = true;
 			helpers.content.SetParent(helpers.scrollView.transform, false);
+			// The sort dialog's orders, one on at a time.
+			var orders = deck.sortDialog.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+			deck.sortOrderToggle = Enumerable.Range(0, 3).Select(i => new GameObject("Order" + i, typeof(RectTransform)).AddComponent<UnityEngine.UI.Toggle>()).ToList();
+			deck.sortOrderToggle.ForEach(t => { t.transform.SetParent(deck.sortDialog.transform, false); t.group = orders; });
 			Program.Dialogs(root);
 		});
 		// A helper's select button is a toggle in its prefab.
@@ -423,14 +427,15 @@ public class BattleJobTests : ServerGameTest
 	}
 
 	// The detail's sortie goes to the deck screen, whose confirm starts the stage into the Talk scene
-	// (a stage played before with no talk, into its battle).
-	static void Sortie(StageDetailControl detail)
+	// (a stage played before with no talk, into its battle); picks, given, is what is done on the deck screen first.
+	static void Sortie(StageDetailControl detail, System.Action<DeckSelectControl> picks = null)
 	{
 		EngineLoop.RunFrames(30);
 		Field<ButtonAdapter>(detail, "gotoQuestButton").onClick.Invoke();
 		DeckSelectControl deck = null;
 		Assert.True(Run(() => Active() == "DeckSelect_002" && (deck = Find<DeckSelectControl>()) != null));
 		EngineLoop.RunFrames(30);
+		picks?.Invoke(deck);
 		deck.operationButton.onClick.Invoke();
 		var confirm = Field<DialogControl>(deck, "_editConfirmDialog");
 		Assert.True(Run(() => confirm.gameObject.activeInHierarchy));
@@ -559,7 +564,17 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(new uint[] { 60001 }, items.dataList.Select(i => i.item_id));
 		Assert.True(Run(() => items.iconList.Any(i => i.item?.item_id == 60001 && i.miniIcon.sprite != null)));
 		Assert.False(Field<ButtonAdapter>(detail, "speedButton").interactable);
-		Sortie(detail);
+		// The deck select's sort reads the leader's rank; sorted by login time, the helper row reads its last login.
+		Sortie(detail, deck =>
+		{
+			Assert.Equal("Rank", deck.sortOrderText.text);
+			deck.sortButton.onClick.Invoke();
+			Assert.True(Run(() => deck.sortDialog.gameObject.activeInHierarchy));
+			EngineLoop.RunFrames(30);
+			Click(deck.sortOrderToggle[2]);
+			deck.sortDialog.confirmButton.onClick.Invoke();
+			Assert.True(Run(() => helpers.iconList.Any(h => h.friendTeam?.player.playerName == "Other" && h.dateText.text == "Last login a moment ago")));
+		});
 		// The deck select's helper row showed its type's icon.
 		Assert.Contains(helpers.iconList, h => h.friendTeam.player.playerName == "Other" && h.friendIcon.sprite != null);
 

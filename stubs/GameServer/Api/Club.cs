@@ -24,9 +24,10 @@ namespace GameServer
 		// ClubApprovalType: 1 asks the master
 		const uint ByApproval = 1;
 
+		// The stand-in records no login time; the last stamina count is the latest activity it keeps.
 		internal static NwoFriend FriendOf(User user)
 		{
-			return new NwoFriend { friend_id = user.user_profile_id, player_name = user.user_name ?? "", player_rank = user.level, degree_id = user.degree_id };
+			return new NwoFriend { friend_id = user.user_profile_id, player_name = user.user_name ?? "", player_rank = user.level, degree_id = user.degree_id, last_login = user.last_update_at };
 		}
 
 		// A team of the user's deck as others see it: its six cards (null for an empty seat) and its tank.

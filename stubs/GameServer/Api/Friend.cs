@@ -17,17 +17,9 @@ namespace GameServer
 		// Another user as the viewer sees it; follow tells whether the viewer follows it.
 		internal static NwoFriend View(User other, User viewer)
 		{
-			var friend = new NwoFriend
-			{
-				friend_id = other.user_profile_id,
-				player_name = other.user_name ?? string.Empty,
-				player_rank = other.level,
-				degree_id = other.degree_id,
-				// The stand-in records no login time; the last stamina count is the latest activity it keeps.
-				last_login = other.last_update_at,
-				follow = viewer.follows.Contains(other.user_profile_id),
-				player_comment = other.comment ?? string.Empty,
-			};
+			NwoFriend friend = ClubApi.FriendOf(other);
+			friend.follow = viewer.follows.Contains(other.user_profile_id);
+			friend.player_comment = other.comment ?? string.Empty;
 			NwoCard leader = other.cards.FirstOrDefault(c => c.id == other.fav_card_id);
 			if (leader != null)
 			{
