@@ -325,9 +325,10 @@ public class MultiJobTests : ServerGameTest
 
 	// A player sees the room another made in the multiplayer screen's room list, with the host's
 	// leader card, and joins it by its number; both get ready and meet in the room's battle with the
-	// same seed, which takes the stage's stamina from each. The room ends after its battle, and the
-	// player, back on the multiplayer screen from the result, joins the other's next room and plays
-	// its battle too; then, short of the stage's stamina, the player is refused a room of its own.
+	// same seed, which takes the stage's stamina from each and gives the cards of the player's deck
+	// the stage's card exp. The room ends after its battle, and the player, back on the multiplayer
+	// screen from the result, joins the other's next room and plays its battle too; then, short of
+	// the stage's stamina, the player is refused a room of its own.
 	[Fact]
 	public void TwoPlayersMeetInARoomAndItsBattle()
 	{
@@ -355,6 +356,10 @@ public class MultiJobTests : ServerGameTest
 		Press(failed.cancelButton);
 		Assert.True(Until(() => !failed.gameObject.activeSelf));
 
+		// The cards of the deck the player joins with (the first) and the stage's card exp.
+		var cards = first.decks[0].team_list[0].members.Where(id => id != 0).ToArray();
+		var exp = cards.Select(id => PlayerStatus.current.FindCard(id).exp).ToArray();
+		int cardExp = (int)GameServer.MasterData.Number("BattleStageParam", (uint)GameServer.MasterData.Number("StageInfo", 102, "battleStage"), "clearCardExp");
 		foreach (int round in new[] { 1, 2 })
 		{
 			string room = host.Host(1, 102);
@@ -407,6 +412,7 @@ public class MultiJobTests : ServerGameTest
 			Assert.True(host.Wait(() => { host.Play(); return ResultData.current.AfterData != null; }));
 			Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 			Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
+			Assert.Equal(exp.Select(e => e + round * cardExp), cards.Select(id => PlayerStatus.current.FindCard(id).exp));
 			// The room ends after its battle and lets both players go, with no error shown.
 			Assert.True(host.Wait(() => host.Callbacks.Contains("OnDisconnectedFromPhoton") && !PhotonNetwork.connected));
 			Assert.False(HeaderControl.GetCurrent().confirmDialog.gameObject.activeSelf);

@@ -56,9 +56,11 @@ namespace GameServer
 				"{}", user.user_profile_id, user.club_id };
 		}
 
+		// A member's deck is the one its room battle plays, as stage/start keeps it.
 		static void Answer(Call call, Room room)
 		{
 			Server server = call.Server;
+			call.User.playing_deck = call.Get<int>("deck_id");
 			CoopRoomPlugin.PlayerLookup = (auth, deckId, teamId) => Player(server, auth, deckId, teamId);
 			if (!room.members.Contains(call.User.uuid)) room.members.Add(call.User.uuid);
 			call.Put("respace", "address", server.PhotonAddress);
