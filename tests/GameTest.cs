@@ -33,6 +33,8 @@ public abstract class GameTest : IDisposable
 		// So are the header's back and home handlers: a screen destroyed without leaving keeps its own.
 		foreach (string stack in new[] { "backAction", "homeAction" })
 			((System.Collections.Generic.Stack<Action>)typeof(Tiger.OutGame.HeaderControl).GetField(stack, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+		// And whether its back is taken: a screen left mid-way (a result dialog still open) keeps it off.
+		Tiger.OutGame.HeaderControl.SetEnableOnBack(true);
 		try { Directory.Delete(DataPath, true); } catch (IOException) { }
 	}
 
