@@ -290,8 +290,6 @@ namespace GameServer
 				if (tank == null) continue;
 				var cards = team.members.Where(id => id != 0).Select(id => other.cards.FirstOrDefault(c => c.id == id)).Where(c => c != null).ToList();
 				NwoFriend friend = ClubApi.FriendOf(other);
-				friend.player_rank = other.level;
-				friend.degree_id = other.degree_id;
 				friend.leader_card_uid = cards.Select(c => c.card_id).FirstOrDefault();
 				friend.leader_card_level = cards.Select(c => c.level).FirstOrDefault();
 				list.Add(new NwoFriendTeam { friend_info = friend, team_card_list = cards, team_tank = tank });
