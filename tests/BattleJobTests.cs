@@ -485,8 +485,8 @@ public class BattleJobTests : ServerGameTest
 		GameServer.User User() => server.Users.Find(Data.Instance.local_save.uuid);
 		int stamina = User().stamina;
 		Assert.Equal(new uint[] { 101 }, Listed());
-		// Another player, whose first team the deck select lists as a helper.
-		server.Users.Create("uuid-other", "Other");
+		// Another player, whose first team, with an empty seat, the deck select lists as a helper.
+		server.Users.Create("uuid-other", "Other").decks[0].team_list[0].members[2] = 0;
 		SupportTeamControl helpers = null;
 		SceneHost.Prefab(typeof(SupportTeamControl), s => helpers = (SupportTeamControl)s);
 
@@ -575,8 +575,9 @@ public class BattleJobTests : ServerGameTest
 			deck.sortDialog.confirmButton.onClick.Invoke();
 			Assert.True(Run(() => helpers.iconList.Any(h => h.friendTeam?.player.playerName == "Other" && h.dateText.text == "Last login a moment ago")));
 		});
-		// The deck select's helper row showed its type's icon.
-		Assert.Contains(helpers.iconList, h => h.friendTeam.player.playerName == "Other" && h.friendIcon.sprite != null);
+		// The deck select's helper row showed its type's icon and its leader, the first seat's card.
+		Assert.Contains(helpers.iconList, h => h.friendTeam.player.playerName == "Other" && h.friendIcon.sprite != null
+			&& h.cardIcon.card.card_id == 100101 && h.friendTeam.player.card.card_id == 100101);
 
 		Assert.Equal(new[] { "The practice match starts today.", "Then let's warm up the tanks.", "Forward!" }, PlayTalk("Battle"));
 		Assert.Equal(stamina - 5, User().stamina);

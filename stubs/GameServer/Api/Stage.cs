@@ -278,21 +278,20 @@ namespace GameServer
 			call.Put("replace", "stage_info", record);
 		}
 
-		// Other players' first teams (a tank and its cards) to take along as support.
+		// Other players' first teams (a tank and its cards, null for an empty seat; the leader the first seat's card)
+		// to take along as support.
 		[Route("stage/friendteamlist")]
 		static void FriendTeamList(Call call)
 		{
 			var list = new List<NwoFriendTeam>();
 			foreach (User other in call.Server.Users.All().Where(u => u.uuid != call.User.uuid))
 			{
-				NwoTeam team = other.Teams().FirstOrDefault();
-				NwoTank tank = team == null ? null : other.tanks.FirstOrDefault(t => t.id == team.tank_id);
-				if (tank == null) continue;
-				var cards = team.members.Where(id => id != 0).Select(id => other.cards.FirstOrDefault(c => c.id == id)).Where(c => c != null).ToList();
-				NwoFriend friend = ClubApi.FriendOf(other);
-				friend.leader_card_uid = cards.Select(c => c.card_id).FirstOrDefault();
-				friend.leader_card_level = cards.Select(c => c.level).FirstOrDefault();
-				list.Add(new NwoFriendTeam { friend_info = friend, team_card_list = cards, team_tank = tank });
+				NwoFriendTeam team = ClubApi.FriendTeamOf(other);
+				if (team.team_tank == null) continue;
+				NwoCard leader = team.team_card_list.FirstOrDefault();
+				team.friend_info.leader_card_uid = leader?.card_id ?? 0;
+				team.friend_info.leader_card_level = leader?.level ?? 0;
+				list.Add(team);
 			}
 			call.Put("replace", "friend_team_list", list);
 		}
