@@ -265,10 +265,11 @@ public class MultiJobTests : ServerGameTest
 			Assert.True(Wait(() => Callbacks.Contains("OnConnectedToMaster")));
 		}
 
-		// Makes a room on the game server and opens it on the Photon server, taking its first seat.
+		// Makes a room on the game server and opens it on the Photon server, taking its first seat: the
+		// making sends the places of its first deck and team, the seat their ids, as the game does.
 		public string Host(uint eventId, uint stageId)
 		{
-			var respace = Post("rpc/multiinfo", "{\"event_id\":" + eventId + ",\"stage_id\":" + stageId + ",\"deck_id\":1,\"team_id\":1}")["response"]["respace"];
+			var respace = Post("rpc/multiinfo", "{\"event_id\":" + eventId + ",\"stage_id\":" + stageId + ",\"deck_id\":0,\"team_id\":0}")["response"]["respace"];
 			string address = (string)respace["address"], room = (string)respace["roomname"];
 			Connect(address);
 			Client.CreateRoom(room, new RoomOptions { MaxPlayers = 10, Plugins = new[] { "CoopRoomPlugin" } });
@@ -325,7 +326,7 @@ public class MultiJobTests : ServerGameTest
 
 	// A player sees the room another made in the multiplayer screen's room list, with the host's
 	// leader card, and joins it by its number; both get ready and meet in the room's battle with the
-	// same seed, which takes the stage's stamina from each and gives the cards of the player's deck
+	// same seed, which takes the stage's stamina from each and gives the cards of each one's team
 	// the stage's card exp. The room ends after its battle, and the player, back on the multiplayer
 	// screen from the result, joins the other's next room and plays its battle too; then, short of
 	// the stage's stamina, the player is refused a room of its own.
@@ -360,6 +361,14 @@ public class MultiJobTests : ServerGameTest
 		var cards = first.decks[0].team_list[0].members.Where(id => id != 0).ToArray();
 		var exp = cards.Select(id => PlayerStatus.current.FindCard(id).exp).ToArray();
 		int cardExp = (int)GameServer.MasterData.Number("BattleStageParam", (uint)GameServer.MasterData.Number("StageInfo", 102, "battleStage"), "clearCardExp");
+		// The other player saves its first deck with its last card moved to the second team, which
+		// plays none of its room battles.
+		long[] members = second.decks[0].team_list[0].members;
+		long moved = members.Last(id => id != 0);
+		var teams = new[] { new NwoTeam { team_id = 1, tank_id = second.tanks[0].id, members = members.Select(id => id == moved ? 0 : id).ToArray() },
+			new NwoTeam { team_id = 2, tank_id = second.tanks[1].id, members = new[] { moved, 0, 0, 0, 0, 0 } } };
+		Assert.Equal(0, (int)host.Post("team/set", System.Text.Json.JsonSerializer.Serialize(new { deck_id = 1, team_list = teams }, GameServer.Call.Json))["result"]);
+		var hostExp = second.cards.ToDictionary(c => c.id, c => new Card(c).exp);
 		foreach (int round in new[] { 1, 2 })
 		{
 			string room = host.Host(1, 102);
@@ -413,6 +422,10 @@ public class MultiJobTests : ServerGameTest
 			Assert.Equal(GameStatus.BattleResult.Win, GameStatus.CurrentResult);
 			Assert.True(server.Users.Find(first.uuid).stages[102].is_cleared);
 			Assert.Equal(exp.Select(e => e + round * cardExp), cards.Select(id => PlayerStatus.current.FindCard(id).exp));
+			// The other player's won finish gives the stage's card exp to the cards of the team it made
+			// the room with, and none to its second team's card.
+			Assert.Equal(0, (int)host.Post("rpc/stagefinish", "{\"room_name\":\"" + room + "\",\"battle_result\":" + GameServer.MasterData.Key(21000) + "}")["result"]);
+			Assert.Equal(second.cards.Select(c => hostExp[c.id] + (c.id == moved ? 0 : round * cardExp)), server.Users.Find(second.uuid).cards.Select(c => new Card(c).exp));
 			// The room ends after its battle and lets both players go, with no error shown.
 			Assert.True(host.Wait(() => host.Callbacks.Contains("OnDisconnectedFromPhoton") && !PhotonNetwork.connected));
 			Assert.False(HeaderControl.GetCurrent().confirmDialog.gameObject.activeSelf);

@@ -56,18 +56,20 @@ namespace GameServer
 				"{}", user.user_profile_id, user.club_id };
 		}
 
-		// A member's deck is the one its room battle plays, as stage/start keeps it.
-		static void Answer(Call call, Room room)
+		// A member's deck and team (ids) are the ones its room battle plays, as stage/start keeps the deck.
+		static void Answer(Call call, Room room, int deck, int team)
 		{
 			Server server = call.Server;
-			call.User.playing_deck = call.Get<int>("deck_id");
+			call.User.playing_deck = deck;
+			call.User.playing_team = team;
 			CoopRoomPlugin.PlayerLookup = (auth, deckId, teamId) => Player(server, auth, deckId, teamId);
 			if (!room.members.Contains(call.User.uuid)) room.members.Add(call.User.uuid);
 			call.Put("respace", "address", server.PhotonAddress);
 			call.Put("respace", "roomname", room.name);
 		}
 
-		// Without a name a room is made with a fresh one; with a name the room of that name is joined.
+		// Without a name a room is made with a fresh one, the deck and team sent as their places in the
+		// user's decks and that deck's teams; with a name the room of that name is joined with their ids.
 		[Route("rpc/multiinfo")]
 		static void Multiinfo(Call call)
 		{
@@ -77,14 +79,15 @@ namespace GameServer
 			{
 				var random = new Random();
 				do name = random.Next(100000, 1000000).ToString(); while (all.ContainsKey(name));
+				NwoDeck deck = call.User.decks[call.Get<int>("deck_id")];
 				var room = new Room { name = name, event_id = call.Get<uint>("event_id"), stage_id = call.Get<uint>("stage_id"),
-					deck_id = call.Get<int>("deck_id"), team_id = call.Get<int>("team_id"), host = call.User.uuid };
+					deck_id = deck.deck_id, team_id = deck.team_list[call.Get<int>("team_id")].team_id, host = call.User.uuid };
 				all.Add(name, room);
-				Answer(call, room);
+				Answer(call, room, room.deck_id, room.team_id);
 				return;
 			}
 			if (!all.TryGetValue(name, out Room found) || found.started) throw new Refused(1, 0, "no such room");
-			Answer(call, found);
+			Answer(call, found, call.Get<int>("deck_id"), call.Get<int>("team_id"));
 		}
 
 		// The stage of an open room of that name (0: none).
@@ -99,7 +102,7 @@ namespace GameServer
 			uint ev = call.Get<uint>("event_id"), stage = call.Get<uint>("stage_id");
 			Room room = Rooms(call).Values.FirstOrDefault(r => !r.started && r.host != call.User.uuid && r.event_id == ev && r.stage_id == stage);
 			if (room == null) throw new Refused(1, 0, "no room to match");
-			Answer(call, room);
+			Answer(call, room, call.Get<int>("deck_id"), call.Get<int>("team_id"));
 		}
 
 		// The open rooms (of that name, if one is given): all of them, by event, those whose host is in

@@ -14,6 +14,8 @@ namespace GameServer
 		public uint playing_stage;
 		public uint playing_chapter;
 		public int playing_deck;
+		// The team of the deck a room's battle plays (a solo stage plays the whole deck).
+		public int playing_team;
 		public Dictionary<int, List<NwoContent>> playing_drops = new Dictionary<int, List<NwoContent>>();
 		public Dictionary<uint, NwoStage> stages = new Dictionary<uint, NwoStage>();
 	}
@@ -221,7 +223,8 @@ namespace GameServer
 		}
 
 		// The clear's experience: the player's (PlayerExpTable: the last level whose SumExp it reaches)
-		// and that of each card of the deck played (CardExpTable, as card/enhance counts it), if any.
+		// and that of each card of the deck played, or of its team played in a room's battle (CardExpTable,
+		// as card/enhance counts it), if any.
 		static void GainExp(Call call, int playerExp, int cardExp)
 		{
 			User user = call.User;
@@ -229,7 +232,8 @@ namespace GameServer
 			user.level = MasterData.Rows("PlayerExpTable").Where(r => int.Parse(r["SumExp"]) <= user.exp).Select(r => int.Parse(r["uid"])).DefaultIfEmpty(user.level).Max();
 			call.Put("replace", "level", user.level);
 			call.Put("replace", "exp", user.LevelExp());
-			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list).SelectMany(t => t.members).Where(id => id != 0).ToList();
+			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list)
+				.Where(t => call.Path != "rpc/stagefinish" || t.team_id == user.playing_team).SelectMany(t => t.members).Where(id => id != 0).ToList();
 			var cards = user.cards.Where(c => cardExp > 0 && members.Contains(c.id)).ToList();
 			foreach (NwoCard card in cards)
 			{
