@@ -580,6 +580,15 @@ public class BattleJobTests : ServerGameTest
 
 		Assert.Equal(new[] { "The practice match starts today.", "Then let's warm up the tanks.", "Forward!" }, PlayTalk("Battle"));
 		Assert.Equal(stamina - 5, User().stamina);
+		// The battle's time runs on the device's clock from its first wave: a second goes by in it. The
+		// Result shows the cleared stage's best time, the time the battle sent in its challenge log.
+		Assert.True(Run(() => BattleManager.Instance != null && (long)Get(BattleManager.Instance.Challange, "Begin_LocalUnix") != 0));
+		System.Threading.Thread.Sleep(1100);
+		StageResultPanelControl panel = null;
+		Assert.True(Run(() => Active() == "Result" && (panel = Find<ResultControl>()?.CurrentPanel as StageResultPanelControl) != null && panel.IsFinishedUpdate));
+		int sent = ResultData.current.ChallengeList[(int)challenge_log_def.BATTLE_TIME];
+		Assert.True(sent >= 1);
+		Assert.Equal($"{sent / 60}:{sent % 60:00}", ((UnityEngine.UI.Text)Get(panel, "_bestTime")).text);
 		Finish();
 		Assert.Equal(1, User().stages[101].challenge_state);
 		Assert.Equal(new uint[] { 103, 102, 101 }, Listed());

@@ -150,8 +150,9 @@ namespace GameServer
 			}
 		}
 
-		// The result of the battle stage/start began: a win (CommonKeyValue 21000) clears the stage and
-		// gives the drops of the rivals taken down, the first clear's and the challenges' rewards.
+		// The result of the battle stage/start began: a win (CommonKeyValue 21000) clears the stage, keeps
+		// its shortest time (0: none yet), and gives the drops of the rivals taken down, the first clear's
+		// and the challenges' rewards.
 		[Route("stage/finish")]
 		internal static void Finish(Call call)
 		{
@@ -189,6 +190,8 @@ namespace GameServer
 				record.challenge_state |= bit;
 				challengeClear.AddRange(Rewards(pairs[i + 1]));
 			}
+			int time = counts.ElementAtOrDefault((int)Tiger.InGame.challenge_log_def.BATTLE_TIME);
+			if (time > 0 && (record.best_clear_time == 0 || time < record.best_clear_time)) record.best_clear_time = time;
 			user.playing_drops.Clear();
 			foreach (var content in ordered.Select(o => o.content).Concat(firstClear).Concat(challengeClear)) user.Grant(content, call);
 			var param = Row("BattleStageParam", uint.Parse(stage["battleStage"]));
