@@ -14,7 +14,7 @@ namespace GameServer
 		public uint playing_stage;
 		public uint playing_chapter;
 		public int playing_deck;
-		// The team of the deck a room's battle plays (a solo stage plays the whole deck).
+		// The team of the deck a room's battle plays (0: a solo stage's whole deck).
 		public int playing_team;
 		public Dictionary<int, List<NwoContent>> playing_drops = new Dictionary<int, List<NwoContent>>();
 		public Dictionary<uint, NwoStage> stages = new Dictionary<uint, NwoStage>();
@@ -61,6 +61,7 @@ namespace GameServer
 			Begin(call, stageId);
 			call.User.playing_chapter = call.Get<uint>("chapter_id");
 			call.User.playing_deck = call.Get<int>("deck_id");
+			call.User.playing_team = 0;
 		}
 
 		// A play's stamina (StageInfo costStamina); refused when short.
@@ -236,7 +237,7 @@ namespace GameServer
 			call.Put("replace", "level", user.level);
 			call.Put("replace", "exp", user.LevelExp());
 			var members = user.decks.Where(d => d.deck_id == user.playing_deck).SelectMany(d => d.team_list)
-				.Where(t => call.Path != "rpc/stagefinish" || t.team_id == user.playing_team).SelectMany(t => t.members).Where(id => id != 0).ToList();
+				.Where(t => user.playing_team == 0 || t.team_id == user.playing_team).SelectMany(t => t.members).Where(id => id != 0).ToList();
 			var cards = user.cards.Where(c => cardExp > 0 && members.Contains(c.id)).ToList();
 			foreach (NwoCard card in cards)
 			{
