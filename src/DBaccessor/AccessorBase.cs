@@ -45,8 +45,8 @@ namespace DBaccessor
 		protected string _className;
 
 		/// <summary>
-		/// Created in _attach_header. The UTF-8 getter depends on it, so strings can be read only
-		/// after a header attach.
+		/// Created in _attach_header and _attach. The UTF-8 getter depends on it, so strings can be
+		/// read only after an attach.
 		/// </summary>
 		protected System.Text.Encoding _utf8enc;
 
@@ -165,6 +165,7 @@ namespace DBaccessor
             // Older path that marshals whole records of the type given in datatype, instead of
             // reading them field by field.
             _className = className;
+            _utf8enc = new UTF8Encoding(true, true);
 
             // テーブルヘッダ情報のインスタンス生成
             _table_header = new table_header();
