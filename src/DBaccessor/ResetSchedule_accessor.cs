@@ -272,13 +272,18 @@ public class ResetSchedule_accessor : AccessorBase<RESETSCHEDULE> {
         DateTime resetDate = baseDate;
 
         TimeSpan period = GetPeriod(uid);
-        // A zero period returns the base date even if it is already past. Otherwise the period is
-        // added until the result is not earlier than now. Example: a base of Monday 04:00, a 7-day
-        // period and a now of the following Wednesday give the Monday after that at 04:00. The
-        // loop count grows with the time elapsed since the base divided by the period.
-        if (period > TimeSpan.Zero) {
+        RESETSCHEDULE_PERIOD periodFields = _table[_uidtable[uid]].period;
+        int periodMonths = periodFields.year * 12 + periodFields.month;
+        // A zero period (no years, months, days, hours or minutes) returns the base date even if it
+        // is already past. Otherwise the period is added until the result is not earlier than now.
+        // Example: a base of Monday 04:00, a 7-day period and a now of the following Wednesday give
+        // the Monday after that at 04:00. The loop count grows with the time elapsed since the base
+        // divided by the period.
+        if (periodMonths > 0 || period > TimeSpan.Zero) {
+            int steps = 0;
             while( resetDate < now ) {
-                resetDate += period;
+                steps++;
+                resetDate = baseDate.AddMonths(periodMonths * steps) + TimeSpan.FromTicks(period.Ticks * steps);
             }
         }
 
