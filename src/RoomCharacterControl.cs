@@ -185,10 +185,15 @@ public class RoomCharacterControl : CharacterControl
 
 		if (resId != 0 || targetObj != null)
 		{
+			bool completed = false;
 			animatorControllerLoad = Observable
 				.FromCoroutine(_ => LoadAsyncAnimatorOverrideController(resId, baseResId, targetObj))
-				.Subscribe(_ => animatorControllerLoad = null)
+				.Subscribe(_ => { completed = true; animatorControllerLoad = null; })
 				.AddTo(this);
+			if (completed)
+			{
+				animatorControllerLoad = null;
+			}
 		}
 	}
 
