@@ -115,8 +115,8 @@ namespace Sound
 				yield return instance.StartCoroutine(Load((int)data.uid));
 			}
 
-			// From here on LoadInternal serves option 1 and 2 groups; before this they register an
-			// entry but add no cue sheet.
+			// From here on LoadInternal serves option 1 and 2 groups; before this they add no cue
+			// sheet and leave no entry.
 			CriWare.downloadAssets = true;
 
 			// ACFファイルをダウンロードして保存する
@@ -521,8 +521,8 @@ namespace Sound
 		{
 			// ロード済みかどうか
 			SoundGroup cachedsound;
-			// A cached group counts as loaded even if its earlier load added no cue sheet, for
-			// example an option 1 or 2 load made before downloadAssets was set.
+			// A cached group counts as loaded; option 1 or 2 loads that add no cue sheet leave no
+			// entry.
 			if (instance.m_cueSheet.TryGetValue(groupId, out cachedsound))
 			{
 				// すでにロード済み ロード状態にするだけ
@@ -572,6 +572,10 @@ namespace Sound
 					// DownloadFile saves under.
 					CriAtom.AddCueSheet(cueSheet, acb_name, awb_name);
 				}
+				else
+				{
+					m_cueSheet.Remove(groupId);
+				}
 			#endregion
 				break;
 			case 2:		// アセットオプション
@@ -587,10 +591,10 @@ namespace Sound
 					yield return op;
 					
 					var asset = op.GetAsset<TextAsset>();
-					// When the asset is missing the group stays registered with no cue sheet, and
-					// later loads return early on the cached entry.
+					// When the asset is missing the entry is dropped, so a later load can try again.
 					if (asset == null)
 					{
+						m_cueSheet.Remove(groupId);
 						yield break;
 					}
 
@@ -605,6 +609,10 @@ namespace Sound
 					AssetBundles.AssetBundleManager.UnloadAssetBundle(assetBundleName);
 					// Memory cue sheets are given no AWB, so option 2 groups must be ACB-only.
 					CriAtom.AddCueSheet(cueSheet, sound.data, string.Empty, null);
+				}
+				else
+				{
+					m_cueSheet.Remove(groupId);
 				}
 				#endregion
 				break;
