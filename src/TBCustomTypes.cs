@@ -62,27 +62,27 @@ internal static class TBCustomTypes {
 			int lop = 0;
 			
 			Protocol.Deserialize( out hip, memVector3, ref index );
-			lon = (((long)hip) << 0);
+			lon = (((long)hip) << 32);
 			Protocol.Deserialize( out lop, memVector3, ref index );
-			lon += lop;
+			lon += (uint)lop;
 			value.x = new TBFixedDecimal(lon,true);
 			
 			lon = 0;
 			hip = 0;
 			lop = 0;
 			Protocol.Deserialize( out hip, memVector3, ref index );
-			lon = (((long)hip) << 0);
+			lon = (((long)hip) << 32);
 			Protocol.Deserialize( out lop, memVector3, ref index );
-			lon += lop;
+			lon += (uint)lop;
 			value.y = new TBFixedDecimal(lon,true);
 			
 			lon = 0;
 			hip = 0;
 			lop = 0;
 			Protocol.Deserialize( out hip, memVector3, ref index );
-			lon = (((long)hip) << 0);
+			lon = (((long)hip) << 32);
 			Protocol.Deserialize( out lop, memVector3, ref index );
-			lon += lop;
+			lon += (uint)lop;
 			value.z = new TBFixedDecimal(lon,true);
 		}
 		return value;
@@ -126,18 +126,18 @@ internal static class TBCustomTypes {
 			int lop = 0;
 			
 			Protocol.Deserialize( out hip, memVector2, ref index );
-			lon = (((long)hip) << 0);
+			lon = (((long)hip) << 32);
 			Protocol.Deserialize( out lop, memVector2, ref index );
-			lon += lop;
+			lon += (uint)lop;
 			value.x = new TBFixedDecimal(lon,true);
 			
 			lon = 0;
 			hip = 0;
 			lop = 0;
 			Protocol.Deserialize( out hip, memVector2, ref index );
-			lon = (((long)hip) << 0);
+			lon = (((long)hip) << 32);
 			Protocol.Deserialize( out lop, memVector2, ref index );
-			lon += lop;
+			lon += (uint)lop;
 			value.y = new TBFixedDecimal(lon,true);
 		}
 		return value;
@@ -174,9 +174,9 @@ internal static class TBCustomTypes {
 			int lop = 0;
 			
 			Protocol.Deserialize( out hip, memDecimal, ref index );
-			lon = (((long)hip) << 0);
+			lon = (((long)hip) << 32);
 			Protocol.Deserialize( out lop, memDecimal, ref index );
-			lon += lop;
+			lon += (uint)lop;
 			value = new TBFixedDecimal(lon,true);
 		}
 		return value;
