@@ -51,6 +51,7 @@ namespace Tiger.Common
 					// is handed out.
 					_result.transform.position = Vector3.zero;
 					_result._is_release = false;
+					_result._attach_target = null;
 					_result.transform.parent = null;
 
 					return _result;
@@ -317,6 +318,11 @@ namespace Tiger.Common
 		/// </summary>
 		public void Release()
 		{
+			if ( _is_release )
+			{
+				return;
+			}
+
 			// Hides the effect before queuing, with no auto release so it is not queued twice.
 			Stop( true, false );
 
