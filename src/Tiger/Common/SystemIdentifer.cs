@@ -25,7 +25,7 @@ namespace Tiger.Common
             bool end = false;
             // The callback arrives on a later frame, so the flag lets the coroutine wait without
             // blocking the main thread.
-            Application.RequestAdvertisingIdentifierAsync((string advertisingId, bool trackingEnabled, string error) =>
+            if (!Application.RequestAdvertisingIdentifierAsync((string advertisingId, bool trackingEnabled, string error) =>
             {
                 Debug.Log("advertisingId " + advertisingId + " " + trackingEnabled + " " + error);
                 
@@ -33,7 +33,10 @@ namespace Tiger.Common
                 // wait.
                 ADID = advertisingId;
                 end = true;
-            });
+            }))
+            {
+                end = true;
+            }
 
             // The country code is read only after the advertising ID callback, so all three fields
             // are set when the coroutine ends.
