@@ -123,8 +123,8 @@ namespace Tiger.EvdevanJackpot
                 {
                     tryConnectTime = 0;
                 }
-                // A pass can start here while an earlier IsMaintenance or Initialize call has
-                // still not answered, since the state only changes inside the callbacks.
+                // A pass starts only when no IsMaintenance or Initialize call is still waiting,
+                // since the state stays Connecting until one of the callbacks changes it.
                 if (connectState == ConnectState.Unknown || connectState == ConnectState.Disconnected || connectState == ConnectState.Reconnect)
                 {
                     if (PlayerStatus.current.chatInfo.evdevan_url != string.Empty &&
@@ -150,6 +150,8 @@ namespace Tiger.EvdevanJackpot
                         // エンドポイントをセット
                         Config.UseEvdevanVersion = Jackpot.Version.Of("2.1");
 
+                        connectState = ConnectState.Connecting;
+
                         MessagingService.Instance.IsMaintenance(PlayerStatus.current.chatInfo.evdevan_url, PlayerStatus.current.chatInfo.application_code,
                         (bool result) =>
                         {
@@ -166,6 +168,7 @@ namespace Tiger.EvdevanJackpot
                                                 connectState = ConnectState.Connected;
 
                                     // 受信時の動作
+                                    MessagingService.Instance.ReceiveTalksEvent -= OnReceiveTalks;
                                     MessagingService.Instance.ReceiveTalksEvent += OnReceiveTalks;
 
                                             },
@@ -270,7 +273,7 @@ namespace Tiger.EvdevanJackpot
             if (connectState == ConnectState.Maintenaice)
             {
                 connectState = ConnectState.Reconnect;
-                while (connectState == ConnectState.Reconnect)
+                while (connectState == ConnectState.Reconnect || connectState == ConnectState.Connecting)
                 {
                     yield return null;
                 }
