@@ -36,6 +36,7 @@ namespace Tiger
 					this.cost_item = new Item((uint)data.cost_group, data.cost_id, data.cost_num);
 					// The button icon id is stored as the cost item's frame.
 					this.cost_item.frame_id = data.button_icon_id;
+					this.button_icon_id = data.button_icon_id;
 				}
 				
 				public override string ToString() {
