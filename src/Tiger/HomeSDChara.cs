@@ -121,13 +121,19 @@ namespace Tiger
 					loadFunc.Dispose();
 					loadFunc = null;
 				}
-				loadFunc = Observable
+				bool setupDone = false;
+				IDisposable subscription = Observable
 					.FromCoroutine(_ => SetupFunction())
 					.Subscribe(_ =>
 					{
+						setupDone = true;
 						loadFunc = null;
 					})
 					.AddTo(this);
+				if (!setupDone)
+				{
+					loadFunc = subscription;
+				}
 			}
 
 			private IEnumerator SetupFunction()
