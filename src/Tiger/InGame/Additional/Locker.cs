@@ -75,9 +75,9 @@ namespace Tiger.InGame.Additional
                 return;
 
             isLocked = true;
-            // The reactive property only notifies on a changed value, so locking again with the
-            // same argument as last time raises no new lock event.
-            onLockEvent.Value = lockArg;
+            // The value is set with a forced notification, so locking again with the same
+            // argument as last time still raises a lock event.
+            onLockEvent.SetValueAndForceNotify(lockArg);
         }
 
         /// <summary>
@@ -89,9 +89,8 @@ namespace Tiger.InGame.Additional
                 return;
 
             isLocked = false;
-            // The unlock event repeats the lock argument; for the same reason, two unlocks in a
-            // row after locks with one argument notify only once.
-            onUnlockEvent.Value = onLockEvent.Value;
+            // The unlock event repeats the lock argument and is likewise always notified.
+            onUnlockEvent.SetValueAndForceNotify(onLockEvent.Value);
         }
     }
 
