@@ -400,9 +400,9 @@ namespace Tiger.InGame
 
         private void ReserveTalk(List<CharaTalkData> data,ushort priority)
         {
-            // With nothing stocked, the talk starts right away and replaces any current one.
-            // Otherwise it replaces the stock and waits its turn.
-            if (_stockTalks == null)
+            // With nothing playing, or when stronger than the current talk, the talk starts right
+            // away and replaces any current one. Otherwise it replaces the stock and waits its turn.
+            if (!_controller.IsPlaying() || priority < _controller.Priority)
             {
                 _controller.StartTalk(data, (int)priority);
             }
