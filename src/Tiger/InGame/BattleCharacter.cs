@@ -101,10 +101,15 @@ namespace Tiger.InGame
 								  .AddTo(this);
 
 			StopLoadFunc(ref this.loadShaderFunc);
+			bool shaderLoaded = false;
 			this.loadShaderFunc = Observable
 								  .FromCoroutine(_ => LoadShader())
-								  .Subscribe(_ => this.loadShaderFunc = null)
+								  .Subscribe(_ => { shaderLoaded = true; this.loadShaderFunc = null; })
 								  .AddTo(this);
+			if (shaderLoaded)
+			{
+				this.loadShaderFunc = null;
+			}
 
 			while (this.baseLoadModelCreate != null || this.loadShaderFunc != null)
 			{
