@@ -39,6 +39,7 @@ namespace Tiger.InGame
                 // 1 and hides the rest.
                 follower.SetActive(i < comboCount - 1);
             }
+            this.HasFinished = false;
             this.gameObject.SetActive(true);
             // HasFinished turns true only when the fade-in completes; AddTo disposes the
             // subscription when this object is destroyed.
