@@ -28,9 +28,8 @@ namespace Tiger.InGame
             BATTLERIVALPARAM battlerivalparam = DB.Instance.BattleRivalParam[uid];
             myself.Lv = battlerivalparam.level;
             myself.MaxHP = IfNeededScaleHp(battlerivalparam.spec.hp);
-            // HP is taken unscaled while MaxHP may be scaled, so in PvP a rival can start at an HP
-            // rate other than 1.
-            myself.HP = battlerivalparam.spec.hp;
+            // A rival starts at full HP, after any PvP scaling.
+            myself.HP = myself.MaxHP;
             myself.Attack = battlerivalparam.spec.attack;
             myself.Defense = battlerivalparam.spec.defense;
             myself.Reload = battlerivalparam.spec.reload;
