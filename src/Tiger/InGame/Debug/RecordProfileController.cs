@@ -50,7 +50,7 @@ namespace Tiger.InGame.Debug
                 logger.RecordBegin();
             }
 
-            onChangeStatus.Invoke(!logger.IsRecording);
+            onChangeStatus.Invoke(logger.IsRecording);
         }
     }
 }
