@@ -20,6 +20,7 @@ namespace Tiger.InGame
             // defined.
             UnityEngine.Debug.LogError("[InGame]実装用デバッグログがマスタービルドで有効になってます.無効化してください.");
             format = "<color=red>" + format + "</color>";
+            UnityEngine.Debug.LogFormat(format, args);
         }
 
 
