@@ -249,8 +249,8 @@ namespace Tiger.InGame.Directions
             CARDINFO cardInfo = DB.Instance.CardInfo[charaUid];
             if (cardInfo.uid == 0)
             {
-                // This return leaves the status at NONE, so Update never moves on and IsFinish
-                // never returns true.
+                // An empty card row has no cut-in to show, so the sequence goes to cleanup.
+                this.ChangeStatus(eEffectStatus.RESET_RELEASE);
                 return;
             }
 
