@@ -416,11 +416,11 @@ namespace Tiger.InGame
 			MapScroll	mapScroll	= views.GetMap(TeamID.Own);
 			mapScroll.enabled		= true;
 
-			// Restores every track, including slots left from an earlier cutscene, since slots are
-			// never cleared.
+			// Restores every track backed up for this cutscene, then clears its slot.
 			for(CUTSCENE_TRACK currentTrack = CUTSCENE_TRACK.TANK_A; currentTrack < CUTSCENE_TRACK.MAX; currentTrack ++)
 			{
 				RestoreTransform(currentTrack);
+				_controlledTransform[(int)currentTrack] = null;
 			}
 
 			if (isTankControlled)
