@@ -35,9 +35,10 @@ public class FixUiResourceLoader : ResourceLoader<FixUIResourceEntity> {
         //リソースのキャッシュを作る前にクリア.
         this.reference.resourceUid.Clear();
 
-        // Requests are cleared as well, so a second call starts a fresh set; _loadSpriteNum is not
-        // reset, however.
+        // Requests are cleared as well, so a second call starts a fresh set; _loadSpriteNum is
+        // reset too.
         this.requests.Clear();
+        _loadSpriteNum = 0;
 
         //=========================================
         TeamInfo team = BattleManager.Instance.Info.Team;
