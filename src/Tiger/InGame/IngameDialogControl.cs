@@ -238,8 +238,8 @@ namespace Tiger.InGame
             HeaderControl.PopState();
             BackKeyService.Instance.Reconnect();
 
-            // Only restarts when EnableTimer(true) was set by the last ShowDialog; otherwise any
-            // previous timer state is left as it was.
+            // Restarts only when the last ShowDialog called EnableTimer(true); EnableTimer(false)
+            // has already stopped the timer.
             ReStartTimer();
         }
 
@@ -668,6 +668,10 @@ namespace Tiger.InGame
         private void EnableTimer(bool enable)
         {
             _needsTimerStart = enable;
+            if (!enable)
+            {
+                timerStatus = TimerStatus.DESABLE;
+            }
 
             if (null != _timerText)
             {
