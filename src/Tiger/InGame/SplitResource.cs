@@ -134,13 +134,19 @@ namespace Tiger.InGame
             rootRect.localScale = scale;
 
             // Only the height of each target image is changed; its width is kept.
-            var rect = leftChain.to.rectTransform.rect;
+            if (null != leftChain.to)
+            {
+                var rect = leftChain.to.rectTransform.rect;
 
-            leftChain.to.rectTransform.sizeDelta = new Vector2(rect.width, targetHeight);
+                leftChain.to.rectTransform.sizeDelta = new Vector2(rect.width, targetHeight);
+            }
             
-            rect = rightChain.to.rectTransform.rect;
+            if (null != rightChain.to)
+            {
+                var rect = rightChain.to.rectTransform.rect;
 
-            rightChain.to.rectTransform.sizeDelta = new Vector2(rect.width, targetHeight);
+                rightChain.to.rectTransform.sizeDelta = new Vector2(rect.width, targetHeight);
+            }
 
             borderLine.sizeDelta = new Vector2(borderLine.sizeDelta.x, targetHeight);
         }
