@@ -40,9 +40,9 @@ namespace Tiger.InGame.State
             // 演出機構
             entity.Director.ClearCrash();
 
-            // Cameras are unparented only on the final wave, so they outlive the field objects
+            // Cameras are unparented only when the battle closes, so they outlive the field objects
             // destroyed at battle end; between waves they stay attached.
-            if (entity.Info.Stage.IsFinalWave)
+            if (!isNext)
             {
                 DetachCameras(entity);
             }
