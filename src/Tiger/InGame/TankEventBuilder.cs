@@ -56,10 +56,10 @@ namespace Tiger.InGame{
 				break;
 			}
 
-			// On fire the tank view is also hidden; the bundle may still contain a null event from
-			// an unbuilt function.
+			// On fire the tank view is also hidden; a null event from an unbuilt function is left
+			// out of the bundle.
 			if ( tankEventUid == ( uint )BattleDefinitions.TankEvents.OnFire && null != view) {
-				ITankEvent[] events = { buildiedEvent, new TankEvent_Disappear( this.view ) };	
+				ITankEvent[] events = null != buildiedEvent ? new ITankEvent[]{ buildiedEvent, new TankEvent_Disappear( this.view ) } : new ITankEvent[]{ new TankEvent_Disappear( this.view ) };	
 				buildiedEvent = new TankEventBundle( events );			}
 			return buildiedEvent;
 		}
