@@ -60,7 +60,7 @@ namespace Tiger.InGame {
 					if (-1 >= targetIndex		|| // 最初に検出した場合.
 						OrderByActionDefPriority(	// 優先度で分岐.
 							FilteredActionDefUid[targetIndex],
-							FilteredActionDefUid[i]) < 0) {
+							FilteredActionDefUid[i]) > 0) {
 						targetIndex = i;
 					}
 						break;
