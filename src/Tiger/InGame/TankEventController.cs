@@ -76,7 +76,7 @@ namespace Tiger.InGame {
 			// Unity2017xではenumの範囲外もId扱いになるが、
 			// 2018xになるとenumの範囲外をId扱いしない為、
 			// 範囲外チェックを事前に行うようにする.
-			if (Enum.IsDefined(typeof(TankAnimationEventID), id)) {
+			if (!Enum.IsDefined(typeof(TankAnimationEventID), id)) {
 				return;			
 			}
 
