@@ -130,14 +130,18 @@ namespace Tiger.InGame
 		}
 
 		/// <summary>
-		/// Removes the actor from the picker, the list and every queued interrupt, so GetNext
-		/// cannot hand out an actor that has left.
+		/// Removes the actor from the picker, the list and every queued interrupt except the head of
+		/// the turn in progress, which TurnEnd drops, so GetNext cannot hand out an actor that has left.
 		/// </summary>
 		public void Remove(Actor actor)
 		{
 			picker.Remove(actor);
 			actorList.Remove(actor);
-			interrupts.RemoveAll(x => Equal(x, actor));
+			int keep = (isBlockInterrupt && 0 < interrupts.Count) ? 1 : 0;
+			for (int i = interrupts.Count - 1; i >= keep; --i)
+			{
+				if (Equal(interrupts[i], actor)) interrupts.RemoveAt(i);
+			}
 		}
 
 		public void Clear()
