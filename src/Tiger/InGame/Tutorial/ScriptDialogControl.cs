@@ -121,8 +121,9 @@ namespace Tiger.InGame.Tutorial
 			{
 				return;
 			}
-			onClosed.Invoke();
+			UnityAction callback = onClosed;
 			onClosed = null;
+			callback.Invoke();
 		}
 	}
 }
