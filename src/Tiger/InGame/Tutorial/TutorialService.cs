@@ -220,6 +220,7 @@ namespace Tiger.InGame.Tutorial
 			{
 				return;
 			}
+			isInvokedCloseEvent = true;
 			// Resets the highlight and dialog first, then applies the blocker and suspend settings
 			// given in the configuration before giving control back.
 			attendant.MightReplaceToOrigin();
