@@ -144,7 +144,7 @@ namespace Tiger.InGame.UI
 		/// </summary>
 		public virtual void Stop()
 		{
-			if (null != _controlTo)
+			if (_isPlaying && null != _controlTo)
 			{
 				// Stop snaps the bar to the destination; Play calls it first, so a new Play while
 				// running finishes the old move instantly.
@@ -153,7 +153,7 @@ namespace Tiger.InGame.UI
 
 			_deltaAmount = 0.0f;
 			_direction = 0.0f;
-			// The destination is reset to 0, so a second Stop in a row would empty the bar.
+			// The destination is reset to 0; it is only applied while an animation is playing.
 			_destinationRate = 0.0f;
 			_isPlaying = false;
 		}
