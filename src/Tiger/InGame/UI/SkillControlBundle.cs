@@ -141,7 +141,11 @@ namespace Tiger.InGame.UI
 			SkillControl		control = GetAvailableControl(slotIndex);
 			if( null != control )
 			{
-				handler = _relationDictionary[control].handler;
+				ControlRelation	relation;
+				if( _relationDictionary.TryGetValue(control , out relation) )
+				{
+					handler = relation.handler;
+				}
 			}
 			return handler;
 		}
@@ -161,7 +165,7 @@ namespace Tiger.InGame.UI
 				return false;
 			}
 
-			return _controllers[slotIndex].gameObject.activeSelf;
+			return null != _controllers[slotIndex] && _controllers[slotIndex].gameObject.activeSelf;
 		}
 
 		protected SkillControl	GetAvailableControl		( int slotIndex )
