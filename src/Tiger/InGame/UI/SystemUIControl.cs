@@ -649,7 +649,7 @@ namespace Tiger.InGame.UI
 			{
 			case DialogControl.DialogResult.Yes:
 			case DialogControl.DialogResult.OverTime:
-				_retireDialog.TimerPause(isPause: false);
+				_retireDialog.TimerPause(isPause: true);
 				GameControl.SetBlockObject();
 				DoRetire();
 				dlg.closingCancel = true;
