@@ -87,7 +87,8 @@ namespace Tiger.InGame.UI
 
         public void SetSwitch(bool isPress)
         {
-            if (_isPressed != isPress)
+            // While asleep the toggle is turned off by UpdateObjects, not pressed: the press is kept.
+            if (_isPressed != isPress && !_isSleep)
             {
                 _isPressed = isPress;
                 UpdateObjects();
