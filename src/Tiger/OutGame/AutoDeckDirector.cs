@@ -113,9 +113,9 @@ namespace Tiger.OutGame
 			int teamMax,
 			AutoDeckCondition condition)
 		{
-			// Returns null for no tanks; SetTanks then calls ElementAtOrDefault on that null list.
+			// Returns an empty list for no tanks; SetTanks then leaves every team empty.
 			if (tanks.IsNullOrEmpty<Tank>())
-				return null;
+				return new List<Tank>();
 
 
 			List<TankParameter> parameters = new List<TankParameter>();
@@ -138,7 +138,7 @@ namespace Tiger.OutGame
 			AutoDeckCondition condition)
 		{
 			if (cards.IsNullOrEmpty<Card>())
-				return null;
+				return new List<Card>();
 
 
 			List<CardParameter> parameters = new List<CardParameter>();
