@@ -41,8 +41,9 @@ namespace Tiger.OutGame
 		/// </summary>
 		public void ScreenShot()
 		{
-			// Blocks overlapping captures. The flag is cleared only on the low-space path or at
-			// the end of ScanMedia. texBuff stays null until Start has run.
+			// Blocks overlapping captures. The flag is cleared on the low-space path, when the
+			// file cannot be written, or at the end of ScanMedia. texBuff stays null until Start
+			// has run.
 			if (playing || texBuff == null)
 			{
 				return;
@@ -194,6 +195,8 @@ namespace Tiger.OutGame
 				}
 			}
 
+			try
+			{
 			if (!System.IO.Directory.Exists(imgPath))
 			{
 				System.IO.Directory.CreateDirectory(imgPath);
@@ -217,6 +220,12 @@ namespace Tiger.OutGame
 				}
 
 				fileStream.Close();
+			}
+			}
+			catch
+			{
+				this.playing = false;
+				throw;
 			}
 
 			StartCoroutine(ScanMedia(imgPath));
