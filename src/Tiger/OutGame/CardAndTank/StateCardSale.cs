@@ -208,7 +208,24 @@ namespace Tiger.OutGame.CardAndTank
             int needsCount = listControl.cardTableControl.selectedMax - listControl.cardTableControl.selectedList.Count;  //それ以外のカード数
             // Already-selected cards are excluded so auto-pick only adds to a manual selection and
             // never selects a card twice.
-            listControl.cardTableControl.SelectRange(listControl.cardTableControl.dataList.Except(listControl.cardTableControl.selectedList).Where(card => card.isPenny).Take(needsCount));
+            var selectedList = listControl.cardTableControl.selectedList;
+            var coinCount = selectedList.Sum(card => card.coinPrice);
+            coinCount += PlayerStatus.current.coin.Value;
+            var rareCount = selectedList.Sum(card => card.rareMedalPrice);
+            rareCount += PlayerStatus.current.FindItem(13000u).count;
+            var coinMax = DBaccessor.DB.Instance.ItemInfo.max(10000u);
+            var rareMax = DBaccessor.DB.Instance.ItemInfo.max(13000u);
+            var autoList = listControl.cardTableControl.dataList.Except(selectedList).Where(card => card.isPenny).Where(card =>
+            {
+                if (coinCount + card.coinPrice > coinMax || rareCount + card.rareMedalPrice > rareMax)
+                {
+                    return false;
+                }
+                coinCount += card.coinPrice;
+                rareCount += card.rareMedalPrice;
+                return true;
+            }).Take(needsCount).ToList();
+            listControl.cardTableControl.SelectRange(autoList);
             ShowSaleConfirm();
         }
 
