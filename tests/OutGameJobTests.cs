@@ -237,6 +237,38 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Equal("700", sell.saleResult.text);
 	}
 
+	// The tank list's lock mode: a tank's lock changed, then thrown away in the back button's
+	// discard dialog, is as it was; from the sale mode the home button then goes straight home.
+	[Fact]
+	public void ATankLockThrownAwayIsNotAskedAgainOnTheWayHome()
+	{
+		GameServer.User user = Login();
+		long id = user.tanks[0].id;
+		var list = PlaceList(ListControl.ListMode.TankLevelUp);
+		var tanks = list.tankTableControl;
+		Until(() => tanks.iconList.Any(i => i.gameObject.activeSelf && i.tank?.id == id));
+		var levelUp = list.GetComponent<StateTankLevelUp>();
+		levelUp.lockButton.onClick.Invoke();
+		Until(() => list.GetComponent<StateTankLock>().animator.gameObject.activeSelf);
+		EngineLoop.RunFrames(2);
+		Click(tanks.iconList.First(i => i.gameObject.activeSelf && i.tank?.id == id).GetComponentInChildren<Button>());
+		Assert.True(PlayerStatus.current.tankList.Single(t => t.id == id).isLock);
+
+		var header = HeaderControl.GetCurrent();
+		header.backButton.onClick.Invoke();
+		Confirm(header.confirmDialog);
+		Until(() => levelUp.animator.gameObject.activeSelf);
+		Assert.False(PlayerStatus.current.tankList.Single(t => t.id == id).isLock);
+		EngineLoop.RunFrames(2);
+		levelUp.saleButton.onClick.Invoke();
+		EngineLoop.RunFrames(5);
+		header.homeButton.onClick.Invoke();
+		EngineLoop.RunFrames(5);
+		Assert.False(header.confirmDialog.gameObject.activeSelf);
+		Home(false);
+		Assert.False(PlayerStatus.current.tankList.Single(t => t.id == id).isLock);
+	}
+
 	// The detail of a card (the list's choice), with the growth layers its buttons open held for
 	// their scenes.
 	static Tiger.OutGame.CardDetail.CardDetailControl PlaceDetail(NwoCard card)

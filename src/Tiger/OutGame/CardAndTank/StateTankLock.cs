@@ -113,7 +113,7 @@ namespace Tiger.OutGame.CardAndTank
         {
             // If the discard dialog is declined, the handler is pushed again so the next back
             // press asks again.
-            HeaderControl.PushState(() => OnCancel(HeaderControl.OnBack, PushState));
+            HeaderControl.PushState(() => OnCancel(() => { HeaderControl.PopHome(); HeaderControl.OnBack(); }, PushState));
         }
 
         private void PushHome()
@@ -148,6 +148,7 @@ namespace Tiger.OutGame.CardAndTank
                     icon.IsLocked = icon.tank.isLock;
                 }
             });
+            lockData.Clear();
             action();
         }
     }
