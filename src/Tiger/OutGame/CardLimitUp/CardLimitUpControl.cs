@@ -58,6 +58,8 @@ namespace Tiger.OutGame.CardLimitUp
 
         private Type _type;
 
+        private UnityEngine.Events.UnityAction[] _naviActions = new UnityEngine.Events.UnityAction[6];
+
         public BoolReactiveProperty isOpen;
 
         private void Start()
@@ -85,6 +87,11 @@ namespace Tiger.OutGame.CardLimitUp
             for (var i = 0; i < 6; i++)
             {
                 var material = cardEvolution.MaterialList[i];
+                if (_naviActions[i] != null)
+                {
+                    _materialItem[i].button.onClick.RemoveListener(_naviActions[i]);
+                    _naviActions[i] = null;
+                }
                 if (material.Material > 0)
                 {
                     var item = PlayerStatus.current.FindItem(material.Material);
@@ -107,9 +114,10 @@ namespace Tiger.OutGame.CardLimitUp
                         else
                         {
                             // A listener is added every time SetCard runs for a short slot and is
-                            // never removed in the code here.
+                            // removed on the next SetCard.
+                            _naviActions[i] = () => _naviDialog.Show(material.Material, (uint)(item.step - item.count));
                             _materialItem[i].button.onClick
-                                .AddListener(() => _naviDialog.Show(material.Material, (uint)(item.step - item.count)));
+                                .AddListener(_naviActions[i]);
                         }
 
                     }
