@@ -89,6 +89,7 @@ namespace Tiger.OutGame
 		private float lookAtClampWeightEyes;                            //[一括指定]可動域オーバー時の逆転する限界値:目
 
 		private BipedIK bipedIK;
+		private bool bipedIKInitiated;
 
 		private CharacterControl characterControl;
 
@@ -243,7 +244,8 @@ namespace Tiger.OutGame
 			Vector3 pos = transform.position;
 			// Uses the eye height but this object's x and z. eyeCenterPos is still zero until the
 			// eyes are found, so the first angles are measured from the feet.
-			pos.y += eyeCenterPos.y;
+			if(eyeR != null)
+				pos.y = eyeCenterPos.y;
 			pos = lookAt.position - pos;
 
 			return Quaternion.FromToRotation(Vector3.forward, pos).eulerAngles;
@@ -341,17 +343,20 @@ namespace Tiger.OutGame
 				return false;
 			}
 
-			if(bipedIK == null)
+			if(bipedIK == null || !bipedIKInitiated)
 			{
 				if(characterControl.bodyObject == null)
 				{
 					return false;
 				}
 
-				// The component is added only once. If a bone lookup below fails, bipedIK stays
-				// set and this block is not entered again, so the remaining setup is never
-				// retried.
-				bipedIK = characterControl.bodyObject.AddComponent<BipedIK>();
+				// The component is added only once. If a bone lookup below fails, this block is
+				// entered again on later checks and the remaining setup is retried.
+				if(bipedIK == null)
+				{
+					bipedIK = characterControl.bodyObject.AddComponent<BipedIK>();
+					bipedIK.enabled = false;
+				}
 				// The lookAt solver follows the helper object, which Update moves each frame, and
 				// not lookAt itself. That way the head delay is applied.
 				bipedIK.solvers.lookAt.target = headLookTarget.transform;
@@ -473,6 +478,7 @@ namespace Tiger.OutGame
 				connectRate = outsideRate = 0;
 
 				ResetBipedIK();
+				bipedIKInitiated = true;
 			}
 
 			if(bipedIK != null && characterControl != null)
