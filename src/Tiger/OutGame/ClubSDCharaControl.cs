@@ -29,11 +29,12 @@ namespace Tiger.OutGame
       ClubSDChara ret = null;
 
       // 該当グループ決定
-      if (remainCharaCount > 1 && nowTbl != null)
+      if (nowTbl != null)
       {
         // If more than one character is still to be placed and this group has just one free slot
         // left, the group is dropped so nobody ends up standing alone.
-        if (nowTbl.chara.Where(a=>!a.isUse).Count() == 1)
+        int freeCount = nowTbl.chara.Where(a=>!a.isUse).Count();
+        if (freeCount == 0 || (remainCharaCount > 1 && freeCount == 1))
         {
           nowTbl = null;// (グループ最後の一人はひとりぼっちになるので、破棄して選び直す)
           Debug.Log("グループ最後の一人は破棄（ひとりぼっちを作らない）");
