@@ -111,13 +111,13 @@ public class DegreeTableControl : GenericTableControl<DegreeIconControl, Degree>
 
 	/// 開いている称号の数
 	///
-	private int openCount => dataList.Count (a => a.isOpen);
+	private int openCount => PlayerStatus.current.degreeList.Count (a => a.isOpen);
 
 	/// サイズ表示文字列のフォーマット
 	/// {0}: リスト数
 	/// {1}: 最大数
 	///
-	protected override string SizeTextFormat => $"{openCount}/{dataList.Count}";
+	protected override string SizeTextFormat => $"{openCount}/{maxSize}";
 
 	/// アイコン配置する
 	///
