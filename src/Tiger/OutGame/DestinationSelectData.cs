@@ -42,7 +42,7 @@ namespace Tiger.OutGame
 
             if (disable != null)
             {
-                disable.SetActive(charaAndButtonActive);
+                disable.SetActive(!charaAndButtonActive);
             }
         }
     }
