@@ -263,6 +263,7 @@ namespace Tiger.OutGame {
         {
             // Deactivating from outside still removes the dialog from dialogList and hides the
             // blocker.
+            HeaderControl.RemoveState(OnBack);
             Hide();
         }
 
@@ -490,7 +491,9 @@ namespace Tiger.OutGame {
             // unless it is set again.
             dontCloseBlocker = isDontCloseBlocker;
             // 表示する
+            bool blocked = GameControl.IsBlocked(gameObject);
             Show();
+            if (blocked) return this;
             // ダイアログが消えるときに各ボタンに応じた処理を実行する
             onClose.AsObservable().First()
                 .Subscribe(dlg =>
