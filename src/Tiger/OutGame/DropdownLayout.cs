@@ -132,9 +132,9 @@ namespace Tiger.OutGame {
                             // スクロールビューのviewportの横幅を取得
                             float viewWidth = _scrollView.viewport.rect.width;
                             // 子の位置-左
-                            float currentX = -content.anchoredPosition.x;
+                            float currentX = content.anchoredPosition.x;
                             // スクロールが左端の時子の左の空白（半分）
-                            float paddingX = -_padding.left + halfSize.x;
+                            float paddingX = _padding.left + halfSize.x;
                             // 0(最左)から1(最右)で何％の位置か求める
                             float ratioX = Mathf.Clamp((currentX - paddingX) / (scrollWidth - viewWidth), 0.0f, 1.0f);
                             Debug.LogWarningFormat("max[{0}] size[{1}] current[{2}] ratio[{3}]", scrollWidth, viewWidth, currentX, ratioX);
