@@ -55,7 +55,11 @@ namespace Tiger.OutGame
             var icons = new List<FriendIconControl>(_iconContent.GetComponentsInChildren<FriendIconControl>(true));
             if (icons.Count >= count)
             {
-                // Icons beyond totalCount are returned but keep their previous state.
+                // Icons beyond totalCount are returned hidden.
+                for (var i = count; i < icons.Count; i++)
+                {
+                    icons[i].gameObject.SetActive(false);
+                }
                 return icons.ToArray();
             }
 
