@@ -61,6 +61,7 @@ namespace Tiger.OutGame
                 {
                     inviteDoneDialog.Show();
                     inviteDoneDialog.messageText.text = MessageManager.Instance.GetMessage(13037, selectIcon.friendTeam.player.playerName);
+                    if (PlayerStatus.current.club.invitedList == null) PlayerStatus.current.club.invitedList = new List<long>();
                     PlayerStatus.current.club.invitedList.Add(memberId);
                     iconListRefresh();
                 });
