@@ -296,15 +296,14 @@ namespace Tiger.OutGame
         }
 
         /// <summary>
-        /// If the toggle disagrees with the rule, setting it raises OnSortOrder, which sorts again;
-        /// this pass returns so the sort runs once.
+        /// If the toggle disagrees with the rule, it is set to match first; OnSortOrder then sees
+        /// no change, so the sort runs once here.
         /// </summary>
         private void OnSort()
         {
             if (this.sortOrder.isOn != this.sortRule.isDescending)
             {
                 this.sortOrder.isOn = this.sortRule.isDescending;
-                return;
             }
 
             // Saves the rule to PlayerStatus so the order comes back when the panel reopens.
@@ -427,7 +426,7 @@ namespace Tiger.OutGame
                 {
                     if (res.response.insert.follow_user != null && res.response.insert.follow_user.Length > 0)
                     {
-                        this.dataList = PlayerStatus.current.friendList;
+                        this.dataList = this.follower ? PlayerStatus.current.followerList : PlayerStatus.current.friendList;
                         OnLayout();
                     }
                     else
