@@ -887,6 +887,10 @@ namespace Tiger.OutGame
 
                 HeaderControl.PushState(DisplayCardDetail);
             }
+            else
+            {
+                HeaderControl.RemoveState(DisplayCardDetail);
+            }
 
             if (tutorialBackButton != null && LocalSaveData.Instance.IsTutorial())
             {
