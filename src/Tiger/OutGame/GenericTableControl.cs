@@ -759,9 +759,9 @@ namespace Tiger.OutGame
                         //選択可能なアイコンのみ選択状態を復帰する
                         if (IsSelectable(typeof(ICON)))
                         {
-                            // Only icons that are not already marked get restored. An icon
-                            // recycled from a selected item keeps its selection flag, because it
-                            // is not cleared here.
+                            // The selection flag is cleared first, so an icon recycled from a
+                            // selected item is marked again only if its new data is selected.
+                            AsSelectable(icon).Selected = false;
                             if (AsSelectable(icon).Selected == false)
                             {
                                 //選択状態であれば、選択リストのindexを取得する。
