@@ -330,8 +330,8 @@ namespace Tiger.OutGame
 			{
 				yield return base.StartCoroutine(gooutDialogControl.Departure(target));
 			}
-			// Goout here means the server accepted the trip. If it did not and no item was used,
-			// coroutineBuff is left set.
+			// Goout here means the server accepted the trip. Otherwise coroutineBuff is released so
+			// the list stays usable.
 			if (target.nowState == GooutListData.State.Goout)
 			{
 				yield return StartCoroutine(gooutResult.PlayStart(target));
@@ -340,6 +340,11 @@ namespace Tiger.OutGame
 			else if (target.useItem && destinationSelect != null)
 			{
 				destinationSelect.Open(charaId, useItem, timeId);
+				coroutineBuff = null;
+			}
+			else
+			{
+				GameControl.SetBlockObject(null);
 				coroutineBuff = null;
 			}
 		}
