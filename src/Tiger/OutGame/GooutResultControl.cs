@@ -433,6 +433,10 @@ namespace Tiger.OutGame
                             {
                                 HeaderControl.PushState(WalkControl.OnBack);
                             }
+                            else
+                            {
+                                goRaid = false;
+                            }
                         });
                     }
                 });
@@ -768,7 +772,7 @@ namespace Tiger.OutGame
 
                             // After the player answers Yes in the bonus dialog, the Start listener
                             // sets goRaid, and the sequence holds here instead of showing further
-                            // rewards or fading out.
+                            // rewards or fading out, unless the raid transition fails.
                             while (goRaid)
                             {
                                 yield return null;
