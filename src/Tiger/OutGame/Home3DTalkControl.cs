@@ -229,7 +229,10 @@ namespace Tiger.OutGame
 		IEnumerator Start(uint setTalkId, uint setTalkPlace, OnAPIEndFunc apiEndFunc)
 		{
 			if (!DB.Instance.TalkHome3DInfo.HasUIDRecord(setTalkId))
+			{
+				this.state = State.Non;
 				yield break;
+			}
 
 			this.nowTalkId = setTalkId;
 
@@ -740,7 +743,7 @@ namespace Tiger.OutGame
 		{
 			if (setTalkId == 0 || nameText == null || talkText == null) { yield break; }
 
-			this.talkStr = this.GetTalkText(setTalkId);
+			this.talkStr = this.GetTalkText(setTalkId) ?? string.Empty;
 			yield return this.StartCoroutine(this.WaitLoad3DChara());
 			yield return this.StartCoroutine(PlayActin(setTalkId));
 			PlayVoice(setTalkId);
