@@ -283,7 +283,7 @@ namespace Tiger.OutGame
             // A checkId of -1 matches the character in any place.
             Character characterData = GetCharaData(charaId);
 
-            if (characterData != null && GetSDCharaSetData(charaId, checkId) == null)
+            if (characterData == null || GetSDCharaSetData(charaId, checkId) == null)
             {
                 return false;
             }
@@ -937,7 +937,7 @@ namespace Tiger.OutGame
             SDCharaGroup nowSetGroup = null;
             // Each pass takes characters at random and fills groups one at a time, moving to
             // another group when the current one has no free slot.
-            while (setDataList.Count > 0 && !setGroupListBuff.IsNullOrEmpty())
+            while ((setDataList.Count > 0 || charaSetData != null) && !setGroupListBuff.IsNullOrEmpty())
             {
                 if (charaSetData == null)
                 {
@@ -964,6 +964,11 @@ namespace Tiger.OutGame
                 {
                     nowSetGroup = null;
                 }
+            }
+
+            if (charaSetData != null)
+            {
+                setDataList.Add(charaSetData);
             }
         }
 
