@@ -563,7 +563,7 @@ public class MemberDetailControl : MonoBehaviour {
 			touchActionChara.touchButton.interactable = true;
 		}
 		if (undoOut != null) {
-			undoIn.enabled = true;
+			undoOut.enabled = true;
 			// `hideOnStop` hides the undo button once its exit animation ends.
 			undoOut.hideOnStop = true;
 			undoOut.Replay();
