@@ -22,6 +22,7 @@ public class MemberDetailEpisodeListControl : MonoBehaviour
 
 	private bool setup = false;
 	private IDisposable loadCoroutine = null;
+	private bool loadedGroup = false;
 
 	private List<MemberDetailEpisodeListData> dataList = new List<MemberDetailEpisodeListData>();
 
@@ -62,7 +63,7 @@ public class MemberDetailEpisodeListControl : MonoBehaviour
 	/// </summary>
 	void OnDestroy()
 	{
-		Message.MessageManager.Instance.UnloadGroup(Defs.TalkText);
+		if (loadedGroup) { Message.MessageManager.Instance.UnloadGroup(Defs.TalkText); }
 		if (loadCoroutine != null) { loadCoroutine.Dispose(); }
 	}
 
@@ -74,6 +75,7 @@ public class MemberDetailEpisodeListControl : MonoBehaviour
 	{
 		if (!Message.MessageManager.Instance.IsReadyGroup(Defs.TalkText))
 		{
+			loadedGroup = true;
 			yield return Message.MessageManager.Instance.LoadGroup(Defs.TalkText);
 		}
 
