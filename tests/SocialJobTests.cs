@@ -364,6 +364,8 @@ public class SocialJobTests : ServerGameTest
 		Press(home.roomButton);
 		MemberSelectChara member = null;
 		Assert.True(Run(() => (member = UnityEngine.Object.FindObjectsOfType<MemberSelectChara>().FirstOrDefault(m => Field<uint>(m, "uid") == 1)) != null));
+		// Taps while the page slides in are ignored: the member is tapped once it stands still.
+		Assert.True(Run(() => !Field<MemberSelectGroup>(member, "group").IsSlide()));
 		member.charaButton.onClick.Invoke();
 		MemberDetailControl detail = null;
 		Assert.True(Run(() => (detail = UnityEngine.Object.FindObjectOfType<MemberDetailControl>()) != null && Field<bool>(detail.episodeList, "setup")));

@@ -494,8 +494,8 @@ namespace Tiger.OutGame
 				charaLoadCoroutine.Dispose();
 				charaLoadCoroutine = null;
 			}
-			// The loading subscription also clears the slide flag when it finishes.
-			charaLoadCoroutine = Observable.FromCoroutine(s => PlayCharaLoadCoroutine()).Subscribe(_ => slideCoroutine = false).AddTo(this);
+			// The loading subscription clears its own handle when it finishes.
+			charaLoadCoroutine = Observable.FromCoroutine(s => PlayCharaLoadCoroutine()).Subscribe(_ => charaLoadCoroutine = null).AddTo(this);
 		}
 
 
