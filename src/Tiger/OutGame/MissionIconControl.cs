@@ -71,8 +71,8 @@ namespace Tiger.OutGame
                     }
                     if (this._nameText != null)
                     {
-                        // Unlike the icon above, this reads reward without a null check.
-                        this._nameText.text = this._mission.reward.DisplayString;
+                        // Like the icon above, this also accepts a mission without a reward.
+                        this._nameText.text = this._mission.reward != null ? this._mission.reward.DisplayString : string.Empty;
                     }
                     if(this._disableImage != null)
                     {
