@@ -111,9 +111,18 @@ namespace Tiger.OutGame
 			// IDの有効性は GetxxxxFromDisplay 側で判定する方針
 			
 			teamIndex = Tiger.Common.LocalSaveData.Instance.multiTeamIndex;
-			// Indexes are used unchecked here; an out-of-range saved index throws instead of going
-			// through IsExistTeam.
-			this.SetTeamData( PlayerStatus.current.deckList[deckIndex].team[teamIndex] );
+			// A saved team index that is out of range or names no usable team falls back to the
+			// first existing team; with none, the display stays cleared.
+			Team[] teams = ( deckIndex >= 0 && IsExistDeck( deckIndex ) ) ? PlayerStatus.current.deckList[deckIndex].team : null;
+			if( teams != null && ( teamIndex < 0 || teamIndex >= teams.Length || !IsExistTeam( teams[teamIndex] ) ) )
+			{
+				int existId = this.GetExistTeamId();
+				teamIndex = existId < 0 ? 0 : existId;
+			}
+			if( teams != null && teamIndex < teams.Length && IsExistTeam( teams[teamIndex] ) )
+			{
+				this.SetTeamData( teams[teamIndex] );
+			}
 			
 			// イベント登録
 			if(this.teamChangeButton)
