@@ -138,6 +138,12 @@ namespace UniRx
 			return DelayCore(source, action => MainThreadDispatcher.ScheduleFrames(frameCount, action));
 		}
 
+		// Publishes each value (and the completion) from the main thread's queue, on the next frame.
+		public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source)
+		{
+			return DelayFrame(source, 1);
+		}
+
 		// Publishes each value (and the completion) through schedule, which calls its action later.
 		static IObservable<T> DelayCore<T>(IObservable<T> source, Func<Action, IDisposable> schedule)
 		{

@@ -149,7 +149,10 @@ namespace Tiger.OutGame
 				loadCoroutine = null;
 			}
 			// ロード
-			loadCoroutine = Observable.FromCoroutine(s => LoadSetSprite(resId, setColor)).Subscribe(_ => loadCoroutine = null).AddTo(this);
+			// A load with no asset request ends inside Subscribe, before its handle is stored.
+			bool loaded = false;
+			var load = Observable.FromCoroutine(s => LoadSetSprite(resId, setColor)).Subscribe(_ => { loaded = true; loadCoroutine = null; }).AddTo(this);
+			loadCoroutine = loaded ? null : load;
 		}
 
 		/// <summary>

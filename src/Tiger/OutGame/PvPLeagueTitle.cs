@@ -78,7 +78,7 @@ namespace Tiger.OutGame
 							iconImage,
 							DB.Instance.PvPLeague.get_icon(leagueId)),
 							false
-					).Subscribe(
+					).ObserveOnMainThread().Subscribe(
 						_ => {
 							loadFunc = null;
 							return;
@@ -98,7 +98,7 @@ namespace Tiger.OutGame
 							titleImage,
 							DB.Instance.PvPLeague.get_leagueNameRes(leagueId)),
 							false
-					).Subscribe(
+					).ObserveOnMainThread().Subscribe(
 						_ => {
 							loadFunc = null;
 							return;
