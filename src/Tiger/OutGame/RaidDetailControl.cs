@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using Caltenex.WebNetwork;
 using System.Collections.Generic;
+using System.Linq;
 using DBaccessor;
 using static DBaccessor.SOUNDSE;
 using Sound;
@@ -371,7 +372,7 @@ namespace Tiger.OutGame
                 {
                     continue;
                 }
-                else if (Team.card[i] == null)
+                else if (Team.card.All(c => c == null))
                 {
                     continue;
                 }
