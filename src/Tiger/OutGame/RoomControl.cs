@@ -243,10 +243,10 @@ namespace Tiger.OutGame
                 startHairId = selectHairId = chara.hairCostume;
                 // If either slot is 0 both are replaced with the first list entries, so body and
                 // hair always start from a matched pair.
-                if (startBodyId == 0 || startHairId == 0)
+                if ((startBodyId == 0 || startHairId == 0) && !bodyCostumeList.IsNullOrEmpty() && !hairCostumeList.IsNullOrEmpty())
                 {
-                    // Needs bodyCostumeList and hairCostumeList to be filled by SetupCostumeList
-                    // first; on the first enable they may still be null.
+                    // Skipped until SetupCostumeList has filled bodyCostumeList and hairCostumeList;
+                    // on the first enable LoadCharaModel applies the same pair afterwards.
                     startBodyId = selectBodyId = bodyCostumeList[0].id;
                     startHairId = selectHairId = hairCostumeList[0].id;
                 }
