@@ -6,6 +6,8 @@ namespace UnityEngine
 	[Serializable]
 	public struct Vector2
 	{
+		public const float kEpsilon = 1E-05f;
+
 		public float x;
 		public float y;
 

@@ -245,9 +245,9 @@ namespace Tiger.OutGame
         /// <returns>true:0に近い.</returns>
         private bool IsNearZero(float len)
         {
-            // Mathf.Epsilon is the smallest positive float, so this is true almost only at exactly
-            // zero; the decay reaches it through float underflow.
-            return (len < Mathf.Epsilon) && (len > -Mathf.Epsilon);
+            // Vector2.kEpsilon is far below any visible offset, so the decay ends the shake soon
+            // after the motion can no longer be seen.
+            return (len < Vector2.kEpsilon) && (len > -Vector2.kEpsilon);
         }
 
         /// <summary>
