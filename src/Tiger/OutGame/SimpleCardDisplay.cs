@@ -63,9 +63,8 @@ namespace Tiger.OutGame
 
         public void SetCardData(Card setCard, bool setModel = true, int setLevel = 0, int setlimitLevel = 0)
         {
-            // Only a null card that is also the current target returns here. A new null card still
-            // reaches the copy below.
-            if (setCard == null && setCard == targetaCard) { return; }
+            // A null card returns here and leaves the current display as it is.
+            if (setCard == null) { return; }
             targetaCard = setCard;
 
             // The card is copied so that level overrides do not change the caller's card. A value
