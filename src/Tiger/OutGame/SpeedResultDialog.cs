@@ -215,14 +215,18 @@ namespace Tiger.OutGame
                 yield return new WaitUntil(() => { return _expBar.IsFinished; });
             }
 
-            // Without a rank-up effect nothing sets the finish flag, so the wait below never ends
-            // and the buttons stay disabled.
+            // Without a rank-up effect the finish flag is set here, so the wait below does not
+            // block the card effects and buttons.
             if (_rankUpEffect != null)
             {
                 _rankUpEffect.Show(_beforeData.PlayerRank, _afterData.PlayerRank, () =>
                 {
                     _finishPlayerResult = true;
                 });
+            }
+            else
+            {
+                _finishPlayerResult = true;
             }
 
             yield return new WaitUntil(() => { return _finishPlayerResult; });
