@@ -57,6 +57,13 @@ namespace Tiger.OutGame
         public Stage(Stage copy)
         {
             this.data = copy.data;
+            if (copy.data == null)
+            {
+                _info = copy._info;
+                _challenges = copy._challenges == null ? null : (Challenge[])copy._challenges.Clone();
+                _stageState = copy._stageState;
+                _restorableDate = copy._restorableDate;
+            }
             _battleMode = copy._battleMode;
         }
 
