@@ -128,7 +128,7 @@ namespace UniRx
 		}
 	}
 
-	sealed class CompositeDisposable : IDisposable
+	public sealed class CompositeDisposable : IDisposable
 	{
 		readonly List<IDisposable> items = new List<IDisposable>();
 		bool disposed;
@@ -142,6 +142,14 @@ namespace UniRx
 		{
 			if (disposed) item.Dispose();
 			else items.Add(item);
+		}
+
+		// Disposes what it holds and stays usable.
+		public void Clear()
+		{
+			var held = items.ToArray();
+			items.Clear();
+			foreach (var item in held) item.Dispose();
 		}
 
 		public void Dispose()

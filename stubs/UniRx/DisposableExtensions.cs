@@ -39,6 +39,12 @@ namespace UniRx
 			return AddTo(disposable, gameObjectComponent.gameObject);
 		}
 
+		public static T AddTo<T>(this T disposable, CompositeDisposable container) where T : IDisposable
+		{
+			container.Add(disposable);
+			return disposable;
+		}
+
 		static IEnumerator WatchInactive(ObservableDestroyTrigger trigger, GameObject gameObject)
 		{
 			while (!trigger.awoken)

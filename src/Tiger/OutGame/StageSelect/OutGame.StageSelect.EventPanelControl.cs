@@ -25,6 +25,7 @@ namespace Tiger.OutGame.StageSelect
         [SerializeField] private Text _campaignText = null;
 
         private EventChapter _data;
+        private readonly CompositeDisposable _pointSubscriptions = new CompositeDisposable();
 
         public void SetData(EventChapter data)
         {
@@ -34,6 +35,7 @@ namespace Tiger.OutGame.StageSelect
             }
 
             _data = data;
+            _pointSubscriptions.Clear();
 
             if (_frame != null)
             {
@@ -52,7 +54,7 @@ namespace Tiger.OutGame.StageSelect
                 _currentPoint.text = StageSelectRecord.current.GetCurrentEventPoint(_data.CurrentPointUID).ToString();
                 StageSelectRecord.current.GetCurrentEventPointReactiveProperty(_data.CurrentPointUID)
                     .SubscribeToText(_currentPoint, num => num.ToString("#,0"))
-                    .AddTo(this);
+                    .AddTo(_pointSubscriptions);
             }
 
             if (_totalPointRoot != null)
@@ -67,7 +69,7 @@ namespace Tiger.OutGame.StageSelect
                 _totalPoint.text = StageSelectRecord.current.GetCurrentEventPoint(_data.TotalPointUID).ToString();
                 StageSelectRecord.current.GetCumulativeEventPointReactiveProperty(_data.TotalPointUID)
                     .SubscribeToText(_totalPoint, num => num.ToString("#,0"))
-                    .AddTo(this);
+                    .AddTo(_pointSubscriptions);
             }
 
             if (_duration != null)
@@ -104,6 +106,11 @@ namespace Tiger.OutGame.StageSelect
             {
                 _ruleButton.onClick.AddListener(OnRuleButton);
             }
+        }
+
+        private void OnDestroy()
+        {
+            _pointSubscriptions.Dispose();
         }
 
         private void OnRuleButton()
