@@ -96,6 +96,7 @@ namespace Tiger.OutGame.StageSelect
                 var remove_list = iconList.Skip(size).Take(iconList.Count - size).ToList();
                 remove_list.ForEach((P_ICON icon) =>
                 {
+                    CloseChildren(icon);
                     layout.RemoveContent(icon.Rect);
                     Destroy(icon.gameObject);
                 });
