@@ -321,6 +321,8 @@ public class SocialJobTests : ServerGameTest
 		{
 			// The overall fade is an image fading over the talk as it starts and ends.
 			var talk = (Talk3DControl)root;
+			// Its characters stand in four places.
+			talk.chara = new Talk3DCharaControl[4];
 			talk.overallFade.gameObject.AddComponent<RawImage>();
 			talk.overallFadeTime = 0.2f;
 			// A back log block shows a line's speaker and words.
@@ -377,6 +379,8 @@ public class SocialJobTests : ServerGameTest
 		episode.episodeButton.onClick.Invoke();
 		Talk3DControl talk = null;
 		Assert.True(Run(() => (talk = UnityEngine.Object.FindObjectOfType<Talk3DControl>()) != null));
+		// Its places start empty: the episode's lines name no character, so each place's character leaves.
+		ClearModelParts(talk);
 		Assert.True(Run(() => Field<TalkLog>(talk, "talkLog").mainText.text == "Good morning, commander!"));
 		// A line without voice waits for the user's touches: one shows it whole, the next goes on.
 		EngineLoop.RunFrames(60);

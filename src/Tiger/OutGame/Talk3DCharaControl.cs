@@ -217,9 +217,8 @@ namespace Tiger.OutGame
             {
                 StopAll();
             }
-            outProcessing = StartCoroutine(OutChara());
-            
             skip = false;
+            outProcessing = StartCoroutine(OutChara());
         }
 
         /// <summary>
@@ -242,6 +241,11 @@ namespace Tiger.OutGame
 
             // Reached after the exit move ends or EndInOut sets skip.
             this.DeleteChara();
+
+            // Without a move to wait for, the coroutine would otherwise end inside StartCoroutine,
+            // before Out stores its handle.
+            yield return null;
+            outProcessing = null;
         }
 
         public bool IsPlayInOut()
