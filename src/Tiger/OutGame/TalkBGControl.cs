@@ -27,9 +27,11 @@ namespace Tiger.OutGame
                 }
                 // The coroutine clears loadFunc when it completes. A null loadFunc therefore means
                 // loading has ended, even when no sprite was found.
-                loadFunc = UniRx.Observable.FromCoroutine(token => LoadSet(resId))
-                    .Subscribe(_ => loadFunc = null)
+                bool done = false;
+                var sub = UniRx.Observable.FromCoroutine(token => LoadSet(resId))
+                    .Subscribe(_ => { done = true; loadFunc = null; })
                     .AddTo(this);
+                loadFunc = done ? null : sub;
             }
 
             private System.Collections.IEnumerator LoadSet(uint resId)
@@ -230,6 +232,7 @@ namespace Tiger.OutGame
             {//フェードアウト中
                 // With an empty list there is nothing to swap out, so the background is created
                 // and shown directly.
+                nowBGId = 0;
                 Setup(resId);
             }
         }
