@@ -707,13 +707,15 @@ namespace Tiger.OutGame
 			}
 
 			this.ClearChara();
-			// A skipped talk or an inactive object closes at once without a fade-out.
+			// A skipped talk or an inactive object closes without a fade-out, a frame later, so that
+			// endCoroutine is stored before FadeOutEnd clears it.
 			if (this.state != State.Skip && this.gameObject.activeSelf)
 			{
 				this.StartCoroutine(this.Fade(1, 0, State.Non, this.FadeOutEnd));
 			}
 			else
 			{
+				yield return null;
 				this.FadeOutEnd();
 			}
 		}

@@ -958,6 +958,7 @@ namespace Tiger.OutGame
 				}
 			}
 			
+			yield return null;
 			endCor = null;
 		}
 
