@@ -286,10 +286,11 @@ public class BattleJobTests : ServerGameTest
 		});
 		SceneHost.Hold("Talk", typeof(TalkSDControl), root =>
 		{
-			// The whole talk fades in from black and out to it; the back log starts closed, each of its
-			// blocks naming its speaker above the lines.
+			// The whole talk fades in from black and out to it, each line to its own fade color; the back
+			// log starts closed, each of its blocks naming its speaker above the lines.
 			var talk = (TalkSDControl)root;
 			talk.overallFade.gameObject.AddComponent<UnityEngine.UI.RawImage>();
+			Field<TalkFade>(talk, "fade").gameObject.AddComponent<UnityEngine.UI.RawImage>();
 			talk.overallFadeTime = 0.5f;
 			var log = Field<TalkLog>(talk, "talkLog").talkBackLog;
 			foreach (string part in new[] { "Name", "Serif" }) new GameObject(part, typeof(UnityEngine.UI.Text)).transform.SetParent(log.logTempBase.transform, false);

@@ -40,7 +40,12 @@ namespace Tiger.OutGame
 
 			// The fade starts from the image's current color, so a fade that was cut short keeps
 			// going from where Skip left it.
-			coroutineBuff = Observable.FromCoroutine( (_) => FadeCoroutine( fadeTime, image.color, setColor ) ).Subscribe( _ => coroutineBuff = null ).AddTo( this );
+			bool finished = false;
+			System.IDisposable subscription = Observable.FromCoroutine( (_) => FadeCoroutine( fadeTime, image.color, setColor ) ).Subscribe( _ => { finished = true; coroutineBuff = null; } ).AddTo( this );
+			if( !finished )
+			{
+				coroutineBuff = subscription;
+			}
 		}
 		
 		/// <summary>
