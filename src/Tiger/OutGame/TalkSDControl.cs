@@ -336,14 +336,14 @@ namespace Tiger.OutGame
 
                 uint id = DBaccessor.DB.Instance.TalkDef.get_se(emotionId);
 
-                // Emotions whose SE id is 0 are dropped. Duplicates are checked on the SE id, but
-                // the emotion id is what gets added.
+                // Emotions whose SE id is 0 are dropped. Duplicates are checked on the SE id, and
+                // the SE id is what gets added.
                 if (id == 0 ||
                     emotionList.Exists(data => { return data == id; }))
                 {
                     continue;
                 }
-                emotionList.Add(emotionId);
+                emotionList.Add(id);
             }
             return emotionList;
         }
