@@ -106,7 +106,7 @@ namespace Tiger.OutGame
 
         public void PlayBGM(uint id, float waitTime)
         {
-            if (id == 0)
+            if (id == 0 || gbmId == id)
             {
                 return;
             }
@@ -116,8 +116,8 @@ namespace Tiger.OutGame
                 bgnCoroutine = null;
             }
 
-            // The current BGM is always stopped. Requesting the same id again only stops it and
-            // does not restart it, because gbmId still matches.
+            // The current BGM is stopped before a different id starts. Requesting the same id
+            // again returns early, so the current or pending BGM is kept.
             SoundManager.StopBGM();
 
             if (gbmId != id)
