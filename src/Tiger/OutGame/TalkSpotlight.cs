@@ -28,10 +28,11 @@ namespace Tiger.OutGame
 
         public void SetSpotlight(TalkSDChara target)
         {
-            // A character already lit is not queued again; changes are queued and applied only on
-            // UpdateSpotlight.
+            // A character already lit is not queued again unless its removal is pending; changes
+            // are queued and applied only on UpdateSpotlight.
             if (charaDataList != null
-                && charaDataList.Find(a => { return a.chara == target; }) == null)
+                && (charaDataList.Find(a => { return a.chara == target; }) == null
+                    || deleteCharaList.Contains(target)))
             {
                 AddList(target, addCharaList);
             }
