@@ -421,7 +421,7 @@ public class OutGameJobTests : ServerGameTest
 	// The tank detail's reinforce view shows its level's part material (TankPart) and coins
 	// (TankUpgrade); the reinforce pressed spends them, and the tank goes up a level as the detail
 	// shows it after the result dialog. A second reinforce follows at once; the third, short of
-	// its parts, cannot be pressed.
+	// its parts, cannot be pressed. The lock pressed locks the tank.
 	[Fact]
 	public void ATankReinforcedTwiceUntilItsPartsRunShort()
 	{
@@ -467,6 +467,11 @@ public class OutGameJobTests : ServerGameTest
 		Click(reinforce.targetButton);
 		EngineLoop.RunFrames(10);
 		Assert.Equal(3, server.Users.Find(user.uuid).tanks.Single(t => t.id == id).level);
+
+		// The lock pressed locks the tank on the server.
+		Assert.False(server.Users.Find(user.uuid).tanks.Single(t => t.id == id).isLock);
+		Field<ButtonAdapter>(status, "lockButton").onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).tanks.Single(t => t.id == id).isLock);
 	}
 
 	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the

@@ -475,6 +475,7 @@ public class TankStatusControl : MonoBehaviour {
 	//状態変更API
 	private IEnumerator SwitchLockAPI()
 	{
+		targetTank.isLock = !targetTank.isLock;
 		yield return ApiControl.TankState(new Tank[]{targetTank});
 
 		//売却可能か表示切替
