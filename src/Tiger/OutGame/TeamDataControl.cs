@@ -261,9 +261,8 @@ namespace Tiger.OutGame
 			}
 			if (_luckImage != null && _luckNumText != null)
 			{
-				// Reads leader.luck without checking for a leader, so an empty leader slot throws
-				// here when both luck widgets are set.
-				_luckNumText.text = leader.luck.ToString();
+				// An empty leader slot shows no luck value.
+				_luckNumText.text = (!flag) ? string.Empty : leader.luck.ToString();
 			}
 			bool flag2 = Team.tank != null;
 			if (_tankImage != null)
