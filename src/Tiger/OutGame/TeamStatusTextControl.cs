@@ -159,8 +159,8 @@ namespace Tiger.OutGame {
 		/// </summary>
 		/// <param name="next"></param>
 		private void SetStatusMode(StatusMode next) {
-			// Setting the current mode again is skipped, so the texts are not hidden and re-shown.
-			if (_statusMode == next) {
+			// Setting the current mode again is skipped once its texts are shown, so the texts are not hidden and re-shown.
+			if (_statusMode == next && _activeStatusText.Count > 0) {
 				return;
 			}
 
