@@ -107,6 +107,12 @@ namespace Tiger.OutGame {
 					}
 					else {  // 重複：テーブルのカード＜だからインデックスを入れ替える
 						exceptionIndex            = tableIndex;
+						// Keys left over from the excluded card follow the card that replaces it.
+						foreach (var key in new List<uint>(uidIndexTable.Keys)) {
+							if (uidIndexTable[key] == tableIndex) {
+								uidIndexTable[key] = i;
+							}
+						}
 						// The table now points at the stronger card, and the keys of the chain it
 						// belongs to are moved with it.
 						uidIndexTable[card.card_id] = i;
@@ -122,16 +128,16 @@ namespace Tiger.OutGame {
 					newTeam.card[exceptionIndex] = null;
 				}
 				else {  // 登録
-					// Add throws if a prev or next id is already a key, for example when one
-					// card's next id matches another card's prev id.
+					// A prev or next id that is already a key, for example when one card's next id
+					// matches another card's prev id, is pointed at this card.
 					uidIndexTable.Add(card.card_id, i);
 					// 前後も登録する
 					if (card.nextCardID != 0) {
-						uidIndexTable.Add(card.nextCardID, i);
+						uidIndexTable[card.nextCardID] = i;
 					}
 
 					if (card.prevCardID != 0) {
-						uidIndexTable.Add(card.prevCardID, i);
+						uidIndexTable[card.prevCardID] = i;
 					}
 				}
 			}
