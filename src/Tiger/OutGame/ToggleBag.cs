@@ -70,6 +70,8 @@ namespace Tiger.OutGame
         private static Predicate<UI.Toggle> dgl;
         public void NextToggle( int idx )
         {
+            this.Init();
+
             Debug.LogFormat("NextToggle: {0}, {1}, {2}", idx, idx + this.index.Value, this.toggles.Length);
 
             idx += this.index.Value;
