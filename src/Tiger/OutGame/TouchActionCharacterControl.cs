@@ -440,7 +440,7 @@ namespace Tiger.OutGame
 
 			// Without a voice, the balloon stays up for nonSoundWait seconds, default 3, unless a
 			// stop is requested.
-			if (data.voiceId < 0)
+			if (data.voiceId <= 0)
 			{
 				float waitTime = 0f;
 				while (_stopTalk == false && waitTime < nonSoundWait)
@@ -688,11 +688,11 @@ namespace Tiger.OutGame
 						MessageManager.Instance.UnloadGroup((MESSAGEGROUP.Defs)textGroup);
 				}
 
-				if (actionList[i].voiceId >= 0)
+				if (actionList[i].voiceId > 0)
 				{
 					int voiceGroup = DB.Instance.SoundVoice.group(actionList[i].voiceId);
 					if (voiceGroup > 0)
-						SoundManager.Load(voiceGroup);
+						SoundManager.Unload(voiceGroup);
 				}
 			}
 			actionList.Clear();
