@@ -474,8 +474,9 @@ public class OutGameJobTests : ServerGameTest
 		Until(() => server.Users.Find(user.uuid).tanks.Single(t => t.id == id).isLock);
 	}
 
-	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
-	// server keeps the teams the screen shows, and the next information gives them back.
+	// The unit edit screen: the next deck chosen and shown by its number, filled by the auto deck's
+	// dialog and saved; the server keeps the teams the screen shows, and the next information gives
+	// them back.
 	[Fact]
 	public void ADeckSavedFromTheUnitEdit()
 	{
@@ -489,6 +490,7 @@ public class OutGameJobTests : ServerGameTest
 		Field<ButtonAdapter>(unit, "_rightArrowButton").onClick.Invoke();
 		EngineLoop.RunFrames(2);
 		Until(waiting);
+		Assert.Equal("Deck 2", Field<UnityEngine.UI.Text>(unit, "_unitNumberText").text);
 		Field<ButtonAdapter>(unit, "_autoButton").onClick.Invoke();
 		var condition = Field<DialogControl>(Field<object>(unit, "_autoDeckConditionDialog"), "_dialog");
 		Until(() => condition.gameObject.activeSelf);

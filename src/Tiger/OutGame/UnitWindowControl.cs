@@ -149,7 +149,7 @@ namespace Tiger.OutGame
 					return;
 				}
 			}
-			this.ChangeState(UnitWindowControl.State.WaitUserInput);
+			this.ChangeState(UnitWindowControl.State.ApplyData);
 		}
 
 		private void WaitFinishFadeOut()
@@ -1042,8 +1042,8 @@ namespace Tiger.OutGame
 
 		private void RegisterArrowClickAnimator(UnitWindowControl.ArrowDirection direction, UnitWindowControl.ArrowAnimatorGroupName animatorGroupName)
 		{
-			// A direction whose fade-in or fade-out name is empty is never registered. FadeOut and
-			// FadeIn then skip the animation and go straight to WaitUserInput.
+			// A direction whose fade-in or fade-out name is empty is never registered. FadeOut then
+			// skips the animation and goes to ApplyData, and FadeIn goes straight to WaitUserInput.
 			if (animatorGroupName.FadeIn.IsNullOrEmpty() || animatorGroupName.FadeOut.IsNullOrEmpty())
 			{
 				return;
