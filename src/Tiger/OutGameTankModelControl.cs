@@ -218,6 +218,11 @@ namespace Tiger
 
                 yield return new WaitUntil(ab.IsDone);
 
+                if (tankModelId == 0)
+                {
+                    yield break;
+                }
+
                 GameObject prefabBuff = ab.GetAsset<GameObject>();
 
                 if (prefabBuff == null)
@@ -312,6 +317,12 @@ namespace Tiger
                     return;
                 }
                 animationCount += Time.deltaTime;
+            }
+
+            private void OnDisable()
+            {
+                // Unity stops running coroutines on deactivation, so the handle is dropped here.
+                animationCoroutine = null;
             }
             #endregion
 
