@@ -32,6 +32,7 @@ namespace Tiger
 
             public void OnOpen(DialogControl dialog)
             {
+                StopAllCoroutines();
                 gameObject.SetActive(true);
                 if(animatorGroup != null)
                 {
