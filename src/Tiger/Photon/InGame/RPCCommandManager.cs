@@ -79,7 +79,10 @@ namespace Tiger.Photon.InGame
 
         public void EndRPCGame()
         {
-            _commandDataList.Clear();
+            lock (((ICollection)_commandDataList).SyncRoot)
+            {
+                _commandDataList.Clear();
+            }
             _chatCallback = null;
             EndOfflineMode();
         }//
