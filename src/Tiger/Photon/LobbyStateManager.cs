@@ -15,6 +15,8 @@ namespace Tiger.Photon
         private uint _callbackEvent;
         /// <summary>インゲーム中ローディングの進捗に応じたイベント発生用タイマー</summary>
         private Timer LoadingProgressTimer;
+        /// <summary>ローディング進捗の送信要求(メインスレッドで処理する)</summary>
+        private volatile bool _indicatorSendRequested;
         /// <summary>インゲーム中ローディングの報告間隔(ミリ秒)</summary>
         private const double INDICATOR_INTERVAL = 1000;
         /// <summary>前回のフレームのPhotonStateDetails</summary>
@@ -71,6 +73,16 @@ namespace Tiger.Photon
         public void OnUpdate(float deltatime)
         {
             this.prevPhotonStateDetail = PhotonNetwork.connectionStateDetailed;
+
+            if (_indicatorSendRequested)
+            {
+                _indicatorSendRequested = false;
+                if (LoadingProgressTimer != null && LobbyData.Instance.GetMyPlayerInfo() != null)
+                {
+                    PhotonManager.Instance.Send_RpcCommand(1015, true,
+                        new object[] { LobbyData.Instance.MyDeckIndex, LobbyData.Instance.GetMyPlayerInfo().Indicator });
+                }
+            }
 
             if (_state == null)
             {
@@ -438,12 +450,7 @@ namespace Tiger.Photon
             LoadingProgressTimer = new Timer();
             LoadingProgressTimer.Elapsed += (sender, e) =>
             {
-
-                if (LobbyData.Instance.GetMyPlayerInfo() != null)
-                {
-                    PhotonManager.Instance.Send_RpcCommand(1015, true,
-                        new object[] { LobbyData.Instance.MyDeckIndex, LobbyData.Instance.GetMyPlayerInfo().Indicator });
-                }
+                _indicatorSendRequested = true;
             };
 
             // 設定した間隔でイベントハンドラを実行
