@@ -12,7 +12,7 @@ namespace brivovio
         public static TBFixedDecimal Get( TBFixedDecimal value )
         {
             // Find the threshold band the value falls into
-            int index = getIndex( value, threshold.Length / 2, 0, threshold.Length - 1 );
+            int index = getIndex( value, threshold.Length / 2, 0, threshold.Length - 2 );
 
             // index * rate = the base value of the band
             TBFixedDecimal thresholdValue = index * Rate;
