@@ -21,17 +21,17 @@ namespace brivovio
 
 		//タイマーの経過数を取得する。
 		public long GetElapsedTicks() {
-			return _sw.ElapsedTicks;
+			return _offset + _sw.ElapsedTicks;
 		}
 
 		//タイマーの経過数をTBFixed.OneのTick数に合わせて取得する。
 		public long GetTBFixedTime() {
-			return _sw.ElapsedTicks * 65536L / Frequency;
+			return this.GetElapsedTicks() * 65536L / Frequency;
 		}
 
 		//タイマーの経過数をミリ秒で取得する。
 		public long GetElapsedMilliseconds() {
-			return _sw.ElapsedMilliseconds;
+			return this.GetElapsedTicks() * 1000L / Frequency;
 		}
 
 		//タイマー開始
@@ -46,7 +46,7 @@ namespace brivovio
 
 		//再開始
 		public void ReStart() {
-			_offset += this.GetElapsedTicks();
+			_offset += _sw.ElapsedTicks;
 			_sw.Reset();
 			_sw.Start();
 		}
