@@ -122,22 +122,23 @@ namespace brivovio
                 _touch[ i ].Tap   = false ;
                 _touch[ i ].Stop  = false ;
 
-                // This indexes Input.touches by its position in the array, while the loop above
-                // matches on fingerId. The two can point to different fingers.
-                switch( GetTouchLawPhase( i ) )
+                // Looks up the array position of fingerId i, so this matches the same finger as
+                // the loop above.
+                int arrayIndex = FindTouchArrayIndex( i ) ;
+                switch( GetTouchLawPhase( arrayIndex ) )
                 {
                 case UnityEngine.TouchPhase.Began:
-                    GetTouchPosition( i , ref _touch[ i ].TapStartPos ) ;
+                    GetTouchPosition( arrayIndex , ref _touch[ i ].TapStartPos ) ;
                     _touch[ i ].Tap = true ;
                     _touch[ i ].Move = false ;
                     _touch[ i ].Dir = Direction.DONOT ;
                     break ;
                 case UnityEngine.TouchPhase.Moved:
                     _touch[ i ].Move = true ;
-                    GetTouchPosition( i , ref _touch[ i ].LastEndPos ) ;
+                    GetTouchPosition( arrayIndex , ref _touch[ i ].LastEndPos ) ;
                     break ;
                 case UnityEngine.TouchPhase.Ended:
-                    GetTouchPosition( i, ref _touch[ i ].LastEndPos ) ;
+                    GetTouchPosition( arrayIndex, ref _touch[ i ].LastEndPos ) ;
                     _touch[ i ].Stop = true ;
 
                     if( _touch[ i ].Move )
@@ -194,6 +195,20 @@ namespace brivovio
                 return Input.touches[ i_TouchId ].phase ;
             }
             return UnityEngine.TouchPhase.Canceled ;
+        }
+
+        // Returns the position in Input.touches of the given fingerId, or Input.touchCount if absent.
+        private static int FindTouchArrayIndex( int fingerId )
+        {
+            int count = Input.touchCount ;
+            for( int j = 0 ; j < count ; ++j )
+            {
+                if( Input.touches[ j ].fingerId == fingerId )
+                {
+                    return j ;
+                }
+            }
+            return count ;
         }
 
 
