@@ -237,6 +237,38 @@ public class OutGameJobTests : ServerGameTest
 		Assert.Equal("700", sell.saleResult.text);
 	}
 
+	// The tank list's lock mode: a tank's lock changed, then thrown away in the back button's
+	// discard dialog, is as it was; from the sale mode the home button then goes straight home.
+	[Fact]
+	public void ATankLockThrownAwayIsNotAskedAgainOnTheWayHome()
+	{
+		GameServer.User user = Login();
+		long id = user.tanks[0].id;
+		var list = PlaceList(ListControl.ListMode.TankLevelUp);
+		var tanks = list.tankTableControl;
+		Until(() => tanks.iconList.Any(i => i.gameObject.activeSelf && i.tank?.id == id));
+		var levelUp = list.GetComponent<StateTankLevelUp>();
+		levelUp.lockButton.onClick.Invoke();
+		Until(() => list.GetComponent<StateTankLock>().animator.gameObject.activeSelf);
+		EngineLoop.RunFrames(2);
+		Click(tanks.iconList.First(i => i.gameObject.activeSelf && i.tank?.id == id).GetComponentInChildren<Button>());
+		Assert.True(PlayerStatus.current.tankList.Single(t => t.id == id).isLock);
+
+		var header = HeaderControl.GetCurrent();
+		header.backButton.onClick.Invoke();
+		Confirm(header.confirmDialog);
+		Until(() => levelUp.animator.gameObject.activeSelf);
+		Assert.False(PlayerStatus.current.tankList.Single(t => t.id == id).isLock);
+		EngineLoop.RunFrames(2);
+		levelUp.saleButton.onClick.Invoke();
+		EngineLoop.RunFrames(5);
+		header.homeButton.onClick.Invoke();
+		EngineLoop.RunFrames(5);
+		Assert.False(header.confirmDialog.gameObject.activeSelf);
+		Home(false);
+		Assert.False(PlayerStatus.current.tankList.Single(t => t.id == id).isLock);
+	}
+
 	// The detail of a card (the list's choice), with the growth layers its buttons open held for
 	// their scenes.
 	static Tiger.OutGame.CardDetail.CardDetailControl PlaceDetail(NwoCard card)
@@ -389,7 +421,7 @@ public class OutGameJobTests : ServerGameTest
 	// The tank detail's reinforce view shows its level's part material (TankPart) and coins
 	// (TankUpgrade); the reinforce pressed spends them, and the tank goes up a level as the detail
 	// shows it after the result dialog. A second reinforce follows at once; the third, short of
-	// its parts, cannot be pressed.
+	// its parts, cannot be pressed. The lock pressed locks the tank.
 	[Fact]
 	public void ATankReinforcedTwiceUntilItsPartsRunShort()
 	{
@@ -435,10 +467,16 @@ public class OutGameJobTests : ServerGameTest
 		Click(reinforce.targetButton);
 		EngineLoop.RunFrames(10);
 		Assert.Equal(3, server.Users.Find(user.uuid).tanks.Single(t => t.id == id).level);
+
+		// The lock pressed locks the tank on the server.
+		Assert.False(server.Users.Find(user.uuid).tanks.Single(t => t.id == id).isLock);
+		Field<ButtonAdapter>(status, "lockButton").onClick.Invoke();
+		Until(() => server.Users.Find(user.uuid).tanks.Single(t => t.id == id).isLock);
 	}
 
-	// The unit edit screen: the next deck chosen, filled by the auto deck's dialog and saved; the
-	// server keeps the teams the screen shows, and the next information gives them back.
+	// The unit edit screen: the next deck chosen and shown by its number, filled by the auto deck's
+	// dialog and saved; the server keeps the teams the screen shows, and the next information gives
+	// them back.
 	[Fact]
 	public void ADeckSavedFromTheUnitEdit()
 	{
@@ -452,6 +490,7 @@ public class OutGameJobTests : ServerGameTest
 		Field<ButtonAdapter>(unit, "_rightArrowButton").onClick.Invoke();
 		EngineLoop.RunFrames(2);
 		Until(waiting);
+		Assert.Equal("Deck 2", Field<UnityEngine.UI.Text>(unit, "_unitNumberText").text);
 		Field<ButtonAdapter>(unit, "_autoButton").onClick.Invoke();
 		var condition = Field<DialogControl>(Field<object>(unit, "_autoDeckConditionDialog"), "_dialog");
 		Until(() => condition.gameObject.activeSelf);

@@ -229,7 +229,10 @@ namespace Tiger.OutGame
 		IEnumerator Start(uint setTalkId, uint setTalkPlace, OnAPIEndFunc apiEndFunc)
 		{
 			if (!DB.Instance.TalkHome3DInfo.HasUIDRecord(setTalkId))
+			{
+				this.state = State.Non;
 				yield break;
+			}
 
 			this.nowTalkId = setTalkId;
 
@@ -704,13 +707,15 @@ namespace Tiger.OutGame
 			}
 
 			this.ClearChara();
-			// A skipped talk or an inactive object closes at once without a fade-out.
+			// A skipped talk or an inactive object closes without a fade-out, a frame later, so that
+			// endCoroutine is stored before FadeOutEnd clears it.
 			if (this.state != State.Skip && this.gameObject.activeSelf)
 			{
 				this.StartCoroutine(this.Fade(1, 0, State.Non, this.FadeOutEnd));
 			}
 			else
 			{
+				yield return null;
 				this.FadeOutEnd();
 			}
 		}
@@ -740,7 +745,7 @@ namespace Tiger.OutGame
 		{
 			if (setTalkId == 0 || nameText == null || talkText == null) { yield break; }
 
-			this.talkStr = this.GetTalkText(setTalkId);
+			this.talkStr = this.GetTalkText(setTalkId) ?? string.Empty;
 			yield return this.StartCoroutine(this.WaitLoad3DChara());
 			yield return this.StartCoroutine(PlayActin(setTalkId));
 			PlayVoice(setTalkId);
