@@ -301,15 +301,15 @@ namespace Tiger.OutGame
 					f.gameObject.SetActive(value: false);
 				}
 			});
-			// Number still to place: with 12 members and 9 characters in use, num is 3, and it
-			// falls by one for each character placed.
-			int num = clubMemberList.Count - clubSdCharaList.Count((ClubSDChara a) => a.isUse);
-			Debug.Log(string.Concat("□□クラブ員の数 = ", clubMemberList.Count, ", 場に出ているクラブ員の数 = ", clubSdCharaList.Count((ClubSDChara a) => a.isUse), ", これから配置する人数 = ", num));
+			// Number still to place: with 12 members and 9 characters in use, remainCount is 3, and
+			// it falls by one for each character placed.
+			int remainCount = clubMemberList.Count - clubSdCharaList.Count((ClubSDChara a) => a.isUse);
+			Debug.Log(string.Concat("□□クラブ員の数 = ", clubMemberList.Count, ", 場に出ているクラブ員の数 = ", clubSdCharaList.Count((ClubSDChara a) => a.isUse), ", これから配置する人数 = ", remainCount));
 			clubMemberList.ForEach(delegate(ClubMember c)
 			{
 				if (clubSdCharaList.Find((ClubSDChara f) => f.gameObject.activeSelf && f.clubMember.friend_team.player.friendId == c.friend_team.player.friendId) == null)
 				{
-					ClubSDChara sDCharaPos = clubSDCharaControl.getSDCharaPos(num);
+					ClubSDChara sDCharaPos = clubSDCharaControl.getSDCharaPos(remainCount);
 					if (sDCharaPos != null)
 					{
 						Debug.Log("□クラブ員を足します");
@@ -318,7 +318,7 @@ namespace Tiger.OutGame
 						sDCharaPos.SetChara(c.friend_team.team.card[0].CharacterType);
 						sDCharaPos.clubMember = c;
 						sDCharaPos.playerName.text = c.friend_team.player.playerName;
-						num--;
+						remainCount--;
 					}
 					else
 					{
@@ -427,12 +427,12 @@ namespace Tiger.OutGame
 			if (chatBaloon.GetActive())
 			{
 				// The badge shows at most 99; a queue of 150 messages displays "99".
-				int num = chatDialogMessage.Count;
-				if (num > 99)
+				int badgeCount = chatDialogMessage.Count;
+				if (badgeCount > 99)
 				{
-					num = 99;
+					badgeCount = 99;
 				}
-				chatMessageNum.text = num.ToString();
+				chatMessageNum.text = badgeCount.ToString();
 			}
 		}
 
@@ -508,8 +508,7 @@ namespace Tiger.OutGame
 				ChatMessage m = ((sdChatMessage.Count != 0) ? sdChatMessage.Dequeue() : null);
 				if (m != null)
 				{
-					ClubSDChara[] array = clubSdCharaList;
-					foreach (ClubSDChara clubSDChara in array)
+					foreach (ClubSDChara clubSDChara in clubSdCharaList)
 					{
 						if (clubSDChara.gameObject.activeSelf && clubSDChara.clubMember.friend_team.player.friendId == m.playerId)
 						{
@@ -809,9 +808,8 @@ namespace Tiger.OutGame
 			{
 				GameControl.SetBlockObject();
 				string title = "クラブ加入";
-				string text2 = clubJoinMessage(clubOld, club, isDone: true);
-				Action onDialogClose2 = onDialogClose;
-				MessageDialog(title, text2, null, null, null, onDialogClose2);
+				string text = clubJoinMessage(clubOld, club, isDone: true);
+				MessageDialog(title, text, null, null, null, onDialogClose);
 				Refresh();
 			});
 		}
@@ -824,10 +822,9 @@ namespace Tiger.OutGame
 				{
 					_InviteResult_deleteNotification(club);
 					GameControl.SetBlockObject();
-					string title2 = "クラブ加入";
-					string text2 = clubJoinMessage(null, club, isDone: true);
-					Action onDialogClose3 = onDialogClose;
-					MessageDialog(title2, text2, null, null, null, onDialogClose3);
+					string title = "クラブ加入";
+					string text = clubJoinMessage(null, club, isDone: true);
+					MessageDialog(title, text, null, null, null, onDialogClose);
 				});
 			}
 			else
@@ -855,9 +852,8 @@ namespace Tiger.OutGame
 		public string clubJoinMessage(Club oldClub, Club newClub, bool isDone = false)
 		{
 			// Clubs with approval_type 1 get an extra line in the join message.
-			string text = ((newClub.approval_type == 1) ? GetMessage(13023u) : string.Empty);
-			string text2 = (isDone ? ((oldClub != null) ? GetMessage(13026u, oldClub.name, newClub.name, text) : GetMessage(13027u, newClub.name, text)) : ((oldClub != null) ? GetMessage(13024u, oldClub.name, newClub.name, text) : GetMessage(13025u, newClub.name, text)));
-			return text2;
+			string approvalLine = ((newClub.approval_type == 1) ? GetMessage(13023u) : string.Empty);
+			return (isDone ? ((oldClub != null) ? GetMessage(13026u, oldClub.name, newClub.name, approvalLine) : GetMessage(13027u, newClub.name, approvalLine)) : ((oldClub != null) ? GetMessage(13024u, oldClub.name, newClub.name, approvalLine) : GetMessage(13025u, newClub.name, approvalLine)));
 		}
 
 		public string clubApplicationCancelMessage(Club club, bool isDone = false)
