@@ -205,56 +205,56 @@ namespace Tiger.OutGame
 				}
 			}
 			Card leader = Team.Leader;
-			bool flag = leader != null;
+			bool hasLeader = leader != null;
 			if (_baseImage != null)
 			{
-				if (flag)
+				if (hasLeader)
 				{
 					ImageCache.SubscribeToImage(_baseImage, Team.DeckBackground, false);
 				}
-				_baseImage.gameObject.SetActive(flag);
+				_baseImage.gameObject.SetActive(hasLeader);
 			}
 			if (_attributeImage != null)
 			{
-				if (flag)
+				if (hasLeader)
 				{
 					ImageCache.SubscribeToImage(_attributeImage, Team.AttributeIcon, false);
 				}
-				_attributeImage.gameObject.SetActive(flag);
+				_attributeImage.gameObject.SetActive(hasLeader);
 			}
 			if (_leaderImage != null)
 			{
-				uint fileId = (!flag) ? 135050u : DB.Instance.CardInfo.get_BustshotGraphicId(leader.card_id);
+				uint fileId = (!hasLeader) ? 135050u : DB.Instance.CardInfo.get_BustshotGraphicId(leader.card_id);
 				ImageCache.SubscribeToImage(_leaderImage, fileId, false);
 			}
 			if (_leaderLevelText != null)
 			{
-				if (flag)
+				if (hasLeader)
 				{
 					string message = MessageManager.Instance.GetMessage(10021u, leader.level);
 					_leaderLevelText.text = message;
 				}
-				_leaderLevelText.gameObject.SetActive(flag);
+				_leaderLevelText.gameObject.SetActive(hasLeader);
 			}
 			if (_cardRole != null)
 			{
-				if (flag)
+				if (hasLeader)
 				{
 					_cardRole.Set(leader.Role);
 				}
-				_cardRole.gameObject.SetActive(flag);
+				_cardRole.gameObject.SetActive(hasLeader);
 			}
 			if (!_rarityIcon.IsNullOrEmpty())
 			{
 				// Rarity 5 with RarityPlus 2 lights icons 0..4, and icons 3 and 4 are gold.
-				int num = (!flag) ? 0 : leader.Rarity;
-				int num2 = (!flag) ? 0 : leader.RarityPlus;
+				int rarity = (!hasLeader) ? 0 : leader.Rarity;
+				int rarityPlus = (!hasLeader) ? 0 : leader.RarityPlus;
 				for (int i = 0; i < _rarityIcon.Length; i++)
 				{
 					if (!(_rarityIcon[i] == null))
 					{
-						bool isActive = i < num;
-						bool isGolden = i >= num - num2;
+						bool isActive = i < rarity;
+						bool isGolden = i >= rarity - rarityPlus;
 						_rarityIcon[i].SetActiveAndType(isActive, isGolden);
 					}
 				}
@@ -262,13 +262,13 @@ namespace Tiger.OutGame
 			if (_luckImage != null && _luckNumText != null)
 			{
 				// An empty leader slot shows no luck value.
-				_luckNumText.text = (!flag) ? string.Empty : leader.luck.ToString();
+				_luckNumText.text = (!hasLeader) ? string.Empty : leader.luck.ToString();
 			}
-			bool flag2 = Team.tank != null;
+			bool hasTank = Team.tank != null;
 			if (_tankImage != null)
 			{
-				uint fileId2 = (!flag2) ? 135051u : Team.tank.imageId;
-				ImageCache.SubscribeToImage(_tankImage, fileId2, false);
+				uint fileId = (!hasTank) ? 135051u : Team.tank.imageId;
+				ImageCache.SubscribeToImage(_tankImage, fileId, false);
 			}
 			if (_statusText != null)
 			{
@@ -281,22 +281,22 @@ namespace Tiger.OutGame
 					if (!(_memberCardIcon[i] == null))
 					{
 						// Member icon i shows card slot i+1, because slot 0 is the leader.
-						int num3 = i + 1;
-						Card card = Team.card[num3];
-						bool flag3 = card != null;
-						if (flag3)
+						int slot = i + 1;
+						Card card = Team.card[slot];
+						bool hasCard = card != null;
+						if (hasCard)
 						{
 							_memberCardIcon[i].card = card;
 						}
-						_memberCardIcon[i].gameObject.SetActive(flag3);
+						_memberCardIcon[i].gameObject.SetActive(hasCard);
 						if (_blankIcons[i] != null)
 						{
 							// A slot at or beyond the tank's seat count gets one blank image and a
 							// lower slot gets the other. With seat 3, slots 3 to 5 use 135054 and
 							// slots 1 to 2 use 135053. With no tank, every slot uses 135054.
-							int num4 = (Team.tank == null) ? 0 : Team.tank.seat;
-							uint fileId3 = (uint)((num4 <= num3) ? 135054 : 135053);
-							ImageCache.SubscribeToImage(_blankIcons[i], fileId3, false);
+							int seat = (Team.tank == null) ? 0 : Team.tank.seat;
+							uint fileId = (seat <= slot) ? 135054u : 135053u;
+							ImageCache.SubscribeToImage(_blankIcons[i], fileId, false);
 						}
 					}
 				}
@@ -315,8 +315,7 @@ namespace Tiger.OutGame
 			}
 			if (_guestOwnImage != null)
 			{
-				bool flag4 = !_isHost;
-				_guestOwnImage.gameObject.SetActive(IsMultiMode && flag4 && _isMine);
+				_guestOwnImage.gameObject.SetActive(IsMultiMode && !_isHost && _isMine);
 			}
 			if (_clubImage != null)
 			{
@@ -341,8 +340,8 @@ namespace Tiger.OutGame
 			// card.
 			LeaderState state = (!IsUnitEditMode) ? LeaderState.Card : LastLeaderState;
 			SetLeaderState(state);
-			NameState state2 = (!IsUnitEditMode) ? NameState.UserName : NameState.LeaderName;
-			SetNameState(state2);
+			NameState nameState = (!IsUnitEditMode) ? NameState.UserName : NameState.LeaderName;
+			SetNameState(nameState);
 			ChangeState(State.ApplyData);
 		}
 
@@ -351,11 +350,11 @@ namespace Tiger.OutGame
 			LobbyPlayer = lobbyPlayer;
 			// When the player has not joined, or is null, the team is null and every flag is
 			// false, so only the open frame is shown.
-			bool flag = LobbyPlayer != null && isJoin;
-			Team data = (!flag) ? null : new Team(lobbyPlayer);
-			_isHost = (flag && LobbyPlayer.IsHost);
-			_isClub = (flag && isClub);
-			_isFriend = (flag && isFriend);
+			bool hasJoined = LobbyPlayer != null && isJoin;
+			Team data = (!hasJoined) ? null : new Team(lobbyPlayer);
+			_isHost = (hasJoined && LobbyPlayer.IsHost);
+			_isClub = (hasJoined && isClub);
+			_isFriend = (hasJoined && isFriend);
 			SetTeamFrame(!isJoin);
 			// Must run after the flags are set, because ApplyData reads them on the next frame.
 			SetTeamData(data);
