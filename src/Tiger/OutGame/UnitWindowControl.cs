@@ -419,9 +419,9 @@ namespace Tiger.OutGame
 				this.ChangeState(UnitWindowControl.State.WaitUserInput);
 				return;
 			}
-			string message = this.GetMessage(0x2719, new object[0]);
-			string message2 = this.GetMessage(0x271A, new object[0]);
-			this._dialog = HeaderControl.ShowConfirmDialog(message, message2, message2, "キャンセル", null, null, false);
+			string text = this.GetMessage(0x2719, new object[0]);
+			string caption = this.GetMessage(0x271A, new object[0]);
+			this._dialog = HeaderControl.ShowConfirmDialog(text, caption, caption, "キャンセル", null, null, false);
 			this._nextStateWhenDialogIsConfirm = UnitWindowControl.State.DissolutionDeck;
 			this.ChangeState(UnitWindowControl.State.WaitCloseDialog);
 		}
@@ -445,11 +445,11 @@ namespace Tiger.OutGame
 				this.ChangeState(UnitWindowControl.State.WaitUserInput);
 				return;
 			}
-			bool flag = LocalSaveData.Instance.IsTutorial();
-			bool flag2 = DeckUtility.HasBeenChangedDeck(this._beforeDeck, this._arrangedDeck);
+			bool isTutorial = LocalSaveData.Instance.IsTutorial();
+			bool isChanged = DeckUtility.HasBeenChangedDeck(this._beforeDeck, this._arrangedDeck);
 			// In the tutorial, or when nothing changed, the request is skipped and only the
 			// success message is shown. That path still sets the shown deck as current.
-			if (flag || !flag2)
+			if (isTutorial || !isChanged)
 			{
 				this.ChangeState(UnitWindowControl.State.ShowSuccessDetermineDeck);
 			}
@@ -472,17 +472,17 @@ namespace Tiger.OutGame
 		{
 			if (!DeckUtility.IsSetBothLeaderAndTankToDeckLeader(this._arrangedDeck))
 			{
-				string message = this.GetMessage(0x464D, new object[0]);
-				string message2 = this.GetMessage(0x271C, new object[0]);
-				this._dialog = HeaderControl.ShowAlertDialog(message2, message, "OK", null, false);
+				string caption = this.GetMessage(0x464D, new object[0]);
+				string text = this.GetMessage(0x271C, new object[0]);
+				this._dialog = HeaderControl.ShowAlertDialog(text, caption, "OK", null, false);
 				this._nextStateWhenDialogIsConfirm = UnitWindowControl.State.WaitUserInput;
 				this.ChangeState(UnitWindowControl.State.WaitCloseDialog);
 				return false;
 			}
 			if (!DeckUtility.IsSetOrNotBothLeaderAndTank(this._arrangedDeck))
 			{
-				string message3 = this.GetMessage(0x271D, new object[0]);
-				this._dialog = HeaderControl.ShowAlertDialog(message3, null, "OK", null, false);
+				string text = this.GetMessage(0x271D, new object[0]);
+				this._dialog = HeaderControl.ShowAlertDialog(text, null, "OK", null, false);
 				this._nextStateWhenDialogIsConfirm = UnitWindowControl.State.WaitUserInput;
 				this.ChangeState(UnitWindowControl.State.WaitCloseDialog);
 				return false;
@@ -502,9 +502,9 @@ namespace Tiger.OutGame
 				this.ChangeState(UnitWindowControl.State.WaitUserInput);
 				return;
 			}
-			string message = this.GetMessage(0x422C, new object[0]);
-			string message2 = this.GetMessage(0x3FF5, new object[0]);
-			this._dialog = HeaderControl.ShowAlertDialog(message2, message, "OK", null, false);
+			string caption = this.GetMessage(0x422C, new object[0]);
+			string text = this.GetMessage(0x3FF5, new object[0]);
+			this._dialog = HeaderControl.ShowAlertDialog(text, caption, "OK", null, false);
 			// Keeps the input blocker up after this alert closes, since a server save follows
 			// right after it.
 			this._dialog.dontCloseBlocker = true;
@@ -553,9 +553,9 @@ namespace Tiger.OutGame
 				this.ChangeState(UnitWindowControl.State.WaitUserInput);
 				return;
 			}
-			string message = this.GetMessage(0x422B, new object[0]);
-			string message2 = this.GetMessage(0x2ED2, new object[0]);
-			HeaderControl.ShowAlertDialog(message2, message, "OK", null, false);
+			string caption = this.GetMessage(0x422B, new object[0]);
+			string text = this.GetMessage(0x2ED2, new object[0]);
+			HeaderControl.ShowAlertDialog(text, caption, "OK", null, false);
 			// Converts the 1-based deck number to a 0-based index. This must run before ApplyData
 			// so the Save button check sees the new index.
 			PlayerStatus.current.currentDeckIndex = this._arrangedDeck.number - 1;
@@ -580,15 +580,15 @@ namespace Tiger.OutGame
 		private void SetNextDeck(bool isNext)
 		{
 			int count = PlayerStatus.current.deckList.Count;
-			int num = this._arrangedDeck.number - 1;
-			// Wraps around the list. Deck numbers are 1-based, so num is the 0-based index. With 5
-			// decks at index 0, Prev gives (0-1+5)%5 = 4 and Next from index 4 gives 0. An empty
+			int index = this._arrangedDeck.number - 1;
+			// Wraps around the list. Deck numbers are 1-based, so index is 0-based. With 5 decks
+			// at index 0, Prev gives (0-1+5)%5 = 4 and Next from index 4 gives 0. An empty
 			// deckList would divide by zero.
-			int num2 = (!isNext) ? ((num - 1 + count) % count) : ((num + 1) % count);
-			Deck item = PlayerStatus.current.deckList[num2];
+			int nextIndex = (!isNext) ? ((index - 1 + count) % count) : ((index + 1) % count);
+			Deck deck = PlayerStatus.current.deckList[nextIndex];
 			// Both copies start equal, so a freshly shown deck counts as unchanged until edited.
-			this._beforeDeck = Deck.Clone(item);
-			this._arrangedDeck = Deck.Clone(item);
+			this._beforeDeck = Deck.Clone(deck);
+			this._arrangedDeck = Deck.Clone(deck);
 		}
 
 		private void ShowConfirmResetDeckDialog(UnitWindowControl.State nextState)
@@ -599,9 +599,9 @@ namespace Tiger.OutGame
 				return;
 			}
 			GameControl.SetBlockObject(null);
-			string message = this.GetMessage(0x422D, new object[0]);
-			string message2 = this.GetMessage(0x271B, new object[0]);
-			this._dialog = HeaderControl.ShowConfirmDialog(message2, message, "OK", "キャンセル", null, null, false);
+			string caption = this.GetMessage(0x422D, new object[0]);
+			string text = this.GetMessage(0x271B, new object[0]);
+			this._dialog = HeaderControl.ShowConfirmDialog(text, caption, "OK", "キャンセル", null, null, false);
 			this._nextStateWhenDialogIsConfirm = nextState;
 			this.ChangeState(UnitWindowControl.State.WaitCloseDialog);
 		}
@@ -941,9 +941,9 @@ namespace Tiger.OutGame
 			this._buttonAction = delegate()
 			{
 				// During the tutorial, unsaved changes never prompt, so Back leaves at once.
-				bool flag = LocalSaveData.Instance.IsTutorial();
-				bool flag2 = DeckUtility.HasBeenChangedDeck(this._beforeDeck, this._arrangedDeck);
-				if (!flag && flag2)
+				bool isTutorial = LocalSaveData.Instance.IsTutorial();
+				bool isChanged = DeckUtility.HasBeenChangedDeck(this._beforeDeck, this._arrangedDeck);
+				if (!isTutorial && isChanged)
 				{
 					this._confirmDialogAction = delegate()
 					{
