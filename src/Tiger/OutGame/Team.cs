@@ -95,7 +95,7 @@ namespace Tiger.OutGame
 		public Team(LobbyPlayer player)
 		{
 			tank = new Tank(player.Tank);
-			card = player.members.Select((a2) => (a2.card.card_id != 0) ? new Card(a2.card) : null).ToArray();
+			card = player.members.Select((member) => (member.card.card_id != 0) ? new Card(member.card) : null).ToArray();
 		}
 
 		/// <summary>
@@ -180,8 +180,8 @@ namespace Tiger.OutGame
 			{
 				// targetPos is an edit position, so Tank (6) or None (-1) fall outside the card
 				// range and yield null.
-				int num = (int)PlayerStatus.current.targetPos;
-				return (num >= 0 && num < card.Length) ? card[num] : null;
+				int index = (int)PlayerStatus.current.targetPos;
+				return (index >= 0 && index < card.Length) ? card[index] : null;
 			}
 		}
 
