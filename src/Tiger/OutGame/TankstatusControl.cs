@@ -749,10 +749,10 @@ public class TankStatusControl : MonoBehaviour {
 					}
 
 					uint itemId = parts.EnhancementMaterial1;
-					int num = parts.EnhancementMaterialCount;
+					int materialCount = parts.EnhancementMaterialCount;
 
 					gradeUpCost[needCostCount].gameObject.SetActive(true);
-					gradeUpCost[needCostCount].SetCostItem( itemId, num, () => {
+					gradeUpCost[needCostCount].SetCostItem( itemId, materialCount, () => {
 						ShowNaviDialog( itemId );
 					} );
 
