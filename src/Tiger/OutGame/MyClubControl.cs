@@ -257,14 +257,14 @@ namespace Tiger.OutGame
         public void RefreshToggle()
         {
             // リクエストタブ
-            bool flag = guildControl.isClubMaster() && PlayerStatus.current.club.club.approval_type == 1;
-            requestToggle.interactable = flag;
-            requestToggleText.color = flag ? new Color(1, 1, 1, 1) : new Color(0.5f, 0.5f, 0.5f, 1f);
+            bool isEnabled = guildControl.isClubMaster() && PlayerStatus.current.club.club.approval_type == 1;
+            requestToggle.interactable = isEnabled;
+            requestToggleText.color = isEnabled ? new Color(1, 1, 1, 1) : new Color(0.5f, 0.5f, 0.5f, 1f);
 
             // 新規加入者タブ
-            flag = guildControl.isClubMaster();
-            friendToggle.interactable = flag;
-            friendToggleText.color = flag ? new Color(1, 1, 1, 1) : new Color(0.5f, 0.5f, 0.5f, 1f);
+            isEnabled = guildControl.isClubMaster();
+            friendToggle.interactable = isEnabled;
+            friendToggleText.color = isEnabled ? new Color(1, 1, 1, 1) : new Color(0.5f, 0.5f, 0.5f, 1f);
         }
 
         public void RefreshBadgeIcon()
