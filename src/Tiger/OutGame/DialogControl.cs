@@ -225,15 +225,15 @@ namespace Tiger.OutGame {
         void OnBack()
         {
             // アクティブボタンの数取得
-            int num = 0;
-            if (cancelButton != null && cancelButton.gameObject != null && cancelButton.gameObject.GetActive()) num++;
-            if (confirmButton != null && confirmButton.gameObject != null && confirmButton.gameObject.GetActive()) num++;
-            if (alertButton != null && alertButton.gameObject != null && alertButton.gameObject.GetActive()) num++;
+            int activeButtonCount = 0;
+            if (cancelButton != null && cancelButton.gameObject != null && cancelButton.gameObject.GetActive()) activeButtonCount++;
+            if (confirmButton != null && confirmButton.gameObject != null && confirmButton.gameObject.GetActive()) activeButtonCount++;
+            if (alertButton != null && alertButton.gameObject != null && alertButton.gameObject.GetActive()) activeButtonCount++;
             // 閉じるSE鳴らす
-            Sound.SoundManager.PlaySE(num > 1 ? DBaccessor.SOUNDSE.Defs.CANCEL : DBaccessor.SOUNDSE.Defs.NAVI_CLOSE);
+            Sound.SoundManager.PlaySE(activeButtonCount > 1 ? DBaccessor.SOUNDSE.Defs.CANCEL : DBaccessor.SOUNDSE.Defs.NAVI_CLOSE);
             // Alert makes IsYesOrAlert true, so OnNext callbacks and okAction also run on a
             // back-key close of a single-button dialog.
-            Close(num > 1 ? DialogResult.Cancel : DialogResult.Alert);
+            Close(activeButtonCount > 1 ? DialogResult.Cancel : DialogResult.Alert);
         }
 
         /// <summary>
