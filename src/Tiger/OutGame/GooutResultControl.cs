@@ -216,18 +216,18 @@ namespace Tiger.OutGame
             {
                 if(PlayerStatus.current.itemList[i].info.uid == itemId)
                 {
-                    int num = PlayerStatus.current.itemList[i].count + addNum;
+                    int total = PlayerStatus.current.itemList[i].count + addNum;
                     int buffmax = (int)PlayerStatus.current.itemList[i].info.max;
                     // The stored count is clamped to the item's max. Example: count 95, add 10,
                     // max 100 stores 100 and marks it over. 90 plus 10 gives exactly 100, which is
                     // not over, because the over check is strict.
-                    int setNum = num < buffmax ? num : buffmax;
+                    int setNum = total < buffmax ? total : buffmax;
 
                     if(target != null)
                     {
                         // The dialog shows the amount granted (addNum), not the clamped amount
                         // actually added.
-                        target.Add(new GetItemData(itemId,addNum, buffmax < num));
+                        target.Add(new GetItemData(itemId,addNum, buffmax < total));
                     }
 
                     //スタミナの時は、コインを消費しないため、という暴挙
