@@ -327,10 +327,10 @@ namespace Tiger.OutGame
 
 		void UpdateText()
 		{
-			int num = (int)Time.time;
-			rankNumber.text = num.ToString();
-			coinNumber.text = num.ToString();
-			moneyNumber.text = num.ToString();
+			int seconds = (int)Time.time;
+			rankNumber.text = seconds.ToString();
+			coinNumber.text = seconds.ToString();
+			moneyNumber.text = seconds.ToString();
 		}
 
 		/// <summary>
@@ -619,8 +619,8 @@ namespace Tiger.OutGame
 				var stamina = GetMessage(12863u);
 				// The stamina name is fetched once and passed as a format argument to both
 				// messages.
-				var message2 = GetMessage(18779u, stamina);
-				ShowAlertDialog(GetMessage(12865u, stamina), message2);
+				var caption = GetMessage(18779u, stamina);
+				ShowAlertDialog(GetMessage(12865u, stamina), caption);
 			}
 			else
 			{
@@ -662,9 +662,9 @@ namespace Tiger.OutGame
 			if (PlayerStatus.current.pvpTicketCount.Value > PlayerStatus.current.pvpTicketEnableRecoveryMin)
 			{
 				// PvPチケットが回復不要
-				var str = GetMessage(12872u);
-				var message2 = GetMessage(12869u, str);
-				ShowAlertDialog(GetMessage(12866u, str), message2);
+				var ticketName = GetMessage(12872u);
+				var caption = GetMessage(12869u, ticketName);
+				ShowAlertDialog(GetMessage(12866u, ticketName), caption);
 			}
 			else
 			{
@@ -752,7 +752,7 @@ namespace Tiger.OutGame
 			int cost;
 			int value;
 			int max;
-			int before;
+			int recoveredValue;
 			switch (type)
 			{
 				case StaminaType.Stamina:
@@ -765,9 +765,9 @@ namespace Tiger.OutGame
 					topLabel = GetMessage(12873u, item.name, cost, stamina);
 					max = PlayerStatus.current.stamina.Max;
 					value = Mathf.Max(PlayerStatus.current.stamina.Value, 0);
-					// "before" is the stamina after recovery, current plus max, clamped at 0: 12
-					// of 50 becomes 62 of 50.
-					before = Mathf.Max(PlayerStatus.current.stamina.Value + max, 0);
+					// recoveredValue is the stamina after recovery, current plus max, clamped at 0:
+					// 12 of 50 becomes 62 of 50.
+					recoveredValue = Mathf.Max(PlayerStatus.current.stamina.Value + max, 0);
 					break;
 				case StaminaType.PvPTicket:
 					icon = 136851u;
@@ -777,7 +777,7 @@ namespace Tiger.OutGame
 					topLabel = GetMessage(12874u, item.name, cost, stamina);
 					max = PlayerStatus.current.pvpTicketMax.Value;
 					value = Mathf.Max(PlayerStatus.current.pvpTicketCount.Value, 0);
-					before = Mathf.Max(PlayerStatus.current.pvpTicketCount.Value + max, 0);
+					recoveredValue = Mathf.Max(PlayerStatus.current.pvpTicketCount.Value + max, 0);
 					break;
 				default:
 					return;
@@ -797,7 +797,7 @@ namespace Tiger.OutGame
 				target.StaminaMiniIconResUid = icon;
 				target.StaminaName = stamina;
 				target.SetBeforeStaminaNumber(value, max);
-				target.SetAfterStaminaNumber(before, max);
+				target.SetAfterStaminaNumber(recoveredValue, max);
 			}
 			staminaRecoveryDialog.titleText.text = title;
 			staminaRecoveryDialog.Show();
@@ -1004,7 +1004,7 @@ namespace Tiger.OutGame
 			{
 				return;
 			}
-			uint resId = (uint)DB.Instance.BGImage.get_resId(bg_id);
+			uint resId = DB.Instance.BGImage.get_resId(bg_id);
 			// An id with no resource hides the background instead of showing a stale image.
 			if (resId == 0)
 			{
