@@ -136,9 +136,9 @@ namespace Tiger.InGame.UI
 		{
 			if (!(null == _autoButton))
 			{
-				float num = DB.Instance.CommonKeyValue.FixedValue(20028u).GetFloat();
+				float lockSeconds = DB.Instance.CommonKeyValue.FixedValue(20028u).GetFloat();
 				_autoButton.interactable = false;
-				Observable.Timer(TimeSpan.FromSeconds(num)).First().Subscribe(delegate
+				Observable.Timer(TimeSpan.FromSeconds(lockSeconds)).First().Subscribe(delegate
 				{
 				}, () =>
 				{
@@ -170,9 +170,9 @@ namespace Tiger.InGame.UI
 				_onPauseEvent = onChanged;
 				_stopButton.onClick.AddListener(MightEnablePause);
 				_stopButton.gameObject.SetActive(value: true);
-				ButtonAdapter component = _stopButton.GetComponent<ButtonAdapter>();
-				// Falls back to sound effect 5001 when the stop button has no ButtonAdapter.
-				SOUNDSE.Defs se = ((!(null == component)) ? (SOUNDSE.Defs)component.soundNumber : (SOUNDSE.Defs)5001);
+				ButtonAdapter buttonAdapter = _stopButton.GetComponent<ButtonAdapter>();
+				// Falls back to the OK sound (5001) when the stop button has no ButtonAdapter.
+				SOUNDSE.Defs se = ((!(null == buttonAdapter)) ? buttonAdapter.soundNumber : SOUNDSE.Defs.OK);
 				BackKeyService.Instance.PushEvent(MightEnablePause, se);
 			}
 		}
@@ -547,12 +547,12 @@ namespace Tiger.InGame.UI
 
 		private bool ShowErrorDialog(IngameDialogControl.DialogType type, ErrorApiType apiType = ErrorApiType.None)
 		{
-			bool flag = false;
+			bool isPhotonError = false;
 			if (type == IngameDialogControl.DialogType.ERROR_PHOTON_DISCONECT || type == IngameDialogControl.DialogType.ERROR_HOST_DISCONNECT)
 			{
-				flag = true;
+				isPhotonError = true;
 			}
-			IngameDialogControl ingameDialogControl = (flag ? _photonErrorDialog : _errorDialog);
+			IngameDialogControl ingameDialogControl = (isPhotonError ? _photonErrorDialog : _errorDialog);
 			if (null == ingameDialogControl)
 			{
 				return false;
@@ -560,7 +560,7 @@ namespace Tiger.InGame.UI
 			// When the Photon error dialog is already showing, the general error dialog is moved
 			// one sibling above it so it draws in front, and it is hidden first if it was already
 			// open.
-			if (!flag && _photonErrorDialog.gameObject.GetActive())
+			if (!isPhotonError && _photonErrorDialog.gameObject.GetActive())
 			{
 				if (_errorDialog.IsShowDialog())
 				{
