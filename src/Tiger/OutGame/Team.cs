@@ -18,7 +18,7 @@ namespace Tiger.OutGame
 		public int number;
 		public int deck_number;
 		public Tank tank;
-		public Card[] card = new Card[6];
+		public Card[] card = new Card[CARD_MAX];
 		public const int CARD_MAX = 6;
 
 		/// <summary>
@@ -67,7 +67,7 @@ namespace Tiger.OutGame
 			{
 				return;
 			}
-			for (int i = 0; i < 6; i++)
+			for (int i = 0; i < CARD_MAX; i++)
 			{
 				NwoCard nwoCard = data.team_card_list[i];
 				card[i] = ((nwoCard == null) ? null : new Card(nwoCard));
