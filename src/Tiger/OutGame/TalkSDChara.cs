@@ -399,11 +399,7 @@ namespace Tiger.OutGame
             }
 
             // モーションの偏りを防ぐ
-            executionTime = 0;
-            if (executionTime == 0)
-            {
-                executionTime = Random.Range(0, motionRandomDelay);
-            }
+            executionTime = Random.Range(0, motionRandomDelay);
             executionTimeCount = 0;
             while (executionTimeCount < executionTime)
             {
