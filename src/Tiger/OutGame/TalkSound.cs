@@ -120,11 +120,8 @@ namespace Tiger.OutGame
             // again returns early, so the current or pending BGM is kept.
             SoundManager.StopBGM();
 
-            if (gbmId != id)
-            {
-                bgnCoroutine = StartCoroutine(PlayBGMCoroutine(id, waitTime));
-                gbmId = id;
-            }
+            bgnCoroutine = StartCoroutine(PlayBGMCoroutine(id, waitTime));
+            gbmId = id;
         }
 
         IEnumerator PlayBGMCoroutine(uint id, float waitTime)
