@@ -197,30 +197,30 @@ namespace Tiger.OutGame
 
 			try
 			{
-			if (!System.IO.Directory.Exists(imgPath))
-			{
-				System.IO.Directory.CreateDirectory(imgPath);
-			}
-
-			var now = Caltenex.WebNetwork.Utility.NowServerDateTime();
-			var name = GetImageName();
-			imgPath = imgPath + "/" + name;
-			// The shutter sound plays before the file is written.
-			var sound = new AndroidJavaObject("android.media.MediaActionSound");
-			sound.Call ("play", new object[]{sound.GetStatic<int>("SHUTTER_CLICK")});
-			using (var fileStream = new System.IO.FileStream(
-				imgPath,
-				System.IO.FileMode.Create,
-				System.IO.FileAccess.Write))
-			{
-				using (var writer = new System.IO.BinaryWriter(fileStream))
+				if (!System.IO.Directory.Exists(imgPath))
 				{
-					writer.Write(pngData);
-					writer.Close();
+					System.IO.Directory.CreateDirectory(imgPath);
 				}
 
-				fileStream.Close();
-			}
+				var now = Caltenex.WebNetwork.Utility.NowServerDateTime();
+				var name = GetImageName();
+				imgPath = imgPath + "/" + name;
+				// The shutter sound plays before the file is written.
+				var sound = new AndroidJavaObject("android.media.MediaActionSound");
+				sound.Call ("play", new object[]{sound.GetStatic<int>("SHUTTER_CLICK")});
+				using (var fileStream = new System.IO.FileStream(
+					imgPath,
+					System.IO.FileMode.Create,
+					System.IO.FileAccess.Write))
+				{
+					using (var writer = new System.IO.BinaryWriter(fileStream))
+					{
+						writer.Write(pngData);
+						writer.Close();
+					}
+
+					fileStream.Close();
+				}
 			}
 			catch
 			{
