@@ -760,7 +760,9 @@ namespace Tiger.OutGame
                         if (IsSelectable(typeof(ICON)))
                         {
                             // The selection flag is cleared first, so an icon recycled from a
-                            // selected item is marked again only if its new data is selected.
+                            // selected item is marked again only if its new data is selected. An
+                            // icon whose setter is empty (ItemStepControl, selected while its Step
+                            // is above 0) stays selected and is left as it is.
                             AsSelectable(icon).Selected = false;
                             if (AsSelectable(icon).Selected == false)
                             {
