@@ -38,8 +38,8 @@ namespace Tiger.Common
                 end = true;
             }
 
-            // The country code is read only after the advertising ID callback, so all three fields
-            // are set when the coroutine ends.
+            // The country code is read only after the advertising ID callback, or at once where the
+            // request is not supported, in which case ADID is left unset (null).
             yield return new WaitUntil(() => end);
 
             AndroidJavaClass classLocale = new AndroidJavaClass("java.util.Locale");
