@@ -791,8 +791,8 @@ namespace Tiger.InGame
 			// ここで先に消しておく
 			this.ActionProcessor.RemoveUsedSkillOrder();
 
-			// A stunned actor keeps its skill locked and its gauge as it was, but it still has its
-			// charge paused below.
+			// A stunned actor keeps its gauge as it was (its slot was already unlocked when the
+			// used order was removed above), but it still has its charge paused below.
 			if ( !isStun )
 			{
 				starring.ActiveSkill.Unlock( catagory );
