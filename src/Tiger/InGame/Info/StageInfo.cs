@@ -39,7 +39,7 @@ namespace Tiger.InGame.Info
         public uint NextWaveSelectableNum { get => nextWaveSelectableNum; }
 
         /// <summary>
-        /// ステージ中のウェーブの最大数（開始ウェーブを含まない数）
+        /// ステージ中のウェーブの最大数（開始ウェーブを含む数）
         /// </summary>
         public uint MaxWaveCount { get => maxWaveCount; }
 
