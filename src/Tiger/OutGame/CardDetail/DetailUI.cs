@@ -263,8 +263,8 @@ namespace Tiger.OutGame.CardDetail
                     _status[1].number.text = _card.Critical.ToString();
                     _status[1].gameObject.SetActive(true);
                     // The third row has no stat on this page. Its level-up marker is hidden only
-                    // when a before card exists, and returning to the first page does not show it
-                    // again.
+                    // when a before card exists; returning to the first page sets its number
+                    // again, which shows it when the defence went up or down.
                     _status[2].gameObject.SetActive(false);
 
                     if (_before != null)
