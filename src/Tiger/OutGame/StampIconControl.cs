@@ -27,8 +27,8 @@ namespace Tiger.OutGame
 				
 				if (_stamp != null)
 				{
-					// The icon is never re-enabled here, so a cell cleared with null stays hidden
-					// after reuse.
+					// The icon is not re-enabled here; SubscribeToImage enables it when the sprite
+					// arrives, so a cell cleared with null shows again after reuse.
 					ImageCache.SubscribeToImage(stampIcon, _stamp.stamp);
 				}
 				else
