@@ -242,8 +242,8 @@ namespace Tiger.OutGame
 				return transform.eulerAngles;
 
 			Vector3 pos = transform.position;
-			// Uses the eye height but this object's x and z. eyeCenterPos is still zero until the
-			// eyes are found, so the first angles are measured from the feet.
+			// Uses the eye height but this object's x and z. Until the eyes are found this object's
+			// own height is kept, so the first angles are measured from the feet.
 			if(eyeR != null)
 				pos.y = eyeCenterPos.y;
 			pos = lookAt.position - pos;
