@@ -31,8 +31,8 @@ namespace Tiger.OutGame
       // 該当グループ決定
       if (nowTbl != null)
       {
-        // If more than one character is still to be placed and this group has just one free slot
-        // left, the group is dropped so nobody ends up standing alone.
+        // A group with no free slot left is dropped. So is one with just one free slot while more
+        // than one character is still to be placed, so nobody ends up standing alone.
         int freeCount = nowTbl.chara.Where(a=>!a.isUse).Count();
         if (freeCount == 0 || (remainCharaCount > 1 && freeCount == 1))
         {
