@@ -355,7 +355,7 @@ namespace Tiger.OutGame
 
         private bool CheckCurrentDeck()
         {
-            // A deck passes when at least one team with a tank and a card list is found.
+            // A deck passes when at least one team has a tank and at least one card.
             var Deck = PlayerStatus.current.currentDeck;
 
             if (Deck == null || Deck.team.IsNullOrEmpty())
