@@ -119,7 +119,7 @@ namespace Tiger.OutGame.CardAndTank
                 // Held coins plus the sale value must stay within the coin item's maximum. For
                 // example, holding 9,500 with a limit of 10,000 and 400 already selected, a card
                 // worth 200 is refused (9,500 + 400 + 200 = 10,100).
-                if (coinCount > DBaccessor.DB.Instance.ItemInfo.max(10000u))
+                if (coinCount > DBaccessor.DB.Instance.ItemInfo.max(DBaccessor.ITEMINFO.GameCoin))
                 {
                     //title
                     var okMsg = Message.MessageManager.Instance.GetMessage(10051);
@@ -131,11 +131,11 @@ namespace Tiger.OutGame.CardAndTank
 
                 var rareCount = selectedList.Sum(card => card.rareMedalPrice);
                 rareCount += icon.card.rareMedalPrice;
-                // Rare medals are checked the same way, using the held count of item 13000 against
+                // Rare medals are checked the same way, using the held count of the rare medal item against
                 // that item's maximum.
-                rareCount += PlayerStatus.current.FindItem(13000u).count;
+                rareCount += PlayerStatus.current.FindItem(DBaccessor.ITEMINFO.RareMedal).count;
 
-                if (rareCount > DBaccessor.DB.Instance.ItemInfo.max(13000u))
+                if (rareCount > DBaccessor.DB.Instance.ItemInfo.max(DBaccessor.ITEMINFO.RareMedal))
                 {
                     //title
                     var rareOKMsg = Message.MessageManager.Instance.GetMessage(10052);
@@ -212,9 +212,9 @@ namespace Tiger.OutGame.CardAndTank
             var coinCount = selectedList.Sum(card => card.coinPrice);
             coinCount += PlayerStatus.current.coin.Value;
             var rareCount = selectedList.Sum(card => card.rareMedalPrice);
-            rareCount += PlayerStatus.current.FindItem(13000u).count;
-            var coinMax = DBaccessor.DB.Instance.ItemInfo.max(10000u);
-            var rareMax = DBaccessor.DB.Instance.ItemInfo.max(13000u);
+            rareCount += PlayerStatus.current.FindItem(DBaccessor.ITEMINFO.RareMedal).count;
+            var coinMax = DBaccessor.DB.Instance.ItemInfo.max(DBaccessor.ITEMINFO.GameCoin);
+            var rareMax = DBaccessor.DB.Instance.ItemInfo.max(DBaccessor.ITEMINFO.RareMedal);
             var autoList = listControl.cardTableControl.dataList.Except(selectedList).Where(card => card.isPenny).Where(card =>
             {
                 if (coinCount + card.coinPrice > coinMax || rareCount + card.rareMedalPrice > rareMax)
