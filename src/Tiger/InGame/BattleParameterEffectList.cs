@@ -99,9 +99,9 @@ namespace Tiger.InGame
         private int GetCurrentPriorityInGroup(uint actionDefUid)
         {
             uint key = this.GetGroupUID(actionDefUid);
-            int num = 0;
-            this.groupPriority.TryGetValue(key, out num);
-            return num;
+            int priority = 0;
+            this.groupPriority.TryGetValue(key, out priority);
+            return priority;
         }
 
         private uint GetGroupUID(uint actionDefUid)
@@ -134,16 +134,16 @@ namespace Tiger.InGame
             {
                 return 0;
             }
-            int num = 0;
+            int topPriority = 0;
             for (int i = 0; i < list.Count; i++)
             {
-                int num1 = DB.Instance.BattleActionDef.get_priority(list[i]);
-                if (brivovio.TBMath.Abs(num1) > brivovio.TBMath.Abs(num))
+                int priority = DB.Instance.BattleActionDef.get_priority(list[i]);
+                if (brivovio.TBMath.Abs(priority) > brivovio.TBMath.Abs(topPriority))
                 {
-                    num = num1;
+                    topPriority = priority;
                 }
             }
-            return num;
+            return topPriority;
         }
 
         public bool Exist(uint actionDefUid)
@@ -253,11 +253,11 @@ namespace Tiger.InGame
         private bool HasPostAction(uint actionDefUid, ref PostActionData dstData)
         {
             BattleActionDef_accessor battleActionDef = DB.Instance.BattleActionDef;
-            uint num = battleActionDef.get_onPostAction(actionDefUid);
-            if (num != 0)
+            uint postActionUid = battleActionDef.get_onPostAction(actionDefUid);
+            if (postActionUid != 0)
             {
                 dstData.orderPriority = battleActionDef.get_postActionOrderPriority(actionDefUid);
-                dstData.postActionUid = num;
+                dstData.postActionUid = postActionUid;
                 return true;
             }
             return false;
@@ -270,20 +270,20 @@ namespace Tiger.InGame
         private bool IsGreaterPriority(uint actionDefUid, bool equalIsTrue = false)
         {
             int currentPriorityInGroup = this.GetCurrentPriorityInGroup(actionDefUid);
-            int num2 = DB.Instance.BattleActionDef.get_priority(actionDefUid);
+            int newPriority = DB.Instance.BattleActionDef.get_priority(actionDefUid);
             if (currentPriorityInGroup == 0)
             {
                 return true;
             }
-            if (num2 == 0)
+            if (newPriority == 0)
             {
                 return false;
             }
-            if ((currentPriorityInGroup / brivovio.TBMath.Abs(currentPriorityInGroup)) != (num2 / brivovio.TBMath.Abs(num2)))
+            if ((currentPriorityInGroup / brivovio.TBMath.Abs(currentPriorityInGroup)) != (newPriority / brivovio.TBMath.Abs(newPriority)))
             {
                 return true;
             }
-            return (equalIsTrue ? (brivovio.TBMath.Abs(num2) >= brivovio.TBMath.Abs(currentPriorityInGroup)) : (brivovio.TBMath.Abs(num2) > brivovio.TBMath.Abs(currentPriorityInGroup)));
+            return (equalIsTrue ? (brivovio.TBMath.Abs(newPriority) >= brivovio.TBMath.Abs(currentPriorityInGroup)) : (brivovio.TBMath.Abs(newPriority) > brivovio.TBMath.Abs(currentPriorityInGroup)));
         }
 
         private List<BattleParameterEffect> CreateRegisteredEffectList(uint actionDefUid)
@@ -338,17 +338,17 @@ namespace Tiger.InGame
             {
                 return false;
             }
-            bool flag = false;
+            bool removed = false;
             // The loop iterates backwards because each Remove may shrink the librarian list it is
             // reading.
             for (int i = list.Count - 1; 0 <= i; i--)
             {
                 if (this.Remove(list[i], isClearEffect))
                 {
-                    flag = true;
+                    removed = true;
                 }
             }
-            return flag;
+            return removed;
         }
 
         public bool RemoveGroup(uint actionDefUid, bool isClearEffect = false)
@@ -358,15 +358,15 @@ namespace Tiger.InGame
             {
                 return false;
             }
-            bool flag = false;
+            bool removed = false;
             for (int i = list.Count - 1; 0 <= i; i--)
             {
                 if (this.Remove(list[i], isClearEffect))
                 {
-                    flag = true;
+                    removed = true;
                 }
             }
-            return flag;
+            return removed;
         }
 
         public bool RemoveGroupAndCategory(uint groupActionDefUid, uint categoryDefOptionUid, List<uint> dstRemovedActionDefUids, bool isClearEffect)
@@ -376,7 +376,7 @@ namespace Tiger.InGame
             {
                 return false;
             }
-            bool flag = false;
+            bool removed = false;
             BattleActionDef_accessor battleActionDef = DB.Instance.BattleActionDef;
             for (int i = list.Count - 1; 0 <= i; i--)
             {
@@ -390,11 +390,11 @@ namespace Tiger.InGame
                         {
                             dstRemovedActionDefUids.Add(actionDefUid);
                         }
-                        flag = true;
+                        removed = true;
                     }
                 }
             }
-            return flag;
+            return removed;
         }
 
         /// <summary>
@@ -409,7 +409,7 @@ namespace Tiger.InGame
             {
                 return false;
             }
-            bool flag = false;
+            bool removed = false;
             for (int i = 0; i < count; i++)
             {
                 if (0 >= list.Count)
@@ -423,10 +423,10 @@ namespace Tiger.InGame
                 if (this.Remove(actionDefUid, isClearEffect))
                 {
                     dstRemovedActionDefUids.Add(actionDefUid);
-                    flag = true;
+                    removed = true;
                 }
             }
-            return flag;
+            return removed;
         }
 
         private void SetGroupPriority(uint actionDefUid, int priorityInGroup)
