@@ -75,18 +75,16 @@ namespace Tiger.InGame
             }
             switch (this.GetOverrideType(from, desc.actionDefUid))
             {
-                // 100 always refuses, 0x65 always overwrites, 0x66 needs an equal or greater
-                // priority, and 0x67 needs a strictly greater one.
-                case 100:
+                case (byte)BATTLEACTIONDEFOPTION.Override_Disable:
                     return false;
 
-                case 0x65:
+                case (byte)BATTLEACTIONDEFOPTION.Override_Always:
                     return true;
 
-                case 0x66:
+                case (byte)BATTLEACTIONDEFOPTION.Override_Priority_Greater_Equal:
                     return this.IsGreaterPriority(desc.actionDefUid, true);
 
-                case 0x67:
+                case (byte)BATTLEACTIONDEFOPTION.Override_Priority_Greater:
                     return this.IsGreaterPriority(desc.actionDefUid, false);
             }
             return false;
