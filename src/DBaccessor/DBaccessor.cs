@@ -38,7 +38,7 @@ namespace DBaccessor
       // inside it.
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<BATTLEACTIONPARAM>();
         _uidtable = new Dictionary<uint, int>();
@@ -49,7 +49,7 @@ namespace DBaccessor
           BATTLEACTIONPARAM record = new BATTLEACTIONPARAM();
           // Each record starts at a fixed stride from the data offset, so the stream is
           // repositioned here rather than trusting where the previous record's reads stopped.
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           // Dictionary.Add throws on a duplicate uid, so two rows with the same uid abort the
@@ -58,7 +58,7 @@ namespace DBaccessor
           // The stride comes from the header, not from the bytes a record actually consumed; a
           // record that reads fewer bytes than the stride leaves a gap that is skipped, one that
           // reads more overlaps the next.
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
@@ -321,18 +321,18 @@ namespace DBaccessor
       }
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<BATTLEAI>();
         _uidtable = new Dictionary<uint, int>();
         for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
         {
           BATTLEAI record = new BATTLEAI();
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           _uidtable.Add(record.uid, idx);
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
@@ -576,18 +576,18 @@ namespace DBaccessor
       }
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<DBaccessor.BATTLEAIROUTINE>();
         _uidtable = new Dictionary<uint, int>();
         for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
         {
           DBaccessor.BATTLEAIROUTINE record = new DBaccessor.BATTLEAIROUTINE();
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           _uidtable.Add(record.uid, idx);
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
@@ -717,18 +717,18 @@ namespace DBaccessor
       }
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<DBaccessor.BATTLEBACKGROUNDCOMMON>();
         _uidtable = new Dictionary<uint, int>();
         for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
         {
           DBaccessor.BATTLEBACKGROUNDCOMMON record = new DBaccessor.BATTLEBACKGROUNDCOMMON();
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           _uidtable.Add(record.uid, idx);
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
@@ -898,18 +898,18 @@ namespace DBaccessor
       }
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<BATTLEBACKGROUNDPARAM>();
         _uidtable = new Dictionary<uint, int>();
         for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
         {
           BATTLEBACKGROUNDPARAM record = new BATTLEBACKGROUNDPARAM();
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           _uidtable.Add(record.uid, idx);
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
@@ -1141,18 +1141,18 @@ namespace DBaccessor
       }
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<BATTLECHALLENGEID>();
         _uidtable = new Dictionary<uint, int>();
         for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
         {
           BATTLECHALLENGEID record = new BATTLECHALLENGEID();
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           _uidtable.Add(record.uid, idx);
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
@@ -1260,18 +1260,18 @@ namespace DBaccessor
       }
       using (MemoryStream memoryStream = new MemoryStream(tableheader))
       {
-        int num = GetTableDataOffset();
+        int recordOffset = GetTableDataOffset();
         int tableSize = GetTableSize();
         _table = new List<BATTLECHARTALK>();
         _uidtable = new Dictionary<uint, int>();
         for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
         {
           BATTLECHARTALK record = new BATTLECHARTALK();
-          memoryStream.Seek(num, SeekOrigin.Begin);
+          memoryStream.Seek(recordOffset, SeekOrigin.Begin);
           record.AttachData(memoryStream, this);
           _table.Add(record);
           _uidtable.Add(record.uid, idx);
-          num += tableSize;
+          recordOffset += tableSize;
         }
       }
       return 0;
