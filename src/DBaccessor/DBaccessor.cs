@@ -42,9 +42,9 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<BATTLEACTIONPARAM>();
         _uidtable = new Dictionary<uint, int>();
-        // GetSize is cast through ulong to long so an unsigned record count compares against the
-        // int index without sign trouble; a count of zero leaves both lookup tables empty.
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        // The int index and the unsigned record count are both widened to long for the compare,
+        // so there is no sign trouble; a count of zero leaves both lookup tables empty.
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           BATTLEACTIONPARAM record = new BATTLEACTIONPARAM();
           // Each record starts at a fixed stride from the data offset, so the stream is
@@ -325,7 +325,7 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<BATTLEAI>();
         _uidtable = new Dictionary<uint, int>();
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           BATTLEAI record = new BATTLEAI();
           memoryStream.Seek(recordOffset, SeekOrigin.Begin);
@@ -580,7 +580,7 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<DBaccessor.BATTLEAIROUTINE>();
         _uidtable = new Dictionary<uint, int>();
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           DBaccessor.BATTLEAIROUTINE record = new DBaccessor.BATTLEAIROUTINE();
           memoryStream.Seek(recordOffset, SeekOrigin.Begin);
@@ -721,7 +721,7 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<DBaccessor.BATTLEBACKGROUNDCOMMON>();
         _uidtable = new Dictionary<uint, int>();
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           DBaccessor.BATTLEBACKGROUNDCOMMON record = new DBaccessor.BATTLEBACKGROUNDCOMMON();
           memoryStream.Seek(recordOffset, SeekOrigin.Begin);
@@ -902,7 +902,7 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<BATTLEBACKGROUNDPARAM>();
         _uidtable = new Dictionary<uint, int>();
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           BATTLEBACKGROUNDPARAM record = new BATTLEBACKGROUNDPARAM();
           memoryStream.Seek(recordOffset, SeekOrigin.Begin);
@@ -1145,7 +1145,7 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<BATTLECHALLENGEID>();
         _uidtable = new Dictionary<uint, int>();
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           BATTLECHALLENGEID record = new BATTLECHALLENGEID();
           memoryStream.Seek(recordOffset, SeekOrigin.Begin);
@@ -1264,7 +1264,7 @@ namespace DBaccessor
         int tableSize = GetTableSize();
         _table = new List<BATTLECHARTALK>();
         _uidtable = new Dictionary<uint, int>();
-        for (int idx = 0; idx < (long)((ulong)GetSize()); idx++)
+        for (int idx = 0; idx < GetSize(); idx++)
         {
           BATTLECHARTALK record = new BATTLECHARTALK();
           memoryStream.Seek(recordOffset, SeekOrigin.Begin);
