@@ -181,9 +181,9 @@ namespace Tiger.Photon.InGame
                         if (_chatCallback != null)
                         {
                             int posindex = (int)data.Parameters[0];
-                            string text = (string)data.Parameters[1];
-                            long sender = (long)data.Parameters[2];
-                            _chatCallback((int)posindex, text, (uint)sender);
+                            string playerName = (string)data.Parameters[1];
+                            long stampUid = (long)data.Parameters[2];
+                            _chatCallback(posindex, playerName, (uint)stampUid);
                         }
                     }
                     break;
@@ -239,10 +239,10 @@ namespace Tiger.Photon.InGame
                         int this_unique_id = (int)data.Parameters[1];
                         int this_teamid = (int)data.Parameters[2];
                         long order_time = (long)data.Parameters[3];
-                        Actor tarchar1 = entity.Info.Team.GetMember((TeamID)this_teamid, (uint)this_unique_id);
-                        if (tarchar1 != null)
+                        Actor specialActor = entity.Info.Team.GetMember((TeamID)this_teamid, (uint)this_unique_id);
+                        if (specialActor != null)
                         {
-                            entity.ActionProcessor.ReadyAction(tarchar1, (uint)special_skillid, order_time, 0);
+                            entity.ActionProcessor.ReadyAction(specialActor, (uint)special_skillid, order_time, 0);
                         }
                     }
                     break;
@@ -382,18 +382,16 @@ namespace Tiger.Photon.InGame
 
         private string JoinText(params object[] values)
         {
-            string text = string.Empty;
             if (values == null || values.Length <= 0)
             {
-                return text;
+                return string.Empty;
             }
             StringBuilder builder = new StringBuilder();
             for (int i = 0; i < values.Length; i++)
             {
                 builder.Append(values[i]);
             }
-            text = builder.ToString();
-            return text;
+            return builder.ToString();
         }
 
         public void SetChatReceiveCallBack(Action<int, string, uint> rcvcallback)
