@@ -321,14 +321,9 @@ namespace Tiger.Photon.InGame
                             if (!isSelf)
                             {
                                 LobbyData.Instance.SetPlayerLoadingIndicator(deckIndex, percent);
-                                float percent2 = LobbyData.Instance.GetPlayerLoadingIndicator(deckIndex);
 
                                 LobbyPlayer player = LobbyData.Instance.GetPlayer(deckIndex);
                                 entity.tipsFullScreenControl.SetOtherProgress(player);
-                            }
-                            else
-                            {
-                                float percent2 = LobbyData.Instance.GetPlayerLoadingIndicator(deckIndex);
                             }
                         }
                         break;
