@@ -1,7 +1,6 @@
 namespace Tiger.InGame
 {
     using DBaccessor;
-    using brivovio;
     using Tiger.InGame.Additional;
 
     /// <summary>
@@ -25,7 +24,7 @@ namespace Tiger.InGame
             {
                 uint dbUid = data.skillUid[i];
                 gaugeArray[i] = new ActionGauge();
-                gaugeArray[i].Initialize((TBFixedDecimal) battleActionParam.get_activeCoolTime(dbUid));
+                gaugeArray[i].Initialize(battleActionParam.get_activeCoolTime(dbUid));
                 controllerArray[i] = new ActionGaugeController(dbUid, gaugeArray[i]);
             }
             // Unlike the computer builder, the controller is returned without Reset, so the gauges
@@ -43,15 +42,14 @@ namespace Tiger.InGame
                 return null;
             }
             BattleActionParam_accessor battleActionParam = DB.Instance.BattleActionParam;
-            int num2 = battleActionParam.get_activeCoolTime(dbUid);
+            int coolTime = battleActionParam.get_activeCoolTime(dbUid);
             // A cooldown of zero or less falls back to the one stored under row 0.
-            if (0 >= num2)
+            if (0 >= coolTime)
             {
-                int num3 = battleActionParam.get_activeCoolTime(0);
-                num2 = num3;
+                coolTime = battleActionParam.get_activeCoolTime(0);
             }
             ActionGauge gauge = new ActionGauge();
-            gauge.Initialize((TBFixedDecimal) num2);
+            gauge.Initialize(coolTime);
             return new ActionGaugeController(dbUid, gauge);
         }
 

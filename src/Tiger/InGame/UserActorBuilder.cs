@@ -1,7 +1,6 @@
 namespace Tiger.InGame
 {
     using DBaccessor;
-    using brivovio;
     using Tiger.InGame.Additional;
 
     /// <summary>
@@ -31,16 +30,15 @@ namespace Tiger.InGame
                 return null;
             }
             BattleActionParam_accessor battleActionParam = DB.Instance.BattleActionParam;
-            int num2 = battleActionParam.get_activeCoolTime(dbUid);
+            int coolTime = battleActionParam.get_activeCoolTime(dbUid);
             // A lethal action with a cooldown of zero or less uses row 0's cooldown, so the gauge
             // is never set up with a zero duration.
-            if (0 >= num2)
+            if (0 >= coolTime)
             {
-                int num3 = battleActionParam.get_activeCoolTime(0);
-                num2 = num3;
+                coolTime = battleActionParam.get_activeCoolTime(0);
             }
             ActionGauge gauge = new ActionGauge();
-            gauge.Initialize((TBFixedDecimal) num2);
+            gauge.Initialize(coolTime);
             return new ActionGaugeController(dbUid, gauge);
         }
 
@@ -77,7 +75,7 @@ namespace Tiger.InGame
             {
                 uint dbUid = data.skillUid[i];
                 gaugeArray[i] = new ActionGauge();
-                gaugeArray[i].Initialize((TBFixedDecimal) battleActionParam.get_activeCoolTime(dbUid));
+                gaugeArray[i].Initialize(battleActionParam.get_activeCoolTime(dbUid));
                 controllerArray[i] = new ActionGaugeController(dbUid, gaugeArray[i]);
             }
             return new Tiger.InGame.Additional.ActiveSkillController(controllerArray);
