@@ -112,18 +112,18 @@ namespace Tiger.InGame
 			{
 				return;
 			}
-			int num = 0;
+			int touchedIndex = 0;
 			// When button rects overlap, the first registered button wins.
-			while (num < skillButtonList.Count && !IsTouch(skillButtonList[num]))
+			while (touchedIndex < skillButtonList.Count && !IsTouch(skillButtonList[touchedIndex]))
 			{
-				num++;
+				touchedIndex++;
 			}
-			if (num >= skillButtonList.Count)
+			if (touchedIndex >= skillButtonList.Count)
 			{
 				return;
 			}
 			SetState(State.Touch);
-			pushData = skillButtonList[num];
+			pushData = skillButtonList[touchedIndex];
 		}
 		private void StateTouchUpdate(int touchCount)
 		{
@@ -227,9 +227,9 @@ namespace Tiger.InGame
 			// Panel height is the sprite's top and bottom borders plus the text height plus line
 			// spacing. For example, borders 20 and 20, text 100 and spacing 1 give 141. The width
 			// is kept.
-			float num = (sprite != null) ? (sprite.border.w + sprite.border.y) : 0f;
-			num += (detailText.preferredHeight + detailText.lineSpacing);
-			this.myRect.sizeDelta = new Vector2(this.myRect.sizeDelta.x, num);
+			float height = (sprite != null) ? (sprite.border.w + sprite.border.y) : 0f;
+			height += (detailText.preferredHeight + detailText.lineSpacing);
+			this.myRect.sizeDelta = new Vector2(this.myRect.sizeDelta.x, height);
 		}
 		/// <summary>
 		/// A non-null buffer returns true without fetching again.
