@@ -493,10 +493,10 @@ namespace Caltenex.WebNetwork.AutoReflection
 					EventChapter eventChapter = StageSelectRecord.current.GetEventChapter(chapter_id);
 					if (eventChapter != null)
 					{
-						Stage stage2 = eventChapter.StageList.Find((Stage a) => a.StageId == data.stage_id);
-						if (stage2 != null)
+						Stage stage = eventChapter.StageList.Find((Stage a) => a.StageId == data.stage_id);
+						if (stage != null)
 						{
-							stage2.data = data;
+							stage.data = data;
 						}
 					}
 					break;

@@ -55,13 +55,13 @@ namespace Caltenex.WebNetwork.AutoReflection
 			int category = GetCommonKeyValue(16000u);
 			// Each lambda captures the variable category, so it must run here, before category is
 			// reassigned below.
-			List<NwoDropchest> data = (from r in rewards.FindAll((NwoDropReward r) => r.category == category)
+			List<NwoDropchest> hostData = (from r in rewards.FindAll((NwoDropReward r) => r.category == category)
 				select r.drop).ToList();
-			HostBonus(data);
+			HostBonus(hostData);
 			category = GetCommonKeyValue(16001u);
-			List<NwoDropchest> data2 = (from r in rewards.FindAll((NwoDropReward r) => r.category == category)
+			List<NwoDropchest> luckData = (from r in rewards.FindAll((NwoDropReward r) => r.category == category)
 				select r.drop).ToList();
-			LuckBonus(data2);
+			LuckBonus(luckData);
 		}
 
 		public static void HostBonus(List<NwoDropchest> data)

@@ -16,9 +16,9 @@ namespace Caltenex.WebNetwork.AutoReflection
 		{
 			get
 			{
-				NetworkData ins2 = Tiger.Common.Data.Instance.network_data;
+				NetworkData networkData = Tiger.Common.Data.Instance.network_data;
 				var p = Tiger.Common.Data.Instance.network_data.costume_list_hair ?? new List<NwoCostumeInfo>();
-				ins2.costume_list_hair = p;
+				networkData.costume_list_hair = p;
 				return p;
 			}
 			set
@@ -31,9 +31,9 @@ namespace Caltenex.WebNetwork.AutoReflection
 		{
 			get
 			{
-				NetworkData ins2 = Tiger.Common.Data.Instance.network_data;
+				NetworkData networkData = Tiger.Common.Data.Instance.network_data;
 				var p = Tiger.Common.Data.Instance.network_data.costume_list_body ?? new List<NwoCostumeInfo>();
-				ins2.costume_list_body = p;
+				networkData.costume_list_body = p;
 				return p;
 			}
 			set

@@ -61,9 +61,9 @@ namespace Caltenex.WebNetwork.AutoReflection
 			Deck currentDeck = PlayerStatus.current.currentDeck;
 			// A current deck number of 2 gives index 1; a missing deck or a number of 0 or less
 			// falls back to index 0.
-			int num = (currentDeck != null && currentDeck.number > 0) ? (PlayerStatus.current.currentDeck.number - 1) : 0;
-			PlayerStatus.current.currentDeckIndex = num;
-			PlayerStatus.current.currentDeck = Deck.Clone(PlayerStatus.current.deckList[num]);
+			int deckIndex = (currentDeck != null && currentDeck.number > 0) ? (PlayerStatus.current.currentDeck.number - 1) : 0;
+			PlayerStatus.current.currentDeckIndex = deckIndex;
+			PlayerStatus.current.currentDeck = Deck.Clone(PlayerStatus.current.deckList[deckIndex]);
 			// arrangedDeck is a separate clone of currentDeck, so editing one does not alter the
 			// other.
 			PlayerStatus.current.arrangedDeck = Deck.Clone(PlayerStatus.current.currentDeck);

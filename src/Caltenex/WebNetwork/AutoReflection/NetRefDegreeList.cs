@@ -26,18 +26,18 @@ namespace Caltenex.WebNetwork.AutoReflection
 			{
 				return;
 			}
-			int num = -1;
+			int index = -1;
 			for (int i = 0; i < data.Count; i++)
 			{
 				// The null-conditional lets null entries in the list be skipped by the match.
-				num = PlayerStatus.current.degreeList.FindIndex((Degree d) => d?.degreeId == data[i]);
-				if (num < 0)
+				index = PlayerStatus.current.degreeList.FindIndex((Degree d) => d?.degreeId == data[i]);
+				if (index < 0)
 				{
 					PlayerStatus.current.degreeList.Add(new Degree(data[i], true));
 				}
 				else
 				{
-					PlayerStatus.current.degreeList[num] = new Degree(data[i], true);
+					PlayerStatus.current.degreeList[index] = new Degree(data[i], true);
 				}
 			}
 		}

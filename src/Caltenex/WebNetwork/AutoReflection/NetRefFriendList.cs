@@ -47,15 +47,15 @@ namespace Caltenex.WebNetwork.AutoReflection
 		{
 			// With no earlier followers nothing is marked new; otherwise a follower missing from
 			// the earlier list is marked new.
-			bool flag = !PlayerStatus.current.followerList.IsNullOrEmpty<Friend>();
-			List<Friend> list2 = new List<Friend>(PlayerStatus.current.followerList);
+			bool hadFollowers = !PlayerStatus.current.followerList.IsNullOrEmpty<Friend>();
+			List<Friend> previousFollowers = new List<Friend>(PlayerStatus.current.followerList);
 			PlayerStatus.current.followerList.Clear();
 			for (int i = 0; i < list.Count; i++)
 			{
 				bool isNew = false;
-				if (flag)
+				if (hadFollowers)
 				{
-					Friend previous = list2.Find((Friend before) => before != null && list[i].friend_id == before.friendId);
+					Friend previous = previousFollowers.Find((Friend before) => before != null && list[i].friend_id == before.friendId);
 					isNew = ((previous != null) ? previous.isNew : true);
 				}
 				PlayerStatus.current.followerList.Add(list[i].Convert(isNew));
@@ -67,10 +67,10 @@ namespace Caltenex.WebNetwork.AutoReflection
 		/// </summary>
 		public static void DeleteFollower(long delete_id)
 		{
-			int num = PlayerStatus.current.followerList.FindIndex((Friend d) => d.friendId == delete_id);
-			if (num != -1)
+			int index = PlayerStatus.current.followerList.FindIndex((Friend d) => d.friendId == delete_id);
+			if (index != -1)
 			{
-				PlayerStatus.current.followerList.RemoveAt(num);
+				PlayerStatus.current.followerList.RemoveAt(index);
 			}
 		}
 	}

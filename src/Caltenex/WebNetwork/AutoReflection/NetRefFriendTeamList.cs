@@ -17,21 +17,21 @@ namespace Caltenex.WebNetwork.AutoReflection
 									  select new FriendTeam(a)).ToList<FriendTeam>();
 			// Drops any team whose tank id does not match the uid of its tank entry, and logs how
 			// many were dropped.
-			int num = PlayerStatus.current.battleFriendList.RemoveAll(delegate (FriendTeam friend)
+			int removedCount = PlayerStatus.current.battleFriendList.RemoveAll(delegate (FriendTeam friend)
 			{
 				DBaccessor.TANKINFO tankinfo = DB.Instance.TankInfo[friend.team.tank.tank_id];
-				bool flag = friend.team.tank.tank_id != tankinfo.uid;
-				if (flag)
+				bool tankMismatch = friend.team.tank.tank_id != tankinfo.uid;
+				if (tankMismatch)
 				{
 					Debug.AssertFormat(false, "戦車が見つかりません: " + friend.team.tank.tank_id.ToString(), new object[0]);
 				}
-				return flag;
+				return tankMismatch;
 			});
-			if (num > 0)
+			if (removedCount > 0)
 			{
 				Debug.LogWarningFormat("{0} 件の友軍を除外しました", new object[]
 				{
-					num
+					removedCount
 				});
 			}
 		}

@@ -24,10 +24,10 @@ namespace Caltenex.WebNetwork.AutoReflection
 		/// </summary>
 		public static void UpdateSingle(NwoGooutslot data)
 		{
-			int num = PlayerStatus.current.travleList.FindIndex((NwoGooutslot d) => d.slot_id == data.slot_id);
-			if (num != -1)
+			int index = PlayerStatus.current.travleList.FindIndex((NwoGooutslot d) => d.slot_id == data.slot_id);
+			if (index != -1)
 			{
-				PlayerStatus.current.travleList[num] = data;
+				PlayerStatus.current.travleList[index] = data;
 			}
 		}
 	}

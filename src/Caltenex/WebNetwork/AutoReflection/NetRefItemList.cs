@@ -37,14 +37,14 @@ namespace Caltenex.WebNetwork.AutoReflection
 				NwoItem itemData = data[i];
 				if (itemData != null)
 				{
-					int num = PlayerStatus.current.itemList.FindIndex((Item obj) => obj.item_id == itemData.item_id);
-					if (num == -1)
+					int index = PlayerStatus.current.itemList.FindIndex((Item item) => item.item_id == itemData.item_id);
+					if (index == -1)
 					{
 						PlayerStatus.current.itemList.Add(new Item(itemData));
 					}
 					else
 					{
-						PlayerStatus.current.itemList[num].data = itemData;
+						PlayerStatus.current.itemList[index].data = itemData;
 					}
 				}
 			}
@@ -72,15 +72,15 @@ namespace Caltenex.WebNetwork.AutoReflection
 				if (nwoItem != null)
 				{
 					uint target_id = nwoItem.item_id;
-					int num = PlayerStatus.current.itemList.FindIndex((Item obj) => obj.item_id == target_id);
-					if (num == -1)
+					int index = PlayerStatus.current.itemList.FindIndex((Item item) => item.item_id == target_id);
+					if (index == -1)
 					{
 						PlayerStatus.current.itemList.Add(new Item(nwoItem));
 					}
 					else
 					{
-						PlayerStatus.current.itemList[num].data.value += nwoItem.value;
-						PlayerStatus.current.itemList[num].count += nwoItem.value;
+						PlayerStatus.current.itemList[index].data.value += nwoItem.value;
+						PlayerStatus.current.itemList[index].count += nwoItem.value;
 					}
 				}
 			}
