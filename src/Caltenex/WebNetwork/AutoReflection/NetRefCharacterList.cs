@@ -78,7 +78,7 @@ namespace Caltenex.WebNetwork.AutoReflection
 		}
 
 		/// <summary>
-		/// The id is cast to long for the comparison. At most one character is removed per id.
+		/// The unsigned id is compared as a long. At most one character is removed per id.
 		/// </summary>
 		public static void Delete(List<long> ids)
 		{
@@ -90,7 +90,7 @@ namespace Caltenex.WebNetwork.AutoReflection
 			{
 				for (int j = 0; j < PlayerStatus.current.characterList.Count; j++)
 				{
-					if ((long)PlayerStatus.current.characterList[j].data.character_id == ids[i])
+					if (PlayerStatus.current.characterList[j].data.character_id == ids[i])
 					{
 						PlayerStatus.current.characterList.RemoveAt(j);
 						break;
