@@ -156,8 +156,7 @@ namespace UniRx
 		{
 			if (disposed) return;
 			disposed = true;
-			foreach (var item in items.ToArray()) item.Dispose();
-			items.Clear();
+			Clear();
 		}
 	}
 
