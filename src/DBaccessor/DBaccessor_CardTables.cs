@@ -153,7 +153,7 @@ public class CardExpTable_accessor : AccessorBase<CARDEXPTABLE> {
 
 	// 所持経験値から、経験値テーブルIDに対応するレベルが取れます.
 	// 最大レベルなら、レコードが取れなかったので指定されたレベルまで取り直します.
-	public CARDEXPTABLE FindForExp(int table_id, int exp, int level_max = 1 ) {
+	public CARDEXPTABLE FindForExp(int table_id, int exp, int level_max ) {
 		int index = _table.FindIndex(
 			value => {
 				return (value.ExpTableId == table_id) && ((value.SumExp > exp) || value.Level==level_max);
