@@ -52,10 +52,10 @@ namespace Message
             // during the wait does not start a second load.
             _loadingGroup.Add(group_id);
 
-            uint res_id = DB.Instance.MessageGroup.get_res_id((uint)group_id, _language);
-
             // メッセージDBが読み込まれるまで待つ
             yield return new UnityEngine.WaitUntil(() => DB.IsReady);
+
+            uint res_id = DB.Instance.MessageGroup.get_res_id((uint)group_id, _language);
 
             var op = AssetBundles.AssetBundleManager.LoadAssetAsync(res_id, typeof(UnityEngine.TextAsset));
             yield return op;
