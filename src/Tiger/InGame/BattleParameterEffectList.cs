@@ -176,15 +176,15 @@ namespace Tiger.InGame
         }
 
         /// <summary>
-        /// Must run before any Add, because the history is only assigned here. Clearing in this
-        /// order disapplies live effects from the previous owner's stats before the librarians are
-        /// reset.
+        /// Must run before any Add, because the history is only assigned here. Live effects are
+        /// disapplied from the previous owner's stats before the new owner is taken and the
+        /// librarians are reset.
         /// </summary>
         public void Initialize(Actor owner)
         {
             this.history = BattleManager.Instance.ToolBox.StatusEffectHistory;
-            this.owner = owner;
             this.RemoveAll(false);
+            this.owner = owner;
             this.categoryLibrarian.Clear(false);
             this.groupLibrarian.Clear(false);
             this.groupPriority.Clear();
