@@ -361,7 +361,9 @@ public class OutGameJobTests : ServerGameTest
 		SceneHost.Hold("CardRarityUpEffect", typeof(Tiger.OutGame.CardLimitUp.CardRarityUpEffectControl));
 		SceneHost.Hold("CardDetail_002", typeof(Tiger.OutGame.CardDetail.CardDetailControl), root => ((Tiger.OutGame.CardDetail.CardDetailControl)root)._detailUI._status = new Tiger.OutGame.CardDetail.StatusUI[3]);
 		LimitUp(detail._detailUI._evolutionButton);
-		var effect = Press<Tiger.OutGame.CardLimitUp.CardRarityUpEffectControl>("CardRarityUpEffect", e => e.skipButton);
+		// A skip pressed while the screen is blocked is dropped; the effect's end, once free, shows the result.
+		var effect = Press<Tiger.OutGame.CardLimitUp.CardRarityUpEffectControl>("CardRarityUpEffect", e => { GameControl.SetBlockObject(e.content); return e.skipButton; });
+		GameControl.SetBlockObject(null);
 		Until(() => effect.resultDialog.gameObject.activeSelf);
 		EngineLoop.RunFrames(2);
 		effect.resultDialog.closeButton.onClick.Invoke();

@@ -104,11 +104,11 @@ namespace Tiger.OutGame.CardLimitUp
             // The skip button and the end of the animation can both call this, so the flag ensures
             // the result runs only once.
             if (_isFinish) return;
-            _isFinish = true;
 
-            // While the screen is blocked the call is dropped, but _isFinish stays set, so later
-            // calls return early as well.
+            // While the screen is blocked the call is dropped and the flag stays clear, so a later
+            // call can still show the result.
             if (GameControl.IsBlocked(gameObject)) return;
+            _isFinish = true;
             skipButton.targetButton.interactable = false;
 
             Debug.Log("OnFinish: " + PlayerStatus.current.resultCardList.CountOrElse(0));
