@@ -87,6 +87,22 @@ public class OutGameTests : GameTest
 		Assert.False(tap[0].gameObject.activeSelf);
 	}
 
+	// A flick follows the screen's y, which grows upwards: a swipe down raises onDown, one up onUp.
+	[Fact]
+	public void FlickDirectionFollowsTheScreensY()
+	{
+		var target = new GameObject("Flick");
+		target.AddComponent<Image>();
+		var flick = target.AddComponent<FlickControl>();
+		EngineLoop.RunFrame();
+		string seen = "";
+		flick.onUp.Subscribe(_ => seen += "up ");
+		flick.onDown.Subscribe(_ => seen += "down ");
+		foreach (float y in new[] { 250f, 750f })
+			ExecuteEvents.Execute<IEndDragHandler>(target, new PointerEventData(EventSystem.current) { pressPosition = new Vector2(0, 500), position = new Vector2(0, y), clickTime = Time.unscaledTime }, (h, d) => h.OnEndDrag((PointerEventData)d));
+		Assert.Equal("down up ", seen);
+	}
+
 	static CompositeAnimator AddAnimator(GameObject parent, string group, float duration)
 	{
 		var go = new GameObject(group);

@@ -47,17 +47,17 @@ namespace Tiger.OutGame
                         onRight.OnNext(diff);
                     }
 
-                    // Negative y fires onUp and positive y fires onDown; with 200 as threshold, a
-                    // drag of (0, -250) raises onUp.
+                    // Screen y grows upwards, so negative y fires onDown and positive y fires onUp;
+                    // with 200 as threshold, a drag of (0, -250) raises onDown.
                     if (diff.y <= -thresholdDistance)
                     {
                         deltaPosition.Value = diff;
-                        onUp.OnNext(diff);
+                        onDown.OnNext(diff);
                     }
                     else if (diff.y >= thresholdDistance)
                     {
                         deltaPosition.Value = diff;
-                        onDown.OnNext(diff);
+                        onUp.OnNext(diff);
                     }
 
 
