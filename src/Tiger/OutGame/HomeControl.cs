@@ -81,13 +81,12 @@ namespace Tiger.OutGame
             // 解禁状態判定.
             CheckUnlock();
 
+            // The save data is loaded before IsTutorial is read, here for the banner and below in
+            // Start and LoadData, so it runs whether or not the scene holds a banner.
+            LocalSaveData.Load();
             // チュートリアル進行中はバナーを非表示にする
             if (bannerHolder != null)
             {
-                // The save data is loaded here before IsTutorial is read. The checks below in
-                // Start and LoadData also rely on this load, so it must stay ahead of them even
-                // when bannerHolder is null.
-                LocalSaveData.Load();
                 bannerHolder.gameObject.SetActive(!LocalSaveData.Instance.IsTutorial());
             }
 
