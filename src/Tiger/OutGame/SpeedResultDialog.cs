@@ -112,11 +112,10 @@ namespace Tiger.OutGame
         }
         private void SetDropResult(Reward[] rewards)
         {
-            // With no rewards the icon table keeps whatever it showed before.
+            // With no rewards every icon of the table is hidden, so none of an earlier result stays.
+            _dropIcons.SetData(rewards ?? new Reward[0]);
             if (!rewards.IsNullOrEmpty())
             {
-                _dropIcons.SetData(rewards);
-
                 _dropIcons.ActiveIcons.ForEach((icon) =>
                 {
                     if (icon.Button != null)
