@@ -322,6 +322,14 @@ public class MultiJobTests : ServerGameTest
 		Assert.Equal("first", (string)found["room_list"].AsArray().Single()["host_name"]);
 		guest.Join(room);
 		Assert.True(guest.Wait(() => Tiger.Photon.LobbyData.Instance.PlayerDataList().Values.Any(p => p.PlayerName == "second")));
+		// Its slot shows the other's leader until the other leaves, when it shows none of its team.
+		TeamDataControl slot = null;
+		Assert.True(guest.Wait(() => (slot = ((TeamDataControl[])Get(Find<MultiMatchingWindowControl>(), "_teamData")).SingleOrDefault(t => t.LobbyPlayer?.PlayerName == "second")) != null && slot.IsFinishApplyData()));
+		var (leader, name) = (Field<UnityEngine.UI.Image>(slot, "_baseImage"), Field<UnityEngine.UI.Text>(slot, "_leaderNameText"));
+		Assert.True(leader.gameObject.activeSelf && name.text == "second");
+		guest.Client.LeaveRoom();
+		Assert.True(guest.Wait(() => Tiger.Photon.LobbyData.Instance.PlayerDataList().Count == 1));
+		Assert.True(Until(() => !leader.gameObject.activeSelf && name.text == "" && slot.IsFinishApplyData()));
 	}
 
 	// A player sees the room another made in the multiplayer screen's room list, with the host's

@@ -182,17 +182,12 @@ namespace Tiger.OutGame
 		}
 
 		/// <summary>
-		/// Refreshes every widget from Team. A null Team skips all drawing and leaves the previous
-		/// visuals in place.
+		/// Refreshes every widget from Team. A null Team, an empty slot, is drawn as a team with no
+		/// leader, tank or cards, so nothing of the previous team stays.
 		/// </summary>
 		private void ApplyData()
 		{
-			if (Team == null)
-			{
-				ChangeState(State.WaitFinishApplyData);
-				return;
-			}
-			if (!Team.safeCard.IsNullOrEmpty())
+			if (Team != null && !Team.safeCard.IsNullOrEmpty())
 			{
 				// safeCard is rebuilt on every access. It holds no nulls, so the inner check never
 				// fails.
@@ -204,7 +199,7 @@ namespace Tiger.OutGame
 					}
 				}
 			}
-			Card leader = Team.Leader;
+			Card leader = (Team == null) ? null : Team.Leader;
 			bool hasLeader = leader != null;
 			if (_baseImage != null)
 			{
@@ -264,7 +259,7 @@ namespace Tiger.OutGame
 				// An empty leader slot shows no luck value.
 				_luckNumText.text = (!hasLeader) ? string.Empty : leader.luck.ToString();
 			}
-			bool hasTank = Team.tank != null;
+			bool hasTank = Team != null && Team.tank != null;
 			if (_tankImage != null)
 			{
 				uint fileId = (!hasTank) ? 135051u : Team.tank.imageId;
@@ -282,7 +277,7 @@ namespace Tiger.OutGame
 					{
 						// Member icon i shows card slot i+1, because slot 0 is the leader.
 						int slot = i + 1;
-						Card card = Team.card[slot];
+						Card card = (Team == null) ? null : Team.card[slot];
 						bool hasCard = card != null;
 						if (hasCard)
 						{
@@ -294,7 +289,7 @@ namespace Tiger.OutGame
 							// A slot at or beyond the tank's seat count gets one blank image and a
 							// lower slot gets the other. With seat 3, slots 3 to 5 use 135054 and
 							// slots 1 to 2 use 135053. With no tank, every slot uses 135054.
-							int seat = (Team.tank == null) ? 0 : Team.tank.seat;
+							int seat = (!hasTank) ? 0 : Team.tank.seat;
 							uint fileId = (seat <= slot) ? 135054u : 135053u;
 							ImageCache.SubscribeToImage(_blankIcons[i], fileId, false);
 						}
@@ -303,7 +298,7 @@ namespace Tiger.OutGame
 			}
 			if (_mainTeamImage != null)
 			{
-				_mainTeamImage.gameObject.SetActive(IsUnitEditMode && Team.isMain);
+				_mainTeamImage.gameObject.SetActive(IsUnitEditMode && Team != null && Team.isMain);
 			}
 			if (_luckImage != null)
 			{
@@ -523,7 +518,7 @@ namespace Tiger.OutGame
 				text = ((Team == null || Team.Leader == null) ? string.Empty : Team.Leader.CharacterName);
 				break;
 			case NameState.UserName:
-				text = (LobbyPlayer == null) ? string.Empty : LobbyPlayer.PlayerName;
+				text = (LobbyPlayer == null || Team == null) ? string.Empty : LobbyPlayer.PlayerName;
 				break;
 			default:
 				return;
