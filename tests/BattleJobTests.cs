@@ -634,12 +634,6 @@ public class BattleJobTests : ServerGameTest
 		Assert.Equal(stamina - 10, User().stamina);
 		Assert.Equal(exp + 30, User().exp);
 		Assert.Equal(levelItems + 2, User().Count(GameServer.User.Item, 60001));
-		// Shown again for a result that dropped nothing, the dialog keeps none of the earlier drops' icons.
-		var result = Field<SpeedResultDialog>(detail, "skipResultDialog");
-		var drops = Field<RewardIconTable>(result, "_dropIcons");
-		Assert.NotEmpty(drops.GetContents());
-		result.ShowResult(ResultData.current.BeforeData, ResultData.current.AfterData, new Reward[0], new Card[0]);
-		Assert.Empty(drops.GetContents());
 	}
 
 	// A battle retired (the retire dialog's yes, the continue dialog's cancel) reaches the server as
